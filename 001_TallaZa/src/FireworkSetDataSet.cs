@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using TallaZa.Data;
+using TallaZa.Data.SQLite;
+
+/// <summary>
+/// Plain set with no extra lookups; rows are read through the base class only.
+/// </summary>
+public class FireworkSetDataSet : DbEntitySet<GameContext, FireworkSetData> {
+	#region Constructors
+	public FireworkSetDataSet(GameContext context, SQLiteConnection dbConnection)
+		: base(context, dbConnection) {
+		Initialize_Generated();
+	}
+	
+	public FireworkSetDataSet(GameContext context, IEnumerable<FireworkSetData> entities)
+		: base(context, entities) {
+		Initialize_Generated();
+	}
+	
+	public FireworkSetDataSet(GameContext context)
+		: base(context) {
+		Initialize_Generated();
+	}
+	
+
+	#endregion
+
+	#region Generated
+
+	private void Initialize_Generated() {
+	}
+
+	#endregion
+	
+
+}

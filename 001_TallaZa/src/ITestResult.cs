@@ -1,0 +1,19 @@
+using UnityTest;
+
+/// <summary>
+/// Read-only view of a single test outcome from Unity Test Tools.
+/// </summary>
+public interface ITestResult
+{
+    TestResultState ResultState { get; }
+    string Message { get; }
+    string Logs { get; }
+    bool Executed { get; }
+    string Name { get; }
+    string FullName { get; }
+    string Id { get; }
+    bool IsSuccess { get; }
+    double Duration { get; }
+    string StackTrace { get; }
+    bool IsIgnored { get; }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// dialog_go_friend_townで見えるtownリストビューはこいつ
+/// </summary>
+public class LSGoFriendTownListView : SE9UIDialogListView
+{
+	public LSGoFriendTownListView()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// ilsdialog_messageで見えるTownのリストビューはこいつ
+/// </summary>
+public class LSMessageListView : SE9UIDialogListView
+{
+	public LSMessageListView ()
+	{
+	}
+}

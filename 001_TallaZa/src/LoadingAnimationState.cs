@@ -1,0 +1,9 @@
+/// <summary>
+/// Expected to move Ready, then Showing, then Dismissed.
+/// </summary>
+public enum LoadingAnimationState
+{
+    Ready,
+    Showing,
+    Dismissed,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ResidentSprite : CharacterSprite
+{
+    protected override void Start()
+    {
+        base.Start();
+    }
+}
