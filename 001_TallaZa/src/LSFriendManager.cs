@@ -268,7 +268,10 @@ public class LSFriendManager : SE9Singleton<LSFriendManager>
     {
         None = 0,
         RefreshFriendGameData = 1,
-        RefreshFriendLineProfile = 2
+        RefreshFriendLineProfile = 2,
+
+        Normal = None,
+        ForceRefresh = RefreshFriendGameData,
     }
 
     public enum FriendFilterType

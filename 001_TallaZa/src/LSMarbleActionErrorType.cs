@@ -8,5 +8,7 @@ public enum LSMarbleActionErrorType
     SystemError,
     RejectedOnApplicationLayer,
     Interrupted,
-    TransactionSaveFailed
+    TransactionSaveFailed,
+
+    None = Success,
 }

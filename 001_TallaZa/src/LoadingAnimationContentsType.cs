@@ -7,4 +7,5 @@ public enum LoadingAnimationContentsType
     FirstLaunch,
     Launch,
     VisitingFriend,
+    MoveStreet,
 }

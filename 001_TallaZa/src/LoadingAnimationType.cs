@@ -7,4 +7,9 @@ public enum LoadingAnimationType
     ModelessSmallLewis,
     Wait,
     Save,
+
+    // Aliases: the loading character's newer name, and the launch screens that use the modal one.
+    ModalLariette = ModalLewis,
+    ExtraDarkLariette = ModalLewis,
+    ModalFirstStart = ModalLewis,
 }

@@ -39,4 +39,5 @@ public enum PanelType
     LSPanelBuildingUtility,
     LSPanelTakarakujiSeller,
     LSPanelItemAutoCollector,
+    ItemsListPanel,
 }

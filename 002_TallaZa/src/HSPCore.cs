@@ -13,6 +13,13 @@ public class HSPCore
 		HSP_STATE_ONLINE,
 		HSP_STATE_OFFLINE,
 		HSP_STATE_UNAVAILABLE,
+
+		// Names the game uses for the same native states.
+		INACTIVE = HSP_STATE_INIT,	// not yet initialized
+		ACTIVE = HSP_STATE_ONLINE,	// logged in
+		LOGIN = HSP_STATE_ONLINE,
+		BUSY = HSP_STATE_OFFLINE,	// not logged in (a login is needed or underway)
+		ERROR = HSP_STATE_UNAVAILABLE,
 	}
 	
 	/// <summary>

@@ -19,7 +19,9 @@ public class HSPDetailedProfile
 		// male.
 		HSP_GENDER_MALE,
 		// female.
-		HSP_GENDER_FEMALE
+		HSP_GENDER_FEMALE,
+
+		Unknown = HSP_GENDER_UNKNOWN,
 	}
 	
 	public enum HSPPunishmentType

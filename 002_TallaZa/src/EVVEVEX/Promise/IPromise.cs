@@ -11,7 +11,10 @@ namespace EVVEVEX.Promise
     {
         Pending,
         Resolved,
-        Rejected
+        Rejected,
+
+        Running = Pending,
+        Failed = Rejected,
     }
 
     public interface IPromise<TResult> : IPromise, IPromiseWithResult

@@ -1,0 +1,9 @@
+/// <summary>
+/// 住人移動イベントの進み具合 (ResidentMoveEvent.EventProgressState)。
+/// </summary>
+public enum EventState
+{
+	none,
+	progressing,
+	waitingForUserAction,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// ステータスバーへ飛んでいくもの (FlyingStatusObjectManager / StatusMotion)。
+/// </summary>
+public enum FlyingObjectType
+{
+	Coin,
+	Star,
+	Melody,
+}
