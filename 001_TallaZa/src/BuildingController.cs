@@ -1196,9 +1196,9 @@ public class BuildingController : MonoBehaviour, IBuildingController, IBuildingI
 				}
 			});
 		}).Then((errorInfo, callback) => {
-			// Any error type other than NONE fails the chain, so the upgrade visuals, timer and
+			// Any error type other than None fails the chain, so the upgrade visuals, timer and
 			// save below are skipped.
-			if (errorInfo.type == BuyErrorType.NONE) {
+			if (errorInfo.type == BuyErrorInformation.ErrorType.None) {
 				callback.OnSuccess();
 			} else {
 				callback.OnFailure(errorInfo);

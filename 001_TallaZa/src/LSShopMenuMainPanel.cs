@@ -575,7 +575,7 @@ public class LSShopMenuMainPanel : LSBasePanel
                 // Player data is saved and the panel is closed only on a successful purchase with
                 // a returned building. On failure the panel stays open, and only the loading
                 // animation is dismissed.
-                if (errorInfo.type == BuyErrorType.None && playerBuilding != null)
+                if (errorInfo.type == BuyErrorInformation.ErrorType.None && playerBuilding != null)
                 {
                     LSGameManager.Instance.SavePlayerData();
                     Close();

@@ -9,7 +9,6 @@ public static class PlatformEngine
 	/// </summary>
 	public static class DownloadType
 	{
-		public const int High	= 0;
 		public const int Normal	= 1;
 	}
 }

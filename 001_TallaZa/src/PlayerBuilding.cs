@@ -671,7 +671,7 @@ public class PlayerBuilding : INotifyPropertyChanged, IEntity, IIdAssignableEnti
         // This throws if the building is owned by a friend street. Otherwise it checks that the
         // next level's cost can be paid.
         var error = playerBuildings.CheckPayBuildingCost(this.BuildingId, this.NextLevelData.Level, ignoreCoinDiminish: false);
-        if (error.type != BuyErrorType.None)
+        if (error.type != BuyErrorInformation.ErrorType.None)
             return UpgradeStatus.InValid;
 
         return UpgradeStatus.Valid;

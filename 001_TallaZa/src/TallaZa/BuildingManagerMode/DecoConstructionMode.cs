@@ -85,7 +85,7 @@ namespace TallaZa.BuildingManagerMode
 			// 配置処理開始
 			if (LaneType == BuildingLaneType.Road) {
 				Context.PlayerBuildings.BuyRoad (SceneId, targetDeco, NewLeftEdgeSection, (errorInfo, playerBuilding) => {
-					if (errorInfo.type == ClientError.Type.SuccessClient) {
+					if (errorInfo.type == BuyErrorInformation.ErrorType.None) {
 						deferred.Resolve (playerBuilding);
 						OnFinished (true, playerBuilding);
 					} else {
@@ -96,7 +96,7 @@ namespace TallaZa.BuildingManagerMode
 				});
 			} else {
 				Context.PlayerBuildings.BuyBuilding (SceneId, targetDeco, (errorInfo, playerBuilding) => {
-					if (errorInfo.type == ClientError.Type.SuccessClient) {
+					if (errorInfo.type == BuyErrorInformation.ErrorType.None) {
 						playerBuilding.LeftSection = NewLeftEdgeSection;
 
 						deferred.Resolve (playerBuilding);
