@@ -1,0 +1,19 @@
+using TallaZa.BuildingManagerMode;
+
+/// <summary>
+/// 建物の移動モード (BuildingMoveMode) で動かされるオブジェクト。
+/// </summary>
+public interface IBuildingMoveModeTarget
+{
+	/// <summary>占める区画の数</summary>
+	int SectionWidth { get; }
+
+	/// <summary>一緒に動かす建物</summary>
+	PlayerBuilding[] GetPlayerBuildings();
+
+	void OnModeStarted(BuildingMoveMode mode);
+
+	void OnPositionChanged(BuildingMoveMode mode);
+
+	void OnModeFinished(BuildingMoveMode mode, bool commited);
+}

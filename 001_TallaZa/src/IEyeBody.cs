@@ -1,0 +1,6 @@
+/// <summary>
+/// 目のパーツを持つ体 (EyeBodyTableItem、FullBodyTableItem)。
+/// </summary>
+public interface IEyeBody
+{
+}
