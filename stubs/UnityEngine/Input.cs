@@ -1,0 +1,55 @@
+// Stand-in for the Unity engine: input. There is no touch screen or keyboard: no touches, no keys, no mouse buttons.
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        public static Touch[] touches { get { return new Touch[0]; } }
+        public static int touchCount { get { return 0; } }
+        public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool anyKey { get { return false; } }
+        public static bool anyKeyDown { get { return false; } }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKey(string name) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(string name) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static float GetAxis(string axisName) { return 0f; }
+        public static bool GetButtonDown(string buttonName) { return false; }
+    }
+
+    public sealed class TouchScreenKeyboard
+    {
+        public static bool hideInput { get; set; }
+        public static bool isSupported { get { return true; } }
+        public string text { get; set; } = "";
+        public bool active { get; set; }
+        public bool done { get; set; }
+        public bool wasCanceled { get; set; }
+    }
+}

@@ -1,0 +1,130 @@
+// Stand-in for the Unity engine: UnityEngine.Resources and AssetBundle. The game's art and prefabs are not here: an asset is
+// found only if it was registered (Resources.Register, used by the start for its blank placeholders) or, for text and images,
+// if a file <data folder>/Resources/<path>.<ext> exists. Anything else is missing and loads as null, as in Unity.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
+
+        /// <summary>Stand-in helper: makes `asset` loadable under `path` (as if it were in a Resources folder).</summary>
+        public static void Register(string path, Object asset) { registered[Normalize(path)] = asset; }
+
+        static string Normalize(string path) { return (path ?? "").Replace('\\', '/').Trim('/'); }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var key = Normalize(path);
+            Object asset;
+            if (registered.TryGetValue(key, out asset) && asset && systemTypeInstance.IsInstanceOfType(asset)) return asset;
+            return FromFile(key, systemTypeInstance);
+        }
+
+        static Object FromFile(string key, Type type)
+        {
+            var dir = Path.Combine(Application.DataDir, "Resources");
+            var full = Path.Combine(dir, key);
+            var folder = Path.GetDirectoryName(full);
+            if (!Directory.Exists(folder)) return null;
+            foreach (var file in Directory.GetFiles(folder, Path.GetFileName(full) + ".*"))
+            {
+                var ext = Path.GetExtension(file).ToLowerInvariant();
+                bool image = ext == ".png" || ext == ".jpg";
+                if (image && type.IsAssignableFrom(typeof(Texture2D)))
+                {
+                    var tex = new Texture2D(2, 2) { name = Path.GetFileName(key) };
+                    tex.LoadImage(File.ReadAllBytes(file));
+                    return tex;
+                }
+                if (!image && type.IsAssignableFrom(typeof(TextAsset)))
+                    return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(key) };
+            }
+            return null;
+        }
+
+        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var key = Normalize(path);
+            return registered.Where(p => (p.Key == key || p.Key.StartsWith(key + "/")) && p.Value && systemTypeInstance.IsInstanceOfType(p.Value))
+                .Select(p => p.Value).ToArray();
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
+
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+
+        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
+
+        // Built-in resources always exist in the player: a blank one of the asked type.
+        public static Object GetBuiltinResource(Type type, string path)
+        {
+            var o = (Object)Activator.CreateInstance(type, true);
+            o.name = Path.GetFileNameWithoutExtension(path);
+            return o;
+        }
+
+        public static T GetBuiltinResource<T>(string path) where T : Object { return (T)GetBuiltinResource(typeof(T), path); }
+
+        public static void UnloadAsset(Object assetToUnload) { }
+
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+
+        internal static void Clear() { registered.Clear(); }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+        public Object[] allAssets { get; internal set; }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        public AssetBundle assetBundle { get; internal set; }
+    }
+
+    // A bundle here has no loadable contents (no engine to read its format): every asset in it is missing.
+    public class AssetBundle : Object
+    {
+        public Object mainAsset { get { return null; } }
+
+        public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null; }
+
+        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return binary != null && binary.Length > 0 ? new AssetBundle() : null; }
+
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
+        {
+            return new AssetBundleCreateRequest { assetBundle = CreateFromMemoryImmediate(binary) };
+        }
+
+        public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
+
+        public bool Contains(string name) { return false; }
+        public Object Load(string name) { return null; }
+        public Object Load(string name, Type type) { return null; }
+        public T LoadAsset<T>(string name) where T : Object { return null; }
+        public Object LoadAsset(string name, Type type) { return null; }
+        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(); }
+        public Object[] LoadAll() { return new Object[0]; }
+        public Object[] LoadAll(Type type) { return new Object[0]; }
+        public string[] GetAllAssetNames() { return new string[0]; }
+
+        public void Unload(bool unloadAllLoadedObjects) { DestroyImmediate(this); }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for the Unity engine: UnityEngine.Time, advanced by EngineLoop.Step.
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+        static float scale = 1f;
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime { get { return time; } }
+        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
+        internal static float levelLoadTime;
+
+        public static float timeScale
+        {
+            get { return scale; }
+            set { scale = value < 0f ? 0f : value; }
+        }
+
+        internal static void Advance(float frame)
+        {
+            frameCount++;
+            unscaledDeltaTime = frame;
+            unscaledTime += frame;
+            deltaTime = frame * scale;
+            time += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+            frameCount = 0;
+            scale = 1f;
+        }
+    }
+}
