@@ -361,7 +361,7 @@ public class PlayerBuilding : INotifyPropertyChanged, IEntity, IIdAssignableEnti
 	/// <returns><c>true</c> if a reservation can be bought for this workshop; otherwise, <c>false</c>.</returns>
 	public bool CanBuyReservation()
 	{
-		LSWorkshopSetting works = LSGameManager.GameContext.WorkshopSetting;
+		WorkshopSettings works = LSGameManager.GameContext.WorkshopSetting;
 		if (ReservationBuilding == null)
 		{
 			if (works.ReservationEnable)
