@@ -1,9 +1,12 @@
-/// <summary>
-/// 住人移動イベントの進み具合 (ResidentMoveEvent.EventProgressState)。
-/// </summary>
-public enum EventState
+namespace TallaZa.Data.ModLib
 {
-	none,
-	progressing,
-	waitingForUserAction,
+	/// <summary>
+	/// 住人移動イベントの進み具合 (ResidentMoveEvent.EventProgressState)。
+	/// </summary>
+	public enum EventState
+	{
+		none,
+		progressing,
+		waitingForUserAction,
+	}
 }

@@ -1,0 +1,44 @@
+// Stand-in for the ELAN local-notification plug-in's C# wrapper (ELANManager): the Android plug-in
+// schedules notifications with the system; here the scheduled notifications are kept in a list
+// (fire time, title, message, id) that cancelling clears. Nothing is shown off-device.
+using System;
+using System.Collections.Generic;
+
+public static class ELANManager
+{
+	public class ScheduledNotification
+	{
+		public int Id;
+		public string Title;
+		public string Message;
+		public DateTime FireAtUtc;
+	}
+
+	static readonly List<ScheduledNotification> scheduled = new List<ScheduledNotification>();
+
+	/// <summary>The notifications scheduled and not cancelled.</summary>
+	public static IList<ScheduledNotification> Scheduled { get { return scheduled.AsReadOnly(); } }
+
+	/// <summary>Schedules a notification delaySeconds from now under the given id.</summary>
+	public static void SendNotification(string title, string message, int delaySeconds, int id)
+	{
+		scheduled.Add(new ScheduledNotification {
+			Id = id,
+			Title = title,
+			Message = message,
+			FireAtUtc = DateTime.UtcNow.AddSeconds(delaySeconds),
+		});
+	}
+
+	/// <summary>Cancels every scheduled notification.</summary>
+	public static void CancelAllNotifications()
+	{
+		scheduled.Clear();
+	}
+
+	/// <summary>Cancels the notifications scheduled under the id.</summary>
+	public static void CancelLocalNotification(int id)
+	{
+		scheduled.RemoveAll(x => x.Id == id);
+	}
+}
