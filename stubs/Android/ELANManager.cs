@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 public static class ELANManager
 {
-	public class ScheduledNotification
+	class ScheduledNotification
 	{
 		public int Id;
 		public string Title;
@@ -15,9 +15,6 @@ public static class ELANManager
 	}
 
 	static readonly List<ScheduledNotification> scheduled = new List<ScheduledNotification>();
-
-	/// <summary>The notifications scheduled and not cancelled.</summary>
-	public static IList<ScheduledNotification> Scheduled { get { return scheduled.AsReadOnly(); } }
 
 	/// <summary>Schedules a notification delaySeconds from now under the given id.</summary>
 	public static void SendNotification(string title, string message, int delaySeconds, int id)
