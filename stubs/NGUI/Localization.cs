@@ -67,7 +67,7 @@ public class Localization : MonoBehaviour
 	void Read(string text)
 	{
 		if (string.IsNullOrEmpty(text)) return;
-		foreach (string raw in text.Split('\n'))
+		foreach (string raw in text.TrimStart('\uFEFF').Split('\n'))
 		{
 			string line = raw.TrimEnd('\r');
 			if (line.Length == 0 || line.StartsWith("//")) continue;

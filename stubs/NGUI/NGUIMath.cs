@@ -44,7 +44,7 @@ static public class NGUIMath
 		return Vector3.Lerp(from, to, SpringLerpFactor(strength, deltaTime));
 	}
 
-	static public float SpringLerpFactor(float strength, float deltaTime)
+	static float SpringLerpFactor(float strength, float deltaTime)
 	{
 		if (deltaTime > 1f) deltaTime = 1f;
 		int ms = Mathf.RoundToInt(deltaTime * 1000f);

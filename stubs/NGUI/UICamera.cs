@@ -12,8 +12,6 @@ public class UICamera : MonoBehaviour
 
 	public LayerMask eventReceiverMask = -1;
 
-	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
-
 	void Awake() { mList.Add(this); }
 
 	void OnDestroy() { mList.Remove(this); }
@@ -26,7 +24,7 @@ public class UICamera : MonoBehaviour
 		{
 			UICamera uc = mList[i];
 			if (uc == null) continue;
-			Camera cam = uc.cachedCamera;
+			Camera cam = uc.GetComponent<Camera>();
 			if (cam != null && (cam.cullingMask & layerMask) != 0) return uc;
 		}
 		return null;

@@ -4,8 +4,6 @@ using UnityEngine;
 [RequireComponent(typeof(UIPanel))]
 public class UIDraggablePanel : MonoBehaviour
 {
-	public Vector3 scale = Vector3.one;
-
 	UIPanel mPanel;
 	Bounds mBounds;
 	bool mCalculatedBounds = false;
@@ -42,8 +40,6 @@ public class UIDraggablePanel : MonoBehaviour
 		if (cr.z == 0f || cr.w == 0f) return false;
 		Bounds b = bounds;
 		Vector3 constraint = panel.CalculateConstrainOffset(b.min, b.max);
-		if (scale.x == 0f) constraint.x = 0f;
-		if (scale.y == 0f) constraint.y = 0f;
 		if (constraint.magnitude > 0.001f)
 		{
 			MoveRelative(constraint);
