@@ -64,12 +64,8 @@ static public class NGUITools
 	static public Camera FindCameraForLayer(int layer)
 	{
 		int layerMask = 1 << layer;
-		Object[] cameras = Object.FindObjectsOfType(typeof(Camera));
-		foreach (Object o in cameras)
-		{
-			Camera cam = (Camera)o;
-			if (cam != null && (cam.cullingMask & layerMask) != 0) return cam;
-		}
+		foreach (Camera cam in Camera.allCameras)
+			if ((cam.cullingMask & layerMask) != 0) return cam;
 		return null;
 	}
 
