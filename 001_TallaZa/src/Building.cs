@@ -644,7 +644,7 @@ public class Building : IEntity, IIdAssignableEntity, IHasLanguageMask, IHasCont
         {
             // 個数解禁チェック
             int count = Context.Street.PlayerBuildings.CountByBuildingId(
-                this.Id, isConstructed: true, checkVisiblePlayerBuilding: true, checkIncludingExpirationDate: false
+                this.Id, progressCount: true, stagingAndProgressCount: true, demolishingCount: false
             );
             
             // 個数が上限に達しているので解禁しない
