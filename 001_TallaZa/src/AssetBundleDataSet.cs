@@ -32,6 +32,13 @@ public class AssetBundleDataSet : TallaZa.Data.DbEntitySet<TallaZa.Data.GameCont
 		return GetAssetBundleDataOfPriority( -1 );
 	}
 
+	/// <summary>
+	/// The bundles the player's street needs to show the scene.
+	/// </summary>
+	public IEnumerable<AssetBundleData> GetAssetBundleDataForScene( scenes_id scene ) {
+		return PlayerScene.GetAssetBundleRequirements( this.Context.Street, scene );
+	}
+
 	void Initialize_Generated()/*GENERATED*/
     {
     }
