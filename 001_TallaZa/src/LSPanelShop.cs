@@ -247,7 +247,7 @@ public class LSPanelShop : LSRightPanelBase
 				}
 			}
 
-			if (building.CheckUpgradeStatus() == PlayerBuilding.UpgradeStatus.NotAvailable)
+			if (building.CheckUpgradeStatus() == UpgradeStatus.None)
 			{
 				upgradeButtonActive = false;
 			}
