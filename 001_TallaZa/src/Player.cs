@@ -233,9 +233,10 @@ public class Player : INotifyPropertyChanged, IEntity, IIdAssignableEntity, IHas
 		this.FreeCoin = (int)this.FreeCoin + freeAmount;
 		this.PayCoin = (int)this.PayCoin + paidAmount;
 
-		if (this.Context.PlayerCoinHistories != null)
+		// A player being created has no context yet, so nothing is logged then.
+		if (this.Context != null && this.Context.PlayerCoinHistories != null)
 			this.Context.PlayerCoinHistories.LogAddedCoin(freeAmount, paidAmount, tag);
-		if (this.Context.LogCoinFlowStatements != null)
+		if (this.Context != null && this.Context.LogCoinFlowStatements != null)
 			this.Context.LogCoinFlowStatements.LogAddedCoin(freeAmount, paidAmount);
 
 		RaiseCoinChanged();
@@ -257,9 +258,9 @@ public class Player : INotifyPropertyChanged, IEntity, IIdAssignableEntity, IHas
 		this.FreeCoin = (int)this.FreeCoin - fromFree;
 		this.PayCoin = (int)this.PayCoin - fromPaid;
 
-		if (this.Context.PlayerCoinHistories != null)
+		if (this.Context != null && this.Context.PlayerCoinHistories != null)
 			this.Context.PlayerCoinHistories.LogRemovedCoin(fromFree, fromPaid, tag);
-		if (this.Context.LogCoinFlowStatements != null)
+		if (this.Context != null && this.Context.LogCoinFlowStatements != null)
 			this.Context.LogCoinFlowStatements.LogRemovedCoin(fromFree, fromPaid);
 
 		RaiseCoinChanged();
