@@ -247,7 +247,7 @@ public class LSPanelShop : LSRightPanelBase
 				}
 			}
 
-			if (building.CheckUpgradeStatus() == UpgradeStatus.NotUpgradeable)
+			if (building.CheckUpgradeStatus() == UpgradeStatus.None)
 			{
 				upgradeButtonActive = false;
 			}
