@@ -146,7 +146,7 @@ public class ParentAPI : SE9MonoBehaviour
                     player,
                     appVersion,
                     compressRequestData: compressRequestData,
-                    asBytes: true)
+                    acceptCompressedResponse: true)
                 .Then(signedData =>
                 {
                     // The body is built asynchronously, so the component may be destroyed before
