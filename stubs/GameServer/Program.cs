@@ -1,0 +1,181 @@
+// Stand-in for the game server: answers the client's API calls on 127.0.0.1 (port from the
+// TALLAZA_SERVER_PORT setting, default 18080). Player data lives in the TALLAZA_SERVER_DATA folder
+// (default ./server-data); master data for `sync` comes from masterdata.json beside the program;
+// files under assets/ beside it are served to plain GETs (asset bundles, the initial resource zip).
+using System.Net;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        int port = int.TryParse(Environment.GetEnvironmentVariable("TALLAZA_SERVER_PORT"), out var p) ? p : 18080;
+        string dataDir = Environment.GetEnvironmentVariable("TALLAZA_SERVER_DATA");
+        if (string.IsNullOrEmpty(dataDir))
+            dataDir = Path.Combine(Directory.GetCurrentDirectory(), "server-data");
+        var server = new Server(new PlayerStore(dataDir), MasterData.Load(Path.Combine(AppContext.BaseDirectory, "masterdata.json"), $"http://127.0.0.1:{port}"),
+            Path.Combine(AppContext.BaseDirectory, "assets"));
+
+        var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        Console.WriteLine($"game server stand-in listening on http://127.0.0.1:{port}/ (data in {dataDir})");
+        while (true)
+        {
+            var context = listener.GetContext();
+            ThreadPool.QueueUserWorkItem(_ => server.Handle(context));
+        }
+    }
+}
+
+/// <summary>An API failure the client sees as result=false with the messages.</summary>
+public class ApiFailure(string message) : Exception(message);
+
+public class Server(PlayerStore store, MasterData master, string assetDir)
+{
+    public void Handle(HttpListenerContext context)
+    {
+        var response = context.Response;
+        try
+        {
+            string api = context.Request.Url.AbsolutePath.Trim('/');
+            if (context.Request.HttpMethod == "GET")
+            {
+                ServeFile(api, response);
+                return;
+            }
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                body = reader.ReadToEnd();
+            var form = Codec.ParseForm(body);
+            string iv = form.GetValueOrDefault("iv", "");
+            byte[] plain = Codec.Decrypt(form.GetValueOrDefault("data", ""), iv);
+            if (context.Request.Headers["X-Content-Encoding"] == "ldg-zip")
+                plain = Codec.Gunzip(plain);
+            var request = JsonNode.Parse(plain)?.AsObject() ?? new JsonObject();
+            var input = request[api] as JsonObject ?? new JsonObject();
+            string playerId = form.TryGetValue("id", out var encId) && encId != "" ? Codec.DecryptText(encId, iv) : null;
+            string did = form.TryGetValue("did", out var encDid) && encDid != "" ? Codec.DecryptText(encDid, iv) : null;
+            Console.WriteLine($"{DateTime.Now:HH:mm:ss} {api} player={playerId ?? "-"}");
+
+            var answer = new JsonObject();
+            try
+            {
+                answer["result"] = true;
+                answer["data"] = Answer(api, input, playerId, did);
+            }
+            catch (ApiFailure failure)
+            {
+                answer = new JsonObject { ["result"] = false, ["error"] = new JsonObject { ["message"] = new JsonArray(failure.Message) } };
+            }
+            bool compress = form.GetValueOrDefault("compress") == "1";
+            byte[] output = Encoding.UTF8.GetBytes(new JsonObject { [api] = answer }.ToJsonString());
+            if (compress)
+            {
+                output = Codec.Gzip(output);
+                response.AddHeader("X-Content-Encoding", "ldg-zip");
+            }
+            string outIv = Codec.NewIV();
+            var envelope = new JsonObject { ["method"] = api, ["iv"] = outIv, ["data"] = Codec.Encrypt(output, outIv) };
+            Write(response, 200, "application/json", Encoding.UTF8.GetBytes(envelope.ToJsonString()));
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("error: " + ex);
+            Write(response, 500, "text/plain", Encoding.UTF8.GetBytes(ex.Message));
+        }
+    }
+
+    static void Write(HttpListenerResponse response, int status, string type, byte[] body)
+    {
+        response.StatusCode = status;
+        response.ContentType = type;
+        response.ContentLength64 = body.Length;
+        response.OutputStream.Write(body, 0, body.Length);
+        response.Close();
+    }
+
+    void ServeFile(string path, HttpListenerResponse response)
+    {
+        string file = Path.GetFullPath(Path.Combine(assetDir, path.StartsWith("assets/") ? path.Substring(7) : path));
+        if (!file.StartsWith(Path.GetFullPath(assetDir)) || !File.Exists(file))
+        {
+            Console.WriteLine($"{DateTime.Now:HH:mm:ss} GET {path} not found");
+            Write(response, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
+            return;
+        }
+        Console.WriteLine($"{DateTime.Now:HH:mm:ss} GET {path}");
+        Write(response, 200, "application/octet-stream", File.ReadAllBytes(file));
+    }
+
+    JsonNode Answer(string api, JsonObject input, string playerId, string did)
+    {
+        switch (api)
+        {
+            case "create_player":
+                return CreatePlayer(input, did);
+            case "auth":
+                Known(playerId);
+                // No data fixes, confiscations, pet visits or gift buildings are pending.
+                return new JsonObject
+                {
+                    ["mst_player_data_fixes"] = new JsonArray(),
+                    ["mst_player_data_fix_queries"] = new JsonArray(),
+                    ["mst_player_data_fix_filter_queries"] = new JsonArray(),
+                    ["mst_confiscations"] = new JsonArray(),
+                    ["player_pet_visits"] = new JsonArray(),
+                    ["player_gift_buildings"] = new JsonArray(),
+                };
+            case "sync":
+                Known(playerId);
+                return master.Sync(input["digest"] as JsonObject ?? new JsonObject());
+            case "save_player_data":
+                store.Save(Known(playerId), input);
+                return new JsonObject();
+            case "get_harapeko_info":
+                // No hungry visitor is on the way (no player_harapekos node).
+                return new JsonObject();
+            default:
+                // receive_gift_building, the log_* calls, send_error_reports and any other call:
+                // a plain success.
+                return new JsonObject();
+        }
+    }
+
+    PlayerRecord Known(string playerId) =>
+        (playerId == null ? null : store.Find(playerId)) ?? throw new ApiFailure("unknown player " + playerId);
+
+    JsonNode CreatePlayer(JsonObject input, string did)
+    {
+        string memberNo = (string)input["hsp_member_no"];
+        var existing = string.IsNullOrEmpty(memberNo) ? null : store.FindByMemberNo(memberNo);
+        if (existing != null && existing.Saved != null)
+        {
+            // The account already has a save: the client takes it over (device change).
+            var data = new JsonObject
+            {
+                ["player_id"] = existing.PlayerId,
+                ["install_key"] = existing.InstallKey,
+                ["new_player"] = 0,
+            };
+            foreach (var table in existing.Saved)
+            {
+                if (table.Value is JsonArray rows)
+                    data[table.Key] = rows.DeepClone();
+                else if (table.Value is JsonObject row)
+                    data[table.Key] = new JsonArray(row.DeepClone());
+            }
+            return data;
+        }
+        var created = store.Create(did, memberNo);
+        return new JsonObject
+        {
+            ["player_id"] = created.PlayerId,
+            ["install_key"] = created.InstallKey,
+            ["new_player"] = 1,
+        };
+    }
+}
