@@ -6,5 +6,9 @@ public enum LSGameState
 	Launching,
 	Opening,
 	Playing,
-	ReLaunching
+	ReLaunching,
+	/// <summary>
+	/// Controllers are being loaded for a screen; ParentAPI does not send the player to maintenance then.
+	/// </summary>
+	ControllerLoading
 }

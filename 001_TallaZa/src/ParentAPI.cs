@@ -282,7 +282,7 @@ public class ParentAPI : SE9MonoBehaviour
 
                 // Maintenance is signalled as HTTP 200 with API error code 700; it is ignored
                 // while controllers are loading so that a screen transition is not cut short.
-                if (!apiResp.IsSucceeded && (apiResp.HttpStatus == 200) && (apiResp.ApiErrorCode == 700) && (LSGameManager.GameState != GameManagerState.ControllerLoading))
+                if (!apiResp.IsSucceeded && (apiResp.HttpStatus == 200) && (apiResp.ApiErrorCode == 700) && (LSGameManager.GameState != LSGameState.ControllerLoading))
                 {
                     LSRebootRequestService.RequestReboot(LSRebootRequestService.RequestType.Maintenance, showDialog: false);
                 }
