@@ -150,7 +150,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
 
     JsonNode CreatePlayer(JsonObject input, string did)
     {
-        string memberNo = (string)input["hsp_member_no"];
+        string memberNo = input["hsp_member_no"]?.ToString();
         var existing = string.IsNullOrEmpty(memberNo) ? null : store.FindByMemberNo(memberNo);
         if (existing != null && existing.Saved != null)
         {
