@@ -372,6 +372,25 @@ public class HSPCore
 	/// <summary>
 	/// Direct cast from the native int, so it relies on HSPState keeping the native ordering.
 	/// </summary>
+	/// <summary>How the player is logged in, from the native login type.</summary>
+	public HSPProperties.HSPLoginStatus hspLoginStatus
+	{
+		get
+		{
+			switch (GetLoginType()) {
+			case HSPLoginType.UNKNOWN: return HSPProperties.HSPLoginStatus.NotLoggedIn;
+			case HSPLoginType.GUEST: return HSPProperties.HSPLoginStatus.LoginAsGuest;
+			default: return HSPProperties.HSPLoginStatus.LoginViaHSP;
+			}
+		}
+	}
+
+	/// <summary>Whether the login holds: the native state is online.</summary>
+	public HSPProperties.HSPLoginResult hspLoginResult
+	{
+		get { return GetState() == HSPState.HSP_STATE_ONLINE ? HSPProperties.HSPLoginResult.LoginSucceeded : HSPProperties.HSPLoginResult.LoginFailed; }
+	}
+
 	public HSPState GetState()
 	{
 		return (HSPState)HSPUnityPluginController.hsp_core_getState();
