@@ -67,5 +67,18 @@ public static class LSPanelHelper
 			default:
 				return "Error";
 		}
-	}	
+	}
+
+	/// <summary>
+	/// GetId の逆: パネルの ID (登録名) から種類を返す。どの種類の ID でもなければ None。
+	/// </summary>
+	public static PanelType GetPanelType(string id)
+	{
+		foreach (PanelType type in System.Enum.GetValues(typeof(PanelType))) {
+			if (type != PanelType.None && GetId(type) == id) {
+				return type;
+			}
+		}
+		return PanelType.None;
+	}
 }

@@ -148,6 +148,13 @@ public class PetMeal : IEntity, IIdAssignableEntity, IHasContext<GameContext>
 
   [Column("id"), PrimaryKey]
   protected int? _id;
+
+  /// <summary>TargetType の値: 自分のペット用か、よそのペット用か</summary>
+  public enum MEAL_TARGET_TYPE {
+  	MY_PET = 1,
+  	OTHER_PET = 2,
+  }
+
   public int TargetType { 
   	get {
   		return _targetType;
