@@ -67,13 +67,14 @@ namespace UnityEngine
         internal override void DestroyNow()
         {
             if (destroyed) return;
-            if (this is Transform) { if (owner != null && !owner.destroyed) { Debug.LogError("Can't destroy Transform component of '" + owner.name + "'."); return; } }
-            else
+            if (this is Transform)
             {
-                Lifecycle.Disable(this);
-                if (awoken) Lifecycle.Call(this, "OnDestroy");
-                if (owner != null) owner.components.Remove(this);
+                Debug.LogError("Destroying the transform component is not allowed.");
+                return;
             }
+            Lifecycle.Disable(this);
+            if (awoken) Lifecycle.Call(this, "OnDestroy");
+            if (owner != null) owner.components.Remove(this);
             EngineLoop.Forget(this);
             base.DestroyNow();
         }

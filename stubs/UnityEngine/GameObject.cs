@@ -234,8 +234,9 @@ namespace UnityEngine
             if (destroyed) return;
             foreach (var child in transformField.children.ToArray()) child.gameObject.DestroyNow();
             Lifecycle.Deactivate(this, true);
-            foreach (var c in components.ToArray()) c.DestroyNow();
+            foreach (var c in components.ToArray()) if (c != transformField) c.DestroyNow();
             transformField.DetachFromParent();
+            transformField.Kill();
             base.DestroyNow();
             all.Remove(this);
         }

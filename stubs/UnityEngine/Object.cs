@@ -117,7 +117,9 @@ namespace UnityEngine
             obj.DestroyNow();
         }
 
-        internal virtual void DestroyNow()
+        internal virtual void DestroyNow() { Kill(); }
+
+        internal void Kill()
         {
             destroyed = true;
             live.Remove(this);
