@@ -115,12 +115,17 @@ namespace UnityEngine
         public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }
-        public static void RegisterLogCallbackThreaded(LogCallback handler) { registered = handler; }
+        public static void RegisterLogCallbackThreaded(LogCallback handler) { threaded = handler; }
 
+        static LogCallback threaded;
+
+        // As in Unity, the (non-threaded) callback hears only what is logged on the main thread.
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             var r = registered;
-            if (r != null) r(condition, stackTrace, type);
+            if (r != null && System.Threading.Thread.CurrentThread.ManagedThreadId == EngineLoop.mainThread) r(condition, stackTrace, type);
+            var t = threaded;
+            if (t != null) t(condition, stackTrace, type);
             var e = logMessageReceived;
             if (e != null) e(condition, stackTrace, type);
         }

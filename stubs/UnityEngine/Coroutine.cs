@@ -66,6 +66,7 @@ namespace UnityEngine
         internal void Advance()
         {
             if (running || finished) return;
+            if (owner.destroyed) { Stop(); return; }
             running = true;
             try
             {

@@ -45,11 +45,12 @@ namespace UnityEngine
 
         static void Write(LogType type, string message, string stack, string printed = null)
         {
-            string prefix = type == LogType.Warning ? "[Warning] " : type == LogType.Log ? "" : type == LogType.Exception ? "[Exception] " : "[Error] ";
+            string prefix = type == LogType.Warning ? "[Warning] " : type == LogType.Log ? "" : "[Error] ";
             lock (gate) Console.Out.WriteLine(prefix + (printed ?? message));
             if (inCallback) return;
             inCallback = true;
-            try { Application.RaiseLog(message, stack ?? Environment.StackTrace, type); }
+            if (stack == null) stack = type == LogType.Error || type == LogType.Assert ? Environment.StackTrace : "";
+            try { Application.RaiseLog(message, stack, type); }
             catch (Exception e) { lock (gate) Console.Out.WriteLine("[Error] log callback failed: " + e); }
             finally { inCallback = false; }
         }

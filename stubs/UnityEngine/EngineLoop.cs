@@ -39,8 +39,11 @@ namespace UnityEngine
         /// <summary>True once Application.Quit has been called.</summary>
         public static bool HasQuit { get; internal set; }
 
+        internal static int mainThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+
         public static void Step()
         {
+            mainThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             var before = BeforeFrame;
             if (before != null) Guard(before);
             AndroidJNIBridge.Deliver();
@@ -95,6 +98,7 @@ namespace UnityEngine
             Time.Reset();
             Application.ResetLevel();
             Resources.Clear();
+            PlayerPrefs.Forget();
             AndroidJNIBridge.Clear();
         }
 

@@ -9,13 +9,13 @@ namespace UnityEngine
 {
     internal static class Messages
     {
-        static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         // The method named `name` with `args` parameters (-1: 0 or 1), searched from the script's class up to the engine's own classes.
         internal static MethodInfo Find(Type type, string name, int args)
         {
-            var key = type.AssemblyQualifiedName + ":" + name + ":" + args;
+            var key = (type, name, args);
             MethodInfo found;
             if (cache.TryGetValue(key, out found)) return found;
             for (var t = type; t != null && t.Assembly != typeof(Object).Assembly && found == null; t = t.BaseType)

@@ -88,5 +88,7 @@ namespace UnityEngine
         }
 
         public static void Save() { lock (gate) Write(); }
+
+        internal static void Forget() { lock (gate) store = null; }
     }
 }

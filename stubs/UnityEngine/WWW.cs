@@ -36,7 +36,7 @@ namespace UnityEngine
         public float progress { get { return isDone ? 1f : 0f; } }
         public float uploadProgress { get { return isDone ? 1f : 0f; } }
 
-        public string error { get { Wait(); return errorText; } }
+        public string error { get { return isDone ? errorText : null; } }
         public byte[] bytes { get { Wait(); return data ?? new byte[0]; } }
         public int bytesDownloaded { get { return isDone ? bytes.Length : 0; } }
         public string text { get { var b = bytes; return Encoding.UTF8.GetString(b); } }
@@ -47,7 +47,7 @@ namespace UnityEngine
             get
             {
                 var tex = new Texture2D(2, 2);
-                if (errorText == null) tex.LoadImage(bytes);
+                if (error == null) tex.LoadImage(bytes);
                 return tex;
             }
         }
