@@ -75,7 +75,7 @@ namespace TallaZa.Data.SQLite
 					var colName = SQLite3.ColumnName16 (stmt, i);
 					// A result column with no mapped member gives null and is skipped when filling
 					// rows.
-					cols [i] = map.FindColumn (colName);
+					cols [i] = (TableMapping.Column)map.FindColumn (colName);
 					columnNames [i] = colName;
 				}
 

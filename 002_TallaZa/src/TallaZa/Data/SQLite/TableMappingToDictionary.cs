@@ -59,7 +59,7 @@ namespace TallaZa.Data.SQLite
         /// <summary>
         /// Inserts use the source type's command, not this dictionary view.
         /// </summary>
-        public override PreparedSqlLiteInsertCommand GetInsertCommand(SQLiteConnection conn, string extra)
+        public override PreparedSqlLiteInsertCommand GetInsertCommand(SQLite4Unity3d.SQLiteConnection conn, string extra)
         {
             return SourceMapping.GetInsertCommand(conn, extra);
         }

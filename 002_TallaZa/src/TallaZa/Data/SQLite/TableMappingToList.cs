@@ -80,7 +80,7 @@ namespace TallaZa.Data.SQLite
             return -1;
         }
 
-        public override PreparedSqlLiteInsertCommand GetInsertCommand(SQLiteConnection conn, string extra)
+        public override PreparedSqlLiteInsertCommand GetInsertCommand(SQLite4Unity3d.SQLiteConnection conn, string extra)
         {
             return SourceMapping.GetInsertCommand(conn, extra);
         }
