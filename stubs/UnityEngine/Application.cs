@@ -122,12 +122,15 @@ namespace UnityEngine
         // As in Unity, the (non-threaded) callback hears only what is logged on the main thread.
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            var r = registered;
-            if (r != null && System.Threading.Thread.CurrentThread.ManagedThreadId == EngineLoop.mainThread) r(condition, stackTrace, type);
+            if (System.Threading.Thread.CurrentThread.ManagedThreadId == EngineLoop.mainThread)
+            {
+                var r = registered;
+                if (r != null) r(condition, stackTrace, type);
+                var e = logMessageReceived;
+                if (e != null) e(condition, stackTrace, type);
+            }
             var t = threaded;
             if (t != null) t(condition, stackTrace, type);
-            var e = logMessageReceived;
-            if (e != null) e(condition, stackTrace, type);
         }
     }
 }
