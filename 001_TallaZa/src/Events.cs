@@ -269,6 +269,8 @@ public enum SE9UIWindowState
     Opening,
     Opened,
     Closing,
+    /// <summary>A closed window goes back to Ready (SE9UIWindow.Reset), so Closed is Ready.</summary>
+    Closed = Ready,
 }
 
 /// <summary>

@@ -15,7 +15,7 @@ public static class SE9UnityTools
     /// <typeparam name="T">Component派生クラス</typeparam>
     /// <param name="go">ゲームオブジェクト</param>
     /// <returns>コンポーネント</returns>
-    public static T GetOrAddComponent<T>(GameObject go) where T : Component
+    public static T GetOrAddComponent<T>(this GameObject go) where T : Component
     {
         // Returns null for a null or destroyed object; the Type overload below has no such check.
         if (!go) return null;
@@ -117,7 +117,7 @@ public static class SE9UnityTools
     /// Transformをデフォルト値に初期化
     /// </summary>
     /// <param name="transform">トランスフォーム</param>
-    public static void InitializeTransform(Transform transform)
+    public static void InitializeTransform(this Transform transform)
     {
         transform.localPosition = Vector3.zero;
         transform.localScale = Vector3.one;
@@ -128,7 +128,7 @@ public static class SE9UnityTools
     /// Transformをデフォルト値に初期化
     /// </summary>
     /// <param name="transform">トランスフォーム</param>
-    public static void ResetTransform(Transform transform)
+    public static void ResetTransform(this Transform transform)
     {
         InitializeTransform(transform);
     }

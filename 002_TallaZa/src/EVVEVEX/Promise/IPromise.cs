@@ -11,7 +11,13 @@ namespace EVVEVEX.Promise
     {
         Pending,
         Resolved,
-        Rejected
+        Rejected,
+
+        /// <summary>Older name of Pending: not settled yet.</summary>
+        Running = Pending,
+
+        /// <summary>Older name of Rejected.</summary>
+        Failed = Rejected
     }
 
     public interface IPromise<TResult> : IPromise, IPromiseWithResult
