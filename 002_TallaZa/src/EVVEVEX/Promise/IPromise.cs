@@ -13,8 +13,11 @@ namespace EVVEVEX.Promise
         Resolved,
         Rejected,
 
+        /// <summary>Older name of Pending: not settled yet.</summary>
         Running = Pending,
-        Failed = Rejected,
+
+        /// <summary>Older name of Rejected.</summary>
+        Failed = Rejected
     }
 
     public interface IPromise<TResult> : IPromise, IPromiseWithResult
