@@ -67,11 +67,16 @@ public class WarehouseManager : SE9Singleton<WarehouseManager>
 			return false;
 		}
 
-		BuildingManager.Instance.RemoveBuildingObject(playerBuilding.Id);
 		playerBuilding.SceneId = toScene;
 		playerBuilding.LeftSection = sections[0];
 
-		ComboManager.Instance.UpdateComboMap();
+		// The building's object and the combos belong to the town on screen; with no town built
+		// (no BuildingManager) there is neither to update.
+		var buildingManager = BuildingManager.Instance;
+		if (buildingManager != null) {
+			buildingManager.RemoveBuildingObject(playerBuilding.Id);
+			ComboManager.Instance.UpdateComboMap();
+		}
 		return true;
 	}
 

@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using TallaZa.Data;
+using UnityEngine;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// Jobs that run through the game's managers: drawing a fortune and storing buildings in the
+    /// warehouse. The game context is built from entity lists and handed to LSGameManager, whose
+    /// component is added to an inactive object so that it does not start the whole game.
+    /// </summary>
+    [Collection("Engine")]
+    public class ManagersTests
+    {
+        static readonly LSUserLanguage Japanese = new LSUserLanguage(LSUserLanguageCode.ja);
+
+        static GameContext NewGame()
+        {
+            EngineLoop.Reset();
+            var game = new GameContext();
+            var street = game.Street;
+            var player = new Player { Id = 1, Created = DateTime.Now, Language = Japanese };
+            street.Players = new PlayerSet(street, player);
+
+            var holder = new GameObject("LSGameManager");
+            holder.SetActive(false);
+            var manager = holder.AddComponent<LSGameManager>();
+            var contexts = new GameContextManager();
+            typeof(GameContextManager).GetProperty("GameContext").GetSetMethod(true).Invoke(contexts, new object[] { game });
+            typeof(LSGameManager).GetField("gameContextManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, contexts);
+            typeof(LSGameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, manager);
+            return game;
+        }
+
+        static GachaItem Prize(int id, int? weight, bool japanese = true)
+        {
+            return new GachaItem {
+                Id = id,
+                ItemType = gacha_items_item_type.Coin,
+                Coin = 100,
+                RarityType = gacha_items_rarity_type.Special,
+                WinWeight = weight,
+                LanguageMask = new LSLanguageMask(japanese ? 1 : 2),
+            };
+        }
+
+        [Fact]
+        public void AFortuneDrawsOnlyAPrizeThatCanBeWonAndTheRoomRecordsIt()
+        {
+            var game = NewGame();
+            // Weight 0 never wins, and the third prize is not offered in Japanese.
+            game.GachaItems = new GachaItemSet(game, new[] { Prize(1, 0), Prize(2, 5), Prize(3, 5, japanese: false) });
+            game.Street.PlayerUranaiHistories = new PlayerUranaiHistorySet(game.Street);
+
+            var holder = new GameObject("room");
+            holder.SetActive(false);
+            var room = holder.AddComponent<LSFortuneTellingRoomPanel>();
+
+            for (int i = 0; i < 5; i++) {
+                var result = new FortuneTelling().DoFortuneTelling();
+                Assert.Equal(2, result.gachaInfo.Id);
+                Assert.Equal(FortuneTelling.RareRank.rare, result.rareRank);
+                room.AddHistory(result);
+            }
+
+            var history = game.Street.PlayerUranaiHistories.OrderByCreatedDescending();
+            Assert.Equal(5, history.Count);
+            Assert.All(history, x => Assert.Equal(2, x.ResultGachaItemId));
+        }
+
+        [Fact]
+        public void StoringABuildingTakesItOffTheTownAndTakingItOutPutsItBack()
+        {
+            var game = NewGame();
+            const int shopId = 7;
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = shopId, Name = "shop", BuildingType = buildings_building_type.Shop, Width = 2, MaxBuildings = 0 },
+            });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] {
+                new LevelBuilding { Id = 1, BuildingId = shopId, Level = 1, RequiredCoin = 300, WaitTime = 60, Income = 100, MaxCollectionStock = 5, MinCollectionTime = 60, ExperienceOrFillCount = 0 },
+            });
+            game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game);
+            game.LevelPlayers = new LevelPlayerSet(game, new[] { new LevelPlayer { Id = 1, Level = 1, ExperienceOrFillCount = 0 } });
+            var street = game.Street;
+            street.PlayerScenes = new PlayerSceneSet(street, new[] {
+                new PlayerScene { Id = 1, PlayerId = 1, SceneId = scenes_id.Loft, LandX1 = 0, LandX2 = 4 },
+                new PlayerScene { Id = 2, PlayerId = 1, SceneId = scenes_id.Warehouse, LandX1 = 0, LandX2 = 4 },
+            });
+            street.PlayerItems = new PlayerItemSet(street);
+            street.PlayerBuildings = new PlayerBuildingSet(street);
+            game.Player.AddCoin(1000, "TEST");
+            PlayerBuilding shop = null;
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(shopId), (e, pb) => shop = pb);
+            shop.Status = player_buildings_status.ConstructCompleted;
+
+            var holder = new GameObject("shop");
+            holder.SetActive(false);
+            var controller = holder.AddComponent<BuildingController>();
+            controller.Initialize(shop);
+            var warehouse = SE9Singleton<WarehouseManager>.Instance;
+
+            Assert.True(WarehouseManager.CanPutType(shop));
+            Assert.True(warehouse.PutInBuidlging(controller));
+            Assert.Empty(street.PlayerBuildings.GetAllInScene(scenes_id.Loft, false, true, false));
+            Assert.Equal(scenes_id.Warehouse, shop.SceneId);
+            Assert.True(shop.IsWarehouseBuilding);
+
+            Assert.True(warehouse.PutOutBuidlging(controller));
+            Assert.Same(shop, street.PlayerBuildings.GetAllInScene(scenes_id.Loft, false, true, false).Single());
+            Assert.Equal(player_buildings_status.ConstructCompleted, shop.Status);
+            Assert.Empty(street.PlayerBuildings.GetAllInScene(scenes_id.Warehouse, false, true, false));
+        }
+    }
+}
