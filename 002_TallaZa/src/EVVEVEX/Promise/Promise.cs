@@ -422,7 +422,7 @@ namespace EVVEVEX.Promise{
                     {
                         // The handler gets null as its input value because a non-generic promise
                         // has no result. Its Void output is dropped.
-                        onResolved(null, (Void _) => resolve(), reject);
+                        onResolved.Invoke(null, (Void _) => resolve(), reject);
                     }
                     catch (System.Exception error)
                     {
@@ -436,7 +436,7 @@ namespace EVVEVEX.Promise{
                 {
                     try
                     {
-                        onRejected(error, (Void _) => resolve(), reject);
+                        onRejected.Invoke(error, (Void _) => resolve(), reject);
                     }
                     catch (System.Exception err)
                     {
@@ -467,7 +467,7 @@ namespace EVVEVEX.Promise{
                     {
                         // onResolved decides the TNextResult passed on. A throw from it becomes a
                         // rejection of the new promise.
-                        onResolved(null, resolve, reject);
+                        onResolved.Invoke(null, resolve, reject);
                     }
                     catch (System.Exception error)
                     {
@@ -479,7 +479,7 @@ namespace EVVEVEX.Promise{
                 {
                     try
                     {
-                        onRejected(error, resolve, reject);
+                        onRejected.Invoke(error, resolve, reject);
                     }
                     catch (System.Exception err)
                     {

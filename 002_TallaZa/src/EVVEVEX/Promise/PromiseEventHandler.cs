@@ -287,7 +287,7 @@ namespace EVVEVEX.Promise
         /// <seealso cref="Create<TSource, TNextResult>(Func<TSource, TNextResult>)"/>
         public static PromiseEventHandler<Void, Void> Create(Action action)
         {
-            return Create<Void>(_ => action());
+            return Create<Void>((Void _) => action());
         }
 
         /// <summary>A version of Create which is not used a parameter from the previous promise and
