@@ -247,21 +247,7 @@ public enum ResidentIconType
     Riding = 11,
 }
 
-public enum SE9AssetBundleErrorCode
-{
-    None                    = 0,
-    Unknown                 = 1,
-    InvalidArgument         = 2,
-    EmptyDownloadData       = 3,
-    RemoteResourceNotFound  = 4,
-    NetworkError            = 5,
-    DiskIOError             = 6,
-    UnknownHttpError        = 7,
-    LocalDownloadFailed     = 8,
-
-    AssetBundleFileCorrupted = 9, // AssetBundle import 失敗
-    DownloadCancelled       = 10,
-}
+// SE9AssetBundleErrorCode is defined once, beside SE9AssetBundleError (SE9AssetBundleError.cs).
 
 public enum SE9UIWindowState
 {
