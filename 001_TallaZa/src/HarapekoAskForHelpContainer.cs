@@ -1,5 +1,6 @@
 using System;
 using TallaZa.Data.DataRow;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// ハラペコおたすけ募集データ

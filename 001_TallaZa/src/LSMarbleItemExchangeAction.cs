@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TallaZa.Data;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Exchange items or other things to marbles.

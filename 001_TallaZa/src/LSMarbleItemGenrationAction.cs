@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UniLinq;
 using TallaZa.Data;
+using Debug = UnityEngine.Debug;
 
 
 /// <summary>

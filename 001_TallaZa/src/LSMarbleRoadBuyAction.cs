@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TallaZa.Data;
 using System;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Buy building with marbles, not money.

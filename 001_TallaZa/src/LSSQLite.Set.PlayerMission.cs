@@ -4,6 +4,7 @@ using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System.IO;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Set of the player's mission records, indexed by mission id, status, language-activity/status

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Set of delivery status records for pet diary entries, keyed by PlayerPetDiaryId.

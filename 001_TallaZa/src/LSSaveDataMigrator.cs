@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using TallaZa.Data.SQLite;
 using UniLinq;
+using Debug = UnityEngine.Debug;
 
 public static class LSSaveDataMigrator
 {

@@ -4,6 +4,7 @@ using UniLinq;
 using TallaZa.CodeGenerator;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// ログインボーナスシリーズ

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// 資材および建築物（建物、家具）と限界資材

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Player-side rows for login bonuses, looked up by LoginBonusId; rows whose LoginBonus no longer

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System.IO;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Keeps one stored transaction per pending marble action so unfinished requests can be replayed

@@ -5,6 +5,7 @@ using UniLinq;
 using System.ComponentModel;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using Debug = UnityEngine.Debug;
 
 [Table("player_pets", OptIn = true, CheckCollationAttribute = false, CheckPrimaryKeyAttribute = true, CheckAutoIncrementAttribute = false, CheckIndexedAttribute = false, CheckNotNullAttribute = false, CheckMaxStringLengthAttribute = false, MappedFieldAccessorProviderType = typeof(PlayerPet.MappedFieldAccessorProvider))]
 public class PlayerPet : IAssetBundleRequirer, INotifyPropertyChanged, IEntity, IIdAssignableEntity, IHasContext<StreetContext>

@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using UniLinq;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Lazy singleton with no locking, so it is meant to be used from one thread.
