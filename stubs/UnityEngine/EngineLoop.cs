@@ -86,9 +86,11 @@ namespace UnityEngine
         {
             foreach (var g in GameObject.all.ToArray())
                 if (!g.destroyed && g.transform.parent == null) g.DestroyNow();
-            foreach (var o in Object.live.ToArray()) o.DestroyNow();
+            Object[] rest;
+            lock (Object.live) rest = Object.live.ToArray();
+            foreach (var o in rest) o.DestroyNow();
             GameObject.all.Clear();
-            Object.live.Clear();
+            lock (Object.live) Object.live.Clear();
             scripts.Clear();
             routines.Clear();
             invokes.Clear();

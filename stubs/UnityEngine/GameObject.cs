@@ -111,7 +111,15 @@ namespace UnityEngine
 
         internal IEnumerable<Component> Live { get { return components.Where(c => !c.destroyed); } }
 
-        public Component GetComponent(Type type) { return Live.FirstOrDefault(type.IsInstanceOfType); }
+        public Component GetComponent(Type type)
+        {
+            for (int i = 0; i < components.Count; i++)
+            {
+                var c = components[i];
+                if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            }
+            return null;
+        }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 

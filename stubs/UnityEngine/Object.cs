@@ -17,8 +17,11 @@ namespace UnityEngine
 
         public Object()
         {
-            instanceId = ++nextId;
-            live.Add(this);
+            lock (live)
+            {
+                instanceId = ++nextId;
+                live.Add(this);
+            }
         }
 
         public virtual string name { get { return objectName; } set { objectName = value ?? ""; } }
@@ -90,11 +93,14 @@ namespace UnityEngine
 
         internal void Reborn()
         {
-            typeof(Object).GetField("instanceId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(this, ++nextId);
-            destroyed = false;
-            dontDestroyOnLoad = false;
-            live.Add(this);
+            lock (live)
+            {
+                typeof(Object).GetField("instanceId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .SetValue(this, ++nextId);
+                destroyed = false;
+                dontDestroyOnLoad = false;
+                live.Add(this);
+            }
         }
 
         // ---- destruction ----
@@ -122,7 +128,7 @@ namespace UnityEngine
         internal void Kill()
         {
             destroyed = true;
-            live.Remove(this);
+            lock (live) live.Remove(this);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -141,7 +147,9 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
-            foreach (var o in live.ToArray())
+            Object[] all;
+            lock (live) all = live.ToArray();
+            foreach (var o in all)
             {
                 if (o.destroyed || !type.IsInstanceOfType(o)) continue;
                 var go = o as GameObject ?? (o is Component ? ((Component)o).gameObject : null);
