@@ -51,7 +51,13 @@ namespace UnityEngine
             Time.Advance(FrameTime);
 
             foreach (var s in Snapshot()) if (s.enabledCalled && !s.started) { s.started = true; Lifecycle.Call(s, "Start"); }
-            foreach (var s in Snapshot()) if (s.enabledCalled) Lifecycle.Call(s, "FixedUpdate");
+            while (Time.fixedDeltaTime > 0f && Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                Time.fixedTime += Time.fixedDeltaTime;
+                Time.inFixedStep = true;
+                try { foreach (var s in Snapshot()) if (s.enabledCalled && s.started) Lifecycle.Call(s, "FixedUpdate"); }
+                finally { Time.inFixedStep = false; }
+            }
             foreach (var s in Snapshot()) if (s.enabledCalled && s.started) Lifecycle.Call(s, "Update");
 
             foreach (var c in routines.ToArray()) if (!c.finished && c.IsReady(false)) c.Advance();

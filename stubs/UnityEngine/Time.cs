@@ -9,11 +9,15 @@ namespace UnityEngine
         static float scale = 1f;
 
         public static float time { get; private set; }
-        public static float deltaTime { get; private set; }
+        static float frameDelta;
+        internal static bool inFixedStep;
+
+        // Inside FixedUpdate deltaTime is the fixed step, as in Unity.
+        public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
+        public static float fixedTime { get; internal set; }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
@@ -30,13 +34,15 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = frame;
             unscaledTime += frame;
-            deltaTime = frame * scale;
-            time += deltaTime;
+            frameDelta = frame * scale;
+            time += frameDelta;
         }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+            time = frameDelta = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+            fixedTime = 0f;
+            fixedDeltaTime = 0.02f;
             frameCount = 0;
             scale = 1f;
         }
