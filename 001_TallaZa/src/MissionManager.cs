@@ -14,7 +14,6 @@ using SS.Core.UI;
 using UniLinq;
 
 using UnityEngine;
-using UnityEngine.Events;
 using Debug = UnityEngine.Debug;
 
 

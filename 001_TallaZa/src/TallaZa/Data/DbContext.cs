@@ -6,7 +6,6 @@ using System.Reflection;
 
 using TallaZa.Data.SQLite;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using TallaZa.Support.Reflection;
 
 namespace TallaZa.Data
