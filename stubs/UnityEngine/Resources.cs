@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: UnityEngine.Resources and AssetBundle. The game's art and prefabs are not here: an asset is
-// found only if it was registered (Resources.Register, used by the start for its blank placeholders) or, for text and images,
-// if a file <data folder>/Resources/<path>.<ext> exists. Anything else is missing and loads as null, as in Unity.
+// found if it was registered (Resources.Register, for the start's blank placeholders) or, for text and images, if a file
+// <data folder>/Resources/<path>.<ext> exists. A load asking for one of the game's own ScriptableObject types (its data assets,
+// which the game always ships and reads at once) gets a blank one of that type, the same one for a path each time.
+// Anything else is missing and loads as null, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +28,15 @@ namespace UnityEngine
             var key = Normalize(path);
             Object asset;
             if (registered.TryGetValue(key, out asset) && asset && systemTypeInstance.IsInstanceOfType(asset)) return asset;
-            return FromFile(key, systemTypeInstance);
+            var found = FromFile(key, systemTypeInstance);
+            if (found == null && typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance) && systemTypeInstance != typeof(ScriptableObject)
+                && !systemTypeInstance.IsAbstract && systemTypeInstance.Assembly != typeof(Resources).Assembly)
+            {
+                found = ScriptableObject.CreateInstance(systemTypeInstance);
+                found.name = key.Substring(key.LastIndexOf('/') + 1);
+                registered[key] = found;
+            }
+            return found;
         }
 
         static Object FromFile(string key, Type type)
