@@ -20,7 +20,7 @@ namespace UnityEngine
             var source = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
             if (source == null)
             {
-                var copy = original.CloneAsset();
+                var copy = original is ScriptableObject ? CopyScriptable((ScriptableObject)original) : original.CloneAsset();
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -34,6 +34,16 @@ namespace UnityEngine
             if (rotation.HasValue) root.transform.rotation = rotation.Value;
             Lifecycle.Refresh(root);
             return (Object)map[original];
+        }
+
+        static Object CopyScriptable(ScriptableObject original)
+        {
+            var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance) { { original, copy } };
+            for (var t = original.GetType(); t != null && t != typeof(ScriptableObject); t = t.BaseType)
+                foreach (var f in t.GetFields(Declared))
+                    if (Serialized(f)) f.SetValue(copy, Copy(f.GetValue(original), map, 0, false));
+            return copy;
         }
 
         static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
