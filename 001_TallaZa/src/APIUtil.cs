@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.IO;
 using System.Threading;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 using BestHTTP;
 using MiniJSON;
 using TallaZa.Data.Dictionary;

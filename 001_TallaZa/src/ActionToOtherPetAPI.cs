@@ -1,7 +1,7 @@
 using TallaZa.Data;
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using LitJson;
 using EVVEVEX.Promise;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 using TallaZa.Data.Dictionary;

@@ -1,6 +1,6 @@
 using SQLite4Unity3d;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 using System.Collections.Generic;
 
 public class BadgeSet : TallaZa.Data.DbEntitySet<TallaZa.Data.GameContext, Badge>/*GENERATED*/ {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EventRecognizerData;
 
 [RequireComponent(typeof(ScreenRaycaster))]
 public class Bird : MonoBehaviour

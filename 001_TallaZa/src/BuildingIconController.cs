@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 
 [RequireComponent(typeof(BuildingController))]

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TallaZa.BuildingManagerMode;
-using TallaZa.Stores;
 using TallaZa.Data;
 
 public class BuildingManager : MonoBehaviour

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityUtilities;
 
 [RequireComponent(typeof(SsSprite))]
 public class BuildingSprite : BuildingSpriteBase {

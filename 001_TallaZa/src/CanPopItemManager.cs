@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
-using TallaZa.OfflineMemory.Data;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.CodeGenerator;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data.SQLite;
 
 [Table("clothes", OptIn = true, CheckCollationAttribute = false, CheckPrimaryKeyAttribute = true, CheckAutoIncrementAttribute = false, CheckIndexedAttribute = false, CheckNotNullAttribute = false, CheckMaxStringLengthAttribute = false, MappedFieldAccessorProviderType = typeof(Cloth.MappedFieldAccessorProvider))]

@@ -122,7 +122,7 @@ public class CompensationContainer : ILSMessage
             // the item table hides the icon instead of showing a stale one.
             default:
                 {
-                    TallaZa.Data.Item item = LSGameManager.GameContext.Items.Get( this.GetItemId() );
+                    Item item = LSGameManager.GameContext.Items.Get( this.GetItemId() );
                     var isFindItem = item != null;
                     if ( isFindItem )
                     {

@@ -247,6 +247,11 @@ public enum ResidentIconType
     Riding = 11,
 }
 
+// SE9AssetBundleErrorCode stands twice. The copy built is the one in SE9AssetBundleError.cs, beside the
+// error class that sets these codes and names them in its messages: no code stores, sends or compares
+// their numbers (only the names, in == tests and ToString), so that copy's numbering (Unknown last) is
+// kept and this one, with Unknown = 1, is left out of the build.
+#if SE9_ASSET_BUNDLE_ERROR_CODE_COPY_IN_EVENTS
 public enum SE9AssetBundleErrorCode
 {
     None                    = 0,
@@ -262,6 +267,7 @@ public enum SE9AssetBundleErrorCode
     AssetBundleFileCorrupted = 9, // AssetBundle import 失敗
     DownloadCancelled       = 10,
 }
+#endif
 
 public enum SE9UIWindowState
 {

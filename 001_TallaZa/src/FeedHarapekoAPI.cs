@@ -2,7 +2,7 @@ using TallaZa.Data;
 using MiniJSON;
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>

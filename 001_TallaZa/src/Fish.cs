@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SEUnityFramework.Logging;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ValraLix;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Runs fishing rounds: a limited number of catches, then a cooldown read from the fishing house

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using TallaZa.Data;
 using EVVEVEX;
-using EVVEVEX.AssetBundleManager;
 using TallaZa;
 
 /// <summary>

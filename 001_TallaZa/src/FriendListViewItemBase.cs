@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fuj2;
 
 /// <summary>
 /// リストビューアイテムの表示項目として友達情報を表示するためのもの

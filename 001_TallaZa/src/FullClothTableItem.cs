@@ -1,8 +1,5 @@
 using System.Diagnostics.Contracts;
 using TallaZa.Data;
-using TallaZa.Data.Support;
-using TallaZa.Data.Support.Utils;
-using TallaZa.Data.Util;
 using UniLinq;
 
 /// <summary>

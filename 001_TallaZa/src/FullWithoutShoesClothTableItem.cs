@@ -1,8 +1,5 @@
 using System.Diagnostics.Contracts;
 using TallaZa.Data;
-using TallaZa.Data.Support;
-using TallaZa.Data.Support.Utils;
-using TallaZa.Data.Util;
 
 /// <summary>
 /// Full outfit that leaves the shoe layers alone, so shoes from another item stay on the character.

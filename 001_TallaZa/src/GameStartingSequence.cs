@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Game starting sequence.
@@ -1299,7 +1299,7 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 		}
 
 		// This waits until any player data reset has finished, before moving to the Loft.
-		while (GameStartingSequenceController.Instance.PlayerDataResetState != PlayerDataResetState.EMPTY) {
+		while (GameStartingSequenceController.Instance.PlayerDataResetState != PlayerDataResetState.None) {
 			yield return null;
 		}
 

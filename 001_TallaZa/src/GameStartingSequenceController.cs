@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using EVVEVEX;
 using EVVEVEX.Promise;
-using EVVEVEX.Promise.Extensions;
 using UnityEngine;
 
 
@@ -176,7 +175,7 @@ public class GameStartingSequenceController : SE9MonoBehaviour
                 {
                     // deferred の内容は気にせず、即タイトルへ
                     // reject しない方が、このメソッドで握りつぶす分わかりやすくてよい
-                    this.gameManager.ResetGame(useFadeOut: true, deleteAllData: true, minimumLogin: false);
+                    this.gameManager.ResetGame(deleteSaveData: true);
                 })
                 ;
         }
@@ -291,7 +290,7 @@ public class GameStartingSequenceController : SE9MonoBehaviour
     /// </summary>
     private void OnResetPlayerDataButtonClick(LSResetPlayerDataButton sender)
     {
-        if (!(LSGameManager.GameState == LSGameState.Title || LSGameManager.GameState == LSGameState.Opening))
+        if (!(LSGameManager.GameState == LSGameState.Launching || LSGameManager.GameState == LSGameState.Opening))
         {
             return;
         }
@@ -355,9 +354,7 @@ public class GameStartingSequenceController : SE9MonoBehaviour
             resetDone = true;
 
             this.gameManager.ResetGame(
-                useFadeOut: true,
-                deleteAllData: true,
-                minimumLogin: false
+                deleteSaveData: true
             );
         };
 
@@ -436,9 +433,7 @@ public class GameStartingSequenceController : SE9MonoBehaviour
         }
 
         this.gameManager.ResetGame(
-            useFadeOut: false,
-            deleteAllData: false,
-            minimumLogin: false
+            deleteSaveData: false
         );
     }
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using LitJson;
 using System.Linq;
 using TallaZa.Data;
-using TallaZa.Data.Entity;
 using TallaZa.Data.Dictionary;
 
 /// <summary>

@@ -1,9 +1,8 @@
 using TallaZa.Data;
 using MiniJSON;
-using EVVEVEX.Data;
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 public class GoOutPetAPI : APISingletonModel<GoOutPetAPI> {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using HSPLine;
+using static HSPLine;
 
 /// <summary>
 /// Forwards the friend list, total friend count and result to the delegate; null ignores the

@@ -1,7 +1,6 @@
 using EVVEVEX;
 using System;
 using UnityEngine;
-using jp.naver.line.unity.HSPLib;
 
 public static class HandleLineLoginError
 {

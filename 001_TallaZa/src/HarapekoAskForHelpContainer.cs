@@ -1,5 +1,4 @@
 using System;
-using TallaZa.Data.DataRow;
 
 /// <summary>
 /// ハラペコおたすけ募集データ

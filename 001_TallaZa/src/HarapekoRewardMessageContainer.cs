@@ -23,9 +23,9 @@ public class HarapekoRewardMessageContainer: ILSMessage
     /// <summary>
     /// ハラペコから出てくるアイテム
     /// </summary>
-    public TallaZa.Data.Item RewardItem { get; set; }
+    public Item RewardItem { get; set; }
 
-    public TallaZa.Data.HarapekoData Harapeko
+    public HarapekoData Harapeko
     {
         get
         {

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using TallaZa.Data;
-using TallaZa.Data.Support;
-using TallaZa.Data.Support.Utils;
-using TallaZa.Data.Util;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Hat item: only the two ear-or-hat layers, front and back.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
-using TallaZa.DataObject;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Diagnostics;
-using UniLinq;
+using System.Linq;
 using System.CodeDom;
 
 using TallaZa.CodeGenerator;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using TallaZa.BuildingManagerMode;
-using TallaZa.Data.ExtensionMethods;
 
 /// <summary>
 /// Drives the auto collector building. It keeps the sprite, icon and worker effect in step with the

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
-using UniLinq;
-using DG.Tweening;
+using System.Linq;
 using EVVEVEX;
 
 public class LSAssetBundleDownloader : LSAssetBundleDownloaderBase

@@ -59,9 +59,7 @@ public class LSAssetBundleLoadErrorHandler : SE9Singleton<LSAssetBundleLoadError
             {
                 gameManager
                 .ResetGame(
-                    useFadeOut: false,
-                    deleteAllData: true,
-                    minimumLogin: false
+                    deleteSaveData: true
                 );
 
                 this.handling = false;

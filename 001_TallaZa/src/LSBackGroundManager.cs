@@ -4,7 +4,6 @@ using UniLinq;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.Json;
-using TallaZa.Debugging;
 using LitJson;
 
 public class LSBackGroundManager : SE9Singleton<LSBackGroundManager>

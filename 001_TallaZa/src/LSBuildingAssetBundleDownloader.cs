@@ -4,7 +4,7 @@ using EVVEVEX.Promise;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 public class LSBuildingAssetBundleDownloader : LSAssetBundleDownloaderBase

@@ -1,9 +1,6 @@
-using DeviceKit;
 using MiniJSON; 
-using TallaZa.DataStore;
 using UnityEngine;
 using TallaZa.Data;
-using TallaZa.Data.DataStore;
 
 
 

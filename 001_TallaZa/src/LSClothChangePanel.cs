@@ -5,9 +5,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
-using Cloth = TallaZa.Data.Cloth;
 
 public class LSClothChangePanel : LSBasePanel {
 	/// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using UniLinq;
+using System.Linq;
 using System.Collections.Generic;
 
 /// <summary>

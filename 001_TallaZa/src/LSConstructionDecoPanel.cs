@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using TallaZa.BuildingManagerMode;
 using TallaZa.Data;
-using Wing.Cascade;
 using EVVEVEX.Promise;
 
 public class LSConstructionDecoPanel : LSDeploymentDecoPanelBase

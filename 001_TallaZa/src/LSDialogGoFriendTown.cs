@@ -1,7 +1,6 @@
-using SE.DataStore;
 using UnityEngine;
 using System.Collections;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Lists game-playing friends sorted by street ranking so the player can visit their towns.

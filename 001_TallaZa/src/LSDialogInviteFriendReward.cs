@@ -1,4 +1,3 @@
-using SE.DataStore;
 using UnityEngine;
 using System.Collections;
 using System;

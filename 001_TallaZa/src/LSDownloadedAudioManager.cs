@@ -5,7 +5,7 @@ using System.IO;
 using TallaZa.Data;
 using EVVEVEX;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 using BestHTTP;
 using EVVEVEX.Promise;

@@ -200,7 +200,7 @@ public class LSErrorReport {
     string gameState;
     // Stays -1 unless a friend street is being viewed.
     int friendId = -1;
-    if (LSGameManager.GameState == LSGameState.Setup) {
+    if (LSGameManager.GameState == LSGameState.Launching) {
       gameState = "launching";
     } else if (LSGameManager.GameState == LSGameState.ReLaunching) {
       gameState = "reset";

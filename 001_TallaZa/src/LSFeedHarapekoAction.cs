@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using EVVEVEX.Promise;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 using TallaZa.Data;
 
-using LSGameManager = Manager.LSGameManager;
 
 /// <summary>
 ///ガチャ結果ダイアログ(単数結果)

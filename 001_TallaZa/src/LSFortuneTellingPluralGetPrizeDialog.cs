@@ -2,10 +2,9 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 
-using LSGameManager = Manager.LSGameManager;
 
 /// <summary>
 /// ガチャ結果ダイアログ(複数結果用)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
 using UnityEngine;
-using SE9Libs.Logging;
 
 /// <summary>
 /// Room where the player spends hearts to draw prizes, either one draw or several in a row, then

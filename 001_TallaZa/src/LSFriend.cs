@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using HSPLine;
+using static HSPLine;
 
 /// <summary>
 /// A friend entry whose profile is picked when constructed from the own profile, a fixed profile

@@ -1,11 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 using UnityEngine;
 
-using LSGameManager = Manager.LSGameManager;
 
 public class LSFriendInviteDialog : SE9UIDialog
 {

@@ -3,7 +3,7 @@ using EVVEVEX.Promise;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Holds the game-side friend list built from the platform friend profiles. The cache stays null

@@ -2,7 +2,7 @@ using EVVEVEX.Promise;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Vectrosity;
 using System.Collections.Generic;
 using MiniJSON;
 using System;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using UniRx;
 
 using EVVEVEX;
@@ -398,7 +398,7 @@ public class LSGameManager : SE9MonoBehaviour
 	/// </summary>
 	private IEnumerator DoInitialSequence()
 	{
-		var appStarter = TallaZa.GameStartingSequenceController.Instance;
+		var appStarter = GameStartingSequenceController.Instance;
 		yield return appStarter.StartLoginProcess(GameContext, LSGameManager.SkipNextServerSaveOnGameStart, LSGameManager.SkipNextMasterDataSyncOnGameStart);
 		LSGameManager.SkipNextServerSaveOnGameStart = false;
 		LSGameManager.SkipNextMasterDataSyncOnGameStart = false;
@@ -560,7 +560,7 @@ public class LSGameManager : SE9MonoBehaviour
 			
 			// The prompt needs at least 7 days since the first launch and at least num launches,
 			// counted by StartGameNumber.
-			if(addedDate <= Common.LSDateTime.JapanNow && num <= GameContext.Street.OtherStatus.StartGameNumber)
+			if(addedDate <= LSDateTime.JapanNow && num <= GameContext.Street.OtherStatus.StartGameNumber)
 				AppRating.Setup (appName, message, rateLaterTitle, rateNowTitle, "YOUR_APP_ID", 0, 0, false);
 		}
 	}
@@ -590,8 +590,8 @@ public class LSGameManager : SE9MonoBehaviour
 	{			
 		gameContextManager.InitializeGameContext();
 
-		GameContext.Street.Load<Player>(objRecursive:false);
-		GameContext.Street.Load<OtherStatus>(objRecursive:false);
+		GameContext.Street.Load<Player>();
+		GameContext.Street.Load<OtherStatus>();
 		
 		if (OnInstancePlayerGameInfomationd != null)
 			OnInstancePlayerGameInfomationd();
@@ -807,7 +807,14 @@ public class LSGameManager : SE9MonoBehaviour
 			
 			sceneController = ObjectUtil.FindObjectOfType<LSSceneController>() as LSSceneController;
 			
-			yield return sceneController.SwitchScene(scene);
+			// The old scene is cleared while CurrentScene still names it; Destroy takes effect at the end
+			// of the frame, so the new scene is built on the next frame, with its own config.
+			if (!initialStartUp)
+				sceneController.FinalizeNowScene();
+			yield return null;
+			currentScene = scene;
+			SceneConfig = GetSceneConfig(scene);
+			sceneController.InitializeScene(scene);
 
 			if (OnSceneSwitched != null)
 				OnSceneSwitched();
@@ -1109,20 +1116,20 @@ public class LSGameManager : SE9MonoBehaviour
 		// a reset does not write them.
 		if( GameState == LSGameState.Playing )
 		{
-			GameContext.Street.OtherStatus.LastPausedTime = Common.LSDateTime.JapanNow;
+			GameContext.Street.OtherStatus.LastPausedTime = LSDateTime.JapanNow;
 		
 			if (IsPlayerScene)
 			{
 				if (CurrentScene == scenes_id.Loft)
-					GameContext.Street.OtherStatus.LastLeftPlayerLoftTime = Common.LSDateTime.JapanNow;
+					GameContext.Street.OtherStatus.LastLeftPlayerLoftTime = LSDateTime.JapanNow;
 
 				DateTime time = GameContext.Street.PlayerBuildings.CalcNextTimeWhenAllShopCollectCountReachLimit();
 				// A time ten or more years away is taken to mean the shops never reach their
 				// limit, and no notification is scheduled.
-				if (time < Common.LSDateTime.JapanNow.AddYears(10))
+				if (time < LSDateTime.JapanNow.AddYears(10))
 				{
 					LSLocalNotificationManager notiMngr = SE9Singleton<LSLocalNotificationManager>.Instance;
-					notiMngr.RegisterNotification(NotifyType.AllShopsGetCollectable, (int)(time - Common.LSDateTime.JapanNow).TotalSeconds);
+					notiMngr.RegisterNotification(NotifyType.AllShopsGetCollectable, (int)(time - LSDateTime.JapanNow).TotalSeconds);
 				}
 			}
 		}
@@ -1199,7 +1206,7 @@ public class LSGameManager : SE9MonoBehaviour
 		// 軽量だが影響は大きいので、課金直後問題対応のみ
 
 		var context = GameContext;
-		var elapsedFromLastSync = Common.LSDateTime.JapanNow - TallaZa.Data.GameContext.LastSyncAt;
+		var elapsedFromLastSync = LSDateTime.JapanNow - TallaZa.Data.GameContext.LastSyncAt;
 
 		// The sync is skipped when the last one was more recent than the configured minimum
 		// interval.
@@ -1261,7 +1268,7 @@ public class LSGameManager : SE9MonoBehaviour
 
 	public void ProcessBackgroundSales()
 	{
-		DateTime now = Common.LSDateTime.JapanNow;
+		DateTime now = LSDateTime.JapanNow;
 		DateTime lastLeftPlayerLoftTime = GameContext.Street.OtherStatus.LastLeftPlayerLoftTime;
 		DateTime invalidTime = new DateTime(1900, 1, 1);
 
@@ -1289,9 +1296,9 @@ public class LSGameManager : SE9MonoBehaviour
 		{
 			if (GameState == LSGameState.Playing)
 			{
-				GameContext.Street.OtherStatus.LastPausedTime = Common.LSDateTime.JapanNow;
+				GameContext.Street.OtherStatus.LastPausedTime = LSDateTime.JapanNow;
 				if (CurrentScene == scenes_id.Loft)
-					GameContext.Street.OtherStatus.LastLeftPlayerLoftTime = Common.LSDateTime.JapanNow;
+					GameContext.Street.OtherStatus.LastLeftPlayerLoftTime = LSDateTime.JapanNow;
 			}
 		}
 	

@@ -4,7 +4,6 @@ using System.Linq;
 using UniLinq;
 using TallaZa.Data;
 using UnityEngine;
-using LS.Util;
 
 /// <summary>
 /// GoFriendAndInviteListDialog
@@ -172,7 +171,7 @@ public class LSGoFriendAndInviteListDialog : SE9UIDialog
 		Player player = street.Player;
 		var totalInviteCount = street.PlayerTotalSentInvitations.GetSeriesSentTotalCount();
 
-		TallaZa.Data.InvitationEvent nextReward = street.InvitationEvents.GetNextReward(player.Language);
+		InvitationEvent nextReward = street.InvitationEvents.GetNextReward(player.Language);
 		// Without a next reward the label stays empty, as ShowInviteList cleared it.
 		if (nextReward != null)
 		{

@@ -1,5 +1,4 @@
 using System;
-using HSPLib.Core;
 using EVVEVEX;
 using UnityEngine;
 
@@ -240,9 +239,7 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
                     if (canContinue)
                     {
                         LSGameManager.Instance.ResetGame(
-                            useFadeOut: false,
-                            deleteAllData: false,
-                            minimumLogin: false
+                            deleteSaveData: false
                         );
                     }
                 });

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UniLinq;
 using TallaZa.Data;
 using UnityEngine;
-using LS.Util;
 
 /// <summary>
 /// HarapekoCallFriendsDialog.

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Main dialog. It shows each wanted item's status, the time left, and the feed, friend, history

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Lets the player choose how many of each item to feed. eatenCounts[i] follows WantItems order,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UI.Harapeko;
 
 /// <summary>
 /// Error dialog for the hungry-character screens; each DialogType picks a fixed set of three

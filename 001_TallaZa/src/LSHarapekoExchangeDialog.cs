@@ -1,5 +1,4 @@
 using System.Collections;
-using UI.Harapeko;
 
 /// <summary>
 /// Offers to trade the series exchange reward item for a wanted feed item; PlayerHarapeko must be

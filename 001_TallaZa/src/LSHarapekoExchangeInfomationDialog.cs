@@ -1,5 +1,4 @@
 using System.Collections;
-using UI.Harapeko;
 
 /// <summary>
 /// Information step that only forwards the character and eaten counts to a new eat dialog on OK.

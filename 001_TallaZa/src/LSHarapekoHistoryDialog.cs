@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections;
-using UI.Harapeko;
 
 /// <summary>
 /// Shows what the character still wants and the list of who fed it, newest first.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UI.Harapeko;
 
 /// <summary>
 /// Thanks screen showing the rewards given after feeding; SetPlayerHarapeko and SetRewardsData must

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SM;
 
 /// <summary>
 /// Home panel shown while visiting a friend's home: the friend being visited, the next friend in

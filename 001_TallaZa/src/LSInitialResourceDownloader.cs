@@ -1,5 +1,4 @@
 using BestHTTP;
-using Ionic.Crc;
 using Ionic.Zip;
 using EVVEVEX;
 using EVVEVEX.Promise;
@@ -8,7 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>

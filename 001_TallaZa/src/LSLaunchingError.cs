@@ -1,4 +1,3 @@
-using HSP;
 
 /// <summary>
 /// Launch failure that carries the task it happened in and whether launching may be retried; it

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 
 /// <summary>

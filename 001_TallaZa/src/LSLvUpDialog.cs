@@ -2,8 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using UniLinq;
-using SmartLocalization;
+using System.Linq;
 using TallaZa.Data;
 
 /// <summary> レベル解放ダイアログ。 </summary>

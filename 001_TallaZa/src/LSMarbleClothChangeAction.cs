@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using TallaZa.Data;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>

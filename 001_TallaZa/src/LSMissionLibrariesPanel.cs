@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Two-level browser: mission groups first, then the missions of the chosen group, each list built

@@ -1,7 +1,7 @@
 using System;
 using TallaZa.Data;
 using EVVEVEX.Promise;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 public class LSMissionLibraryGroupsListViewItem : SE9UIListViewItem

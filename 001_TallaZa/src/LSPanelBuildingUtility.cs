@@ -1,9 +1,6 @@
 using TallaZa.Data;
 using UnityEngine;
 using TallaZaInterface;
-using TallaZa.Data.Constraints;
-using TallaZa.Data.API;
-using TallaZa.Data.API.Gold.RubiesAPIJa;
 
 /// <summary>
 /// Utility panel for a tapped building: move, flip, insert, range selection, store in the

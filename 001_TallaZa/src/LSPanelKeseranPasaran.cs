@@ -14,7 +14,7 @@ public class LSPanelKeseranPasaran : LSRightPanelBase
     [SerializeField] GameObject uiShortenTimeButton;
     [SerializeField] LSUILabel uiShortenTimeLabel;
 
-    TallaZa.Data.PlayerBuilding keseranPasaranBottle;
+    PlayerBuilding keseranPasaranBottle;
     KeseranPasaranGameManager keseranPasaranGameManager;
 
     public override void Start()

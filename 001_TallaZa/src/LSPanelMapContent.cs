@@ -1,5 +1,5 @@
 using System.Collections;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// マップパネル画面

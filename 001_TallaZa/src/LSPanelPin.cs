@@ -2,11 +2,7 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 using TallaZa.Data;
-using TallaZa.DataProvider;
-using LSTutorialStep = LSTutorial.Step;
 using TallaZaInterface;
-using InternalLevelData = MasterBuildingUpgradeDataInterface;
-using TallaZa.Debugging;
 
 /// <summary>
 /// Base panel for a building pin: it shows the name, left and right buttons that jump to the

@@ -2,7 +2,7 @@ using EVVEVEX;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 public class LSPetDiaryDialog : SE9UIDialog
 {

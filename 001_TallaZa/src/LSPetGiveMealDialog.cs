@@ -1,9 +1,8 @@
-using Line;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// ペット パレットからのごはんあげるダイアログ

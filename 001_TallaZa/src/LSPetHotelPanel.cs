@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// ペットホテル画面

@@ -1,6 +1,5 @@
 using UnityEngine;
 using EVVEVEX.Promise;
-using Dev_Tool;
 
 public class LSPremiumGachaListViewItem : SE9UIListViewItem
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TallaZa.Data;
 using EVVEVEX.Promise;
-using UniLinq;
+using System.Linq;
 
 public class LSRankingManager : SE9Singleton<LSRankingManager> {
     /// <summary>

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using EVVEVEX;
 using TallaZa.Data;
-using TallaZa.Data.Resetter;
 
 public class LSResetConfirmOverlap : SE9UIOverlap {
 	public LSUILabel titleLabel;

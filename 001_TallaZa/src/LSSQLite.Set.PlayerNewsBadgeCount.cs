@@ -39,7 +39,7 @@ public class PlayerNewsBadgeCountSet : ChangeableEntitySetBase<StreetContext, Pl
 	/// Creates the player counter the first time a master item is seen. Later calls return the same
 	/// record. Throws on null.
 	/// </summary>
-	public PlayerNewsBadgeCount GetOrCreate(TallaZa.Data.NewsBadgeCount masterNewsBadgeCountItem) {
+	public PlayerNewsBadgeCount GetOrCreate(NewsBadgeCount masterNewsBadgeCountItem) {
 		if (masterNewsBadgeCountItem == null) {
 			throw new ArgumentNullException("masterNewsBadgeCountItem");
 		}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TallaZa.APIs.Data;
 
 /// <summary>
 /// このクラスでは、区画アドオンの拡張の実行、区画を区切るための線を表示を行う

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Diagnostics;
-using UniLinq;
+using System.Linq;
 
 public class LSShowDialog : MonoBehaviour
 {

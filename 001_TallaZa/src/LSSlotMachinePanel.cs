@@ -2,7 +2,6 @@ using System.Linq;
 
 using UnityEngine;
 using TallaZa.Data;
-using TallaZa.Data.Model;
 using TallaZa.SlotMachine;
 
 /// <summary>スロットマシンの UI 時の小窓。</summary>

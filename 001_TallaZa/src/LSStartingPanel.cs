@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 using UnityEngine;
 using EVVEVEX.Promise;
@@ -99,7 +99,7 @@ public class LSStartingPanel : LSBasePanel
         if (showNotices)
         {
             this.noticeSeq = new LSNoticeDialogSequence(LSGameManager.GameContext);
-            this.noticeSeq.Load(updatesOnlyIfUpdateTypeIsUpdate: false, includeBadImage: false);
+            this.noticeSeq.Load(ignoreDisplayLimitSettings: false, ignoreNextShownDateTime: false);
             // 「次のお知らせ表示可能日時」を表示する。
             this.noticeSeq.EnableNextShownDateTimeLabel = true;
             if (this.noticeSeq.NoticeCount > 0)
@@ -787,7 +787,7 @@ public class LSStartingPanel : LSBasePanel
         var loadingAnim = LoadingAnimationManager.Instance.ShowWaitingAnimation();
 
         this.noticeSeq = new LSNoticeDialogSequence(LSGameManager.GameContext);
-        IPromise load = this.noticeSeq.Load(updatesOnlyIfUpdateTypeIsUpdate: true, includeBadImage: true);
+        IPromise load = this.noticeSeq.Load(ignoreDisplayLimitSettings: true, ignoreNextShownDateTime: true);
         // ダイアログを見る操作がキャンセルできる間に少し時間が必要かもしれない。
         yield return new WaitForSeconds(0.5f);
         yield return this.StartCoroutine(load.Wait());

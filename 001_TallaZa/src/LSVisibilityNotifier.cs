@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BrookNovak.Collections;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 public class LSVisibilityNotifier : SE9Singleton<LSVisibilityNotifier> {
     public enum TargetState {

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 using TallaZa.Data;
 using MiniJSON;
 using EVVEVEX;
-using PreLaunchCheckList;
 
 
 /// <summary>

@@ -2,10 +2,9 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 using MiniJSON;
-using APIUtil = TallaZa.LSFramework.APIUtil;
 
 
 public class LogActionAPI : APISingletonModel<LogActionAPI> {

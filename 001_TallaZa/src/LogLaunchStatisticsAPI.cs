@@ -36,7 +36,7 @@ public class LogLaunchStatisticsAPI : APISingletonModel<LogLaunchStatisticsAPI>
 		// Rejects an empty entry list without making a network call.
 		if (entries.Count == 0)
 		{
-			return Promise.Promise.Reject("entries are empty.");
+			return EVVEVEX.Promise.Promise.Reject("entries are empty.");
 		}
 		
 		var post = new Dictionary<string, object>()

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using TallaZa.CodeGenerator;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;

@@ -1,4 +1,4 @@
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 /// <summary>

@@ -4,7 +4,7 @@ using MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 ///If pet lose incident occured, friend APIs send a request to server.

@@ -5,16 +5,12 @@ using System.Collections.Generic;
 using BrookNovak.Collections;
 
 using TallaZa.Data;
-using TallaZa.Data.Mediated;
 
-using SE3;
 
-using SS.Core.UI;
 
-using UniLinq;
+using System.Linq;
 
 using UnityEngine;
-using UnityEngine.Events;
 using Debug = UnityEngine.Debug;
 
 
@@ -842,7 +838,7 @@ public class MissionManager : MonoBehaviour
     private IEnumerator _ShowMissionOpeningConversation(PlayerMission playerMission)
     {
         var dialog = SE9UIManager.CreateWindow<LSDialogMissionConversation>();
-        dialog.playerMission = playerMission;
+        dialog.PlayerMission = playerMission;
         dialog.OnClose += () =>
         {
             this.OnDialogMissionOpningFinished(dialog, playerMission);
@@ -885,7 +881,7 @@ public class MissionManager : MonoBehaviour
     private IEnumerator _ShowMissionCongratulationConversation(PlayerMission playerMission)
     {
         var dialog = SE9UIManager.CreateWindow<LSDialogMissionConversation>();
-        dialog.playerMission = playerMission;
+        dialog.PlayerMission = playerMission;
         dialog.OnClose += () =>
         {
             this.OnDialogMissionCongratulationFinished(dialog, playerMission);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TallaZa.Data;
-using TallaZa.UI;
 
 /// <summary>
 /// ミッションに依る特殊処理

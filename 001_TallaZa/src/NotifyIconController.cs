@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using TallaZa.UI;
 
 public class NotifyIconController : MonoBehaviour
 {

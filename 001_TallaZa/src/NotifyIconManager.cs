@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TallaZa.UI;
 
 public class NotifyIconManager : SE9Singleton<NotifyIconManager>
 {

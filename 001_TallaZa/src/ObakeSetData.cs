@@ -2,7 +2,7 @@ using System;
 using TallaZa.CodeGenerator;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using UniLinq;
+using System.Linq;
 using System.Collections.Generic;
 
 /// <summary>

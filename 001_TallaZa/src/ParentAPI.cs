@@ -1,6 +1,5 @@
 using BestHTTP;
 using TallaZa.Data;
-using TallaZa.Data.Actions;
 using EVVEVEX.Promise;
 using System;
 using System.Collections.Generic;
@@ -146,7 +145,7 @@ public class ParentAPI : SE9MonoBehaviour
                     player,
                     appVersion,
                     compressRequestData: compressRequestData,
-                    asBytes: true)
+                    acceptCompressedResponse: true)
                 .Then(signedData =>
                 {
                     // The body is built asynchronously, so the component may be destroyed before
@@ -282,9 +281,9 @@ public class ParentAPI : SE9MonoBehaviour
 
                 // Maintenance is signalled as HTTP 200 with API error code 700; it is ignored
                 // while controllers are loading so that a screen transition is not cut short.
-                if (!apiResp.IsSucceeded && (apiResp.HttpStatus == 200) && (apiResp.ApiErrorCode == 700) && (LSGameManager.GameState != GameManagerState.ControllerLoading))
+                if (!apiResp.IsSucceeded && (apiResp.HttpStatus == 200) && (apiResp.ApiErrorCode == 700) && (LSGameManager.Instance == null || !LSGameManager.Instance.IsSwitchingScene))
                 {
-                    LSRebootRequestService.RequestReboot(LSRebootRequestService.RequestType.Maintenance, showDialog: false);
+                    LSRebootRequestService.RequestReboot(LSRebootRequestService.RequestType.Maintenance);
                 }
 
                 #endregion

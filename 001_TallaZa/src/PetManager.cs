@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 public class PetManager : SE9Singleton<PetManager>
 {

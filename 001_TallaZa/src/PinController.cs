@@ -75,7 +75,7 @@ public class PinController : MonoBehaviour, IBuildingController, IBuildingInsert
 
     #region IBuildingMoveModeTarget implementation
     void IBuildingMoveModeTarget.OnModeStarted(
-            BuildingManagerMode.BuildingMoveMode mode) 
+            TallaZa.BuildingManagerMode.BuildingMoveMode mode) 
     {
         if (mode.IsTargetNewBuilding) {
             this.tag = "underDeployment";
@@ -102,7 +102,7 @@ public class PinController : MonoBehaviour, IBuildingController, IBuildingInsert
         SE9UIManager.ShowWindow(panel, false, true);
     }
     void IBuildingMoveModeTarget.OnPositionChanged(
-            BuildingManagerMode.BuildingMoveMode mode) 
+            TallaZa.BuildingManagerMode.BuildingMoveMode mode) 
     {
         SoundManager.Instance.PlaySe(SoundManager.SeType.se29);
         if (mode.CanCommit()) {
@@ -115,7 +115,7 @@ public class PinController : MonoBehaviour, IBuildingController, IBuildingInsert
         BuildingObjectUtility.MoveToSection(this, mode.NewLeftEdgeSection, 0, null);
     }
     void IBuildingMoveModeTarget.OnModeFinished(
-            BuildingManagerMode.BuildingMoveMode mode,
+            TallaZa.BuildingManagerMode.BuildingMoveMode mode,
             bool commited) 
     {
         this.tag = this.buildingManager.GetBuildingTag(this.PlayerBuildingData);
@@ -167,7 +167,7 @@ public class PinController : MonoBehaviour, IBuildingController, IBuildingInsert
     }
 
     void IBuildingInsertModeTarget.OnModeStarted(
-            BuildingManagerMode.BuildingInsertMode mode) 
+            TallaZa.BuildingManagerMode.BuildingInsertMode mode) 
     {
         this.tag = "insert";
         this.transform.SetTransformLocalPositionZ(this.MOVE_LOCALPOSITION_Z);
@@ -180,7 +180,7 @@ public class PinController : MonoBehaviour, IBuildingController, IBuildingInsert
         SE9UIManager.ShowWindow(panel, false, true);
     }
     void IBuildingInsertModeTarget.OnPositionChanged(
-            BuildingManagerMode.BuildingInsertMode mode) 
+            TallaZa.BuildingManagerMode.BuildingInsertMode mode) 
     {
         // A single changed building snaps at once; when neighbours shift too they slide over half
         // a second.
@@ -195,7 +195,7 @@ public class PinController : MonoBehaviour, IBuildingController, IBuildingInsert
         this.sectionManager.SetSectionMasks(mode.GetTargetableSections(), LSSectionManager.MaskType.MoveTarget);
     }
     void IBuildingInsertModeTarget.OnModeFinished(
-            BuildingManagerMode.BuildingInsertMode mode,
+            TallaZa.BuildingManagerMode.BuildingInsertMode mode,
             bool commited) 
     {
         if (commited) {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using TallaZa.CodeGenerator;

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using UniLinq;
-using TallaZa.ClothChange;
+using System.Linq;
 using TallaZa.CodeGenerator;
 using UnityEngine;
 using TallaZa.Data;

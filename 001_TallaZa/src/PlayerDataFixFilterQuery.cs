@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 public class PlayerDataFixFilterQuery : IEntity, IHasContext<GameContext>

@@ -1,7 +1,7 @@
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Repairs to saved player data, each run inside its own transaction.

@@ -53,7 +53,7 @@ public class PlayerGiveItemHistorySet
 		// player.
 		PlayerGiveItemHistory paletteItem = FindByPlayerId(playerId);
 		if (paletteItem != null) {
-			paletteItem.Modified = EVVEVEX.LSDateTime.JapanNow;
+			paletteItem.Modified = LSDateTime.JapanNow;
 		} else {
 			var data = new PlayerGiveItemHistory {
 				PlayerId = playerId,

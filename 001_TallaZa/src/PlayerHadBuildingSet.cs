@@ -72,7 +72,7 @@ public class PlayerHadBuildingSet : ChangeableEntitySetBase<StreetContext, Playe
     /// <param name="numberOfFirstPossession">最初から持っていた数</param>
     public void Create(int buildingId, int NumberOfConstructionBuilding, int numberOfFirstPossession)
     {
-        var now = EVVEVEX.LSDateTime.JapanNow;
+        var now = LSDateTime.JapanNow;
 
         PlayerHadBuilding hadBuilding = new PlayerHadBuilding {
         	Id = GetNextId(),

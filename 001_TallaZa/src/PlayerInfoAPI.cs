@@ -1,9 +1,8 @@
 using TallaZa.Data;
 using MiniJSON;
-using SessionConstant;
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using LitJson;
@@ -130,7 +129,7 @@ public class PlayerInfoContainer {
 
     public FriendStreetContext StreetContext;
 
-    public IEnumerable<TallaZa.Data.AssetBundleData> GetAssetBundleRequirementsForFriendStreet() {
+    public IEnumerable<AssetBundleData> GetAssetBundleRequirementsForFriendStreet() {
         if (StreetContext == null) {
             return Enumerable.Empty<AssetBundleData>();
         }

@@ -1,5 +1,5 @@
 using System;
-using UniLinq;
+using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using TallaZa.Data;

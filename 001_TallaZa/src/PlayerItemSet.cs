@@ -1,12 +1,11 @@
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Relation;
 
 public partial class PlayerItemSet : ChangeableEntitySetBase<StreetContext, PlayerItem>
 {

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 

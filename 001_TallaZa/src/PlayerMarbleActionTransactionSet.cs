@@ -1,4 +1,4 @@
-using UniLinq;
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using TallaZa.Data;

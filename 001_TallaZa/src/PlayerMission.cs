@@ -5,7 +5,7 @@ using System;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 using System.ComponentModel;
-using UniLinq;
+using System.Linq;
 using TallaZa.CodeGenerator;
 
 [Table("player_missions", OptIn = true, CheckCollationAttribute = false, CheckPrimaryKeyAttribute = true, CheckAutoIncrementAttribute = false, CheckIndexedAttribute = false, CheckNotNullAttribute = false, CheckMaxStringLengthAttribute = false, MappedFieldAccessorProviderType = typeof(PlayerMission.MappedFieldAccessorProvider))]

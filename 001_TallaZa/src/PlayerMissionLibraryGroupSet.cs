@@ -1,7 +1,7 @@
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Records which mission library groups the player has unlocked, keyed by MissionLibraryGroupId.

@@ -1,7 +1,7 @@
 #pragma warning disable 1591
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using System.ComponentModel;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;

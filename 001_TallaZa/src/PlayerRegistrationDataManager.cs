@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Care.ExpansionSaveData.Serialization;
 using TallaZa.Data;
 using UnityEngine;
 
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Lazy singleton. The instance is created on first access without any locking.

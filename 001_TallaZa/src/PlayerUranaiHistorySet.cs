@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System.Linq;
-using UnityEngine.Assertions;
 
 // 占いの出力情報
 public class PlayerUranaiHistorySet : ChangeableEntitySetBase<StreetContext, PlayerUranaiHistory>

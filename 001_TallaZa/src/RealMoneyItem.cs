@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TallaZa.SE9Unity;
 
 using TallaZa.Data;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UniLinq;
 using MiniJSON;
-using TallaZa.Data.Runtime;
 using TallaZa.Data.Json;
 
 public class ReceiveGiftBuildingAPI : APISingletonModel<ReceiveGiftBuildingAPI>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TallaZa.Data.ModLib;
 
 /// <summary>
 /// 住人の吹き出し名

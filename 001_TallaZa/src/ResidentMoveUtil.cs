@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TallaZa.Data.ModLib;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TallaZa.Data.ModLib;
 using UniLinq;
 
 /// <summary>

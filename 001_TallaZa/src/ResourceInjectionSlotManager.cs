@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using FullSerializer;
 using EVVEVEX.Promise;
 using TallaZa;
 using TallaZa.Data;

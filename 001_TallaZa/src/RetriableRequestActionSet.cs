@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using C9;
 using EVVEVEX.Promise;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
 
 
 public class RetriableRequestActionSet : ChangeableEntitySetBase<GameContext, RetriableRequestAction>

@@ -1,4 +1,4 @@
-using UniLinq;
+using System.Linq;
 
 #pragma warning disable 1591
 

@@ -1,7 +1,7 @@
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Table of reward items, indexed by RewardId so one reward can own several item rows.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValraLix;
 using UnityEngine;
 using UniLinq;
 

@@ -1,7 +1,7 @@
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Table of scheduled building animations, indexed by BuildingId.

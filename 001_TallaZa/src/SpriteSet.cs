@@ -1,7 +1,7 @@
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Table of sprites, indexed by the asset bundle that holds them.

@@ -1,6 +1,6 @@
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
 using System.Collections.Generic;
 
 /// <summary>

@@ -6,7 +6,7 @@ using TallaZa.Data;
 using LitJson;
 using EVVEVEX;
 using EVVEVEX.Promise;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 ////////////////////////////////////////////////////////////

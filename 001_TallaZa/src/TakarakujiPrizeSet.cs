@@ -2,7 +2,7 @@ using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Lottery prizes, indexed by the event they belong to.

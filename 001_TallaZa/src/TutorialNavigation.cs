@@ -2,7 +2,7 @@ using System;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 

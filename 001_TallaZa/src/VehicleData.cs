@@ -1,6 +1,6 @@
 using TallaZa.Data;
 using System;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 using TallaZa.Data.SQLite;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// 乗り物の乗客を乗せて、見た目を設定する

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BridaFen.NF.GameContext.Domain.TallaZa.Shared.DateTimes;
 using TallaZa.Data;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using System;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;

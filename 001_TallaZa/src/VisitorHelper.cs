@@ -1,6 +1,5 @@
-using TallaZa.Data.ModLib;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// お客さん(ゲストと住人)関係ユーティリティ

@@ -3,9 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
-using UniLinq;
+using System.Linq;
 using TallaZa.Data.Dictionary;
-using TallaZa.Support.Reflection;
 
 namespace TallaZa.Data
 {

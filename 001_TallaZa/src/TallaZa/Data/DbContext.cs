@@ -1,13 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using System.Reflection;
 
 using TallaZa.Data.SQLite;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
-using TallaZa.Support.Reflection;
 
 namespace TallaZa.Data
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 
