@@ -25,7 +25,7 @@ public class InvitationBonus : MonoBehaviour
     /// </summary>
     void DetailBonus_Tap(GameObject sender)
     {
-        var dialog = SE9UIManager.CreateWindow<LSDetailRewardDialog>(string.Empty, skipAnimation: true);
+        var dialog = SE9UIManager.CreateWindow<LSDetailRewardDialog>(string.Empty);
         dialog.SetRewardInformation(invitationEventsData.Id);
 
         SE9UIManager.ShowWindow(dialog, false, true);

@@ -9,7 +9,7 @@ public class LSDialogNoticeFriendNicknameAtFirst
   public static LSConfirmDialog ShowDialog(Action OnCloseAction = null)
   {
     // Duplicates are allowed, so repeated calls can stack notices.
-    var dialog = SE9UIManager.CreateWindow<LSConfirmDialog>( string.Empty, allowsDuplicates: true);
+    var dialog = SE9UIManager.CreateWindow<LSConfirmDialog>( string.Empty);
     dialog.SetTitle(Localization.instance.Get("LineNotice_Nickname"));
     dialog.SetMessage(Localization.instance.Get("LineNotice_NamaeDeHyoujiSaremasu"));
     dialog.SetDialogType(ConfirmDialogType.Simple);
@@ -21,7 +21,7 @@ public class LSDialogNoticeFriendNicknameAtFirst
 
   public static void ShowOverlapDialog(Action OnCloseAction = null)
   {
-	LSConfirmDialogOverlap dialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>( string.Empty, allowsDuplicates: true);
+	LSConfirmDialogOverlap dialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>( string.Empty);
 
     dialog.SetTitle(Localization.instance.Get("LineNotice_Nickname"));
     dialog.SetMessage(Localization.instance.Get("LineNotice_NamaeDeHyoujiSaremasu"));

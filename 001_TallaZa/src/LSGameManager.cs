@@ -1257,7 +1257,7 @@ public class LSGameManager : SE9MonoBehaviour
 		SE9UIManager.DismissAllListView();
 		var startingPanel = SE9UIManager.CreateWindow<LSStartingPanel> (string.Empty, true);
 
-		yield return StartCoroutine(startingPanel.Prepare(useCacheIfPossible:true).Wait());
+		yield return StartCoroutine(startingPanel.Prepare(showNotices:true).Wait());
 		startingPanel.Show (false);
 	}
 

@@ -140,7 +140,7 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
             }
         };
 
-        SE9UIManager.ShowWindow(window, useAnimation: false, useOverlay: true);
+        SE9UIManager.ShowWindow(window);
 
         // The time is saved as soon as the dialog is shown, whatever the player chooses.
         LSGameManager.GameContext.Street.OtherStatus.LatestShowRecommendUpdateDialogTime = LSDateTime.JapanNow;
@@ -164,7 +164,7 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
             }
         };
 
-        SE9UIManager.ShowWindow(window, useAnimation: false, useOverlay: true);
+        SE9UIManager.ShowWindow(window);
     }
 
     void ShowErrorMessage(Action callback)
@@ -181,7 +181,7 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
             }
         };
 
-        SE9UIManager.ShowWindow(window, useAnimation: false, useOverlay: true);
+        SE9UIManager.ShowWindow(window);
     }
 
     void MoveToAppStore()

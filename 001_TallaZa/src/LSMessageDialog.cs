@@ -296,7 +296,7 @@ public class LSMessageDialog : SE9UIDialog
         ldlg.SetMessage(msg);
         ldlg.SetDialogType(ConfirmDialogType.HelpInfomation);
         ldlg.SetError((error != null ? error.ToString() : string.Empty), LSShowDialog.GetStackTrace());
-        ldlg.Show(addToManager: false);
+        ldlg.Show(byManager: true);
     }
 
     public void UpdateNoMessageLabel()

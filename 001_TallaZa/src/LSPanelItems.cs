@@ -369,7 +369,7 @@ public class LSPanelItems : LSBasePanel
 				var pi = SelectedPlayerItem;
 				var item = pi.MasterItem;
 
-				var dialog = SE9UIManager.CreateWindow<LSFriendListMiniDialog>(string.Empty, immediateUpdate: true);
+				var dialog = SE9UIManager.CreateWindow<LSFriendListMiniDialog>(string.Empty);
 
 				dialog.DialogSettings(LSFriendListMiniDialog.DialogType.Present, item);
 				dialog.OnClose = () =>
@@ -393,7 +393,7 @@ public class LSPanelItems : LSBasePanel
 	void OnSellALotButtonClick()
 	{
 		// 確認ダイアログを作成
-		var dialog = SE9UIManager.CreateWindow<LSSellALotItemDialog>(string.Empty, immediateUpdate: true);
+		var dialog = SE9UIManager.CreateWindow<LSSellALotItemDialog>(string.Empty);
 		dialog.SetDialog(SelectedPlayerItem);
 		lsCloseOverlap.ShowMask();
 		dialog.OnClose = () =>
@@ -420,7 +420,7 @@ public class LSPanelItems : LSBasePanel
 		{
 			message = string.Format(Localization.instance.Get("Items_UruKedoIi"), masterItem.Name, "[COIN]", sellingPrice);
 		}
-		var dialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty, immediateUpdate: true);
+		var dialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty);
 		dialog.SetTitle(Localization.instance.Get("Items_ItemUru"));
 		dialog.SetMessage(message, masterItem.Sprite.Atlas, masterItem.Sprite.Name);
 		dialog.OnOkClick = delegate (GameObject sender)

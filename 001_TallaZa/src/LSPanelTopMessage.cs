@@ -104,7 +104,7 @@ public class LSPanelTopMessage : SE9UIOverlap {
 	static void ShowMessage(MessageEntry entry)
 	{
 		LSPanelTopMessage panel = 
-			SE9UIManager.CreateWindow<LSPanelTopMessage>(string.Empty, setDefaultCamera:true);
+			SE9UIManager.CreateWindow<LSPanelTopMessage>(string.Empty);
 		panel.SetMessage(entry.message);
 		panel.LifeTimeSeconds = entry.seconds;
 		panel.Show(false);

@@ -61,7 +61,7 @@ public class LSReservationDescriptionPanel : LSBasePanel
     public static LSReservationDescriptionPanel Create(PlayerBuilding playerBuilding)
     {
         var panel = SE9UIManager.CreateWindow<
-            LSReservationDescriptionPanel>(string.Empty, useOverlapLayer: true);
+            LSReservationDescriptionPanel>(string.Empty);
         panel.playerBuilding = playerBuilding;
         return panel;
     }

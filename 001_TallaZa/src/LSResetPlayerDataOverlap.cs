@@ -39,7 +39,7 @@ public class LSResetPlayerDataOverlap : SE9UIOverlap {
 	/// </summary>
 	public static LSResetPlayerDataOverlap Open(string title, string message, bool interruptWindowsQueue = false)
 	{
-		LSResetPlayerDataOverlap window = SE9UIManager.CreateWindow<LSResetPlayerDataOverlap>(string.Empty, setDefaultCamera:true);
+		LSResetPlayerDataOverlap window = SE9UIManager.CreateWindow<LSResetPlayerDataOverlap>(string.Empty);
 		window.SetMessage(title, message);
 
 		if (interruptWindowsQueue && SE9UIManager.AreAnyWindowsShown)

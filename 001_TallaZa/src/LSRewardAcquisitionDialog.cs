@@ -26,7 +26,7 @@ public class LSRewardAcquisitionDialog : SE9UIOverlap {
 	public static void Open<T>(LSRewardAcquisitionDialogRewardType rewardType, int quantity, Item item = null) 
 		where T : LSRewardAcquisitionDialog
 	{
-		T window = SE9UIManager.CreateWindow<T>(string.Empty, setDefaultCamera: true);
+		T window = SE9UIManager.CreateWindow<T>(string.Empty);
 		window.RewardType = rewardType;
 		window.Quantity = quantity;
 		window.Item = item;

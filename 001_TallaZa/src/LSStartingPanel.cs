@@ -206,9 +206,9 @@ public class LSStartingPanel : LSBasePanel
             foreach(var data in waiteReceivedReward)
             {
                 context.PlayerTotalSentInvitations.AddReward(data.Id);
-                LSDialogInviteFriendReward rewardDialog = SE9UIManager.CreateWindow<LSDialogInviteFriendReward>(string.Empty, forcedInvokeStart: true);
+                LSDialogInviteFriendReward rewardDialog = SE9UIManager.CreateWindow<LSDialogInviteFriendReward>(string.Empty);
                 rewardDialog.SetUp(data.Id);
-                SE9UIManager.ShowWindow(rewardDialog, isModal: false, blocksMetaUI: true);
+                SE9UIManager.ShowWindow(rewardDialog);
             }
         }
         if (onFinish != null)
@@ -270,8 +270,8 @@ public class LSStartingPanel : LSBasePanel
         //招待大成功ダイアログ表示
         if (LSDialogInviteSpecialReward.ExistsInviteSuccessSpecialReward())
         {
-            LSDialogInviteSpecialReward specialDialog = SE9UIManager.CreateWindow<LSDialogInviteSpecialReward>(string.Empty, forcedInvokeStart: true);
-            SE9UIManager.ShowWindow(specialDialog, isModal: false, blocksMetaUI: true);
+            LSDialogInviteSpecialReward specialDialog = SE9UIManager.CreateWindow<LSDialogInviteSpecialReward>(string.Empty);
+            SE9UIManager.ShowWindow(specialDialog);
         }
 
         // Waits for the special reward dialog to close even when it was opened elsewhere.
@@ -329,7 +329,7 @@ public class LSStartingPanel : LSBasePanel
         foreach (PlayerLoginBonus receivableLoginBonus in receivableBonuses)
         {
             LSLoginBonusConfirmOverlap confirmDialog = LSLoginBonusConfirmOverlap.Create(receivableLoginBonus);
-            confirmDialog.Show(isModal: false);
+            confirmDialog.Show();
             yield return this.WaitForWindowClosed(confirmDialog);
         }
 
@@ -345,7 +345,7 @@ public class LSStartingPanel : LSBasePanel
         if (activeSeries != null && playerBonuses.HasAnyUnreceivableBonusOfSeries(activeSeries))
         {
             activeSeriesDialog = LSLoginBonusSeriesDialog.Create(activeSeries);
-            activeSeriesDialog.Show(isModal: false);
+            activeSeriesDialog.Show();
             yield return this.WaitForWindowClosed(activeSeriesDialog);
         }
     }
@@ -372,7 +372,7 @@ public class LSStartingPanel : LSBasePanel
 
     private static LSConfirmDialog ShowDialogMessage(string title, string message, Action onClose = null, object error = null)
     {
-        LSConfirmDialog messageDialog = SE9UIManager.CreateWindow<LSConfirmDialog>(string.Empty, forcedInvokeStart: true);
+        LSConfirmDialog messageDialog = SE9UIManager.CreateWindow<LSConfirmDialog>(string.Empty);
         messageDialog.SetTitle(title);
         messageDialog.SetMessage(message);
         messageDialog.SetDialogType(ConfirmDialogType.Simple);
@@ -582,7 +582,7 @@ public class LSStartingPanel : LSBasePanel
         hspManager.RequestMappingToLineAccount();
         if (!hspManager.LoggedInAsGuest)
         {
-            LSMessageDialog messageDialog = SE9UIManager.CreateWindow<LSMessageDialog>(string.Empty, forcedInvokeStart: true);
+            LSMessageDialog messageDialog = SE9UIManager.CreateWindow<LSMessageDialog>(string.Empty);
             messageDialog.ParentWindow = this;
             messageDialog.OnClose += () => {
                 this.doingAction = false;
@@ -628,7 +628,7 @@ public class LSStartingPanel : LSBasePanel
         if (this.doingAction) return;
         this.doingAction = true;
 
-        LSAppSettingsDialog settingsDialog = SE9UIManager.CreateWindow<LSAppSettingsDialog>(string.Empty, forcedInvokeStart: true);
+        LSAppSettingsDialog settingsDialog = SE9UIManager.CreateWindow<LSAppSettingsDialog>(string.Empty);
         settingsDialog.OnClose += () => {
             this.doingAction = false;
         };
@@ -745,8 +745,7 @@ public class LSStartingPanel : LSBasePanel
                     {
                         deferred.Reject(result);
                     }
-                },
-                hideLoadingIcon: true
+                }
             )
         );
 
@@ -818,7 +817,7 @@ public class LSStartingPanel : LSBasePanel
             LSGameManager.Instance.SavePlayerData();
 			
 			LSGameManager.GameContext
-				.SaveToServer (async:true)
+				.SaveToServer ()
 				.Catch(error => {
                     LSShowDialog.DialogOptions options = new LSShowDialog.DialogOptions();
                     options.UseHelpButton = true;

@@ -299,7 +299,7 @@ public class LSStatusBarController : MonoBehaviour
         {
             StarNowValueVisible(false);
             var localization = Localization.instance;
-            var confirmDialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty, isDestroyOnDismissed: true);
+            var confirmDialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty);
             confirmDialog.SetDialogType(ConfirmDialogType.Simple);
             confirmDialog.SetTitle(localization.Get("PlayerLevel_ReachingToMaxLevelTitle"));
             confirmDialog.SetMessage(localization.Get("PlayerLevel_ReachingToMaxLevelMessage"));

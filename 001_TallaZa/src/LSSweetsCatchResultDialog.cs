@@ -28,7 +28,7 @@ public class LSSweetsCatchResultDialog : SE9UIOverlap {
 	public TallaZa.SweetsCatchGame.SweetsCatchGame Game { get; set; }
 
 	public static void Open(TallaZa.SweetsCatchGame.SweetsCatchGame game) {
-		LSSweetsCatchResultDialog window = SE9UIManager.CreateWindow<LSSweetsCatchResultDialog>(string.Empty, setDefaultCamera: true);
+		LSSweetsCatchResultDialog window = SE9UIManager.CreateWindow<LSSweetsCatchResultDialog>(string.Empty);
 		window.Game = game;
 		window.Show(false);
 	}

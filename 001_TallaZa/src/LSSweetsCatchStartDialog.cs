@@ -11,7 +11,7 @@ public class LSSweetsCatchStartDialog : SE9UIOverlap {
 	public Item SweetItem { get; set; }
 
 	public static void Open(Item sweetItem) {
-		LSSweetsCatchStartDialog window = SE9UIManager.CreateWindow<LSSweetsCatchStartDialog>(string.Empty, setDefaultCamera: true);
+		LSSweetsCatchStartDialog window = SE9UIManager.CreateWindow<LSSweetsCatchStartDialog>(string.Empty);
 		window.SweetItem = sweetItem;
 		window.Show(false);
 	}

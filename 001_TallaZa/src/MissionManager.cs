@@ -859,7 +859,7 @@ public class MissionManager : MonoBehaviour
             loadingAnim.Dismiss();
         }
 
-        SE9UIManager.ShowWindow(dialog, stocked: true, playStartTransition: false);
+        SE9UIManager.ShowWindow(dialog, allowStock: true);
         yield return StartCoroutine(dialog.PlayDialog());
     }
 
@@ -900,7 +900,7 @@ public class MissionManager : MonoBehaviour
             loadingAnim.Dismiss();
         }
 
-        SE9UIManager.ShowWindow(dialog, stocked: true, playStartTransition: false);
+        SE9UIManager.ShowWindow(dialog, allowStock: true);
         yield return StartCoroutine(dialog.PlayDialog());
     }
 
