@@ -108,7 +108,7 @@ public abstract class CharacterMoveControllerBase : MonoBehaviour
 	protected void RegisterToVisibilityNotifier ()
 	{
 		var visibilityNotifier = SE9Singleton<LSVisibilityNotifier>.Instance;
-		visibilityCheckEntry = visibilityNotifier.AddTarget (cachedTrans, monitorPosition: false, monitorNoRenderer: false, delegateTarget: this);
+		visibilityCheckEntry = visibilityNotifier.AddTarget (cachedTrans, observeTargetMoving: false, behaviour: this);
 		visibilityCheckEntry.Margin = 1000;
 		visibilityCheckEntry.ApplyMarginInLocalSpace = true;
 	}

@@ -39,7 +39,7 @@ public class LSBuildingAssetBundleDownloader : LSAssetBundleDownloaderBase
         // 初回以外 ロフト広場 必要 => buildingsのon_launch=true
         // 初回 商店街広場 必要 => buildingsのon_launch=true
         // 初回 導入NPC全部 必要
-        street.Load<PlayerBuilding>(visitMode: false);
+        street.Load<PlayerBuilding>();
         var buildings = LSGameManager.GameContext.Buildings;
         // Only active buildings are taken, so buildings still under construction add nothing here.
         var pbs = street.PlayerBuildings.GetAll(enableVisitingPlayerBuilding: true, onlyActiveBuilding: true, isVisitMode: false);

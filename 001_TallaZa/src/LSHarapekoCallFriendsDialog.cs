@@ -77,7 +77,7 @@ public class LSHarapekoCallFriendsDialog : SE9UIDialog {
 
 		// Rankings come from the cache; on failure the list stays empty and only a warning is
 		// logged.
-		SE9Singleton<LSRankingManager>.Instance.GetRanking(forceRefreshCache: false, callback: (succeeded, friendRankings) => {
+		SE9Singleton<LSRankingManager>.Instance.GetRanking(forceReloading: false, callBack: (succeeded, friendRankings) => {
 			if (!succeeded) {
 				Debug.LogWarning ("get line friends with play games failed.");
 				return;

@@ -134,7 +134,7 @@ public class LSMissionLibraryGroupsListViewItem : SE9UIListViewItem
                         (item, shortQuantity, reqMarble) =>
                         new LSMarbleItemExchangeAction(context, reqMarble, item, shortQuantity, LSMarbleItemExchangeActionPurposeType.BuyStoryTicket, ticketId)
                         ;
-                    window.Initialize(ticket, missionLibraryGroupItem.RequiredNumberOfStoryTickets, action, isBack: true);
+                    window.Initialize(ticket, missionLibraryGroupItem.RequiredNumberOfStoryTickets, action);
                     window.Show();
                 }
 

@@ -200,9 +200,8 @@ public class LSPanelPetHouse : LSRightPanelBase {
 						targetM = 0;
 					}
 					string name = SE9Singleton<LSFriendManager>.Instance.GetFriendNameFromCacheByPlayerId(
-						player_id: pv.VisitDestinationPlayerId,
-						unknownName: Localization.instance.Get("Common_UnknownPlayer"),
-						usePlayerCache: false);
+						playerId: pv.VisitDestinationPlayerId,
+						fallbackName: Localization.instance.Get("Common_UnknownPlayer"));
 					goOutUserNameLabel.Text = "「" + name + "」";
 					goOutTimeLabel.text = targetH.ToString() + ":" + string.Format("{0:00}", targetM);
 					goOutInfoArea.SetActive(true);
@@ -373,9 +372,9 @@ public class LSPanelPetHouse : LSRightPanelBase {
 		yield return new WaitForSeconds(0.5f);
 
 		APISingletonModel<GetPetDiariesAPI>.Instance.Call(
-			existsInLoft: petExistsInLoft,
-			pageCount: 1,
-			onComplete: (result, playerPetDiaries, hasNext) =>
+			petExistsInLoft: petExistsInLoft,
+			pageNo: 1,
+			callback: (result, playerPetDiaries, hasNext) =>
 			{
 				if(playerPetDiaries.Any())
 				{

@@ -79,7 +79,7 @@ public class LSTakarakujiMyTicketPanel : LSBasePanel
         // 何らかの理由でリソースのDLが完了していないかもしれないので、改めてDLを実行する
         // また、当選番号のチェックも終わっていないかもしれないので、状態に応じて行う
         var context = LSGameManager.GameContext.Street;
-        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExist: true);
+        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExists: true);
         // Prize resources are downloaded only if the winning check was already done, because only
         // then are prizes shown on the list.
         StartCoroutine(EnsureEntryMakingAndResourceDownloaded(() =>
@@ -125,7 +125,7 @@ public class LSTakarakujiMyTicketPanel : LSBasePanel
     private IEnumerator EnsureEntryMakingAndResourceDownloaded(Action continuation, bool downloadResource)
     {
         var context = LSGameManager.GameContext.Street;
-        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExist: true);
+        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExists: true);
 
         // ローディング中は子オブジェクトを消してローディングインジゲータを表示する
         uiLoadingIndicator.SetActive(true);
@@ -203,7 +203,7 @@ public class LSTakarakujiMyTicketPanel : LSBasePanel
     private void SetupUI()
     {
         var context = LSGameManager.GameContext.Street;
-        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExist: true);
+        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExists: true);
         var playerTickets = context.PlayerTakarakujiTickets.Get(@event);
         int numberOfTickets = playerTickets.Count;
 
@@ -269,7 +269,7 @@ public class LSTakarakujiMyTicketPanel : LSBasePanel
         // 表示するアイテムの取得1
         var context = LSGameManager.GameContext.Street;
         var ticketSet = context.PlayerTakarakujiTickets.Get(@event);
-        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExist: false);
+        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExists: false);
 
         // アンカー
         var listView = SE9UIManager.CreateListView<LSTakarakujiMyTicketListView>();
@@ -336,7 +336,7 @@ public class LSTakarakujiMyTicketPanel : LSBasePanel
     private void UICheckWinningTicketButton_OnClick(GameObject sender)
     {
         var context = LSGameManager.GameContext.Street;
-        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExist: false);
+        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExists: false);
         var loc = Localization.instance;
 
         var messageDialog = SE9UIManager.CreateWindow<LSConfirmDialog>();

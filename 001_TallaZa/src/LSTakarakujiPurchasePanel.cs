@@ -138,7 +138,7 @@ public class LSTakarakujiPurchasePanel : LSBasePanel
     private IEnumerator EnsureEntryMaking()
     {
         var context = LSGameManager.GameContext.Street;
-        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExist: true);
+        var playerEvent = context.PlayerTakarakujiEvents.Get(@event, createIfNotExists: true);
 
         // エントリーを行っていない場合はエントリーも行う
         if (!playerEvent.HasEntry)

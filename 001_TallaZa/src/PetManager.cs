@@ -1414,7 +1414,7 @@ var petHouseXLocalPosition = GetPetHouseLocalPositionX();
 		
 		var loc = Localization.instance;
 		var friendManager = SE9Singleton<LSFriendManager>.Instance;
-		string targetFriendName = friendManager.GetFriendNameFromCacheByPlayerId(visit.VisitDestinationPlayerId, loc.Get("Common_UnknownPlayer"), useAllFriendCache: false);
+		string targetFriendName = friendManager.GetFriendNameFromCacheByPlayerId(visit.VisitDestinationPlayerId, loc.Get("Common_UnknownPlayer"));
 		var window = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty, true);
 		window.SetTitle(loc.Get(ODEKAKE_SUCCESS_TITLE_KEY));
 		window.SetMessage(string.Format(loc.Get(ODEKAKE_SUCCESS_MESSAGE_KEY), playerPet.Name, targetFriendName));

@@ -261,7 +261,7 @@ public class PlayerStampCount : INotifyPropertyChanged, IIdAssignableEntity, IHa
 			{
 				// Only marble prizes get a cash-payment log. Other prize types fall through the
 				// switch with no extra log.
-				APISingletonModel<LogCashPaymentAPI>.Instance.AddMarbleLog(10001, reward.Quantity, paymentPlaceCode: PaymentPlaceCode.GACHA_STAMP);
+				APISingletonModel<LogCashPaymentAPI>.Instance.AddMarbleLog(10001, reward.Quantity, null, PaymentPlaceCode.GACHA_STAMP, null);
 				break;
 			}
 		}

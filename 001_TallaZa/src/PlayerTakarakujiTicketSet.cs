@@ -98,7 +98,7 @@ public class PlayerTakarakujiTicketSet : ChangeableEntitySetBase<StreetContext, 
 			// Zero stock means nothing to convert and the item is left as is.
 			if (num == 0) continue;
 			
-			var playerTakarakujiEvent = Context.PlayerTakarakujiEvents.Get(@event, readingOnly: true);
+			var playerTakarakujiEvent = Context.PlayerTakarakujiEvents.Get(@event, createIfNotExists: false);
 			// A number is drawn right away only when the player already has an entry for the
 			// event; otherwise the ticket stays without one.
 			var shouldGenerateNumber = playerTakarakujiEvent.HasEntry;

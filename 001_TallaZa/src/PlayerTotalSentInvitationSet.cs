@@ -119,7 +119,7 @@ public class PlayerTotalSentInvitationSet : ChangeableEntitySetBase<StreetContex
 				invitationEvent = invitationEventSet.GetCurrentInvitationEventsData(player.Language);
 			}
 			var reward = gameContext.InvitationEvents.GetRewardItem(invitationEvent);
-			Context.PlayerItems.IncrementItem(reward.Id, quantityDelta:1);
+			Context.PlayerItems.IncrementItem(reward.Id, quantity:1);
 			Context.PlayerTotalSentInvitationReceivedRewards.AddItem(invitationEvent.Id);
 			
 		}

@@ -62,9 +62,8 @@ public class RetriableRequestActionSet : ChangeableEntitySetBase<GameContext, Re
 		// True if any pending request must finish before play continues.
 		shouldBlockGame = this.Entities.Any(x => x.BlockUntilSucceeded);
 		
-		// Rejects as soon as any request rejects, under the usual Promise.All rule;
-		// ignoreAlreadyRetriable runs requests again even if already retrying.
-		return Promise.All(this.Entities.Select(x => x.Execute(ignoreAlreadyRetriable: true)).ToArray());
+		// Rejects as soon as any request rejects, under the usual Promise.All rule.
+		return Promise.All(this.Entities.Select(x => x.Execute()).ToArray());
 	}
 	
 	

@@ -134,7 +134,7 @@ public class Tutor : MonoBehaviour
         {
             // ターゲットの存在しないミッションの場合、次のミッションを選択する（ミッションまたぎ対応）
             if (currentMission == null ||
-                currentMission.IsCompleted(reload: true) ||
+                currentMission.IsCompleted() ||
                 missionManager.IsWaitingGoal(currentMission))
                 currentMission = ChooseNextTutorialMission();
 
@@ -236,7 +236,7 @@ public class Tutor : MonoBehaviour
         // a full refresh. Mission state is polled every frame because these changes can happen
         // without any of the subscribed events firing.
         if (this.targetRefreshReserved ||
-            (this.currentMission != null && (this.currentMission.IsCompleted(reload: true) || this.missionManager.IsWaitingGoal(this.currentMission))))
+            (this.currentMission != null && (this.currentMission.IsCompleted() || this.missionManager.IsWaitingGoal(this.currentMission))))
         {
             this.targetRefreshReserved = false;
             this.RefreshTarget();

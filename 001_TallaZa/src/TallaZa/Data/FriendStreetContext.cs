@@ -62,7 +62,7 @@ namespace TallaZa.Data
                 fs.PlayerScenes = new PlayerSceneSet(fs);
                 // A friend with no scenes is given one Loft scene starting at (-5, 5), so there is
                 // always a scene to show.
-                fs.PlayerScenes.AddScene(scenes_id.Loft, startX: -5, startZ: 5);
+                fs.PlayerScenes.AddScene(scenes_id.Loft, land_x1: -5, land_x2: 5);
             }
             if (fs.PlayerNpcCustomParts == null) {
                 fs.PlayerNpcCustomParts = new PlayerNpcCustomPartSet(fs);
