@@ -1705,7 +1705,7 @@ public class BuildingManager : MonoBehaviour
 
         // Waits while the moving-building panel is open or before Play was pressed, so queued
         // deployments do not open a move mode underneath them.
-        if (SE9UIManager.WindowIsShown<LSMovingBuildingPanel>(needsAssertOnFailed: false) || !LSGameManager.WasPlayButtonPushed)
+        if (SE9UIManager.WindowIsShown<LSMovingBuildingPanel>() || !LSGameManager.WasPlayButtonPushed)
         {
             return;
         }

@@ -32,9 +32,9 @@ public class BuildingRideSprite : BuildingSpriteBase {
 		// The stopped state must find a matching animation by name; other states may fall back to
 		// an unnamed animation.
 		if(Motion == BuildingRideMotion.Stopped) {
-			Load(forceSSA: true, allowUnnamedSSA: false);
+			Load(loadFallbackAnimationIfFailed: false, suppressWarningEvenIfFailed: false);
 		} else {
-			Load(forceSSA: false, allowUnnamedSSA: true);
+			Load(loadFallbackAnimationIfFailed: true, suppressWarningEvenIfFailed: false);
 		}
 	}
 

@@ -126,7 +126,7 @@ public class FloorController : MonoBehaviour,
         this.ShowValidSectionBackgroundAndArrow( (ValidSectionBackgroundState)validSectionBackgroundState );
 
         // scroll
-        this.scrollManager.MoveCameraInFrontOf(this.transform, showTooltip: false);
+        this.scrollManager.MoveCameraInFrontOf(this.transform);
 
         // show panel use default panel (PlacementDecoPanel or ReplacementDecoPanel).
         LSConstructionDecoPanel panel = SE9UIManager.GetShownWindow<LSConstructionDecoPanel>();

@@ -599,8 +599,8 @@ public class LSDialogMissionInfo : SE9UIDialog
       LSMarbleMissionActivityExchangeAction marbleRemoveAction = new LSMarbleMissionActivityExchangeAction(
                                                                            LSGameManager.GameContext,
                                                                            marbleCount,
-                                                                           missionGoal: goal,
-                                                                           adjustment: marbleShortCount,
+                                                                           goalItem: goal,
+                                                                           activityCount: marbleShortCount,
                                                                            activityId: goal.ActivityId ?? 0,
                                                                            mission: this.masterMissionsData);
       LSMarbleConsumptionWizard wizard = new LSMarbleConsumptionWizard(Localization.instance.Get("Common_Confirmation"),
@@ -617,7 +617,7 @@ public class LSDialogMissionInfo : SE9UIDialog
                                                                            LSGameManager.GameContext,
                                                                            marbleCount,
                                                                            item: item,
-                                                                           adjustment: marbleShortCount,
+                                                                           quantity: marbleShortCount,
                                                                            activityId: goal.ActivityId ?? 0,
                                                                            mission: this.masterMissionsData);
       LSMarbleConsumptionWizard wizard = new LSMarbleConsumptionWizard(Localization.instance.Get("Common_Confirmation"),

@@ -92,8 +92,8 @@ public class LSGoFriendAndInviteListDialog : SE9UIDialog
 		// Friend data is refreshed first, then ranking scores are loaded for those friends; any
 		// failure in the chain ends up in the single callback.
 		friendManager
-			.LoadAllFromCacheOrServer(forceRefresh: true, filterType: filterType, cacheRefreshOptions: cacheRefreshOptions)
-			.ThenPromise(friends => rankingManager.LoadRankingScore(forceRefreshCache: false, friends: friends))
+			.LoadAllFromCacheOrServer(containsNonpu: true, type: filterType, cacheRefreshOptions: cacheRefreshOptions)
+			.ThenPromise(friends => rankingManager.LoadRankingScore(forceReloading: false, friends: friends))
 			.Callback((succeeded, rankingScoreDic, error) => {
 			if (!succeeded) {
 				loadingAnim.Dismiss();
@@ -141,7 +141,7 @@ public class LSGoFriendAndInviteListDialog : SE9UIDialog
 			
 		// Uses the cache here, unlike the friend tab, and keeps only friends who can be invited.
 		SE9Singleton<LSFriendManager>.Instance
-			.LoadAllFromCacheOrServer(forceRefresh: false, filterType: friendFilterType, cacheRefreshOptions: LSFriendManager.CacheRefreshOptions.None)
+			.LoadAllFromCacheOrServer(containsNonpu: false, type: friendFilterType, cacheRefreshOptions: LSFriendManager.CacheRefreshOptions.None)
 			.Callback((isSucceeded, _friendDataList, error) => {
 				if (!isSucceeded) {
 					loadingAnim.Dismiss();

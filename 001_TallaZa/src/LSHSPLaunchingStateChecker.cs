@@ -214,13 +214,12 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
     void ShowRetryMaintenanceDialog()
     {
         LSShowDialog.ShowErrorDialogFromLocalizeKey(
-            localizedTitleKey: "ServerMaintenanceErrorTitle",
-            localizedMessageKey: "LineServerMaintenanceError",
-            onDialogShow: null,
-            onDialogDismiss: this.RetryCheckHspStatus,
+            localizeKeyForTitle: "ServerMaintenanceErrorTitle",
+            localizeKeyForMessage: "LineServerMaintenanceError",
+            onOkClick: null,
+            onCloseAction: this.RetryCheckHspStatus,
             useHelpButton: false,
-            useOverlapLayer: false,
-            exitApplicationOnDismiss: false
+            isOverlap: false
         );
     }
 

@@ -433,12 +433,12 @@ public class LSPetGiveMealDialog : SE9UIDialog
 				var gameContext  = LSGameManager.GameContext;
 				var wizard = new LSMarbleConsumptionWizard(Localization.instance.Get(PET_MEAL_ITEM_TOKOUKAN), 
 					string.Format(Localization.instance.Get(PET_MEAL_KOUKANSURU), itemMaster.Name, "[MARBLE]", numMarblesToExchange),
-					new LSMarbleItemExchangeAction(gameContext: gameContext,
-				    	numMarbles: numMarblesToExchange,
+					new LSMarbleItemExchangeAction(context: gameContext,
+				    	removedMarbles: numMarblesToExchange,
 						item: itemMaster,
 				    	quantity: defectivePossessionItemNum,
-				    	marbleItemExchangeActionPurposeType: LSMarbleItemExchangeActionPurposeType.GetMealItem,
-				    	amount: 0
+				    	purposeType: LSMarbleItemExchangeActionPurposeType.GetMealItem,
+				    	purposeParameter: 0
 					));
 				wizard.Start();
 				// Before going to the marble shop, the renkin panel is closed if it is open;

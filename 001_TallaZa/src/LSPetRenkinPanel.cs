@@ -770,9 +770,9 @@ public class LSPetRenkinPanel : SE9UIPanel
     {
         PlayerPet playerPet = petManager.PlayerEggOrLarva;
         APISingletonModel<LogActionAPI>.Instance.LogPetAction(
-            petId: playerPet.Id,
-            petMasterId: playerPet.CurrentFormMasterData.Id,
-            actionCode: PetManager.ACTION_GIVE_MEAL,
+            playerPetId: playerPet.Id,
+            petId: playerPet.CurrentFormMasterData.Id,
+            actionId: PetManager.ACTION_GIVE_MEAL,
             itemId: itemId);
 
         Localization loc = Localization.instance;
@@ -821,9 +821,9 @@ public class LSPetRenkinPanel : SE9UIPanel
 
         PlayerPet playerPet = petManager.PlayerEggOrLarva;
         APISingletonModel<LogActionAPI>.Instance.LogPetAction(
-            petId: playerPet.Id,
-            petMasterId: playerPet.CurrentFormMasterData.Id,
-            actionCode: actionId);
+            playerPetId: playerPet.Id,
+            petId: playerPet.CurrentFormMasterData.Id,
+            actionId: actionId);
 
         if (actionId == PetManager.ACTION_TSUNTSUN) {
             LSGameManager.GameContext.Street.PlayerActivities.PetAction1();
@@ -1122,12 +1122,10 @@ public class LSPetRenkinPanel : SE9UIPanel
             Error = error != null ? error.ToString() : "error is null",
         };
 
-        LSShowDialog.ShowErrorDialog(
-            titleKey:"CommonErrorDialogTitle",
-            messageKey:"CommonErrorDialogMessage",
-            buttonCancelEnabled: false,
-            buttonNotRetryEnabled: false,
-            closeCurtain: true);
+        LSShowDialog.ShowErrorDialogFromLocalizeKey(
+            "CommonErrorDialogTitle",
+            "CommonErrorDialogMessage",
+            options);
     }
 
     /// <summary>

@@ -119,7 +119,7 @@ public static class LSURLHandler
 			{
 				case "6":
 				case "loft":
-					LSGameManager.Instance.SwitchScene(scenes_id.Loft	, runEntry: true);
+					LSGameManager.Instance.SwitchScene(scenes_id.Loft);
 					break;
 				case "7":
 				case "forest":

@@ -1237,7 +1237,7 @@ public class MissionManager : MonoBehaviour
                 var secondsToNotify = (int)(deadline - LSDateTime.JapanNow).TotalSeconds;
                 lsLocalNotificationManager.RegisterNotificationAndUpdateNotificationOnPlaying(
                     NotifyType.MissionTimeOut, playerMission.Id, playerMission.Mission.Title,
-                    secondsToNotify, repeatDaily: false);
+                    secondsToNotify);
             }
         }
 
@@ -1286,7 +1286,7 @@ public class MissionManager : MonoBehaviour
                 nextNotify += TimeSpan.FromDays(1);
             }
 
-            SE9Singleton<LSLocalNotificationManager>.Instance.RegisterNotification(NotifyType.Mission108, nextNotify, repeatDaily: false);
+            SE9Singleton<LSLocalNotificationManager>.Instance.RegisterNotification(NotifyType.Mission108, nextNotify);
         }
         else
         {

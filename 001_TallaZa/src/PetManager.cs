@@ -947,7 +947,7 @@ public class PetManager : SE9Singleton<PetManager>
 					{
 						if (this.gameManager != null)
 						{
-							LSGameManager.Instance.ResetGame(keepBackgroundController: false, immediately: true);
+							LSGameManager.Instance.ResetGame();
 						}
 					};
 				}

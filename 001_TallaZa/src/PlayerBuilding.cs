@@ -817,7 +817,7 @@ public class PlayerBuilding : INotifyPropertyChanged, IEntity, IIdAssignableEnti
 
 	public static IEnumerable<AssetBundleData> GetRequiredAssetBundlesForFriendStreet(GameContext context, IEnumerable<PlayerBuilding> playerBuildings)
 	{
-		var calc = new Building.RequiredAssetBundlesCalculator(context, alwaysAddEntities: true);
+		var calc = new Building.RequiredAssetBundlesCalculator(context, true);
 		foreach (PlayerBuilding playerBuilding in playerBuildings) {
 			// The Building property is used instead of BuildingData, so the lookup is not cached.
 			Building building = playerBuilding.Building;

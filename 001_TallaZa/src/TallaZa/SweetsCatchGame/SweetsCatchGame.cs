@@ -130,7 +130,7 @@ namespace TallaZa.SweetsCatchGame
 			
 			TapManager tapManager = TapManager.Instance;
 			tapManager.CanReceiveGesture -= FilterTap;
-			SE9Singleton<LSScrollManager>.Instance.ReleaseLock(exceptForCameraMoving: false);
+			SE9Singleton<LSScrollManager>.Instance.ReleaseLock();
 			
 			if (Finished != null) {
 				Finished (this);
