@@ -150,7 +150,7 @@ namespace TallaZa.Data
             }
         }
 
-        public virtual void SaveChanges(bool runInTransaction)
+        public virtual void SaveChanges(bool runInTransaction = true)
         {
             if (dbConnection == null)
             {
