@@ -7,7 +7,6 @@ using UniRx;
 
 using EVVEVEX;
 using EVVEVEX.Promise;
-using SE9UIWidgets;
 using TallaZa.Data;
 
 /// <summary>

@@ -1,12 +1,8 @@
-using SE.Request;
 using TallaZa.Data;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using TallaZa.Data.Dictionary;
-using Bridge;
-using TallaZa.Utils;
-using TallaZa.Data.Constnats;
 
 /// <summary>
 /// プレゼントアイテム受取式

@@ -6,8 +6,6 @@ using System.Linq;
 using UnityEngine;
 using EVVEVEX.Promise;
 using TallaZa.Data;
-using TallaZa.Data.Model;
-using TallaZa.Data.Client;
 
 public class LSStartingPanel : LSBasePanel
 {
