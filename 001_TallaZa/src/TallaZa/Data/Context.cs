@@ -5,6 +5,7 @@ using System.Reflection;
 
 using System.Linq;
 using TallaZa.Data.Dictionary;
+using TallaZa.Support.Reflection;
 
 namespace TallaZa.Data
 {

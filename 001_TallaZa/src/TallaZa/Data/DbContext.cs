@@ -6,6 +6,7 @@ using System.Reflection;
 
 using TallaZa.Data.SQLite;
 using UnityEngine;
+using TallaZa.Support.Reflection;
 
 namespace TallaZa.Data
 {
