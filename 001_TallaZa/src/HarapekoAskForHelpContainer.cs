@@ -1,4 +1,5 @@
 using System;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// ハラペコおたすけ募集データ

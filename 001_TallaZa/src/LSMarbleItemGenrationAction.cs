@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TallaZa.Data;
+using Debug = UnityEngine.Debug;
 
 
 /// <summary>
