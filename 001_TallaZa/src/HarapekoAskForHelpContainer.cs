@@ -1,5 +1,4 @@
 using System;
-using TallaZa.Data.DataRow;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

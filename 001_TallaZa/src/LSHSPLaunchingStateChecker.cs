@@ -1,5 +1,4 @@
 using System;
-using HSPLib.Core;
 using EVVEVEX;
 using UnityEngine;
 
@@ -141,7 +140,7 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
             }
         };
 
-        SE9UIManager.ShowWindow(window, useAnimation: false, useOverlay: true);
+        SE9UIManager.ShowWindow(window);
 
         // The time is saved as soon as the dialog is shown, whatever the player chooses.
         LSGameManager.GameContext.Street.OtherStatus.LatestShowRecommendUpdateDialogTime = LSDateTime.JapanNow;
@@ -165,7 +164,7 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
             }
         };
 
-        SE9UIManager.ShowWindow(window, useAnimation: false, useOverlay: true);
+        SE9UIManager.ShowWindow(window);
     }
 
     void ShowErrorMessage(Action callback)
@@ -182,7 +181,7 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
             }
         };
 
-        SE9UIManager.ShowWindow(window, useAnimation: false, useOverlay: true);
+        SE9UIManager.ShowWindow(window);
     }
 
     void MoveToAppStore()
@@ -215,13 +214,12 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
     void ShowRetryMaintenanceDialog()
     {
         LSShowDialog.ShowErrorDialogFromLocalizeKey(
-            localizedTitleKey: "ServerMaintenanceErrorTitle",
-            localizedMessageKey: "LineServerMaintenanceError",
-            onDialogShow: null,
-            onDialogDismiss: this.RetryCheckHspStatus,
+            localizeKeyForTitle: "ServerMaintenanceErrorTitle",
+            localizeKeyForMessage: "LineServerMaintenanceError",
+            onOkClick: null,
+            onCloseAction: this.RetryCheckHspStatus,
             useHelpButton: false,
-            useOverlapLayer: false,
-            exitApplicationOnDismiss: false
+            isOverlap: false
         );
     }
 
@@ -240,9 +238,7 @@ public class LSHSPLaunchingStateChecker : SE9Singleton<LSHSPLaunchingStateChecke
                     if (canContinue)
                     {
                         LSGameManager.Instance.ResetGame(
-                            useFadeOut: false,
-                            deleteAllData: false,
-                            minimumLogin: false
+                            deleteSaveData: false
                         );
                     }
                 });

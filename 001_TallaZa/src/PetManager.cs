@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 public class PetManager : SE9Singleton<PetManager>
 {
@@ -947,7 +947,7 @@ public class PetManager : SE9Singleton<PetManager>
 					{
 						if (this.gameManager != null)
 						{
-							LSGameManager.Instance.ResetGame(keepBackgroundController: false, immediately: true);
+							LSGameManager.Instance.ResetGame();
 						}
 					};
 				}
@@ -1414,7 +1414,7 @@ var petHouseXLocalPosition = GetPetHouseLocalPositionX();
 		
 		var loc = Localization.instance;
 		var friendManager = SE9Singleton<LSFriendManager>.Instance;
-		string targetFriendName = friendManager.GetFriendNameFromCacheByPlayerId(visit.VisitDestinationPlayerId, loc.Get("Common_UnknownPlayer"), useAllFriendCache: false);
+		string targetFriendName = friendManager.GetFriendNameFromCacheByPlayerId(visit.VisitDestinationPlayerId, loc.Get("Common_UnknownPlayer"));
 		var window = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty, true);
 		window.SetTitle(loc.Get(ODEKAKE_SUCCESS_TITLE_KEY));
 		window.SetMessage(string.Format(loc.Get(ODEKAKE_SUCCESS_MESSAGE_KEY), playerPet.Name, targetFriendName));

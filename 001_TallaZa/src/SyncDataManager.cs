@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

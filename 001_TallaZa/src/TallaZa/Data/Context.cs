@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
-using UniLinq;
+using System.Linq;
 using TallaZa.Data.Dictionary;
 using TallaZa.Support.Reflection;
 

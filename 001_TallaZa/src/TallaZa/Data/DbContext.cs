@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using System.Reflection;
 
 using TallaZa.Data.SQLite;
@@ -151,7 +151,7 @@ namespace TallaZa.Data
             }
         }
 
-        public virtual void SaveChanges(bool runInTransaction)
+        public virtual void SaveChanges(bool runInTransaction = true)
         {
             if (dbConnection == null)
             {
