@@ -3,14 +3,8 @@ using TallaZa.BuildingManagerMode;
 /// <summary>
 /// 建物の挿入モード (BuildingInsertMode) で差し込まれるオブジェクト。
 /// </summary>
-public interface IBuildingInsertModeTarget
+public interface IBuildingInsertModeTarget : IDeploymentTarget
 {
-	/// <summary>置かれるレーン</summary>
-	BuildingLaneType LaneType { get; }
-
-	/// <summary>占める区画の数</summary>
-	int SectionWidth { get; }
-
 	/// <summary>いま動かしてよいか (動いている最中は false)</summary>
 	bool CanMoveNow { get; }
 

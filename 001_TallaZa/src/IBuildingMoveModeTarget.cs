@@ -3,11 +3,8 @@ using TallaZa.BuildingManagerMode;
 /// <summary>
 /// 建物の移動モード (BuildingMoveMode) で動かされるオブジェクト。
 /// </summary>
-public interface IBuildingMoveModeTarget
+public interface IBuildingMoveModeTarget : IDeploymentTarget
 {
-	/// <summary>占める区画の数</summary>
-	int SectionWidth { get; }
-
 	/// <summary>一緒に動かす建物</summary>
 	PlayerBuilding[] GetPlayerBuildings();
 

@@ -3,7 +3,7 @@ using TallaZa.BuildingManagerMode;
 /// <summary>
 /// 一括範囲選択モード (BuildingRangeSelectionMode) の選択範囲を表すオブジェクト。
 /// </summary>
-public interface IBuildingRangeSelectionModeTarget
+public interface IBuildingRangeSelectionModeTarget : IBuildingInsertModeTarget
 {
 	void OnModeStarted(BuildingRangeSelectionMode mode);
 

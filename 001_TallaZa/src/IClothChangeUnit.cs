@@ -19,5 +19,5 @@ public interface IClothChangeUnit
 	bool BuyByCoin(Player player, IClothChangeTarget playerCharacter);
 
 	/// <summary>服のパーツをスプライトに貼る</summary>
-	void AttachPartsTo(CharacterSprite sprite, bool merge);
+	void AttachPartsTo(CharacterSprite sprite, bool merge = true);
 }

@@ -3,13 +3,10 @@ using TallaZa.BuildingManagerMode;
 /// <summary>
 /// デコ (道・壁紙) の建設モード (DecoConstructionMode) で置かれるオブジェクト。
 /// </summary>
-public interface IDecoConstructionModeTarget
+public interface IDecoConstructionModeTarget : IDeploymentTarget
 {
 	/// <summary>置くデコのマスターデータ</summary>
 	Building Deco { get; }
-
-	/// <summary>置かれるレーン</summary>
-	BuildingLaneType LaneType { get; }
 
 	void OnModeStarted(DecoConstructionMode mode);
 

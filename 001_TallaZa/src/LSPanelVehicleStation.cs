@@ -110,7 +110,7 @@ public class LSPanelVehicleStation : LSRightPanelBase {
         var ctx = LSGameManager.GameContext;
         var wizard = new LSMarbleConsumptionWizard(
             title: Localization.instance.Get("Common_Confirmation"),
-            description: string.Format(Localization.instance.Get("WorkShop_TukaukedoIi"), "[MARBLE]", numMarble),
+            detailFormat: string.Format(Localization.instance.Get("WorkShop_TukaukedoIi"), "[MARBLE]", numMarble),
             action: new LSMarbleRecoveryTimeShorteningAction(ctx, numMarble, building)
             );
         // Calling is enabled only after the wizard reports that the marbles were spent, not when
