@@ -10,6 +10,14 @@ using UnityEngine;
 /// </summary>
 public class GetRankingContainer
 {
+    /// <summary>
+    /// ランキングに並ぶ特別なプレイヤー。値はプレイヤー ID: Nonpu (ノンプー) は ID 2 の NPC の街。
+    /// </summary>
+    public enum RankingType
+    {
+        Nonpu = 2,
+    }
+
     public GetRankingContainer(int player_id, string hsp_member_no, int score)
     {
         this.player_id = player_id;

@@ -237,7 +237,7 @@ public class LSPanelItems : LSBasePanel
 			}
 
 			// アイテム以外の種類のものはItemsPanel上に一覧表示しない。
-			if (pi.MasterItem.ItemKind != Item.Kind.Item)
+			if (pi.MasterItem.ItemKind != (int)item_kind_type.Normal)
 			{
 				continue;
 			}

@@ -120,7 +120,7 @@ public class LSUIClothChangeClothItem : MonoBehaviour
 		}
 		// ミズチの場合は、尻尾の部分がおかしくならないように変更する
 		var model = resident as PlayerNpcCustomPart;
-		if(model != null && model.CharacterId == character_data_characters_id.MIZUCHI)
+		if(model != null && model.CharacterId == (int)characters_id.Caterpillar)
 		{
 			uiClothSprite.SetBaseMotion(CharacterMotionType.CaterpillarSmoking);
 		}
