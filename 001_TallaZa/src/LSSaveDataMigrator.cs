@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
 
 public static class LSSaveDataMigrator
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 namespace TallaZa.Data

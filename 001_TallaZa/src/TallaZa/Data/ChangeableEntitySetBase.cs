@@ -3,7 +3,7 @@ namespace TallaZa.Data {
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.ComponentModel;
-    using UniLinq;
+    using System.Linq;
     using System.Runtime.CompilerServices;
 
     /// <summary>

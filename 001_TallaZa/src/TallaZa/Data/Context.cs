@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
-using UniLinq;
+using System.Linq;
 using TallaZa.Data.Dictionary;
 using TallaZa.Support.Reflection;
 
@@ -145,7 +145,7 @@ namespace TallaZa.Data
         {
             // Calls the generic Cast by reflection because the element type is only known at run
             // time.
-            return (IEnumerable)typeof(UniLinq.Enumerable).GetMethod("Cast").MakeGenericMethod(elementType)
+            return (IEnumerable)typeof(System.Linq.Enumerable).GetMethod("Cast").MakeGenericMethod(elementType)
                                                           .Invoke(null, new object[] { enumerable });
         }
 

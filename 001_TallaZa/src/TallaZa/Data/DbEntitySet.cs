@@ -2,7 +2,7 @@ namespace TallaZa.Data {
     using System.Collections.Generic;
     using System;
     using TallaZa.Data.SQLite;
-    using UniLinq;
+    using System.Linq;
     
     public class DbEntitySet<TContext, TEntity> : EntitySet<TContext,TEntity>
         where TContext : DbContext

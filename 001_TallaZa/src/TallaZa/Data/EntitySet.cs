@@ -1,5 +1,5 @@
 namespace TallaZa.Data {
-    using UniLinq;
+    using System.Linq;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TallaZa.Module;
 using TallaZa.Support.Reflection;
 
 namespace TallaZa.Data

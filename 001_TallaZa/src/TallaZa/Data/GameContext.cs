@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
 using EVVEVEX.Promise;
 
 namespace TallaZa.Data

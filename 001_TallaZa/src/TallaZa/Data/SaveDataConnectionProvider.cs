@@ -53,7 +53,7 @@ namespace TallaZa.Data
                 CopyStreamingAssetsDb(STREAMING_ASSETS_SAVE_DATA_PATH, dstDbPath);
             }
             string path = SAVE_DATA_PATH;
-            dbConnection = new TallaZa.Data.SQLite.SQLiteConnection(path, DateTimeStoreMode.UnixTimeMilliseconds);
+            dbConnection = new TallaZa.Data.SQLite.SQLiteConnection(path, DateTimeStoreMode.JapanTimeZoneTimeStamp);
 
 
             // Any result other than the single string "ok" aborts Open, but the connection stays

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
 
 namespace TallaZa.Data
 {

@@ -70,7 +70,7 @@ namespace TallaZa.Data
 			SQLiteConnection dbConnection = null;
 			try
 			{
-				dbConnection = new SQLiteConnection( SaveDataConnectionProvider.SAVE_DATA_PATH , DateTimeStoreMode.UnixTimeStampUTC );
+				dbConnection = new SQLiteConnection( SaveDataConnectionProvider.SAVE_DATA_PATH , DateTimeStoreMode.JapanTimeZoneTimeStamp );
 				dbConnection.RunInTransaction( () => {
 					
 					foreach( var syncEntry in syncEntries )
