@@ -1,6 +1,5 @@
 using BestHTTP;
 using TallaZa.Data;
-using TallaZa.Data.Actions;
 using EVVEVEX.Promise;
 using System;
 using System.Collections.Generic;
