@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using TallaZa.CodeGenerator;
 using System.Linq;
 
 

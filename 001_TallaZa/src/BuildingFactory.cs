@@ -9,7 +9,6 @@ using System;
 using System.Runtime.CompilerServices;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using Column = TallaZa.Data.ColumnAttribute;
 using Accessor = System.Func<object, object>;
 using Mutator = System.Action<object, object>;
 

@@ -1,6 +1,5 @@
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Util;
 
 /// <summary>
 /// Only fields marked Column are mapped; of the checks, only the primary key one is on.

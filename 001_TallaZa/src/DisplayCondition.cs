@@ -7,13 +7,13 @@ using TallaZa.Data.SQLite;
 [Table("display_conditions", OptIn = true, MappedFieldAccessorProviderType = typeof(DisplayCondition.MappedFieldAccessorProvider))]
 public class DisplayCondition : IEntity, IIdAssignableEntity, IHasContext<GameContext>
 {
-	[Column(ColumnName="id")][PrimaryKey] protected int? _id;
-	[Column(ColumnName="display_condition_group_id")] protected int _displayConditionGroupId;
-	[Column(ColumnName="target_type")] protected display_conditions_target_type _targetType;
-	[Column(ColumnName="target_value")] protected int _targetValue;
-	[Column(ColumnName="is_not")] protected bool _isNot;
-	[Column(ColumnName="created")] protected DateTime _created;
-	[Column(ColumnName="modified")] protected DateTime _modified;
+	[Column("id")][PrimaryKey] protected int? _id;
+	[Column("display_condition_group_id")] protected int _displayConditionGroupId;
+	[Column("target_type")] protected display_conditions_target_type _targetType;
+	[Column("target_value")] protected int _targetValue;
+	[Column("is_not")] protected bool _isNot;
+	[Column("created")] protected DateTime _created;
+	[Column("modified")] protected DateTime _modified;
 
 	public DisplayCondition()
 	{

@@ -9,12 +9,12 @@ public class DisplayConditionGroup : IEntity, IIdAssignableEntity, IHasContext<G
 {
 	private List<DisplayCondition> _displayConditionList;
 
-	[PrimaryKey][Column(ColumnName="id")] protected int? _id;
-	[Column(ColumnName="registration_datetime")] protected DateTime? _registrationDatetime;
-	[Column(ColumnName="start_datetime")] protected DateTime? _startDatetime;
-	[Column(ColumnName="end_datetime")] protected DateTime? _endDatetime;
-	[Column(ColumnName="created")] protected DateTime _created;
-	[Column(ColumnName="modified")] protected DateTime _modified;
+	[PrimaryKey][Column("id")] protected int? _id;
+	[Column("registration_datetime")] protected DateTime? _registrationDatetime;
+	[Column("start_datetime")] protected DateTime? _startDatetime;
+	[Column("end_datetime")] protected DateTime? _endDatetime;
+	[Column("created")] protected DateTime _created;
+	[Column("modified")] protected DateTime _modified;
 
 	public DisplayConditionGroup()
 	{

@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TallaZa.Data;
-using TallaZa.Data.Notifications;
-using TallaZa.Data.Relation;
-using TallaZa.NotifyPropertyChanged;
-using TallaZa.NotifyPropertyChanged.PropertyObserver;
-using TallaZa.NotifyPropertyChanged.Reflection;
-using TallaZa.NotifyPropertyChanged.Validation;
 #pragma warning disable 109
 #pragma warning restore 109
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using SmartLocalization;
 using UnityEngine;
 
 

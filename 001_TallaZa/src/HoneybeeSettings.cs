@@ -2,7 +2,6 @@ using System;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Util;
 
 using TallaZa.CodeGenerator;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using TallaZa.CodeGenerator;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Util;
 
 /// <summary>
 /// Maps this class to invitation_events; only Column-marked fields are loaded and saved, through

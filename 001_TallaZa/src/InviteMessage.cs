@@ -2,7 +2,6 @@ using System;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Util;
 
 /// <summary>
 /// Maps this class to invite_messages; only Column-marked fields are persisted, through the nested

@@ -1,8 +1,6 @@
 using System;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using LS9;
-using LS9.Constants;
 
 /// <summary>
 /// Table mapping for ad-reward action rules. Only fields marked with Column are mapped, and the

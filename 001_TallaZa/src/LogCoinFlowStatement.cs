@@ -1,8 +1,6 @@
 using System;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using LS9;
-using LS9.Constants;
 using System.ComponentModel;
 
 /// <summary>

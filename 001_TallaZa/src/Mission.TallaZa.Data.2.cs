@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Data;
 using System.Data.SqlTypes;
-using UniLinq;
+using System.Linq;
 using BN = BrookNovak.Collections;
 using LS = TallaZa.Data;
 using SR = System.Reflection;
 using Sqlite = TallaZa.Data.SQLite;
 using UL = UniLinq;
 using UE = UnityEngine;
-using US = UnitySample;
 
 public partial class Mission
 {
@@ -147,7 +146,7 @@ public partial class Mission
     public bool ArePrerequisitesSatisfied(LS.StreetContext street)
     {
         // Needs an attached Context and an assigned Id, through MissionPrerequisites.
-        EntityLookupResult<MissionPrerequisite> prerequisites = MissionPrerequisites;
+        EntityLookupResult<LS.MissionPrerequisite> prerequisites = MissionPrerequisites;
         // A mission with no prerequisites is always available.
         if (prerequisites.Count == 0)
         {
@@ -160,7 +159,7 @@ public partial class Mission
         bool hasSatisfiedEitherOneOfSameTypePrerequisite = false;
         for (int i = 0; i < prerequisites.Count; i++)
         {
-            MissionPrerequisite prerequisite = prerequisites[i];
+            LS.MissionPrerequisite prerequisite = prerequisites[i];
 
             // 必ず満たされれなければならない条件群
             if (prerequisite.MustBeSatisfied)

@@ -6,7 +6,6 @@ using SR = System.Reflection;
 using Sqlite = TallaZa.Data.SQLite;
 using UL = UniLinq;
 using UE = UnityEngine;
-using US = UnitySample;
 
 [TallaZa.Data.Table("missions", OptIn = true, CheckCollationAttribute = false, CheckPrimaryKeyAttribute = true, CheckAutoIncrementAttribute = false, CheckIndexedAttribute = false, CheckNotNullAttribute = false, CheckMaxStringLengthAttribute = false, MappedFieldAccessorProviderType = typeof(Mission.MappedFieldAccessorProvider))]
 public partial class Mission : TallaZa.Data.IEntity, TallaZa.Data.IIdAssignableEntity, IHasLanguageMask, TallaZa.Data.IHasContext<TallaZa.Data.GameContext>, BrookNovak.Collections.IIntervalProvider<System.DateTime>
@@ -425,7 +424,7 @@ public partial class Mission : TallaZa.Data.IEntity, TallaZa.Data.IIdAssignableE
     /// <summary>
     /// Needs both an attached Context and an assigned Id. Either missing makes this throw.
     /// </summary>
-    public EntityLookupResult<MissionPrerequisite> MissionPrerequisites
+    public EntityLookupResult<TallaZa.Data.MissionPrerequisite> MissionPrerequisites
     {
         get
         {

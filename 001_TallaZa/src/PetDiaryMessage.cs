@@ -2,7 +2,6 @@
 using System;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Attributes.Validation;
 using TallaZa.CodeGenerator;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using TallaZa.Data;
-using TallaZa.Data.Attachable;
 using TallaZa.Data.SQLite;
 using TallaZa.CodeGenerator;
 

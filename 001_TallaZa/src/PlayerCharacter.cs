@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using UniLinq;
-using TallaZa.ClothChange;
 using TallaZa.CodeGenerator;
 using UnityEngine;
 using TallaZa.Data;

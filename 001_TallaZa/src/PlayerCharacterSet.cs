@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using EVVEVEX;
-using EVVEVEX.Factories;
 using UnityEngine;
-using EVVEVEX.Events;
 
 /// <summary>
 /// Set of residents, which are random (theme or non-theme) or unique characters, looked up by the

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Relation;
 
 public partial class PlayerHadItemSet : ChangeableEntitySetBase<StreetContext, PlayerHadItem>
 {

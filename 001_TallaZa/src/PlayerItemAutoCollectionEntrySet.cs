@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TallaZa.Data;
-using TallaZa.Data.Extensions;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Relation;
 
 public partial class PlayerItemAutoCollectionEntrySet : ChangeableEntitySetBase<StreetContext, PlayerItemAutoCollectionEntry>
 {

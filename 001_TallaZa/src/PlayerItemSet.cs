@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Relation;
 
 public partial class PlayerItemSet : ChangeableEntitySetBase<StreetContext, PlayerItem>
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Relation;
 
 public partial class PlayerJheonSet : ChangeableEntitySetBase<StreetContext, PlayerJheon>
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using TallaZa.CodeGenerator;
-using SmartLocalization;
 using System.Runtime.CompilerServices;
 using System.Linq.Expressions;
 

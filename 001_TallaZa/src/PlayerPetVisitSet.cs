@@ -4,7 +4,6 @@ using System.Linq;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Tracking;
 
 /// <summary>
 /// Entity set of pet visits for one street context; visits may belong to this street or arrive from

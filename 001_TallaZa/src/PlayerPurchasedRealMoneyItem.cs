@@ -2,12 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using Melberex.Data;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 
-using Tables = TallaZa.Data.Tables;
 
 /// <summary>
 /// Maps one row of player_purchased_real_money_items. The nested provider gives the mapper get and

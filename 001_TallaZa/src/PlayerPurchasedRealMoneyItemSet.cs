@@ -3,7 +3,6 @@ using System.Linq;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Tracking;
 
 /// <summary>
 /// Records which paid items the player has bought, keyed by the paid item id.

@@ -3,7 +3,6 @@ using System.Linq;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Tracking;
 
 /// <summary>
 /// Building reservations of the context player, looked up by player building id.

@@ -4,7 +4,6 @@ using System.Linq;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Tracking;
 
 /// <summary>
 /// Holds at most one injected asset bundle per slot; the slots dictionary mirrors the entities by

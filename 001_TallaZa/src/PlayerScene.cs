@@ -5,12 +5,10 @@ using System.Linq;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using Melberex.Data;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 
-using Tables = TallaZa.Data.Tables;
 
 /// <summary>
 /// One unlocked scene for a player. The owned land is the half-open column range [LandX1, LandX2).

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Tracking;
 
 /// <summary>
 /// Unlocked scenes of the player, with their land range and preset buildings.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Tracking;
 
 /// <summary>
 /// Keeps exactly one stamp counter row for the player.

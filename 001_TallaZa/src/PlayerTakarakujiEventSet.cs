@@ -4,7 +4,6 @@ using System.Linq;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using TallaZa.Data.Tracking;
 
 public class PlayerTakarakujiEventSet : ChangeableEntitySetBase<StreetContext, PlayerTakarakujiEvent>
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using C9;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using Pelican;
 
 
 /// <summary>

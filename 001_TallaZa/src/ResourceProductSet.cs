@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using Pelican;
 
 
 /// <summary>

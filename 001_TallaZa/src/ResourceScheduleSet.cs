@@ -5,7 +5,6 @@ using System.Linq;
 
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using Pelican;
 
 
 public class ResourceScheduleSet : DbEntitySet<GameContext, ResourceSchedule>

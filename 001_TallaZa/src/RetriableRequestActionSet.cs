@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using C9;
 using EVVEVEX.Promise;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;

@@ -2,7 +2,6 @@ using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using System;
 using System.Collections.Generic;
-using DownloadableDataManagement;
 
 /// <summary>
 /// Maps one row of slot_machine_settings. Only the primary key attribute is checked against the

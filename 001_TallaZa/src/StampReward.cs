@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
-using M2HorizonDL;
 
 /// <summary>
 /// Only fields marked with Column are mapped because OptIn is set, and of the schema checks only

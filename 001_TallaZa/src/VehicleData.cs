@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Maps a row of vehicles; the nullable bgm column means a vehicle may have no music.
 /// </summary>
-[Table("vehicles", OptIn = true, MappedFieldAccessorProviderType = typeof(VehicleData.MappedFieldAccessorProvider), CheckAutoIncrement = false, CheckCollation = false, CheckIndexed = false, CheckMaxStringLength = false, CheckNotNull = false, CheckPrimaryKey = true)]
+[Table("vehicles", OptIn = true, MappedFieldAccessorProviderType = typeof(VehicleData.MappedFieldAccessorProvider), CheckAutoIncrementAttribute = false, CheckCollationAttribute = false, CheckIndexedAttribute = false, CheckMaxStringLengthAttribute = false, CheckNotNullAttribute = false, CheckPrimaryKeyAttribute = true)]
 public class VehicleData : IEntity, IIdAssignableEntity, IHasContext<TallaZa.Data.GameContext>
 {
 	#region pool

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 /// Maps a row of vehicle_stations; only fields marked Column are stored, and field access goes
 /// through the nested provider.
 /// </summary>
-[Table("vehicle_stations", OptIn = true, MappedFieldAccessorProviderType = typeof(VehicleStationData.MappedFieldAccessorProvider), CheckAutoIncrement = false, CheckCollation = false, CheckIndexed = false, CheckMaxStringLength = false, CheckNotNull = false, CheckPrimaryKey = true)]
+[Table("vehicle_stations", OptIn = true, MappedFieldAccessorProviderType = typeof(VehicleStationData.MappedFieldAccessorProvider), CheckAutoIncrementAttribute = false, CheckCollationAttribute = false, CheckIndexedAttribute = false, CheckMaxStringLengthAttribute = false, CheckNotNullAttribute = false, CheckPrimaryKeyAttribute = true)]
 public class VehicleStationData : IEntity, IIdAssignableEntity, IHasContext<TallaZa.Data.GameContext>
 {
 	[Column("id"), PrimaryKey]

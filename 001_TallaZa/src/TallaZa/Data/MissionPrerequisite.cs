@@ -1,5 +1,3 @@
-using np = global::NotPostponed;
-using g = global::TallaZa.Data.SQLite.Generated;
 
 using System;
 using System.Linq.Expressions;
