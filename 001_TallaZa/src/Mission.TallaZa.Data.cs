@@ -424,7 +424,7 @@ public partial class Mission : TallaZa.Data.IEntity, TallaZa.Data.IIdAssignableE
     /// <summary>
     /// Needs both an attached Context and an assigned Id. Either missing makes this throw.
     /// </summary>
-    public EntityLookupResult<TallaZa.Data.MissionPrerequisite> MissionPrerequisites
+    public EntityLookupResult<LS.MissionPrerequisite> MissionPrerequisites
     {
         get
         {
