@@ -34,7 +34,7 @@ public class LSResetPlayerDataButton : SE9MonoBehaviour {
     }
 
     void Update() {
-        if (this.startAppViewController.PlayerDataResetState != GameStartingSequenceController.ResetState.None
+        if (this.startAppViewController.PlayerDataResetState != PlayerDataResetState.None
             || this.startApp.IsTaskActive(GameStartingSequence.TaskToken.PlayOpening)) {
             this.SetAlpha(0f);
         } else {

@@ -10,6 +10,10 @@ public class PetManager : SE9Singleton<PetManager>
 	public int PET_PARAMETER_LEVEL_MAX=3;
 	public int PET_PARAMETER_NUM = 4;
 	public int PET_ACTION_NUM = 3;
+	// pet_actions ids of the actions on one's own pet, in the order of its action buttons.
+	public const int ACTION_TSUNTSUN = 1;
+	public const int ACTION_FLASK = 2;
+	public const int ACTION_GIVE_MEAL = 3;
 
     public event Action OnParameterChanged;
     public event Action OnStartEvolution;
