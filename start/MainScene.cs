@@ -1,0 +1,182 @@
+using System;
+using UnityEngine;
+
+namespace TallaZa.Start
+{
+    /// <summary>
+    /// The game's scenes as the player loads them (build index 1 is the main scene, "LoadingToReset" the reset scene).
+    /// The scene files and art are not here: each object is a blank placeholder carrying the scripts and components the
+    /// code reads, and the prefabs LSGameManager names are placeholders kept asleep under an inactive holder, as assets are.
+    /// </summary>
+    public static class MainScene
+    {
+        public const int MainLevelIndex = 1;
+        public const string ResetLevelName = "LoadingToReset";
+
+        /// <summary>The server stand-in's address: TALLAZA_SERVER_URL, else http://127.0.0.1:TALLAZA_SERVER_PORT (18080).</summary>
+        public static string ServerUrl
+        {
+            get
+            {
+                var url = Environment.GetEnvironmentVariable("TALLAZA_SERVER_URL");
+                if (!string.IsNullOrEmpty(url)) return url.TrimEnd('/');
+                var port = Environment.GetEnvironmentVariable("TALLAZA_SERVER_PORT");
+                return "http://127.0.0.1:" + (string.IsNullOrEmpty(port) ? "18080" : port);
+            }
+        }
+
+        /// <summary>EngineLoop.SceneLoader: builds the level Application.LoadLevel asked for.</summary>
+        public static void Load(string level)
+        {
+            if (level == ResetLevelName) BuildResetScene();
+            else if (level == MainLevelIndex.ToString() || level == "Main") BuildMainScene();
+            else Debug.LogError("Level '" + level + "' is not in the build settings");
+        }
+
+        static void BuildMainScene()
+        {
+            var s = new SceneBuilder();
+            RegisterResourcePrefabs(s);
+
+            var hsp = s.Root("HSPUnityPluginController");
+            s.Add(hsp, "HSPUnityPluginController");
+
+            var http = s.Root("BestHTTPSetUp");
+            s.Add(http, "BestHTTPSetUp");
+
+            var splash = s.Root("TitleSplash");
+            var title = s.Add(splash, "LSTitleSplash");
+            var splashCamera = s.Child(splash, "Camera");
+            s.Add(splashCamera, "Camera");
+            var splashPanel = s.Child(splash, "Panel");
+            s.Add(splashPanel, "UIPanel");
+            var startButton = s.Child(splashPanel, "GameStartButton");
+            s.Add(startButton, "BoxCollider");
+            s.Add(startButton, "UISprite");
+            SceneBuilder.Set(title, "cam", splashCamera);
+            SceneBuilder.Set(title, "uiPanel", splashPanel);
+            SceneBuilder.Set(title, "uiGameStartButton", startButton);
+
+            var prefabs = s.Root("Prefabs");
+            var gm = s.Root("GameManager");
+            var manager = s.Add(gm, "LSGameManager");
+            var config = SceneBuilder.New("LSConfiguration");
+            SceneBuilder.Set(config, "name", "local");
+            SceneBuilder.Set(config, "apiBaseUrl", ServerUrl);
+            SceneBuilder.Set(config, "connectionName", "local");
+            SceneBuilder.Set(config, "fontBaseUrl", ServerUrl + "/fonts");
+            SceneBuilder.Set(config, "logLevel", "Debug");
+            SceneBuilder.Set(manager, "config", config);
+            SceneBuilder.Set(manager, "appVersion", Environment.GetEnvironmentVariable("TALLAZA_APP_VERSION") ?? "1.0.0");
+            SceneBuilder.Set(manager, "titleSplash", title);
+            SetPrefabs(s, prefabs, manager);
+
+            var starter = s.Root("GameStartingSequenceController");
+            var controller = s.Add(starter, "GameStartingSequenceController");
+            var bgm = s.Add(starter, "LSResourceBGMPlayer");
+            SceneBuilder.Set(bgm, "path", "Sound/BGM/Title");
+
+            var reset = s.Root("ResetPlayerDataButton");
+            s.Add(reset, "BoxCollider");
+            var resetLabel = s.Add(reset, "UILabel");
+            var resetButton = s.Add(reset, "LSResetPlayerDataButton");
+            SceneBuilder.Set(resetButton, "startAppViewController", controller);
+            SceneBuilder.Set(resetButton, "widgets", new object[] { resetLabel });
+            SceneBuilder.Set(controller, "uiResetPlayerDataButton", resetButton);
+
+            // The order the main scene needs (see data-and-boot.md §5): the SDK bridge first, the game manager before the
+            // title splash and the starting sequence, which read it in their Awake.
+            s.Activate(hsp, http, gm, splash, starter, reset);
+        }
+
+        // LSGameManager's prefab fields, with the children and tags ConstructScene looks up.
+        static void SetPrefabs(SceneBuilder s, GameObject holder, Component manager)
+        {
+            SceneBuilder.Set(manager, "backgroundManagerPrefab", Prefab(s, holder, "BackGroundManager", "LSBackGroundManager"));
+            SceneBuilder.Set(manager, "buildingManagerPrefab", Prefab(s, holder, "BuildingManager", "BuildingManager"));
+            SceneBuilder.Set(manager, "sectionGeneratorPrefab", Prefab(s, holder, "SectionGenerator", "LSTileGenerator"));
+            SceneBuilder.Set(manager, "sectionManagerPrefab", Prefab(s, holder, "SectionManager", "LSSectionManager"));
+
+            var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager", "ConstructionWorkerManager");
+            s.Add(s.Child(characters, "ConstructionWorker"), "ConstructionWorkerController");
+            SceneBuilder.Set(manager, "characterManagerPrefab", characters);
+
+            SceneBuilder.Set(manager, "keseranPasaranGameManagerPrefab", Prefab(s, holder, "KeseranPasaranGameManager", "KeseranPasaranGameManager"));
+            SceneBuilder.Set(manager, "harapekoManagerPrefab", Prefab(s, holder, "HarapekoManager", "HarapekoManager"));
+            SceneBuilder.Set(manager, "celestialObjectPrefab", Prefab(s, holder, "CelestialObject", "CelestialObjectController"));
+            SceneBuilder.Set(manager, "tutorPrefab", Prefab(s, holder, "Tutor", "Tutor"));
+
+            var ui2d = Prefab(s, holder, "UIRoot2D", "UIRoot");
+            Camera(s, ui2d, "MainMenuCamera", "MainMenuCamera2D");
+            Camera(s, ui2d, "StaticCamera", "StaticCamera2D");
+            Camera(s, ui2d, "StatusBarCamera", "StatusBarCamera2D");
+            s.Child(ui2d, "DropMenu", "DropMenu");
+            s.Child(ui2d, "System");
+            s.Add(s.Child(ui2d, "LeftIconPanel"), "LeftIconManager");
+            SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
+
+            var icons = Prefab(s, holder, "UIRoot2DforIcons", "UIRoot");
+            Camera(s, icons, "Camera", "2DIconCamera");
+            SceneBuilder.Set(manager, "uiroot2DforIconsPrefab", icons);
+
+            var ui3d = Prefab(s, holder, "UIRoot3D", "UIRoot");
+            Camera(s, ui3d, "Camera", null);
+            var panel = s.Child(ui3d, "Panel", "root3dPanel");
+            s.Add(panel, "UIPanel");
+            foreach (var name in new[] { "Floor", "DecoFloor", "Characters", "Buildings", "FlyingObject" }) s.Child(panel, name);
+            s.Child(s.Child(panel, "BackGround"), "Wallpaper");
+            var scroll = s.Child(panel, "ScrollObject");
+            s.Child(scroll, "LeftScrollObject");
+            s.Child(scroll, "RightScrollObject");
+            SceneBuilder.Set(manager, "uiroot3DPrefab", ui3d);
+
+            var fg3d = Prefab(s, holder, "UIRootForeground3D", "UIRoot");
+            s.Add(Camera(s, fg3d, "Camera", null), "Foreground3DCameraController");
+            var fgPanel = s.Child(fg3d, "Panel");
+            s.Add(fgPanel, "UIPanel");
+            s.Child(fgPanel, "ForegroundCharacters");
+            s.Child(fgPanel, "ForegroundFlyingObject");
+            SceneBuilder.Set(manager, "uirootForeground3DPrefab", fg3d);
+
+            var miniGame = Prefab(s, holder, "UIRootMiniGameField", "UIRoot");
+            Camera(s, miniGame, "Camera", null, "MiniGame");
+            SceneBuilder.Set(manager, "uiRootMiniGameFieldPrefab", miniGame);
+        }
+
+        // Prefabs the code loads from Resources.
+        static void RegisterResourcePrefabs(SceneBuilder s)
+        {
+            var holder = s.Root("ResourcePrefabs");
+            Resources.Register("Sound/SoundManager", Prefab(s, holder, "SoundManager", "SoundManager"));
+            Resources.Register("Prefab/LoadingAnimation/LoadingAnimationManager", Prefab(s, holder, "LoadingAnimationManager", "LoadingAnimationManager"));
+        }
+
+        static GameObject Prefab(SceneBuilder s, GameObject holder, string name, params string[] scripts)
+        {
+            var go = s.Child(holder, name);
+            foreach (var script in scripts) s.Add(go, script);
+            return go;
+        }
+
+        static GameObject Camera(SceneBuilder s, GameObject parent, string name, string tag, string layer = null)
+        {
+            var go = s.Child(parent, name, tag, layer);
+            s.Add(go, "Camera");
+            s.Add(go, "UICamera");
+            if (layer != null) go.GetComponent<Camera>().cullingMask = 1 << go.layer;
+            return go;
+        }
+
+        // The reset scene: LSResetGameState waits for pending work, then its LevelLoader reloads the main scene.
+        static void BuildResetScene()
+        {
+            var s = new SceneBuilder();
+            var root = s.Root("LoadingToReset");
+            var loader = s.Add(root, "LevelLoader");
+            SceneBuilder.Set(loader, "levelIndex", MainLevelIndex);
+            var state = s.Add(root, "LSResetGameState");
+            SceneBuilder.Set(state, "levelLoader", loader);
+            s.Activate(root);
+        }
+    }
+}
