@@ -137,9 +137,8 @@ public class ItemMaterial
 	[ProtectFromCodeGenerator]
 	LSLanguageMask IHasLanguageMask.LanguageMask
 	{
-		// A new wrapper is built on each read. Setting it stores only the mask's bit value.
+		// A new wrapper is built on each read.
 		get { return new LSLanguageMask ( _languageMask ); }
-		set { _languageMask = value.BitMask; }
 	}
 
 	public Item Item
