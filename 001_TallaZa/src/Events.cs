@@ -228,7 +228,7 @@ public enum ProgressBarType
 
 public enum ResidentEventType
 {
-    LoveLove = 0,
+    Love = 0,
 }
 
 public enum ResidentIconType
@@ -247,7 +247,27 @@ public enum ResidentIconType
     Riding = 11,
 }
 
-// SE9AssetBundleErrorCode is defined once, beside SE9AssetBundleError (SE9AssetBundleError.cs).
+// SE9AssetBundleErrorCode stands twice. The copy built is the one in SE9AssetBundleError.cs, beside the
+// error class that sets these codes and names them in its messages: no code stores, sends or compares
+// their numbers (only the names, in == tests and ToString), so that copy's numbering (Unknown last) is
+// kept and this one, with Unknown = 1, is left out of the build.
+#if SE9_ASSET_BUNDLE_ERROR_CODE_COPY_IN_EVENTS
+public enum SE9AssetBundleErrorCode
+{
+    None                    = 0,
+    Unknown                 = 1,
+    InvalidArgument         = 2,
+    EmptyDownloadData       = 3,
+    RemoteResourceNotFound  = 4,
+    NetworkError            = 5,
+    DiskIOError             = 6,
+    UnknownHttpError        = 7,
+    LocalDownloadFailed     = 8,
+
+    AssetBundleFileCorrupted = 9, // AssetBundle import 失敗
+    DownloadCancelled       = 10,
+}
+#endif
 
 public enum SE9UIWindowState
 {
@@ -652,8 +672,6 @@ public enum UpgradeStatus
 	None = 0,	/// 必要条件を満たしてない
 	Valid = 1,	/// アップグレード可能
 	InValid = 2,	/// アップグレード済み
-
-	NotUpgradeable = None,	/// 別名: アップグレードできない
 }
 
 public enum UseUnifiedShaderEnum
@@ -782,8 +800,6 @@ public enum buildings_building_class
     Craft		= 7,	// 工房建物
     gacha       = 8,    // ガチャ
     sweets      = 9,    // お菓子工房
-
-    unknown     = None, // 指定なし
 }
 
 /// <summary>
@@ -896,17 +912,6 @@ public enum buildings_id
     CircusTentVP            = 448, //  サーカス
     PikoHamVP               = 450, //  ピコハン
     ParachuteVP             = 451, //  パラシュート
-
-    // 別名
-    PikoPikoHammer          = PikoHam,
-    PikoPikoHammerVP        = PikoHamVP,
-    DecoFloor               = DefaultLoftFloor, // 踏み台
-    FishField               = FishingHouse,
-    UnderBridgeTransportObject = ForestDoor,    // Loft → 森
-    FactoryDoor             = CraftDoor,        // Loft → クラフトタウン
-    BackDoor                = LoftDoorInForest, // 森 → Loft
-    FactoryEntry            = LoftDoorInCraft,  // クラフトタウン → Loft
-    SweetsEntry             = LoftDoorInSweets, // Sweets → Loft
 };
 
 /// <summary>
@@ -960,18 +965,6 @@ public enum characters_id
     Cheshire        = 11, // シェシャは一匹しかいない場所なのでゲーム内で特殊仕様が入ってる
     Jheon           = 12,
     TakarakujiSeller = 22,
-
-    // 街に住む動物 (Character.LivingSceneId)
-    Owlmina         = 13,
-    Hydrant         = 14,
-    Squirrer        = 15,
-    Milch           = 16,
-    Crow            = 17,
-    Rabbit          = 18,
-    Sheep           = 19,
-    Pigeon          = 20,
-    Cat             = 21,
-    Fox             = 23,
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1216,13 +1209,6 @@ public enum items_id : int
     Heart = 10002,    // ハート
     GachaStamp = 10003, // ガチャスタンプ
 
-    // 別名
-    WaaterWheelBucket = Water,  // 水車の水
-    item_coin = Coin,
-    item_marble = Marble,
-    item_heart = Heart,
-    item_trading_card = GachaStamp,
-
     // 持てるアイテム側で色ごとに持てるバージョンを出す場合 ID元の共通ID設定
     SpecialBigStone = 100000,   // 持てる大岩 （他の大岩で表示出来ない特殊大岩）
     SpecialSmallStone = 100001, // 持てる小石 （他の小岩で表示出来ない特殊大岩）
@@ -1408,8 +1394,6 @@ public enum missions_id
 	Y55	= 55,
 	Y95	= 95,
 	Y97	= 97,
-
-	Tutorial1	= Y1,	// 最初のチュートリアル
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1655,8 +1639,6 @@ public enum player_item_auto_collections_status
     Collecting = 1, // 収集中
     DoneAndWaitingReceived = 2, // 収集完了（受け取り待ち）
     Received = 3,   // 受け取り済み
-
-    NotStarted = None,  // 別名: 待機中
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1682,8 +1664,6 @@ public enum player_item_presents_help_type
 	ShortenTimeGenerateItem = 3,	//アイテム作成中の建物の完了時間短縮：0秒設定
 	AddResidentExperience = 4,	//住人の仕事経験値＋20 に冗談
 	StopBuilding = 5,	//建物停止
-	ShortenTimeGenerateCrop = 6,	//一次産業生産の完了時間短縮
-	ShortenTimeGenerateItemUsedHoldingItem = 7,	//所持アイテムで生産(ドリンクのみ)の完了時間短縮
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1752,11 +1732,6 @@ public enum player_login_bonuses_status
 	/// 受け取り済み
 	/// </summary>
 	Received = 2,
-
-	/// <summary>
-	/// 別名: まだログインしていない
-	/// </summary>
-	NotLoggedIn = Unreceivable,
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1795,11 +1770,6 @@ public enum player_missions_status
     WaitingContinue = 7,
 
     Abort_PeriodOrTimeOutBeforeActivated = 8,
-
-    // 別名: まだ受け取っていない (始まっていない) ミッション
-    NotReceived = Candidate,
-    Unknown = Candidate,
-    Cancel = Candidate,
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1901,15 +1871,6 @@ public enum scenes_id
 	/// </summary>
 	Warehouse   = 5,
 
-	// 別名 (古い名前)
-	NONE		= None,		// 指定無し
-	UNDEFINED	= None,		// どの画面にも属さない
-	Unknown		= None,		// シーン不明
-	Common		= None,		// 全シーン共通
-	MY_STREET	= Loft,		// 自分の街
-	Id01		= Loft,		// シーンID1
-	Id02		= Forest,	// シーンID2
-	Id03		= Craft,	// シーンID3
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
