@@ -228,7 +228,7 @@ public enum ProgressBarType
 
 public enum ResidentEventType
 {
-    Love = 0,
+    LoveLove = 0,
 }
 
 public enum ResidentIconType
@@ -672,6 +672,8 @@ public enum UpgradeStatus
 	None = 0,	/// 必要条件を満たしてない
 	Valid = 1,	/// アップグレード可能
 	InValid = 2,	/// アップグレード済み
+
+	NotUpgradeable = None,	/// 別名: アップグレードできない
 }
 
 public enum UseUnifiedShaderEnum
@@ -800,6 +802,8 @@ public enum buildings_building_class
     Craft		= 7,	// 工房建物
     gacha       = 8,    // ガチャ
     sweets      = 9,    // お菓子工房
+
+    unknown     = None, // 指定なし
 }
 
 /// <summary>
@@ -912,6 +916,17 @@ public enum buildings_id
     CircusTentVP            = 448, //  サーカス
     PikoHamVP               = 450, //  ピコハン
     ParachuteVP             = 451, //  パラシュート
+
+    // 別名
+    PikoPikoHammer          = PikoHam,
+    PikoPikoHammerVP        = PikoHamVP,
+    DecoFloor               = DefaultLoftFloor, // 踏み台
+    FishField               = FishingHouse,
+    UnderBridgeTransportObject = ForestDoor,    // Loft → 森
+    FactoryDoor             = CraftDoor,        // Loft → クラフトタウン
+    BackDoor                = LoftDoorInForest, // 森 → Loft
+    FactoryEntry            = LoftDoorInCraft,  // クラフトタウン → Loft
+    SweetsEntry             = LoftDoorInSweets, // Sweets → Loft
 };
 
 /// <summary>
@@ -965,6 +980,18 @@ public enum characters_id
     Cheshire        = 11, // シェシャは一匹しかいない場所なのでゲーム内で特殊仕様が入ってる
     Jheon           = 12,
     TakarakujiSeller = 22,
+
+    // 街に住む動物 (Character.LivingSceneId)
+    Owlmina         = 13,
+    Hydrant         = 14,
+    Squirrer        = 15,
+    Milch           = 16,
+    Crow            = 17,
+    Rabbit          = 18,
+    Sheep           = 19,
+    Pigeon          = 20,
+    Cat             = 21,
+    Fox             = 23,
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1209,6 +1236,13 @@ public enum items_id : int
     Heart = 10002,    // ハート
     GachaStamp = 10003, // ガチャスタンプ
 
+    // 別名
+    WaaterWheelBucket = Water,  // 水車の水
+    item_coin = Coin,
+    item_marble = Marble,
+    item_heart = Heart,
+    item_trading_card = GachaStamp,
+
     // 持てるアイテム側で色ごとに持てるバージョンを出す場合 ID元の共通ID設定
     SpecialBigStone = 100000,   // 持てる大岩 （他の大岩で表示出来ない特殊大岩）
     SpecialSmallStone = 100001, // 持てる小石 （他の小岩で表示出来ない特殊大岩）
@@ -1394,6 +1428,8 @@ public enum missions_id
 	Y55	= 55,
 	Y95	= 95,
 	Y97	= 97,
+
+	Tutorial1	= Y1,	// 最初のチュートリアル
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1639,6 +1675,8 @@ public enum player_item_auto_collections_status
     Collecting = 1, // 収集中
     DoneAndWaitingReceived = 2, // 収集完了（受け取り待ち）
     Received = 3,   // 受け取り済み
+
+    NotStarted = None,  // 別名: 待機中
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1664,6 +1702,8 @@ public enum player_item_presents_help_type
 	ShortenTimeGenerateItem = 3,	//アイテム作成中の建物の完了時間短縮：0秒設定
 	AddResidentExperience = 4,	//住人の仕事経験値＋20 に冗談
 	StopBuilding = 5,	//建物停止
+	ShortenTimeGenerateCrop = 6,	//一次産業生産の完了時間短縮
+	ShortenTimeGenerateItemUsedHoldingItem = 7,	//所持アイテムで生産(ドリンクのみ)の完了時間短縮
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1732,6 +1772,11 @@ public enum player_login_bonuses_status
 	/// 受け取り済み
 	/// </summary>
 	Received = 2,
+
+	/// <summary>
+	/// 別名: まだログインしていない
+	/// </summary>
+	NotLoggedIn = Unreceivable,
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1770,6 +1815,11 @@ public enum player_missions_status
     WaitingContinue = 7,
 
     Abort_PeriodOrTimeOutBeforeActivated = 8,
+
+    // 別名: まだ受け取っていない (始まっていない) ミッション
+    NotReceived = Candidate,
+    Unknown = Candidate,
+    Cancel = Candidate,
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
@@ -1871,6 +1921,15 @@ public enum scenes_id
 	/// </summary>
 	Warehouse   = 5,
 
+	// 別名 (古い名前)
+	NONE		= None,		// 指定無し
+	UNDEFINED	= None,		// どの画面にも属さない
+	Unknown		= None,		// シーン不明
+	Common		= None,		// 全シーン共通
+	MY_STREET	= Loft,		// 自分の街
+	Id01		= Loft,		// シーンID1
+	Id02		= Forest,	// シーンID2
+	Id03		= Craft,	// シーンID3
 }
 
 [TallaZa.CodeGenerator.CodeGenerator_EntityFieldType]
