@@ -141,7 +141,7 @@ public class LSFriendManager : SE9Singleton<LSFriendManager>
         return this.cache.Find((LSFriend x) => x.HashedMid == hashedMid);
     }
 
-    public LSFriend FindByPlayerIdFromCache(int playerId, bool allowNonpu)
+    public LSFriend FindByPlayerIdFromCache(int playerId, bool allowNonpu = false)
     {
         if (this.cache == null)
         {

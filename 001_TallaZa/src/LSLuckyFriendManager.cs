@@ -85,7 +85,7 @@ public class LSLuckyFriendManager : SE9Singleton<LSLuckyFriendManager>
                 10001,
                 reward.Quantity,
                 null,
-                PaymentPlaceCode.LUCKY_FRIEND, null);
+                PaymentPlaceCode.LUCKY_FRIEND);
         }
 
         SE9UnityTools.CallAfterFrames(1, LSGameManager.Instance.SavePlayerData, this);

@@ -117,7 +117,7 @@ public class LogCashPaymentAPI : APISingletonModel<LogCashPaymentAPI>
 		int number_of_items,
 		int? amount,
 		PaymentPlaceCode place,
-		int? event_id)
+		int? event_id = null)
 	{
 		Log(item_id, number_of_items, amount, place, event_id);
 	}

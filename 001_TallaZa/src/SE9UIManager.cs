@@ -403,7 +403,7 @@ public class SE9UIManager : MonoBehaviour {
 		CloseWindow(window, true, false);
 	}
 
-	public static void DismissAllWindow(bool removeStockWindows)
+	public static void DismissAllWindow(bool removeStockWindows = false)
 	{
 		if(removeStockWindows)
 		{
