@@ -219,7 +219,7 @@ public class ProgressBar : MonoBehaviour
     /// 棒が伸びるアニメーションをスタートさせる/始まる前に指定の値に調整
     /// </summary>
     public void ExecuteUpdateWithAnimation(float startPercentage, float endPercentage, float animationTime,
-        bool force)
+        bool force = false)
     {
         if (!initialized)
         {
