@@ -32,9 +32,9 @@ public class SsSprite : MonoBehaviour
     public int _startAnimeFrame;
     public int _endAnimeFrame;
 
-    SsAnimation _animation;
+    [SerializeField] SsAnimation _animation;
+    [SerializeField] SsAnimePlayDirection _playDirection = SsAnimePlayDirection.Forward;
     SsPart[] _parts = new SsPart[0];
-    SsAnimePlayDirection _playDirection = SsAnimePlayDirection.Forward;
     bool _isPlaying;
     bool _isFinished;
     bool _returning;
@@ -46,17 +46,11 @@ public class SsSprite : MonoBehaviour
         set
         {
             _animation = value;
-            _parts = new SsPart[0];
+            MakeParts();
             if (value == null)
             {
                 _isPlaying = false;
                 return;
-            }
-            if (value.PartList != null)
-            {
-                _parts = new SsPart[value.PartList.Length];
-                for (int i = 0; i < _parts.Length; i++)
-                    _parts[i] = new SsPart(this, value.PartList[i]);
             }
             _startAnimeFrame = 0;
             _endAnimeFrame = value.EndFrame;
@@ -164,6 +158,20 @@ public class SsSprite : MonoBehaviour
     public void UpdateAlways()
     {
         Step(Time.deltaTime);
+    }
+
+    /// <summary>A sprite copied with its animation set (a prefab) makes its parts here.</summary>
+    void Awake()
+    {
+        MakeParts();
+    }
+
+    void MakeParts()
+    {
+        var list = _animation != null ? _animation.PartList : null;
+        _parts = new SsPart[list != null ? list.Length : 0];
+        for (int i = 0; i < _parts.Length; i++)
+            _parts[i] = new SsPart(this, list[i]);
     }
 
     void Start()
