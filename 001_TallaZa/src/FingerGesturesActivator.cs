@@ -84,7 +84,7 @@ public class FingerGesturesActivator : SE9Singleton<FingerGesturesActivator> {
     DeActivateDragManager();
   }
 
-  public void SetRaycaster(Camera[] camera) {
+  public void SetRaycaster(params Camera[] camera) {
     // Gets the component again if Awake has not run or found none.
     if (rayCaster == null) {
       rayCaster = GetComponent(typeof(ScreenRaycaster)) as ScreenRaycaster;

@@ -440,7 +440,7 @@ public class LSDialogMissionInfo : SE9UIDialog
                                                             scene_id: goal.SceneId,
                                                             item_id: goal.ItemId,
                                                             combo_id: goal.ComboId,
-                                                            playerMission: this.PlayerMission);
+                                                            playerMissionItem: this.PlayerMission);
         //スタンプ  ピン
         if ((goal.ActivityId == 33 || goal.ActivityId == 32) && goal.ItemId != null)
         {

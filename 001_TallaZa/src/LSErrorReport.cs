@@ -92,7 +92,7 @@ public class LSErrorReport {
     }
   }
 
-  public static void OnUnexpectedException(Exception exp, LSErrorReportType type, float customProbability = -1f) {
+  public static void OnUnexpectedException(Exception exp, LSErrorReportType type = LSErrorReportType.UnexpectedException, float customProbability = -1f) {
     string expStr = exp != null ? exp.ToString() : "exp is null";
     OnUnexpectedException(expStr, type, customProbability);
   }

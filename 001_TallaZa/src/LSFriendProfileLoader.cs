@@ -22,7 +22,7 @@ public class LSFriendProfileLoader
         }
         if (instance.LoggedInAsGuest)
         {
-            return EVVEVEX.Promise.Promise<IEnumerable<HSPLine.HSPLineProfile>>.Resolve(UniLinq.Enumerable.Empty<HSPLine.HSPLineProfile>());
+            return EVVEVEX.Promise.Promise<IEnumerable<HSPLine.HSPLineProfile>>.Resolve(System.Linq.Enumerable.Empty<HSPLine.HSPLineProfile>());
         }
         return LSHSPUtil.EnsureLoggedInToHSP(true).Then(delegate (EVVEVEX.Promise.IDeferred<IEnumerable<HSPLine.HSPLineProfile>> callback)
         {

@@ -1,4 +1,5 @@
 using BestHTTP;
+using Ionic.Crc;
 using Ionic.Zip;
 using EVVEVEX;
 using EVVEVEX.Promise;

@@ -102,11 +102,11 @@ public class PlayerCharacterSet
 	public PlayerUniqueCharacterTableItem CreateResident(Character masterCharacter) {
 		// A unique resident created with a null home has no building, so it is not indexed by the
 		// building lookup.
-		return CreateResident(null, (characters_id)masterCharacter.Id);
+		return CreateResident((int?)null, (characters_id)masterCharacter.Id);
 	}
 
 	public PlayerUniqueCharacterTableItem CreateResident(characters_id characterId) {
-		return CreateResident(null, characterId);
+		return CreateResident((int?)null, characterId);
 	}
 	
 	public PlayerUniqueCharacterTableItem CreateResident(int? homeId, characters_id characterId) {
@@ -203,7 +203,7 @@ public class PlayerCharacterSet
 			float sumAugends = 0;
 			int visitableShopCount = 0;
 			for (int i = 0; i < allShops.Count; i++) {
-				float augend = character.GetVisitProbabilityWeight(allShops[i]);
+				float augend = character.GetVisitProbabilityWeight(allShops[i], true);
 				sumAugends += augend;
 				if (augend > 0) visitableShopCount++;
 				augends.Add(augend);

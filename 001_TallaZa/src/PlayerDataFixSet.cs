@@ -28,7 +28,7 @@ public class PlayerDataFixSet : EntitySet<GameContext, PlayerDataFix>
             if (fix.FixOnlyOnce && status.Executed) continue;
             dbConnection.RunInTransaction(() => {
 				// The fix runs first so that || cannot skip it once rewritten is already true.
-				rewritten = fix.Execute(dbConnection) || rewritten;
+				rewritten = fix.Execute(dbConnection, false) || rewritten;
                 // Status is saved in the same transaction, so a failing fix leaves no Executed
                 // record.
                 status.Executed = true;

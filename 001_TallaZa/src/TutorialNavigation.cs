@@ -194,7 +194,7 @@ public class TutorialNavigation : IEntity, IIdAssignableEntity, IHasContext<Game
             var playerItemSet = street.PlayerItems;
             // Any fish in the item set is enough, so DisplayConditionParameter is not used here.
             // Items with no master record do not count.
-            return playerItemSet.GetAllItems(false, false).Any(playerItem =>
+            return playerItemSet.GetAllItems(false, false, false).Any(playerItem =>
             {
                 var item = playerItem.MasterItem;
                 return item != null && item.IsFish;

@@ -74,7 +74,7 @@ namespace TallaZa.Data
         /// <summary>
         /// Save changes made to entities.
         /// </summary>
-        public override void SaveChanges(bool runInTransaction)
+        public override void SaveChanges(bool runInTransaction = true)
         {
             // A friend's street is read-only. Any save attempt throws, even when the caller runs
             // it inside a GameContext transaction.

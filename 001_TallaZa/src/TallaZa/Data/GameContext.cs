@@ -712,7 +712,7 @@ namespace TallaZa.Data
         /// <summary>
         /// Save changes made to entities.
         /// </summary>
-        public override void SaveChanges(bool runInTransaction)
+        public override void SaveChanges(bool runInTransaction = true)
         {
             // With runInTransaction false, the caller must already hold a transaction. This keeps
             // the master-data save and the street save atomic together.
