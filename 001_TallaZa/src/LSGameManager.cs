@@ -790,15 +790,15 @@ public class LSGameManager : SE9MonoBehaviour
 			
 			var abList = GameContext.AssetBundleData.GetAssetBundleDataForScene(scene);
 			var downloader = new LSAssetBundleDownloader();
-			// Throwing inside the callback turns a failed download into an exception of this
+			// A failed download is thrown here as an exception of this
 			// coroutine, which TryCoroutine passes to the handler given to SwitchScene; the
 			// finally block still dismisses the loading animation.
-			yield return downloader.Download(0, abList, (isSucceeded, exp) => {
-				if (!isSucceeded)
-					throw exp;
-			}, delegate(float percent) {
+			var download = downloader.Download(abList.Select(x => new LSAssetBundleDownloaderBase.AssetBundleDownloadEntry(0, x)), delegate(float percent) {
 				loadingAnim.ProgressBar.progressPercentage = 40f + 60f * percent;
 			});
+			yield return download.Wait();
+			if (download.State == PromiseState.Rejected)
+				throw download.Error as Exception ?? new Exception("asset bundle download failed: " + download.Error);
 			
 			ActionCounterSender.Instance.Regist(ActionCounterType.SCENE_CHANGE);
 			loadingAnim.ContentsType = LoadingAnimationContentsType.None;
