@@ -776,7 +776,7 @@ public class LSGameManager : SE9MonoBehaviour
 		try
 		{
 			loadingAnim = LoadingAnimationManager.Instance.ShowLoadingAnimation(
-				initialStartUp ? LoadingAnimationType.ExtraDarkLariette : LoadingAnimationType.ModalLariette, 0.5f);
+				initialStartUp ? LoadingAnimationType.ExtraDarkLariette : LoadingAnimationType.ModalLariette);
 			loadingAnim.ContentsType = LoadingAnimationContentsType.MoveStreet;
 			
 			if (OnBeforeSceneSwitched != null)

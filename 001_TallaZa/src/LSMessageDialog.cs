@@ -190,7 +190,7 @@ public class LSMessageDialog : SE9UIDialog
             LSShowDialog.ShowErrorDialog(
                 Localization.instance.Get("MessageBox_MatometeMorau"),
                 Localization.instance.Get("MessageBox_MatometeUketoru"),
-                ConfirmOk_Tap);
+                ConfirmOk_Tap, null);
         } else {
             LSShowDialog.ShowErrorDialog(
                 Localization.instance.Get("MessageBox_MatometeMorau"),

@@ -145,8 +145,8 @@ namespace TallaZa.BuildingManagerMode
 				throw new ArgumentException("Target must have player buildings.");
 
 			targetPlayerBuildingSet = new HashSet<PlayerBuilding>(targetBuildings, new EntityIdEqualityComparer<PlayerBuilding>());
-			leftEdgeEntity = targetBuildings.GetLeftEdgeEntity();
-			rightEdgeEntity = targetBuildings.GetRightEdgeEntity();
+			leftEdgeEntity = BuildingObjectUtility.GetLeftEdgeEntity(targetBuildings);
+			rightEdgeEntity = BuildingObjectUtility.GetRightEdgeEntity(targetBuildings);
 
 			targetNewLeftSection = leftEdgeEntity.LeftSection;
 			targetNewRightSection = targetNewLeftSection + Target.SectionWidth;
