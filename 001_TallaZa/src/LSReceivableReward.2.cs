@@ -14,7 +14,7 @@ public struct LSReceivableCoinReward : IReceivableReward
 	/// </summary>
 	ProtectedInteger quantity;
 
-	public LSReceivableCoinReward (int quantity, string tag)
+	public LSReceivableCoinReward (int quantity, string tag) : this()
 	{
 		Quantity = quantity;
 		Tag = tag;
@@ -141,7 +141,7 @@ public struct LSReceivableMarbleReward : IReceivableReward
 {
 	ProtectedInteger quantity;
 
-	public LSReceivableMarbleReward (int quantity, PaymentPlaceCode code)
+	public LSReceivableMarbleReward (int quantity, PaymentPlaceCode code) : this()
 	{
 		Quantity = quantity;
 		Code = code;
