@@ -142,12 +142,12 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 			
 			if (this.Token != GameStartingSequence.TaskToken.None) {
 				// progress 100%
-				promise = promise.Then (delegate {
+				promise = promise.Then (delegate () {
 					startApp.OnProgress (this.Token, 1f);
 				});
 				
 				// OnTaskDone
-				promise = promise.Finally (delegate {
+				promise = promise.Finally (delegate () {
 					startApp.activeTasks.Remove (this.Token);
 				});
 			}
@@ -521,7 +521,7 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 		}
 
 		// OnAllTasksDone fires only on success. On rejection the error goes to the caller.
-		return this.startingTask.Execute (this).Then (delegate {
+		return this.startingTask.Execute (this).Then (delegate () {
 
 			if (this.OnAllTasksDone != null) {
 				this.OnAllTasksDone (this);
@@ -814,7 +814,7 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 				
 				this.NewOrTransferringState = GameStartingSequenceNewOrTransferringState.TransferringPlayer;
 			}
-		}).Then (delegate {
+		}).Then (delegate () {
 			LSLocalization.ResetLanguage ();
 		}).Then (delegate {
 			this.OnProgress (TaskToken.CreatePlayer, 1f);
@@ -932,7 +932,7 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 		this.OnProgress (TaskToken.Sync, 0f);
 
 		return this.Context.SyncDataFromServer ()
-			.Then (delegate {
+			.Then (delegate () {
 			this.OnProgress (TaskToken.Sync, 1f);
 		}).PipeError<LSAPIResponse>(
 			errorResp => new LSLaunchingError (errorResp, TaskToken.Sync, true));
@@ -1223,7 +1223,7 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 				var assetBundleDownloader = new LSAssetBundleDownloader();
 				
 				return assetBundleDownloader.Download(0 ,modelData.MasterData.AssetBundleData);
-			}).Then(delegate {
+			}).Then(delegate () {
 				this.OnProgress(TaskToken.LoadHarapeko, 1f);
 			}).Catch(delegate(object error) {
 				Debug.LogWarning("harapeko load failed.");

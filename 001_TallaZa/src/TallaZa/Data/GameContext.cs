@@ -698,7 +698,7 @@ namespace TallaZa.Data
             }
 
             return APISingletonModel<SavePlayerDataAPI>.Instance.Call(entitySets.ToArray(), userExplicitCall)
-                .Then(delegate {
+                .Then(delegate () {
                     // The context may have been made inactive while the request was in flight. In
                     // that case the launch counter is not touched.
                     if (IsActive && this.Street != null && this.Street.OtherStatus != null) {
