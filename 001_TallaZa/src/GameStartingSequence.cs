@@ -816,7 +816,7 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 			}
 		}).Then (delegate () {
 			LSLocalization.ResetLanguage ();
-		}).Then (delegate {
+		}).Then (delegate () {
 			this.OnProgress (TaskToken.CreatePlayer, 1f);
 		}).PipeError<LSAPIResponse>(
 			errorResp => new LSLaunchingError (errorResp, TaskToken.CreatePlayer, true));
