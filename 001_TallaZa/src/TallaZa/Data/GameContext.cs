@@ -698,7 +698,7 @@ namespace TallaZa.Data
             }
 
             return APISingletonModel<SavePlayerDataAPI>.Instance.Call(entitySets.ToArray(), userExplicitCall)
-                .Then(delegate {
+                .Then(delegate () {
                     // The context may have been made inactive while the request was in flight. In
                     // that case the launch counter is not touched.
                     if (IsActive && this.Street != null && this.Street.OtherStatus != null) {
@@ -712,7 +712,7 @@ namespace TallaZa.Data
         /// <summary>
         /// Save changes made to entities.
         /// </summary>
-        public override void SaveChanges(bool runInTransaction)
+        public override void SaveChanges(bool runInTransaction = true)
         {
             // With runInTransaction false, the caller must already hold a transaction. This keeps
             // the master-data save and the street save atomic together.
