@@ -627,22 +627,22 @@ namespace TallaZa.Data
         /* Tables in save-data: end */
 
         /* Tables only in the client (no data-dependency) */
-        [DbEntitySetProperty]
+        [EntitySetProperty]
         public EntitySet<GameContext, Confiscation> Confiscations { get; set; }
 
         /// <summary>
         /// Client-only tables are never synced or uploaded, so they stay with this device.
         /// </summary>
-        [DbEntitySetProperty]
+        [EntitySetProperty]
         public PlayerDataFixSet PlayerDataFixes { get; set; }
 
-        [DbEntitySetProperty]
+        [EntitySetProperty]
         public EntitySet<GameContext, PlayerDataFixQuery> PlayerDataFixQueries { get; set; }
 
-        [DbEntitySetProperty]
+        [EntitySetProperty]
         public EntitySet<GameContext, PlayerDataFixFilterQuery> PlayerDataFixFilterQueries { get; set; }
 
-        [DbEntitySetProperty]
+        [EntitySetProperty]
         public EntitySet<GameContext, PlayerGiftBuilding> PlayerGiftBuildings { get; set; }
 
 
