@@ -52,16 +52,6 @@ namespace SQLite4Unity3d
 			return ExecuteDeferredQuery<T>(_conn.GetMapping(typeof(T))).ToList();
 		}
 
-		public List<T> ExecuteQuery<T>(TableMapping map)
-		{
-			return ExecuteDeferredQuery<T>(map).ToList();
-		}
-
-		public IEnumerable<T> ExecuteDeferredQuery<T>()
-		{
-			return ExecuteDeferredQuery<T>(_conn.GetMapping(typeof(T)));
-		}
-
 		/// <summary>Each row as a new MappedType object, its mapped columns set from the result columns.</summary>
 		public virtual IEnumerable<T> ExecuteDeferredQuery<T>(TableMapping map)
 		{
@@ -220,11 +210,6 @@ namespace SQLite4Unity3d
 				return new Guid(SQLite3.ColumnString(stmt, index));
 			}
 			throw new NotSupportedException("Don't know how to read " + clrType);
-		}
-
-		public override string ToString()
-		{
-			return CommandText;
 		}
 
 		protected class Binding

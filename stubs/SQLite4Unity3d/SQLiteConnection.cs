@@ -158,11 +158,6 @@ namespace SQLite4Unity3d
 			return count;
 		}
 
-		public int InsertAll(IEnumerable objects, bool runInTransaction = true)
-		{
-			return InsertAll(objects, "", runInTransaction);
-		}
-
 		public int InsertAll(IEnumerable objects, string extra, bool runInTransaction = true)
 		{
 			var c = 0;

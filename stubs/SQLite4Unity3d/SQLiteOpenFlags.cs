@@ -6,10 +6,7 @@ namespace SQLite4Unity3d
 	[Flags]
 	public enum SQLiteOpenFlags
 	{
-		ReadOnly = 1,
 		ReadWrite = 2,
-		Create = 4,
-		NoMutex = 0x8000,
-		FullMutex = 0x10000
+		Create = 4
 	}
 }
