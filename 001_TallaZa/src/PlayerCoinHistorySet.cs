@@ -34,14 +34,14 @@ public class PlayerCoinHistorySet
         Initialize();
     }
 
-    void ISavePlayerDataToServerEventListener.OnPlayerDataSavingToServer(EVVEVEX.Api.SavePlayerDataAPI api)
+    void ISavePlayerDataToServerEventListener.OnPlayerDataSavingToServer(SavePlayerDataAPI api)
     {
         // Moves new logs to the next code, so those written during the save survive the delete
         // that follows.
         activeHistoryRequestCode++;
     }
 
-    void ISavePlayerDataToServerEventListener.OnPlayerDataSavedToServer(EVVEVEX.Api.SavePlayerDataAPI api)
+    void ISavePlayerDataToServerEventListener.OnPlayerDataSavedToServer(SavePlayerDataAPI api)
     {
         // Removes every history with a code below the active one, which the finished save has
         // covered.
