@@ -10,7 +10,7 @@ using TallaZa.Data.SQLite;
 /// 建物は（シーン, レーン）毎に区画 [LeftSection, RightSection) を占める。
 /// 倉庫にしまわれた建物（WarehouseBuilding）は区画を占めない。
 /// </summary>
-public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBuilding>
+public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBuilding>, IPlayerBuildingMap
 {
 	/// <summary>検索結果。列挙したときの順番は区画順。</summary>
 	public class SearchResult<T> : IEnumerable<T> where T : PlayerBuilding
@@ -283,6 +283,18 @@ public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBu
 	public bool HasPlayerBuildingAt(int section, scenes_id sceneId, BuildingLaneType laneType)
 	{
 		return GetPlayerBuildingAt(section, sceneId, laneType) != null;
+	}
+
+	/// <summary>この街にある建物なら、その区画 [leftSection, rightSection)</summary>
+	bool IPlayerBuildingMap.TryGetSectionOf(PlayerBuilding playerBuilding, out int leftSection, out int rightSection)
+	{
+		if (playerBuilding == null || !ContainsId(playerBuilding.Id)) {
+			leftSection = rightSection = 0;
+			return false;
+		}
+		leftSection = playerBuilding.LeftSection;
+		rightSection = playerBuilding.RightSection;
+		return true;
 	}
 
 	/// <summary>シーンのレーンで空いている区画</summary>
