@@ -1,5 +1,5 @@
 using System;
-using TallaZa.Data.DataRow;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// ハラペコおたすけ募集データ

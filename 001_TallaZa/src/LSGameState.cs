@@ -6,9 +6,5 @@ public enum LSGameState
 	Launching,
 	Opening,
 	Playing,
-	ReLaunching,
-	/// <summary>
-	/// Controllers are being loaded for a screen; ParentAPI does not send the player to maintenance then.
-	/// </summary>
-	ControllerLoading
+	ReLaunching
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SmartLocalization;
 using TallaZa.Data;
 using System.Linq;
 
@@ -297,7 +296,7 @@ public class LSMessageDialog : SE9UIDialog
         ldlg.SetMessage(msg);
         ldlg.SetDialogType(ConfirmDialogType.HelpInfomation);
         ldlg.SetError((error != null ? error.ToString() : string.Empty), LSShowDialog.GetStackTrace());
-        ldlg.Show(addToManager: false);
+        ldlg.Show(byManager: true);
     }
 
     public void UpdateNoMessageLabel()

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using TallaZa.CodeGenerator;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// ログインボーナスシリーズ

@@ -5,16 +5,12 @@ using System.Collections.Generic;
 using BrookNovak.Collections;
 
 using TallaZa.Data;
-using TallaZa.Data.Mediated;
 
-using SE3;
 
-using SS.Core.UI;
 
-using UniLinq;
+using System.Linq;
 
 using UnityEngine;
-using UnityEngine.Events;
 using Debug = UnityEngine.Debug;
 
 
@@ -842,7 +838,7 @@ public class MissionManager : MonoBehaviour
     private IEnumerator _ShowMissionOpeningConversation(PlayerMission playerMission)
     {
         var dialog = SE9UIManager.CreateWindow<LSDialogMissionConversation>();
-        dialog.playerMission = playerMission;
+        dialog.PlayerMission = playerMission;
         dialog.OnClose += () =>
         {
             this.OnDialogMissionOpningFinished(dialog, playerMission);
@@ -863,7 +859,7 @@ public class MissionManager : MonoBehaviour
             loadingAnim.Dismiss();
         }
 
-        SE9UIManager.ShowWindow(dialog, stocked: true, playStartTransition: false);
+        SE9UIManager.ShowWindow(dialog, allowStock: true);
         yield return StartCoroutine(dialog.PlayDialog());
     }
 
@@ -885,7 +881,7 @@ public class MissionManager : MonoBehaviour
     private IEnumerator _ShowMissionCongratulationConversation(PlayerMission playerMission)
     {
         var dialog = SE9UIManager.CreateWindow<LSDialogMissionConversation>();
-        dialog.playerMission = playerMission;
+        dialog.PlayerMission = playerMission;
         dialog.OnClose += () =>
         {
             this.OnDialogMissionCongratulationFinished(dialog, playerMission);
@@ -904,7 +900,7 @@ public class MissionManager : MonoBehaviour
             loadingAnim.Dismiss();
         }
 
-        SE9UIManager.ShowWindow(dialog, stocked: true, playStartTransition: false);
+        SE9UIManager.ShowWindow(dialog, allowStock: true);
         yield return StartCoroutine(dialog.PlayDialog());
     }
 
@@ -1241,7 +1237,7 @@ public class MissionManager : MonoBehaviour
                 var secondsToNotify = (int)(deadline - LSDateTime.JapanNow).TotalSeconds;
                 lsLocalNotificationManager.RegisterNotificationAndUpdateNotificationOnPlaying(
                     NotifyType.MissionTimeOut, playerMission.Id, playerMission.Mission.Title,
-                    secondsToNotify, repeatDaily: false);
+                    secondsToNotify);
             }
         }
 
@@ -1290,7 +1286,7 @@ public class MissionManager : MonoBehaviour
                 nextNotify += TimeSpan.FromDays(1);
             }
 
-            SE9Singleton<LSLocalNotificationManager>.Instance.RegisterNotification(NotifyType.Mission108, nextNotify, repeatDaily: false);
+            SE9Singleton<LSLocalNotificationManager>.Instance.RegisterNotification(NotifyType.Mission108, nextNotify);
         }
         else
         {

@@ -3,13 +3,17 @@ using System.Collections;
 using System.Collections.Generic;
 using TallaZa.Data;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 public class PetManager : SE9Singleton<PetManager>
 {
 	public int PET_PARAMETER_LEVEL_MAX=3;
 	public int PET_PARAMETER_NUM = 4;
 	public int PET_ACTION_NUM = 3;
+	// pet_actions ids of the actions on one's own pet, in the order of its action buttons.
+	public const int ACTION_TSUNTSUN = 1;
+	public const int ACTION_FLASK = 2;
+	public const int ACTION_GIVE_MEAL = 3;
 
     public event Action OnParameterChanged;
     public event Action OnStartEvolution;
@@ -947,7 +951,7 @@ public class PetManager : SE9Singleton<PetManager>
 					{
 						if (this.gameManager != null)
 						{
-							LSGameManager.Instance.ResetGame(keepBackgroundController: false, immediately: true);
+							LSGameManager.Instance.ResetGame();
 						}
 					};
 				}
@@ -1414,7 +1418,7 @@ var petHouseXLocalPosition = GetPetHouseLocalPositionX();
 		
 		var loc = Localization.instance;
 		var friendManager = SE9Singleton<LSFriendManager>.Instance;
-		string targetFriendName = friendManager.GetFriendNameFromCacheByPlayerId(visit.VisitDestinationPlayerId, loc.Get("Common_UnknownPlayer"), useAllFriendCache: false);
+		string targetFriendName = friendManager.GetFriendNameFromCacheByPlayerId(visit.VisitDestinationPlayerId, loc.Get("Common_UnknownPlayer"));
 		var window = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty, true);
 		window.SetTitle(loc.Get(ODEKAKE_SUCCESS_TITLE_KEY));
 		window.SetMessage(string.Format(loc.Get(ODEKAKE_SUCCESS_MESSAGE_KEY), playerPet.Name, targetFriendName));

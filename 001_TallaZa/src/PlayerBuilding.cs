@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
 using TallaZa.CodeGenerator;
@@ -817,7 +817,7 @@ public class PlayerBuilding : INotifyPropertyChanged, IEntity, IIdAssignableEnti
 
 	public static IEnumerable<AssetBundleData> GetRequiredAssetBundlesForFriendStreet(GameContext context, IEnumerable<PlayerBuilding> playerBuildings)
 	{
-		var calc = new Building.RequiredAssetBundlesCalculator(context, alwaysAddEntities: true);
+		var calc = new Building.RequiredAssetBundlesCalculator(context, true);
 		foreach (PlayerBuilding playerBuilding in playerBuildings) {
 			// The Building property is used instead of BuildingData, so the lookup is not cached.
 			Building building = playerBuilding.Building;

@@ -79,7 +79,7 @@ public class PlayerCoinHistorySet
         data.PaidCharge += paidCharge;
         data.FreeUse += freeUse;
         data.PaidUse += paidUse;
-        data.LoggingDatetime = EVVEVEX.LSDateTime.JapanNow;
+        data.LoggingDatetime = LSDateTime.JapanNow;
     }
 
     private PlayerCoinHistory CreateHistory(int requestCode, string tag, string command)

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 using System;
 using System.IO;
 using System.Collections;

@@ -1,8 +1,9 @@
-using UniLinq;
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Player-side rows for login bonuses, looked up by LoginBonusId; rows whose LoginBonus no longer

@@ -2,7 +2,8 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Lazy singleton with no locking, so it is meant to be used from one thread.
