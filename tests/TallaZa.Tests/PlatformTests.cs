@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using JavaSide;
+using UnityEngine;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// The platform SDK as the starting sequence and the shop use it, through the game's HSP wrappers (HSPCore,
+    /// HSPServiceProperties, HSPCoin, HSPPayment) and the controller that reads the SDK's replies: the launching state and
+    /// the guest sign-in of the boot, and coins that are only spent when the balance covers them.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class PlatformTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-hsp-" + Guid.NewGuid().ToString("N"));
+
+        public PlatformTests()
+        {
+            Environment.SetEnvironmentVariable("TALLAZA_DATA_DIR", root);
+            Environment.SetEnvironmentVariable("TALLAZA_HSP_MEMBER_NO", null);
+            HSPUnityPluginActivity.SetCoinBalanceForTest(0);
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            HSPUnityPluginActivity.SetCoinBalanceForTest(0);
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+
+        static HSPCore Launch()
+        {
+            EngineLoop.Reset();
+            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
+            Assert.True(HSPCore.CreateInstance(1, "tallaza", "1.0.0"));
+            return HSPCore.GetInstance();
+        }
+
+        static HSPResult SignIn(HSPCore core)
+        {
+            HSPResult result = null;
+            core.Login(true, new HSPLoginCallback((r, playable) => result = r));
+            EngineLoop.RunUntil(() => result != null, 5);
+            return result;
+        }
+
+        [Fact]
+        public void TheBootSignsInAsAGuestWhoKeepsTheMemberNumber()
+        {
+            var core = Launch();
+            HSPResult loaded = null;
+            var service = core.GetServiceProperties();
+            service.LoadServiceProperties(new ServicePropertiesLoaded(r => loaded = r));
+            EngineLoop.RunUntil(() => loaded != null, 5);
+            Assert.True(loaded.IsSuccess());
+            Assert.Equal(HSPServiceProperties.HSPLaunchingState.HSP_LAUNCHINGSTATE_OK, service.GetLaunchingState());
+
+            Assert.True(SignIn(core).IsSuccess());
+            Assert.Equal(HSPCore.HSPState.LOGIN, core.GetState());
+            Assert.False(HSPLine.IsAccountAuthorized());
+            long memberNo = core.GetMemberNo();
+            Assert.True(memberNo > 0);
+
+            core = Launch();
+            Assert.True(SignIn(core).IsSuccess());
+            Assert.Equal(memberNo, core.GetMemberNo());
+        }
+
+        [Fact]
+        public void CoinsAreSpentOnlyFromABalanceAndNothingIsEverPaid()
+        {
+            var core = Launch();
+            SignIn(core);
+
+            long balance = -1;
+            HSPResult result = null;
+            HSPCoin.QueryCoinBalance("MARBLE", new HSPQueryCoinBalanceCallback((free, paid, total, r) => { balance = total; result = r; }));
+            EngineLoop.RunUntil(() => result != null, 5);
+            Assert.True(result.IsSuccess());
+            Assert.Equal(0, balance);
+
+            var spend = HSPCoin.CreateRemoveCoin("MARBLE", "ITEM", 10, "test");
+            result = null;
+            spend.RequestCoinAction(new HSPCoinActionCallback((total, r) => { balance = total; result = r; }));
+            EngineLoop.RunUntil(() => result != null, 5);
+            Assert.False(result.IsSuccess());
+            Assert.Equal(HSPResult.HSPResultCode.HSP_RESULT_CODE_COIN_ADDCOIN_NOT_ENOUGH_COIN, result.GetCode());
+
+            HSPUnityPluginActivity.SetCoinBalanceForTest(30);
+            var again = HSPCoin.CreateCoinInstance(spend.GetCoinDataMap());
+            result = null;
+            again.RequestCoinAction(new HSPCoinActionCallback((total, r) => { balance = total; result = r; }));
+            EngineLoop.RunUntil(() => result != null, 5);
+            Assert.True(result.IsSuccess());
+            Assert.Equal(20, balance);
+
+            var paid = new Purchase();
+            Assert.True(HSPPayment.Purchase("marble_100", paid));
+            EngineLoop.RunUntil(() => paid.result != null, 5);
+            Assert.False(paid.result.IsSuccess());
+        }
+
+        sealed class ServicePropertiesLoaded : HSPServiceProperties.HSPLoadServicePropertiesCB
+        {
+            readonly Action<HSPResult> done;
+            public ServicePropertiesLoaded(Action<HSPResult> done) { this.done = done; }
+            public void OnServicePropertiesLoad(HSPResult result) { done(result); }
+        }
+
+        sealed class Purchase : HSPPayment.HSPPurchaseCB
+        {
+            public HSPResult result;
+            public void OnPurchase(HSPResult r) { result = r; }
+        }
+    }
+}
