@@ -44,6 +44,19 @@ namespace TallaZa.Start
             var http = s.Root("BestHTTPSetUp");
             s.Add(http, "BestHTTPSetUp");
 
+            // The window system's root: SE9UIManager with its layers (background to overlap), each drawn by its own camera.
+            var ui = s.Root("UIRoot");
+            s.Add(ui, "SE9UIRoot");
+            var uiManager = s.Add(ui, "SE9UIManager");
+            var layers = new System.Collections.Generic.List<object>();
+            foreach (var name in new[] { "Background", "Panel", "Draggable", "Dialog", "DialogDraggable", "Overlap" })
+            {
+                var layer = s.Child(ui, name);
+                Camera(s, layer, "Camera", null);
+                layers.Add(s.Add(layer, "SE9UILayer"));
+            }
+            SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
+
             var splash = s.Root("TitleSplash");
             var title = s.Add(splash, "LSTitleSplash");
             var splashCamera = s.Child(splash, "Camera");
@@ -84,9 +97,9 @@ namespace TallaZa.Start
             SceneBuilder.Set(resetButton, "widgets", new object[] { resetLabel });
             SceneBuilder.Set(controller, "uiResetPlayerDataButton", resetButton);
 
-            // The order the main scene needs (see data-and-boot.md §5): the SDK bridge first, the game manager before the
-            // title splash and the starting sequence, which read it in their Awake.
-            s.Activate(hsp, http, gm, splash, starter, reset);
+            // The order the main scene needs: the SDK bridge first (HSPCore.CreateInstance in LSGameManager.Awake finds it),
+            // the window system, then the game manager before the title splash and the starting sequence, which read it.
+            s.Activate(hsp, http, ui, gm, splash, starter, reset);
         }
 
         // LSGameManager's prefab fields, with the children and tags ConstructScene looks up.
