@@ -84,6 +84,19 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "titleSplash", title);
             SetPrefabs(s, prefabs, manager);
 
+            // Touch input: FingerGestures and the activator that switches the drag, scroll and tap managers on and off.
+            var gestures = s.Root("FingerGestures");
+            s.Add(gestures, "FingerGestures");
+            s.Add(gestures, "ScreenRaycaster");
+            var activator = s.Add(gestures, "FingerGesturesActivator");
+            var drag = s.Child(gestures, "DragManager");
+            s.Add(drag, "DragRecognizer");
+            SceneBuilder.Set(activator, "dragManager", s.Add(drag, "DragManager"));
+            SceneBuilder.Set(activator, "scrollManager", s.Add(s.Child(gestures, "ScrollManager"), "LSScrollManager"));
+            var tap = s.Child(gestures, "TapManager");
+            s.Add(tap, "TapRecognizer");
+            SceneBuilder.Set(activator, "tapManager", s.Add(tap, "TapManager"));
+
             var starter = s.Root("GameStartingSequenceController");
             var controller = s.Add(starter, "GameStartingSequenceController");
             var bgm = s.Add(starter, "LSResourceBGMPlayer");
@@ -99,7 +112,7 @@ namespace TallaZa.Start
 
             // The order the main scene needs: the SDK bridge first (HSPCore.CreateInstance in LSGameManager.Awake finds it),
             // the window system, then the game manager before the title splash and the starting sequence, which read it.
-            s.Activate(hsp, http, ui, gm, splash, starter, reset);
+            s.Activate(hsp, http, ui, gm, gestures, splash, starter, reset);
         }
 
         // LSGameManager's prefab fields, with the children and tags ConstructScene looks up.
