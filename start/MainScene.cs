@@ -52,7 +52,7 @@ namespace TallaZa.Start
             foreach (var name in new[] { "Background", "Panel", "Draggable", "Dialog", "DialogDraggable", "Overlap" })
             {
                 var layer = s.Child(ui, name);
-                Camera(s, layer, "Camera", null);
+                Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 layers.Add(s.Add(layer, "SE9UILayer"));
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
@@ -132,7 +132,8 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "celestialObjectPrefab", Prefab(s, holder, "CelestialObject", "CelestialObjectController"));
             SceneBuilder.Set(manager, "tutorPrefab", Prefab(s, holder, "Tutor", "Tutor"));
 
-            var ui2d = Prefab(s, holder, "UIRoot2D", "UIRoot");
+            var ui2d = Prefab(s, holder, "UI Root (2D)", "UIRoot");
+            ui2d.tag = "Root2d";
             Camera(s, ui2d, "MainMenuCamera", "MainMenuCamera2D");
             Camera(s, ui2d, "StaticCamera", "StaticCamera2D");
             Camera(s, ui2d, "StatusBarCamera", "StatusBarCamera2D");
@@ -141,22 +142,28 @@ namespace TallaZa.Start
             s.Add(s.Child(ui2d, "LeftIconPanel"), "LeftIconManager");
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
-            var icons = Prefab(s, holder, "UIRoot2DforIcons", "UIRoot");
+            var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
             Camera(s, icons, "Camera", "2DIconCamera");
+            s.Child(icons, "IconsContainer", "IconsContainer");
+            s.Child(icons, "NotifyIconLeft", "NotifyIconLeft");
+            s.Child(icons, "NotifyIconRight", "NotifyIconRight");
             SceneBuilder.Set(manager, "uiroot2DforIconsPrefab", icons);
 
-            var ui3d = Prefab(s, holder, "UIRoot3D", "UIRoot");
-            Camera(s, ui3d, "Camera", null);
+            var ui3d = Prefab(s, holder, "UI Root (3D)", "UIRoot");
+            ui3d.tag = "Root3d";
+            Camera(s, ui3d, "Camera", "Camera3D");
             var panel = s.Child(ui3d, "Panel", "root3dPanel");
             s.Add(panel, "UIPanel");
             foreach (var name in new[] { "Floor", "DecoFloor", "Characters", "Buildings", "FlyingObject" }) s.Child(panel, name);
+            foreach (var tagged in new[] { "SceneLimitLeft", "SceneLimitRight", "FireworkParent", "ObakeParent" }) s.Child(panel, tagged, tagged);
+            s.Add(s.Child(panel, "SunLight", "SweetsSunLight"), "SunLightController");
             s.Child(s.Child(panel, "BackGround"), "Wallpaper");
             var scroll = s.Child(panel, "ScrollObject");
-            s.Child(scroll, "LeftScrollObject");
-            s.Child(scroll, "RightScrollObject");
+            s.Child(scroll, "LeftScrollObject", "LeftScrollObject");
+            s.Child(scroll, "RightScrollObject", "RightScrollObject");
             SceneBuilder.Set(manager, "uiroot3DPrefab", ui3d);
 
-            var fg3d = Prefab(s, holder, "UIRootForeground3D", "UIRoot");
+            var fg3d = Prefab(s, holder, "UI Root (Foreground 3D)", "UIRoot");
             s.Add(Camera(s, fg3d, "Camera", null), "Foreground3DCameraController");
             var fgPanel = s.Child(fg3d, "Panel");
             s.Add(fgPanel, "UIPanel");
@@ -164,7 +171,7 @@ namespace TallaZa.Start
             s.Child(fgPanel, "ForegroundFlyingObject");
             SceneBuilder.Set(manager, "uirootForeground3DPrefab", fg3d);
 
-            var miniGame = Prefab(s, holder, "UIRootMiniGameField", "UIRoot");
+            var miniGame = Prefab(s, holder, "UI Root (MiniGame Field)", "UIRoot");
             Camera(s, miniGame, "Camera", null, "MiniGame");
             SceneBuilder.Set(manager, "uiRootMiniGameFieldPrefab", miniGame);
         }
