@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using TallaZa.Data;
+using Debug = UnityEngine.Debug;
 
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using TallaZa.Data;
 using EVVEVEX.Promise;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 public class LSMissionLibraryGroupsListViewItem : SE9UIListViewItem
@@ -134,7 +134,7 @@ public class LSMissionLibraryGroupsListViewItem : SE9UIListViewItem
                         (item, shortQuantity, reqMarble) =>
                         new LSMarbleItemExchangeAction(context, reqMarble, item, shortQuantity, LSMarbleItemExchangeActionPurposeType.BuyStoryTicket, ticketId)
                         ;
-                    window.Initialize(ticket, missionLibraryGroupItem.RequiredNumberOfStoryTickets, action, isBack: true);
+                    window.Initialize(ticket, missionLibraryGroupItem.RequiredNumberOfStoryTickets, action);
                     window.Show();
                 }
 

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using TallaZa.Data.SQLite;
-using UniLinq;
+using System.Linq;
+using Debug = UnityEngine.Debug;
 
 public static class LSSaveDataMigrator
 {

@@ -1,12 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 using System.Reflection;
 
 using TallaZa.Data.SQLite;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using TallaZa.Support.Reflection;
 
 namespace TallaZa.Data
@@ -152,7 +151,7 @@ namespace TallaZa.Data
             }
         }
 
-        public virtual void SaveChanges(bool runInTransaction)
+        public virtual void SaveChanges(bool runInTransaction = true)
         {
             if (dbConnection == null)
             {
