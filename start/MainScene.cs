@@ -44,6 +44,19 @@ namespace TallaZa.Start
             var http = s.Root("BestHTTPSetUp");
             s.Add(http, "BestHTTPSetUp");
 
+            // The window system's root: SE9UIManager with its layers (background to overlap), each drawn by its own camera.
+            var ui = s.Root("UIRoot");
+            s.Add(ui, "SE9UIRoot");
+            var uiManager = s.Add(ui, "SE9UIManager");
+            var layers = new System.Collections.Generic.List<object>();
+            foreach (var name in new[] { "Background", "Panel", "Draggable", "Dialog", "DialogDraggable", "Overlap" })
+            {
+                var layer = s.Child(ui, name);
+                Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
+                layers.Add(s.Add(layer, "SE9UILayer"));
+            }
+            SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
+
             var splash = s.Root("TitleSplash");
             var title = s.Add(splash, "LSTitleSplash");
             var splashCamera = s.Child(splash, "Camera");
@@ -71,6 +84,19 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "titleSplash", title);
             SetPrefabs(s, prefabs, manager);
 
+            // Touch input: FingerGestures and the activator that switches the drag, scroll and tap managers on and off.
+            var gestures = s.Root("FingerGestures");
+            s.Add(gestures, "FingerGestures");
+            s.Add(gestures, "ScreenRaycaster");
+            var activator = s.Add(gestures, "FingerGesturesActivator");
+            var drag = s.Child(gestures, "DragManager");
+            s.Add(drag, "DragRecognizer");
+            SceneBuilder.Set(activator, "dragManager", s.Add(drag, "DragManager"));
+            SceneBuilder.Set(activator, "scrollManager", s.Add(s.Child(gestures, "ScrollManager"), "LSScrollManager"));
+            var tap = s.Child(gestures, "TapManager");
+            s.Add(tap, "TapRecognizer");
+            SceneBuilder.Set(activator, "tapManager", s.Add(tap, "TapManager"));
+
             var starter = s.Root("GameStartingSequenceController");
             var controller = s.Add(starter, "GameStartingSequenceController");
             var bgm = s.Add(starter, "LSResourceBGMPlayer");
@@ -84,9 +110,9 @@ namespace TallaZa.Start
             SceneBuilder.Set(resetButton, "widgets", new object[] { resetLabel });
             SceneBuilder.Set(controller, "uiResetPlayerDataButton", resetButton);
 
-            // The order the main scene needs (see data-and-boot.md §5): the SDK bridge first, the game manager before the
-            // title splash and the starting sequence, which read it in their Awake.
-            s.Activate(hsp, http, gm, splash, starter, reset);
+            // The order the main scene needs: the SDK bridge first (HSPCore.CreateInstance in LSGameManager.Awake finds it),
+            // the window system, then the game manager before the title splash and the starting sequence, which read it.
+            s.Activate(hsp, http, ui, gm, gestures, splash, starter, reset);
         }
 
         // LSGameManager's prefab fields, with the children and tags ConstructScene looks up.
@@ -106,7 +132,8 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "celestialObjectPrefab", Prefab(s, holder, "CelestialObject", "CelestialObjectController"));
             SceneBuilder.Set(manager, "tutorPrefab", Prefab(s, holder, "Tutor", "Tutor"));
 
-            var ui2d = Prefab(s, holder, "UIRoot2D", "UIRoot");
+            var ui2d = Prefab(s, holder, "UI Root (2D)", "UIRoot");
+            ui2d.tag = "Root2d";
             Camera(s, ui2d, "MainMenuCamera", "MainMenuCamera2D");
             Camera(s, ui2d, "StaticCamera", "StaticCamera2D");
             Camera(s, ui2d, "StatusBarCamera", "StatusBarCamera2D");
@@ -115,22 +142,28 @@ namespace TallaZa.Start
             s.Add(s.Child(ui2d, "LeftIconPanel"), "LeftIconManager");
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
-            var icons = Prefab(s, holder, "UIRoot2DforIcons", "UIRoot");
+            var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
             Camera(s, icons, "Camera", "2DIconCamera");
+            s.Child(icons, "IconsContainer", "IconsContainer");
+            s.Child(icons, "NotifyIconLeft", "NotifyIconLeft");
+            s.Child(icons, "NotifyIconRight", "NotifyIconRight");
             SceneBuilder.Set(manager, "uiroot2DforIconsPrefab", icons);
 
-            var ui3d = Prefab(s, holder, "UIRoot3D", "UIRoot");
-            Camera(s, ui3d, "Camera", null);
+            var ui3d = Prefab(s, holder, "UI Root (3D)", "UIRoot");
+            ui3d.tag = "Root3d";
+            Camera(s, ui3d, "Camera", "Camera3D");
             var panel = s.Child(ui3d, "Panel", "root3dPanel");
             s.Add(panel, "UIPanel");
             foreach (var name in new[] { "Floor", "DecoFloor", "Characters", "Buildings", "FlyingObject" }) s.Child(panel, name);
+            foreach (var tagged in new[] { "SceneLimitLeft", "SceneLimitRight", "FireworkParent", "ObakeParent" }) s.Child(panel, tagged, tagged);
+            s.Add(s.Child(panel, "SunLight", "SweetsSunLight"), "SunLightController");
             s.Child(s.Child(panel, "BackGround"), "Wallpaper");
             var scroll = s.Child(panel, "ScrollObject");
-            s.Child(scroll, "LeftScrollObject");
-            s.Child(scroll, "RightScrollObject");
+            s.Child(scroll, "LeftScrollObject", "LeftScrollObject");
+            s.Child(scroll, "RightScrollObject", "RightScrollObject");
             SceneBuilder.Set(manager, "uiroot3DPrefab", ui3d);
 
-            var fg3d = Prefab(s, holder, "UIRootForeground3D", "UIRoot");
+            var fg3d = Prefab(s, holder, "UI Root (Foreground 3D)", "UIRoot");
             s.Add(Camera(s, fg3d, "Camera", null), "Foreground3DCameraController");
             var fgPanel = s.Child(fg3d, "Panel");
             s.Add(fgPanel, "UIPanel");
@@ -138,7 +171,7 @@ namespace TallaZa.Start
             s.Child(fgPanel, "ForegroundFlyingObject");
             SceneBuilder.Set(manager, "uirootForeground3DPrefab", fg3d);
 
-            var miniGame = Prefab(s, holder, "UIRootMiniGameField", "UIRoot");
+            var miniGame = Prefab(s, holder, "UI Root (MiniGame Field)", "UIRoot");
             Camera(s, miniGame, "Camera", null, "MiniGame");
             SceneBuilder.Set(manager, "uiRootMiniGameFieldPrefab", miniGame);
         }
