@@ -298,14 +298,14 @@ public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBu
 	}
 
 	/// <summary>シーンのレーンで空いている区画</summary>
-	public List<int> GetVacantSections(BuildingLaneType laneType, scenes_id sceneId)
+	public HashSet<int> GetVacantSections(BuildingLaneType laneType, scenes_id sceneId)
 	{
 		return GetVacantSections(laneType, sceneId, Enumerable.Empty<PlayerBuilding>());
 	}
 
-	private List<int> GetVacantSections(BuildingLaneType laneType, scenes_id sceneId, IEnumerable<PlayerBuilding> ignored)
+	private HashSet<int> GetVacantSections(BuildingLaneType laneType, scenes_id sceneId, IEnumerable<PlayerBuilding> ignored)
 	{
-		var result = new List<int>();
+		var result = new HashSet<int>();
 		var scene = Context.PlayerScenes.GetItem(sceneId, false);
 		if (scene == null)
 			return result;
@@ -331,7 +331,7 @@ public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBu
 	/// </summary>
 	public List<int> GetValidVacantSections(BuildingLaneType laneType, scenes_id sceneId, int width, IEnumerable<PlayerBuilding> ignored)
 	{
-		var vacant = new HashSet<int>(GetVacantSections(laneType, sceneId, ignored ?? Enumerable.Empty<PlayerBuilding>()));
+		var vacant = GetVacantSections(laneType, sceneId, ignored ?? Enumerable.Empty<PlayerBuilding>());
 		var result = new List<int>();
 		foreach (var left in vacant.OrderBy(x => x)) {
 			bool fits = true;
@@ -352,7 +352,7 @@ public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBu
 	/// <summary>今のシーンで、床（道）が敷かれていない区画</summary>
 	public List<int> GetSectionNoDecoFloorList()
 	{
-		return GetVacantSections(BuildingLaneType.Road, LSGameManager.CurrentScene);
+		return GetVacantSections(BuildingLaneType.Road, LSGameManager.CurrentScene).OrderBy(x => x).ToList();
 	}
 
 	/// <summary>
