@@ -32,7 +32,7 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 	/// <summary>乗り物の乗客のプレハブ</summary>
 	public GameObject vehiclePassengerPrefab;
 	/// <summary>住人アイコンのプール</summary>
-	public SE9PrefabObjectPool residentIconPool;
+	public SE9GenericObjectPool<GameObject> residentIconPool;
 
 	// The objects are keyed by reference: two objects never share a model entry.
 	readonly Dictionary<GameObject, ICharacter> models = new Dictionary<GameObject, ICharacter>(new ReferenceEqualityComparer<GameObject>());

@@ -83,7 +83,7 @@ public static class CommonExceptionHandlers {
         var window = LSShowDialog.ShowErrorDialog(title, message, opt);
         return EVVEVEX.Promise.Promise.WaitUntil(() => {
             // dialog が destroy されている
-            return window == null || (window.State == SE9UIWindow.WindowStates.Closed && !SE9UIManager.WindowIsStocked(window));
+            return window == null || (window.State == SE9UIWindowState.Closed && !SE9UIManager.WindowIsStocked(window));
         });
     }
 }

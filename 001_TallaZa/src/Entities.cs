@@ -159,7 +159,7 @@ public class GachaSeriesShop : TallaZa.Data.IEntity, TallaZa.Data.IIdAssignableE
 
 		// The result covers both the menu image and the banner, so preloading through this list
 		// fetches every bundle the two load methods may need.
-		return requirers.Compact().GetAllRequirements();
+		return LSAssetBundleUtility.GetAllRequirements(requirers.Compact());
 	}
 
 	//Auto load items

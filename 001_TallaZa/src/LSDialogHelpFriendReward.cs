@@ -30,7 +30,7 @@ public class LSDialogHelpFriendReward : SE9UIDialog {
         BalanceSettings balanceSetting = LSGameManager.GameContext.BalanceSettings;
         // Cytera data pays the NPC-friend heart amount; everything else pays the regular friend
         // amount.
-        if (LSGameManager.CurrentData == LSGameManager.DataContext.Cytera)
+        if (LSGameManager.CurrentData == DataType.Visitor)
         {
             rewardHeartNum = balanceSetting.HeartGainedByHelpingNpcFriend;
         }

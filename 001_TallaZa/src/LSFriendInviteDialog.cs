@@ -214,7 +214,7 @@ public class LSFriendInviteDialog : SE9UIDialog
             // Clamped at 100: with 12 invited and a target of 10, min(12,10)/10*100 = 100.
             var percent = Math.Min(invitedCount, nextReward.TargetNumberOfInvited) / (float)nextReward.TargetNumberOfInvited * 100;
 
-            progressBar.ExecuteUpdateWithAnimation(0, percent);
+            progressBar.ExecuteUpdateWithAnimation(0, percent, 1.0f);
         }
     }
 

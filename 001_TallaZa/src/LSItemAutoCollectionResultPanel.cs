@@ -56,7 +56,7 @@ public class LSItemAutoCollectionResultPanel : LSBasePanel
 
             foreach (var i in items)
             {
-                listView.AddItem(i.Key, i.Value);
+                listView.AddItem(i.Key, i.Value, true);
             }
 
             // Assigned to relationalListView so the list view is tied to this panel.

@@ -15,7 +15,7 @@ public class LSNoticeIncentiveDialog : LSRewardAcquisitionDialog {
 		}
 
 		Open<LSNoticeIncentiveDialog>(
-			(LSRewardAcquisitionDialogRewardType)incentive.IncentiveType,
+			(LSRewardAcquisitionDialogRewardType)(int)incentive.IncentiveType,
 			(int)incentive.IncentiveQuantity
 			);
 	}

@@ -53,8 +53,8 @@ public class LSPetDiaryDialog : SE9UIDialog
 	private IEnumerator NextButton_Tap ()
 	{
 		// ローディング出す
-		var metaData = SE9UIManager.LoadWindow<LoadingAnimationMetaData> (false);
-		SE9UIManager.ShowWindow (metaData, false);
+		var metaData = LoadingAnimationManager.Instance.CreateLoadingAnimation (LoadingAnimationType.Wait);
+		LoadingAnimationManager.Instance.ShowLoadingAnimation (metaData);
 		bool isCallbackEnd = false;
 		// Asks the server for the page after PageCount, but PageCount itself is never advanced
 		// here.
@@ -92,8 +92,8 @@ public class LSPetDiaryDialog : SE9UIDialog
 	private IEnumerator BackButton_Tap ()
 	{
 		// ローディング出す
-		var metaData = SE9UIManager.LoadWindow<LoadingAnimationMetaData>(false);
-		SE9UIManager.ShowWindow (metaData, false);
+		var metaData = LoadingAnimationManager.Instance.CreateLoadingAnimation(LoadingAnimationType.Wait);
+		LoadingAnimationManager.Instance.ShowLoadingAnimation (metaData);
 		try
 		{
 			yield return null;

@@ -43,7 +43,7 @@ public class LSPremiumGachaItemListDialog : SE9UIDialog {
 
   protected override IEnumerator OnShow() {
 
-  	// The list view is built on every show, and its item order follows Series.SeriesBuildings.
+  	// The list view is built on every show, and its item order follows Series.GachaSeriesBuildings.
   	LSPremiumGachaListView listView = SE9UIManager.CreateListView<LSPremiumGachaListView>();
     listView.TopLeft = topLeft;
     listView.BottomRight = bottmRight;
@@ -52,8 +52,8 @@ public class LSPremiumGachaItemListDialog : SE9UIDialog {
     // dialog.
     this.relationalListView = listView;
 
-    foreach (var building in Series.SeriesBuildings) {
-      listView.AddItem(building.Building);
+    foreach (var building in Series.GachaSeriesBuildings) {
+      listView.AddItem(building, true);
     }
 
     // Runs after all items are added so the drag check sees the full list.

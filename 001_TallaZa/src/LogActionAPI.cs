@@ -334,7 +334,7 @@ public class LogActionAPI : APISingletonModel<LogActionAPI> {
 
 		// player is never null at this point, so the level always comes from player.Level; the
 		// fallback to 1 is never used.
-		int playerLevel = (int)(player != null ? player.Level : 1);
+		int playerLevel = (int)(player != null ? (int)player.Level : 1);
 		this.EnqueueLog(playerLevel, kind, code, targetId, result, result2, result3, loggingDate);
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TallaZa.CodeGenerator;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;

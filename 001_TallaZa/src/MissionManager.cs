@@ -770,7 +770,7 @@ public class MissionManager : MonoBehaviour
             messageDialog.Show();
             // Waits until the lottery notice is fully hidden and no longer stocked, so the reward
             // steps happen in order.
-            while (messageDialog.State != LSConfirmDialogOverlap.STATE.HIDDEN || messageDialog.IsStocked)
+            while (messageDialog.State != SE9UIWindowState.Closed || messageDialog.IsStocked)
             {
                 yield return null;
             }

@@ -34,7 +34,7 @@ public class PasserbyVisitor : VisitorMoveControllerBase
 	/// <summary>
 	/// A original anim of this instance.
 	/// </summary>
-	private CharacterMotion originalAnim = null;
+	private CharacterMotion originalAnim;
 
 	protected override IEnumerator _Proceed(PlayerShopBuilding targetShop)
 	{

@@ -346,7 +346,7 @@ public class PlayerHarapekoModelData : IAssetBundleRequirer
                         OnUpdated(this);
                     }
                 })
-            .Catch(result =>
+            .Catch<LSFeedHarapekoAction.Result>(result =>
                 {
                     if (result.Exception != null && !(result.Exception is RetriableRequestError))
                     {
@@ -415,7 +415,7 @@ public class PlayerHarapekoModelData : IAssetBundleRequirer
                         OnUpdated(this);
                     }
                 })
-            .Catch(result =>
+            .Catch<LSFeedHarapekoExchangeAction.Result>(result =>
                 {
                     if (result.Exception != null && !(result.Exception is RetriableRequestError))
                     {

@@ -105,7 +105,7 @@ public class ProgressBarEventReceiver : MonoBehaviour
         while( pBar.progressPercentage < end )
         {
             pBar.ExecuteUpdateWithAnimation( start ,end , time , force);
-            pBar.ExecuteFlashBackgroundAnimation();
+            pBar.ExecuteFlashBackgroundAnimation(time, force);
             yield return null;
         }
 

@@ -439,7 +439,7 @@ public class SE9UIListView : MonoBehaviour
 	/// </summary>
 	/// <param name="item">Item.</param>
 	/// <param name="numOfItemsShowedInView">Number of items showed in view.</param>
-	public void RepositionCameraIfNeed(SE9UIListViewItem item, int numOfItemsShowedInView)
+	public void RepositionCameraIfNeed(SE9UIListViewItem item, int numOfItemsShowedInView = 4)
 	{
 		if (item == null || item.gameObject == null)
 		{

@@ -185,7 +185,7 @@ public class ShopListResProductDescription : IShopListItemDescription
         else
         {
             var materialsDialog = SE9UIManager.CreateWindow<LSShortOfMaterialsDialog>(string.Empty);
-            materialsDialog.Initialize(this.RequiredCoin, this.RequiredItems);
+            materialsDialog.Initialize(this.RequiredCoin, this.RequiredItems, null);
             SE9UIManager.ShowWindow(materialsDialog, false, false);
         }
     }

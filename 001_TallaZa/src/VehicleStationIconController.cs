@@ -34,7 +34,7 @@ public class VehicleStationIconController : BuildingIconController {
 			if(vehicleStation.IsCallable){
 				// The icon is created once and reused; later updates only toggle its active state.
 				if(callVehicleIcon == null) {
-					callVehicleIcon = AddIcon(callVehicleIconPrefab, gameObject, "CallVehicleIcon_Click");
+					callVehicleIcon = AddIcon(callVehicleIconPrefab, gameObject, "CallVehicleIcon_Click", 1);
 					UISprite sprite = callVehicleIcon.GetComponentInChildren<UISprite>();
 					VehicleStationData vd = vehicleStation.VehicleStationData;
 					vd.LoadCallIconTo(sprite);

@@ -149,12 +149,12 @@ namespace TallaZa.Data
             get { return this.AndOrType == mission_prerequisites_and_or_type.EitherOneOfSameTypePrerequisitesMustBeSatisfied; }
         }
         /// <summary>
-        /// Evaluation is handed to the owning mission, which decides satisfaction for this
-        /// condition. Mission is declared outside the shown code.
+        /// Evaluation is handed to Mission's shared condition check, which decides satisfaction for
+        /// this condition.
         /// </summary>
         public bool IsSatisfied(StreetContext context)
         {
-            return this.Mission.IsConditionSatisfied(this, context);
+            return Mission.IsConditionSatisfied(this, context);
         }
         public global::TallaZa.Data.GameContext Context { get; set; }
         
