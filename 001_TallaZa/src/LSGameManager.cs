@@ -821,7 +821,7 @@ public class LSGameManager : SE9MonoBehaviour
 			//ロフトの時はBGMをそのまま流す。（何度かロフト遷移する際にBGMが途切れないように）
 			if (scene != scenes_id.Loft || isFirstSceneChangeDone == false)
 			{
-				SE9Singleton<SoundManager>.Instance.ClearBGMQueue();
+				SoundManager.Instance.ClearBGMQueue();
 			}
 			else
 			{
@@ -829,7 +829,7 @@ public class LSGameManager : SE9MonoBehaviour
 			}
 			currentScene = scene;
 			
-			SE9Singleton<SoundManager>.Instance.PlayCurrentBGM();
+			SoundManager.Instance.PlayCurrentBGM();
 			
 			if (currentScene == scenes_id.Loft)
 			{

@@ -42,6 +42,12 @@ public static class SE9Logger
 		LogWrite(LogLevel.Error, Convert.ToString(message), context);
 	}
 
+	/// <summary>The exception, when there is one, is written after the message.</summary>
+	public static void LogError(object message, Exception exception, UnityEngine.Object context = null)
+	{
+		LogWrite(LogLevel.Error, exception == null ? Convert.ToString(message) : message + "\n" + exception, context);
+	}
+
 	/// <summary>The message is only built when its level is written.</summary>
 	public static void LogWrite(LogLevel level, Func<string> message)
 	{

@@ -385,6 +385,14 @@ public static class SE9UnityTools
     }
 
     /// <summary>
+    /// True while the game is being played: not while it launches, relaunches or resets.
+    /// </summary>
+    public static bool CheckNowPlaying()
+    {
+        return LSGameManager.GameState == LSGameState.Playing;
+    }
+
+    /// <summary>
     /// Unity's overloaded == treats a destroyed object as null, so this is true for both.
     /// </summary>
     public static bool IsDestroyed(this UnityEngine.Object obj)

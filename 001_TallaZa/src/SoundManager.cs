@@ -265,6 +265,27 @@ public class SoundManager : MonoBehaviour
         shouldUpdateBGM = true;
     }
 
+    /// <summary>
+    /// On a scene change the music stops at once, so the next scene's BGM starts from its
+    /// beginning. Registrations stay: each BGM player removes its own with StopBGM.
+    /// </summary>
+    public void ClearBGMQueue() {
+        StopCoroutine("ChangeBGM");
+        StopCoroutine("FadeinBGM");
+        StopCoroutine("FadeoutBGM");
+        currentBGMEntry = null;
+        bgmAudioSource.Stop();
+        bgmAudioSource.clip = null;
+    }
+
+    /// <summary>
+    /// Plays the highest-priority registration on the next Update. When it is the one already
+    /// playing (the Loft after the Loft), the music goes on without a break.
+    /// </summary>
+    public void PlayCurrentBGM() {
+        shouldUpdateBGM = true;
+    }
+
     public void Update() {
         if (shouldUpdateBGM) {
             shouldUpdateBGM = false;

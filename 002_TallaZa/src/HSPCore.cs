@@ -194,6 +194,16 @@ public class HSPCore
 		return null;
 	}
 	
+	/// <summary>
+	/// Asks the launching service again for the game's launching state, as the start does. The
+	/// player's name only goes to the log; the request is sent when its routine runs.
+	/// </summary>
+	public HSPLaunchingStateRequest GetHSPLaunchingState(string playerName)
+	{
+		HSPUnityPlugin.Log("[HSPCore] GetHSPLaunchingState : " + playerName);
+		return new HSPLaunchingStateRequest(GetServiceProperties());
+	}
+
 	public int GetGameNo()
 	{
 		HSPUnityPlugin.Log("[HSPCore] GetGameNo");
