@@ -143,6 +143,14 @@ public abstract class Body : IEntity, IIdAssignableEntity, IHasContext<GameConte
 	/// </summary>
 	public abstract void AttachPartsTo(CharacterSprite sprite, bool merge = true);
 
+	/// <summary>
+	/// Same row by id alone, whatever else was loaded; a null other is never equal.
+	/// </summary>
+	public bool EqualsId(Body other)
+	{
+		return EntityUtils.EqualsId(this, other);
+	}
+
 	public override bool Equals(object obj)
 	{
 		if (Object.ReferenceEquals(null, obj))

@@ -408,6 +408,12 @@ public abstract class CharacterMoveControllerBase : MonoBehaviour
 			visibilityCheckEntry.MarkAsPositionChanged ();
 	}
 	
+	/// <summary>How soon a lock stops the character: Immediately asks at once, in the same frame.</summary>
+	public enum InterruptablePriority
+	{
+		Immediately,
+	}
+
 	public Interrupter CreateInterrupter ()
 	{
 		return new Interrupter(this);

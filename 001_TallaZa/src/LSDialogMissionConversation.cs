@@ -156,6 +156,7 @@ public class LSDialogMissionConversation : SE9UIDialog
         this.conversations = null;
         this.lastMessage = default(MissionConversationMessage);
         this.IsConstructed = false;
+        this.IsLoaded = false;
         base.Reset();
     }
 
@@ -194,12 +195,20 @@ public class LSDialogMissionConversation : SE9UIDialog
         set
         {
             playerMission = value;
-            // Setting the mission also caches its navigator id, which ConstructDialog later needs.
+            // Setting the mission also caches its navigator id, which ConstructDialog later needs,
+            // and starts loading its conversation.
             navigatorCharacterId = LSGameManager.GameContext.Missions.Get(value.MissionId).NavigatorCharacterId;
+            LSCoroutineExecutor.Start(this.Load());
         }
     }
 
     public bool IsConstructed { get; private set; }
+
+    /// <summary>
+    /// True once the load started by setting PlayerMission has ended; a failed bundle download
+    /// ends it too, with IsConstructed left false.
+    /// </summary>
+    public bool IsLoaded { get; private set; }
 
     #endregion Properties
 
@@ -258,6 +267,31 @@ public class LSDialogMissionConversation : SE9UIDialog
         }
 
         this.IsConstructed = true;
+    }
+
+    /// <summary>
+    /// Picks the mission's conversation for its stage, the congratulation once it is completed
+    /// and the beginning before, then builds the dialog. It runs on LSCoroutineExecutor, since
+    /// the dialog stays inactive until shown.
+    /// </summary>
+    private IEnumerator Load()
+    {
+        var mission = this.playerMission.Mission;
+        this.conversations = this.playerMission.IsCompleted(true) ? mission.ParseCongratulation() : mission.ParseBeginning();
+        yield return LSCoroutineExecutor.Start(this.ConstructDialog());
+        this.IsLoaded = true;
+    }
+
+    /// <summary>
+    /// Ends when the shown conversation has been read through and the dialog has closed (a
+    /// stocked dialog is waited for until it has been shown and closed).
+    /// </summary>
+    public IEnumerator PlayDialog()
+    {
+        while (this.State != SE9UIWindowState.Closed || this.IsStocked)
+        {
+            yield return null;
+        }
     }
 
     protected override IEnumerator OnShow()

@@ -293,6 +293,21 @@ public class ResidentIconController : MonoBehaviour
 		tappedHandlers[(int)type] = (EventHandler<ResidentIconEventArgs>)Delegate.Remove(tappedHandlers[(int)type], handler);
 	}
 
+	/// <summary>
+	/// Shows the bubble and ends when the player taps it; the bubble is hidden again after the tap.
+	/// </summary>
+	public IEnumerator WaitForUserAction(ResidentIconType type)
+	{
+		bool tapped = false;
+		AddOneTimeTappedDelegate(type, delegate { tapped = true; });
+		Activate(type);
+		while (!tapped)
+		{
+			yield return null;
+		}
+		Inactivate(type);
+	}
+
 	private void OnDestroy()
 	{
 		// The icon goes back to the shared pool only on ordinary destruction, not at app quit or

@@ -252,6 +252,17 @@ public class ResidentMove : CharacterMoveControllerBase
         }
     }
 
+	/// <summary>
+	/// Stops this resident's walking for an event. The request is made at once, so the resident
+	/// stays put from the next frame; Release the returned lock when the event ends.
+	/// </summary>
+	public Interrupter Lock(InterruptablePriority priority)
+	{
+		var interrupter = CreateInterrupter();
+		interrupter.AcquireLock();
+		return interrupter;
+	}
+
 	void OnClick(){
 		if (playerResident != null) {
 			if (playerResident is PlayerUniqueCharacterTableItem) {
