@@ -4,9 +4,9 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// The town's music across a scene change, as LSGameManager.SwitchScene drives it: leaving for
-    /// another scene stops the track and starts the registered one again, while going back to the
-    /// Loft (no ClearBGMQueue) lets the same track play on without a break.
+    /// The town's music across a scene change, with the two calls LSGameManager.SwitchScene makes:
+    /// ClearBGMQueue then PlayCurrentBGM stop the track and start the registered one again, while
+    /// PlayCurrentBGM alone (the Loft after the Loft) lets the same track play on without a break.
     /// </summary>
     [Collection("Engine")]
     public class SoundTests
