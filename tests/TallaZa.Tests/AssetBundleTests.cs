@@ -10,7 +10,9 @@ namespace TallaZa.Tests
     /// <summary>
     /// The asset bundle store the downloads rest on: an imported bundle is on disk and loads, the
     /// newest version is the one loaded, and cleanup drops versions older than the master data.
+    /// (In the Boot collection: the data folder is process-wide.)
     /// </summary>
+    [Collection("Boot")]
     public class AssetBundleTests
     {
         static byte[] Compressed(byte[] data)
