@@ -132,10 +132,11 @@ namespace TallaZa.Tests
             var request = received.Single(r => r.Key == "get_version").Value;
             string iv = request["iv"];
             Assert.Equal("{\"get_version\":null}", SE9Security.Decrypt(request["data"], iv));
-            Assert.Equal(new UuidManager().GetUuid(), SE9Security.Decrypt(request["did"], iv));
+            string did = SE9Security.Decrypt(request["did"], iv);
+            Assert.Matches("^[0-9a-f-]{36}-[0-9]{14}-[0-9a-z]{4}$", did);
+            Assert.Equal(SE9Security.GetHash("YOUR_TOKEN_SALT:" + did + ":" + request["datetime"]), request["token"]);
             Assert.Equal("1.0.0", request["app_version"]);
             Assert.Equal("2", request["device_type"]);
-            Assert.Equal(14, request["datetime"].Length);
 
             Assert.True(response.IsSucceeded, response.ErrorMessage);
             Assert.Equal(200, response.HttpStatus);
