@@ -87,7 +87,8 @@ namespace TallaZa.Tests
             };
             Assert.True(GamePlayer.RunUntil(() => lastError() != null, MaxFrames), "no launching error was handled");
             Assert.Equal("Launching", GamePlayer.GameState);
-            Assert.Contains("CreatePlayer", lastError().ToString());
+            // A new player's first call to the server is create_player, right after the tap on the start button.
+            Assert.Equal("CreatePlayer", ((dynamic)lastError()).TaskToken.ToString());
         }
 
         bool Boot()
