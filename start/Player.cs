@@ -11,7 +11,7 @@ namespace TallaZa.Start
     /// </summary>
     public static class GamePlayer
     {
-        static bool buttonWasShown;
+        static int framesButtonShown;
         static float frameStart;
 
         /// <summary>Frames follow the clock (FrameTime each), as on the phone; false runs them back to back.</summary>
@@ -21,7 +21,7 @@ namespace TallaZa.Start
         public static void Launch()
         {
             EngineLoop.SceneLoader = MainScene.Load;
-            buttonWasShown = false;
+            framesButtonShown = 0;
             Application.LoadLevel(MainScene.MainLevelIndex);
             EngineLoop.Step();
         }
@@ -36,15 +36,14 @@ namespace TallaZa.Start
                 frameStart = Time.realtimeSinceStartup;
             }
             EngineLoop.Step();
+            // The button is tapped on the frame after it appears, and once for each time it appears.
             var button = GameObject.Find("TitleSplash/Panel/GameStartButton");
-            bool shown = button != null && button.activeInHierarchy;
-            if (shown && buttonWasShown)
+            framesButtonShown = button != null && button.activeInHierarchy ? framesButtonShown + 1 : 0;
+            if (framesButtonShown == 2)
             {
                 Debug.Log("Player: tap the start button");
                 button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-                shown = false;
             }
-            buttonWasShown = shown;
         }
 
         /// <summary>Runs frames until `done` holds or `maxFrames` have run; true if it held.</summary>
