@@ -82,6 +82,16 @@ namespace JavaSide
             return (int)(loggedIn ? HSPCore.HSPLoginType.GUEST : HSPCore.HSPLoginType.UNKNOWN);
         }
 
+        /// <summary>Linking the guest to a LINE account needs the LINE app's sign-in, which is not here: the player cancels.</summary>
+        public static void hsp_core_requestMappingToAccount(int handlerNum)
+        {
+            Reply("hsp_core_requestMappingToAccount_onIdpIDMap", handlerNum,
+                NewResult(HSPResult.HSPResultCode.HSP_RESULT_CODE_USER_CANCELED, HSPResult.HSPResultDomain.HSP_RESULT_DOMAIN_LOGINSERVICE, "no LINE account here"));
+        }
+
+        // The SDK's own screens (notices, terms): none is ever open here.
+        public static void hsp_uiLauncher_closeAllView() { }
+
         // ---- service properties ----
 
         public static void hsp_serviceProperties_loadServiceProperties(int handlerNum)
@@ -97,6 +107,9 @@ namespace JavaSide
         // ---- LINE: a guest has no LINE account, so no member has a mid ----
 
         public static bool hsp_line_isAccountAuthorized() { return false; }
+
+        /// <summary>The LINE app is not installed on this device.</summary>
+        public static bool hsp_line_isInstalled() { return false; }
 
         public static void hsp_line_queryMids(long[] memberNos, int handlerNum)
         {
