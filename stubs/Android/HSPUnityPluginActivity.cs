@@ -72,7 +72,7 @@ namespace JavaSide
 
         public static int hsp_core_getState()
         {
-            return (int)(loggedIn ? HSPCore.HSPState.HSP_STATE_ONLINE : HSPCore.HSPState.HSP_STATE_INIT);
+            return (int)(loggedIn ? HSPCore.HSPState.LOGIN : HSPCore.HSPState.INACTIVE);
         }
 
         public static long hsp_core_getMemberNo() { return loggedIn ? memberNo : 0; }
@@ -101,7 +101,7 @@ namespace JavaSide
 
         public static int hsp_serviceProperties_getLaunchingState()
         {
-            return (int)HSPServiceProperties.HSPLaunchingState.HSP_LAUNCHINGSTATE_OK;
+            return (int)HSPServiceProperties.HSPLaunchingState.SUCCESS;
         }
 
         // ---- LINE: a guest has no LINE account, so no member has a mid ----

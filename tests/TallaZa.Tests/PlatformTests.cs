@@ -55,7 +55,7 @@ namespace TallaZa.Tests
             service.LoadServiceProperties(new ServicePropertiesLoaded(r => loaded = r));
             EngineLoop.RunUntil(() => loaded != null, 5);
             Assert.True(loaded.IsSuccess());
-            Assert.Equal(HSPServiceProperties.HSPLaunchingState.HSP_LAUNCHINGSTATE_OK, service.GetLaunchingState());
+            Assert.Equal(HSPServiceProperties.HSPLaunchingState.SUCCESS, service.GetLaunchingState());
 
             Assert.True(SignIn(core).IsSuccess());
             Assert.Equal(HSPCore.HSPState.LOGIN, core.GetState());
