@@ -1,4 +1,4 @@
-#!/bin/sh
+#!/bin/bash
 # Starts the game server stand-in on 127.0.0.1 and then the game against it; stops the server when the game ends.
 # Settings: TALLAZA_SERVER_PORT (18080), TALLAZA_DATA_DIR (./data: the phone's storage), TALLAZA_SERVER_DATA
 # (./server-data: the server's player saves), TALLAZA_AES_KEY (shared by both). Arguments go to the game
@@ -11,5 +11,5 @@ dotnet build start/Start.csproj -nologo -v:q -clp:NoSummary
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT INT TERM
-sleep 1
+for i in $(seq 1 100); do (exec 3<>"/dev/tcp/127.0.0.1/$TALLAZA_SERVER_PORT") 2>/dev/null && break; sleep 0.1; done
 dotnet start/bin/Debug/net10.0/TallaZa.Start.dll "$@"
