@@ -72,7 +72,7 @@ namespace JavaSide
 
         public static int hsp_core_getState()
         {
-            return (int)(loggedIn ? HSPCore.HSPState.HSP_STATE_ONLINE : HSPCore.HSPState.HSP_STATE_INIT);
+            return (int)(loggedIn ? HSPCore.HSPState.LOGIN : HSPCore.HSPState.INACTIVE);
         }
 
         public static long hsp_core_getMemberNo() { return loggedIn ? memberNo : 0; }
@@ -81,6 +81,16 @@ namespace JavaSide
         {
             return (int)(loggedIn ? HSPCore.HSPLoginType.GUEST : HSPCore.HSPLoginType.UNKNOWN);
         }
+
+        /// <summary>Linking the guest to a LINE account needs the LINE app's sign-in, which is not here: the player cancels.</summary>
+        public static void hsp_core_requestMappingToAccount(int handlerNum)
+        {
+            Reply("hsp_core_requestMappingToAccount_onIdpIDMap", handlerNum,
+                NewResult(HSPResult.HSPResultCode.HSP_RESULT_CODE_USER_CANCELED, HSPResult.HSPResultDomain.HSP_RESULT_DOMAIN_LOGINSERVICE, "no LINE account here"));
+        }
+
+        // The SDK's own screens (notices, terms): none is ever open here.
+        public static void hsp_uiLauncher_closeAllView() { }
 
         // ---- service properties ----
 
@@ -91,12 +101,15 @@ namespace JavaSide
 
         public static int hsp_serviceProperties_getLaunchingState()
         {
-            return (int)HSPServiceProperties.HSPLaunchingState.HSP_LAUNCHINGSTATE_OK;
+            return (int)HSPServiceProperties.HSPLaunchingState.SUCCESS;
         }
 
         // ---- LINE: a guest has no LINE account, so no member has a mid ----
 
         public static bool hsp_line_isAccountAuthorized() { return false; }
+
+        /// <summary>The LINE app is not installed on this device.</summary>
+        public static bool hsp_line_isInstalled() { return false; }
 
         public static void hsp_line_queryMids(long[] memberNos, int handlerNum)
         {
