@@ -8,6 +8,11 @@ using System.Linq;
 /// </summary>
 public class PlayerDataFixSet : EntitySet<GameContext, PlayerDataFix>
 {
+    public PlayerDataFixSet(GameContext context)
+        : base(context)
+    {
+    }
+
     public PlayerDataFixSet(GameContext context, IEnumerable<PlayerDataFix> entities)
         : base(context, entities)
     {

@@ -25,8 +25,8 @@ namespace TallaZa.Tests
             // The provider fixes its paths once per process: start from no save file there.
             SaveDataConnectionProvider.Close();
             var path = SaveDataConnectionProvider.SAVE_DATA_PATH;
-            foreach (var f in new[] { path, path + "-wal", path + "-shm" }) File.Delete(f);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
+            foreach (var f in new[] { path, path + "-wal", path + "-shm" }) File.Delete(f);
         }
 
         public void Dispose()
