@@ -41,6 +41,21 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
         public static void Break() { }
 
+        // The caller's stack, without the logging frames (as Unity gives it to the log callback).
+        static string CallerTrace()
+        {
+            var text = new System.Text.StringBuilder();
+            foreach (var frame in new System.Diagnostics.StackTrace(1, true).GetFrames())
+            {
+                var m = frame.GetMethod();
+                if (m == null || m.DeclaringType == typeof(Debug)) continue;
+                text.Append("   at ").Append(m.DeclaringType != null ? m.DeclaringType.FullName + "." : "").Append(m.Name);
+                if (frame.GetFileName() != null) text.Append(" in ").Append(frame.GetFileName()).Append(":line ").Append(frame.GetFileLineNumber());
+                text.AppendLine();
+            }
+            return text.ToString();
+        }
+
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
         static void Write(LogType type, string message, string stack, string printed = null)
@@ -49,7 +64,7 @@ namespace UnityEngine
             lock (gate) Console.Out.WriteLine(prefix + (printed ?? message));
             if (inCallback) return;
             inCallback = true;
-            if (stack == null) stack = type == LogType.Error || type == LogType.Assert ? Environment.StackTrace : "";
+            if (stack == null) stack = type == LogType.Error || type == LogType.Assert ? CallerTrace() : "";
             try { Application.RaiseLog(message, stack, type); }
             catch (Exception e) { lock (gate) Console.Out.WriteLine("[Error] log callback failed: " + e); }
             finally { inCallback = false; }
