@@ -83,6 +83,8 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "appVersion", Environment.GetEnvironmentVariable("TALLAZA_APP_VERSION") ?? "1.0.0");
             SceneBuilder.Set(manager, "titleSplash", title);
             SetPrefabs(s, prefabs, manager);
+            // The fonts are bundles named per language in the scene; the names are not here, so no font is named.
+            s.Add(gm, "LSFontManager");
 
             // Touch input: FingerGestures and the activator that switches the drag, scroll and tap managers on and off.
             var gestures = s.Root("FingerGestures");
@@ -182,6 +184,42 @@ namespace TallaZa.Start
             var holder = s.Root("ResourcePrefabs");
             Resources.Register("Sound/SoundManager", Prefab(s, holder, "SoundManager", "SoundManager"));
             Resources.Register("Prefab/LoadingAnimation/LoadingAnimationManager", Prefab(s, holder, "LoadingAnimationManager", "LoadingAnimationManager"));
+            Resources.Register("Prefab/OpeningConstructor/OpeningRoot", OpeningRoot(s, holder));
+            // Each area's composition (floor, camera bounds, preset buildings): blank.
+            foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
+                Resources.Register("AssetFile/" + area, SceneBuilder.Asset("SceneCompositionData"));
+        }
+
+        // The new player's opening: the story's sequence and dialog (their sprites and animations are blank), and the
+        // skip overlay whose button sends OnSkip to it.
+        static GameObject OpeningRoot(SceneBuilder s, GameObject holder)
+        {
+            var root = s.Child(holder, "OpeningRoot");
+            var sequence = Prefab(s, root, "OpeningSequence", "LSOpeningSequence");
+            var seq = sequence.GetComponent("LSOpeningSequence");
+            s.Child(sequence, "alice_sit_ssa");
+            SceneBuilder.Set(seq, "lewis", s.Child(sequence, "lewis"));
+            SceneBuilder.Set(seq, "leftScrollObject", s.Child(sequence, "LeftScrollObject"));
+            SceneBuilder.Set(seq, "rightScrollObject", s.Child(sequence, "RightScrollObject"));
+            SceneBuilder.Set(seq, "scrollTweenScale", Prefab(s, sequence, "Curtain", "TweenScale"));
+
+            var dialog = Prefab(s, root, "OpeningDialog", "LSOpeningDialogController", "Animation");
+            var controller = dialog.GetComponent("LSOpeningDialogController");
+            SceneBuilder.Set(controller, "lewisSsSprite", Prefab(s, dialog, "lewis_ssa", "SsSprite"));
+            SceneBuilder.Set(controller, "aliceSsSprite", Prefab(s, dialog, "alice_ssa", "SsSprite"));
+            SceneBuilder.Set(controller, "dialogBackground", Prefab(s, dialog, "DialogBackground", "BoxCollider"));
+            var text = Prefab(s, dialog, "Text", "LSOpeningAutoType");
+            SceneBuilder.Set(text.GetComponent("LSOpeningAutoType"), "background", s.Child(text, "Background"));
+            SceneBuilder.Set(controller, "typer", text);
+            SceneBuilder.Set(controller, "Arrow", s.Child(dialog, "Arrow"));
+            foreach (var name in new[] { "alice_sit", "alice_wait", "doll_wait", "doll_walk", "lewis_stick" })
+                SceneBuilder.Set(controller, name, Prefab(s, dialog, name, "Animation", "SsSprite"));
+
+            var skip = Prefab(s, root, "SkipOverlap", "UIPanel", "LSSkipOverlap");
+            var button = Prefab(s, skip, "SkipButton", "BoxCollider", "UISprite", "UIButtonMessage");
+            SceneBuilder.Set(button.GetComponent("UIButtonMessage"), "target", skip);
+            SceneBuilder.Set(button.GetComponent("UIButtonMessage"), "functionName", "OnSkip");
+            return root;
         }
 
         static GameObject Prefab(SceneBuilder s, GameObject holder, string name, params string[] scripts)

@@ -11,7 +11,9 @@ namespace TallaZa.Start
     /// </summary>
     public static class GamePlayer
     {
-        static int framesButtonShown;
+        /// <summary>What the player taps: the title's start button, and the new player's opening is skipped.</summary>
+        static readonly string[] Buttons = { "TitleSplash/Panel/GameStartButton", "SkipOverlap/SkipButton" };
+        static readonly int[] framesButtonShown = new int[Buttons.Length];
         static float frameStart;
 
         /// <summary>Frames follow the clock (FrameTime each), as on the phone; false runs them back to back.</summary>
@@ -21,7 +23,7 @@ namespace TallaZa.Start
         public static void Launch()
         {
             EngineLoop.SceneLoader = MainScene.Load;
-            framesButtonShown = 0;
+            Array.Clear(framesButtonShown, 0, framesButtonShown.Length);
             Application.LoadLevel(MainScene.MainLevelIndex);
             EngineLoop.Step();
         }
@@ -36,13 +38,18 @@ namespace TallaZa.Start
                 frameStart = Time.realtimeSinceStartup;
             }
             EngineLoop.Step();
-            // The button is tapped on the frame after it appears, and once for each time it appears.
-            var button = GameObject.Find("TitleSplash/Panel/GameStartButton");
-            framesButtonShown = button != null && button.activeInHierarchy ? framesButtonShown + 1 : 0;
-            if (framesButtonShown == 2)
+            // Each button is tapped on the frame after it appears, and once for each time it appears.
+            for (int i = 0; i < Buttons.Length; i++)
             {
-                Debug.Log("Player: tap the start button");
-                button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                var button = GameObject.Find(Buttons[i]);
+                var panel = button == null ? null : button.GetComponentInParent<UIPanel>();
+                bool shown = button != null && button.activeInHierarchy && (panel == null || panel.alpha > 0f);
+                framesButtonShown[i] = shown ? framesButtonShown[i] + 1 : 0;
+                if (framesButtonShown[i] == 2)
+                {
+                    Debug.Log("Player: tap " + button.name);
+                    button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                }
             }
         }
 

@@ -485,9 +485,9 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 								new Task (TaskToken.ConstructScene, this.ConstructScene)
 								),
 							new Task (TaskToken.RetryUnfixedMarbleTransactions, this.RetryUnfixedMarbleTransactions),
-							new Task (TaskToken.RetryRetriableRequestActions, this.RetryRetriableRequestActions)
-							),
-						new Task (TaskToken.MoveToLoft, this.MoveToLoft)
+							new Task (TaskToken.RetryRetriableRequestActions, this.RetryRetriableRequestActions),
+							new Task (TaskToken.MoveToLoft, this.MoveToLoft)
+							)
 						)
 				)
 			),
