@@ -131,7 +131,11 @@ namespace TallaZa.Start
 
             SceneBuilder.Set(manager, "keseranPasaranGameManagerPrefab", Prefab(s, holder, "KeseranPasaranGameManager", "KeseranPasaranGameManager"));
             SceneBuilder.Set(manager, "harapekoManagerPrefab", Prefab(s, holder, "HarapekoManager", "HarapekoManager"));
-            SceneBuilder.Set(manager, "celestialObjectPrefab", Prefab(s, holder, "CelestialObject", "CelestialObjectController"));
+            var celestial = Prefab(s, holder, "CelestialObject", "CelestialObjectController");
+            var moon = s.Child(celestial, "MoonObject");
+            s.Add(s.Child(moon, "Moon"), "UISprite");
+            s.Add(s.Child(moon, "FloatItem"), "FloatItemMotion");
+            SceneBuilder.Set(manager, "celestialObjectPrefab", celestial);
             SceneBuilder.Set(manager, "tutorPrefab", Prefab(s, holder, "Tutor", "Tutor"));
 
             var ui2d = Prefab(s, holder, "UI Root (2D)", "UIRoot");
@@ -141,7 +145,12 @@ namespace TallaZa.Start
             Camera(s, ui2d, "StatusBarCamera", "StatusBarCamera2D");
             s.Child(ui2d, "DropMenu", "DropMenu");
             s.Child(ui2d, "System");
-            s.Add(s.Child(ui2d, "LeftIconPanel"), "LeftIconManager");
+            var leftIcons = s.Child(ui2d, "LeftIconPanel");
+            s.Add(leftIcons, "UIGrid");
+            s.Fill(s.Add(leftIcons, "LeftIconManager"), 2);
+            // The HUD: main menu, status bar and the panel controller.
+            foreach (var hud in new[] { "MainMenuController", "LSStatusBarController", "LSPanelController" })
+                s.Fill(s.Add(s.Child(ui2d, hud), hud), 2);
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
@@ -185,6 +194,11 @@ namespace TallaZa.Start
             Resources.Register("Sound/SoundManager", Prefab(s, holder, "SoundManager", "SoundManager"));
             Resources.Register("Prefab/LoadingAnimation/LoadingAnimationManager", Prefab(s, holder, "LoadingAnimationManager", "LoadingAnimationManager"));
             Resources.Register("Prefab/OpeningConstructor/OpeningRoot", OpeningRoot(s, holder));
+            foreach (var loading in new[] { "LoadingAnimationModalLewis", "LoadingAnimationModelessSmallLewis", "LoadingAnimationModalWait", "LoadingAnimationSave" })
+                Resources.Register("Prefab/LoadingAnimation/" + loading, Prefab(s, holder, loading, "UIPanel", "LoadingAnimation"));
+            // The confirm/error dialogs the start and the game show (window prefabs under UI/<layer>/<class>).
+            Resources.Register("UI/Dialog/LSConfirmDialog", Dialog(s, holder, "LSConfirmDialog"));
+            Resources.Register("UI/Overlap/LSConfirmDialogOverlap", Dialog(s, holder, "LSConfirmDialogOverlap"));
             // Each area's composition (floor, camera bounds, preset buildings): blank.
             foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
                 Resources.Register("AssetFile/" + area, SceneBuilder.Asset("SceneCompositionData"));
@@ -222,10 +236,29 @@ namespace TallaZa.Start
             return root;
         }
 
+        // A confirm dialog: its title and message labels and the grid its buttons go in.
+        static GameObject Dialog(SceneBuilder s, GameObject holder, string window)
+        {
+            var dialog = s.Child(holder, window);
+            s.Add(dialog, "UIPanel");
+            foreach (var part in new[] { "Title", "IconLabel" })
+            {
+                // A label of text and icons, built from its template children.
+                var label = s.Child(dialog, part);
+                s.Add(s.Child(label, "Text_Base"), "UILabel");
+                s.Child(label, "Line_Base");
+                s.Add(s.Child(label, "Icon_Base"), "UISprite");
+                s.Fill(s.Add(label, "LSIconLabelController"), 2);
+            }
+            s.Add(s.Child(dialog, "Buttons"), "SE9UIGrid");
+            s.Fill(s.Add(dialog, window), 2);
+            return dialog;
+        }
+
         static GameObject Prefab(SceneBuilder s, GameObject holder, string name, params string[] scripts)
         {
             var go = s.Child(holder, name);
-            foreach (var script in scripts) s.Add(go, script);
+            foreach (var script in scripts) s.Fill(s.Add(go, script), 2);
             return go;
         }
 

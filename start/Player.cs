@@ -64,6 +64,21 @@ namespace TallaZa.Start
             return done();
         }
 
+        /// <summary>What the game shows once it plays: the area, and the player's coins and buildings (from its context).</summary>
+        public static string Summary
+        {
+            get
+            {
+                var type = SceneBuilder.FindType("LSGameManager");
+                if (type == null) return "no game manager";
+                dynamic context = type.GetProperty("GameContext", BindingFlags.Public | BindingFlags.Static).GetValue(null);
+                var scene = type.GetProperty("CurrentScene", BindingFlags.Public | BindingFlags.Static).GetValue(null);
+                if (context == null || context.Player == null) return "no player";
+                int buildings = System.Linq.Enumerable.Count((System.Collections.Generic.IEnumerable<object>)context.Street.PlayerBuildings);
+                return "scene " + scene + ", coins " + (int)context.Player.Coin + ", buildings " + buildings;
+            }
+        }
+
         /// <summary>LSGameManager.GameState by name ("Launching", "Playing", ...), or null before the game manager exists.</summary>
         public static string GameState
         {

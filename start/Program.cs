@@ -32,6 +32,7 @@ namespace TallaZa.Start
                 playing = GamePlayer.RunUntil(() => GamePlayer.GameState == "Playing" || EngineLoop.HasQuit, (int)(600 / EngineLoop.FrameTime));
 
             Console.WriteLine("start: game state " + (GamePlayer.GameState ?? "(no game manager)") + " after " + Time.frameCount + " frames");
+            if (playing) Console.WriteLine("start: " + GamePlayer.Summary);
             return playing ? 0 : 1;
         }
     }
