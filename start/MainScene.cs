@@ -126,7 +126,16 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "sectionManagerPrefab", Prefab(s, holder, "SectionManager", "LSSectionManager"));
 
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager", "ConstructionWorkerManager");
-            s.Add(s.Child(characters, "ConstructionWorker"), "ConstructionWorkerController");
+            // The construction worker: a vehicle with a driver, and the worker who walks to the building.
+            var worker = s.Child(characters, "ConstructionWorker");
+            s.Add(worker, "ConstructionWorkerMover");
+            var workerController = s.Add(worker, "ConstructionWorkerController");
+            var walking = s.Child(worker, "WalkingWorker");
+            var body = s.Add(walking, "ConstructionWorkerBody");
+            SceneBuilder.Set(body, "constructionWorkerController", workerController);
+            s.Fill(body, 1);
+            SceneBuilder.Set(workerController, "walkingWorker", body);
+            s.Fill(workerController, 1);
             SceneBuilder.Set(manager, "characterManagerPrefab", characters);
 
             SceneBuilder.Set(manager, "keseranPasaranGameManagerPrefab", Prefab(s, holder, "KeseranPasaranGameManager", "KeseranPasaranGameManager"));

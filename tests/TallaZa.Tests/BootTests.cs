@@ -5,42 +5,27 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
-using TallaZa.Start;
-using UnityEngine;
 using Xunit;
 
 namespace TallaZa.Tests
 {
-    [CollectionDefinition("Boot", DisableParallelization = true)]
-    public class BootCollection { }
-
     /// <summary>
-    /// The start as the player sees it: the main scene is loaded on a fresh phone, the start button is tapped, and the
-    /// game runs its starting sequence against the game server stand-in (run as its own process) until it plays in the
-    /// Loft; a second start finds the registered player; with the server gone the sequence goes to its error dialog.
+    /// The start as a player's launches of the app: each start is its own process (the start program, which loads the
+    /// main scene, taps the start button and skips the opening), against the game server stand-in, also a process, on a
+    /// fresh phone. The first start registers the player and plays in the Loft; a second start finds the registered
+    /// player; with the server gone the starting sequence goes to its error dialog.
     /// </summary>
     [Collection("Boot")]
     public sealed class BootTests : IDisposable
     {
-        const int MaxFrames = 30 * 120;
         readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-boot-" + Guid.NewGuid().ToString("N"));
         readonly List<string> calls = new List<string>();
+        readonly int port = FreePort();
         Process server;
-        int port;
-
-        public BootTests()
-        {
-            Environment.SetEnvironmentVariable("TALLAZA_DATA_DIR", Path.Combine(root, "phone"));
-            Environment.SetEnvironmentVariable("TALLAZA_SERVER_URL", null);
-            port = FreePort();
-            Environment.SetEnvironmentVariable("TALLAZA_SERVER_PORT", port.ToString());
-        }
 
         public void Dispose()
         {
             StopServer();
-            EngineLoop.Reset();
             try { Directory.Delete(root, true); } catch (IOException) { }
         }
 
@@ -48,73 +33,70 @@ namespace TallaZa.Tests
         public void FirstStartRegistersThePlayerAndPlaysInTheLoft()
         {
             StartServer();
-            Assert.True(Boot(), "the game state did not become Playing (it is " + GamePlayer.GameState + ")");
+            var output = Start();
 
+            Assert.Contains("start: game state Playing", output);
             foreach (var api in new[] { "create_player", "auth", "sync", "save_player_data" })
                 Assert.Contains(api, Calls());
-            Assert.Equal("Loft", Static("LSGameManager", "CurrentScene").ToString());
-            Assert.Equal(DbCount("player_buildings"), Count(Street().PlayerBuildings));
-            Assert.Equal(1, DbCount("players"));
+            var shown = Summary(output);
+            Assert.Equal("Loft", shown["scene"]);
+            Assert.Equal(Db("select sum(free_coin + pay_coin) from players"), shown["coins"]);
+            Assert.Equal(Db("select count(*) from player_buildings"), shown["buildings"]);
         }
 
         [Fact]
         public void SecondStartFindsTheRegisteredPlayer()
         {
             StartServer();
-            Assert.True(Boot(), "first start: " + GamePlayer.GameState);
-            int coins = (int)Player().Coin;
-            int buildings = Count(Street().PlayerBuildings);
-            EngineLoop.Reset();
+            var first = Summary(Start());
             lock (calls) calls.Clear();
 
-            Assert.True(Boot(), "second start: " + GamePlayer.GameState);
+            var output = Start();
+            Assert.Contains("start: game state Playing", output);
             Assert.DoesNotContain("create_player", Calls());
             Assert.Contains("auth", Calls());
-            Assert.Equal(coins, (int)Player().Coin);
-            Assert.Equal(buildings, Count(Street().PlayerBuildings));
+            Assert.Equal(first, Summary(output));
         }
 
         [Fact]
         public void WithoutTheServerTheStartShowsItsErrorDialog()
         {
-            var controller = SceneBuilder.FindType("GameStartingSequenceController");
-            Assert.True(controller != null, "GameStartingSequenceController is not in the game's build");
-            GamePlayer.Launch();
-            Func<object> lastError = () =>
+            var output = Start("--seconds", "10");
+            Assert.Contains("error occured while launching at CreatePlayer", output);
+            Assert.Contains("start: game state Launching", output);
+        }
+
+        string Start(params string[] args)
+        {
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "TallaZa.Start.dll"));
+            foreach (var a in args) info.ArgumentList.Add(a);
+            info.Environment["TALLAZA_DATA_DIR"] = Path.Combine(root, "phone");
+            info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
+            info.Environment.Remove("TALLAZA_SERVER_URL");
+            using (var game = Process.Start(info))
             {
-                var instance = controller.GetProperty("Instance").GetValue(null);
-                return instance == null ? null : controller.GetProperty("LastError").GetValue(instance);
-            };
-            Assert.True(GamePlayer.RunUntil(() => lastError() != null, MaxFrames), "no launching error was handled");
-            Assert.Equal("Launching", GamePlayer.GameState);
-            // A new player's first call to the server is create_player, right after the tap on the start button.
-            Assert.Equal("CreatePlayer", ((dynamic)lastError()).TaskToken.ToString());
+                var output = game.StandardOutput.ReadToEndAsync();
+                Assert.True(game.WaitForExit(300000), "the start did not end");
+                return output.Result;
+            }
         }
 
-        bool Boot()
+        // "start: scene Loft, coins 0, buildings 3"
+        static Dictionary<string, string> Summary(string output)
         {
-            Assert.True(SceneBuilder.FindType("LSGameManager") != null, "LSGameManager is not in the game's build");
-            GamePlayer.Launch();
-            return GamePlayer.RunUntil(() => GamePlayer.GameState == "Playing", MaxFrames);
+            var line = output.Split('\n').Select(l => l.Trim()).LastOrDefault(l => l.StartsWith("start: scene "));
+            Assert.True(line != null, "the start printed no summary");
+            return line.Substring("start: ".Length).Split(',').Select(p => p.Trim().Split(' '))
+                .ToDictionary(p => p[0], p => p[1]);
         }
 
-        static object Static(string type, string property)
-        {
-            var t = SceneBuilder.FindType(type);
-            Assert.True(t != null, type + " is not in the game's build");
-            return t.GetProperty(property, BindingFlags.Public | BindingFlags.Static).GetValue(null);
-        }
-
-        static dynamic Street() { return ((dynamic)Static("LSGameManager", "GameContext")).Street; }
-        static dynamic Player() { return ((dynamic)Static("LSGameManager", "GameContext")).Player; }
-        static int Count(dynamic set) { return Enumerable.Count((IEnumerable<object>)set); }
-
-        int DbCount(string table)
+        string Db(string query)
         {
             var db = Directory.GetFiles(Path.Combine(root, "phone"), "global.db", SearchOption.AllDirectories)
                 .Single(f => !f.Contains("StreamingAssets"));
-            var connection = new SQLite4Unity3d.SQLiteConnection(db, SQLite4Unity3d.SQLiteOpenFlags.ReadOnly);
-            try { return connection.ExecuteScalar<int>("select count(*) from " + table); }
+            var connection = new SQLite4Unity3d.SQLiteConnection(db, SQLite4Unity3d.SQLiteOpenFlags.ReadWrite);
+            try { return connection.ExecuteScalar<long>(query).ToString(); }
             finally { connection.Close(); }
         }
 
@@ -125,8 +107,8 @@ namespace TallaZa.Tests
 
         void StartServer()
         {
-            var dll = Path.Combine(AppContext.BaseDirectory, "GameServer.dll");
-            var info = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardOutput = true, UseShellExecute = false };
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
             info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
             info.Environment["TALLAZA_SERVER_DATA"] = Path.Combine(root, "server");
             server = Process.Start(info);
