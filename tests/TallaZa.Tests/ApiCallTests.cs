@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using TallaZa.Data.SQLite;
+using TallaZa.Data;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +17,7 @@ namespace TallaZa.Tests
     /// One API call (get_version) made as the game makes it, through ParentAPI, to a listener on
     /// 127.0.0.1 that plays the server.
     /// </summary>
-    [Collection("Engine")]
+    [Collection("Boot")]
     public class ApiCallTests : IDisposable
     {
         private class Reply
@@ -45,8 +45,9 @@ namespace TallaZa.Tests
 
             EngineLoop.Reset();
 
-            // The main scene's objects the call path reads: the game manager with its config, and
-            // the reboot request service.
+            // The main scene's objects the call path reads: the platform SDK bridge, the game manager
+            // with its config, and the reboot request service.
+            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
             new GameObject("LSRebootRequestService").AddComponent<LSRebootRequestService>();
             var go = new GameObject("LSGameManager");
             go.SetActive(false);
@@ -56,6 +57,9 @@ namespace TallaZa.Tests
             go.SetActive(true);
             // Only the first steps of the start: the save data and the game context; no boot.
             gameManager.enabled = false;
+            // The provider fixes its paths once per process; make sure the folder is there.
+            SaveDataConnectionProvider.Close();
+            Directory.CreateDirectory(Path.GetDirectoryName(SaveDataConnectionProvider.SAVE_DATA_PATH));
             SaveDataConnectionProvider.Open(true);
             LSSaveDataMigrator.Migrate();
             typeof(LSGameManager).GetMethod("InstancePlayerGameInfomation", BindingFlags.Instance | BindingFlags.NonPublic)
