@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using TallaZa.Data;
 using TallaZa.Data.SQLite;
+using UnityEngine;
 using Xunit;
 
 namespace TallaZa.Tests
@@ -22,6 +23,9 @@ namespace TallaZa.Tests
         public SaveDataTests()
         {
             Environment.SetEnvironmentVariable("TALLAZA_DATA_DIR", root);
+            // A new player asks the platform SDK for the device's region: the bridge object is in the scene, as at start.
+            EngineLoop.Reset();
+            new UnityEngine.GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
             // The provider fixes its paths once per process: start from no save file there.
             SaveDataConnectionProvider.Close();
             var path = SaveDataConnectionProvider.SAVE_DATA_PATH;
