@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using TallaZa.Data;
 using TallaZa.SlotMachine;
 using UnityEngine;
@@ -93,6 +94,52 @@ namespace TallaZa.Tests
 
             Assert.Equal(100, game.Player.Coin);
             Assert.Equal("A", machine.reels[0, 1].CenterSymbol.Name);
+        }
+    
+        /// <summary>A town holding one building of the given id, bought as the shop does, and the player's other status.</summary>
+        internal static PlayerBuilding TownWith(GameContext game, int buildingId, buildings_building_type type, LevelBuilding level)
+        {
+            game.Buildings = new BuildingSet(game, new[] { new Building { Id = buildingId, Name = "b", BuildingType = type, Width = 2, MaxBuildings = 0 } });
+            level.Id = 1; level.BuildingId = buildingId; level.Level = 1;
+            game.LevelBuildings = new LevelBuildingSet(game, new[] { level });
+            game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game);
+            game.LevelPlayers = new LevelPlayerSet(game, new[] { new LevelPlayer { Id = 1, Level = 1, ExperienceOrFillCount = 0 } });
+            var street = game.Street;
+            street.PlayerScenes = new PlayerSceneSet(street, new[] { new PlayerScene { Id = 1, PlayerId = 1, SceneId = scenes_id.Loft, LandX1 = 0, LandX2 = 6 } });
+            street.PlayerItems = new PlayerItemSet(street);
+            street.PlayerBuildings = new PlayerBuildingSet(street);
+            street.OtherStatuses = new OtherStatusSet(street, new[] { new OtherStatus { Id = 1 } });
+            PlayerBuilding bought = null;
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(buildingId), (e, pb) => bought = pb);
+            bought.Status = player_buildings_status.ConstructCompleted;
+            return bought;
+        }
+
+        [Fact]
+        public void KeseranPasaranPlaysARoundThenWaitsTheBottlesRecoveryTime()
+        {
+            var game = ManagersTests.NewGame();
+            var level = new LevelBuilding { MarbleToShortenRecoveryTime = 5 };
+            // The column the master data fills (recovery_time) has no setter.
+            typeof(LevelBuilding).GetField("_recoveryTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(level, (int?)3600);
+            TownWith(game, (int)buildings_id.KeseranPasaranBottle, buildings_building_type.Special, level);
+            var status = game.Street.OtherStatus;
+            var manager = KeseranPasaranGameManager.Instance;
+            int changes = 0;
+            manager.StatusChanged += _ => changes++;
+
+            // The town is ready (LSGameManager.ConstructScene): no game was ever played, so one begins.
+            manager.Initialize();
+            Assert.True(manager.InSession);
+            Assert.Equal(1, status.KeseranPasaranInSession);
+
+            EngineLoop.FrameTime = 1f;
+            try { EngineLoop.RunFrames((int)KeseranPasaranGameManager.SESSION_SECONDS + 2); }
+            finally { EngineLoop.FrameTime = 1f / 30f; }
+
+            Assert.False(manager.InSession);
+            Assert.InRange(manager.TimeToNext.TotalSeconds, 3000, 3600);
+            Assert.Equal(3, changes);
         }
     }
 }
