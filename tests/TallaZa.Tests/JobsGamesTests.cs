@@ -141,5 +141,25 @@ namespace TallaZa.Tests
             Assert.InRange(manager.TimeToNext.TotalSeconds, 3000, 3600);
             Assert.Equal(3, changes);
         }
+    
+        [Fact]
+        public void PremiumGachaNeverDrawsTheBuildingDrawnLastTime()
+        {
+            var game = ManagersTests.NewGame();
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = 1, Name = "a", BuildingType = buildings_building_type.House, Width = 2 },
+                new Building { Id = 2, Name = "b", BuildingType = buildings_building_type.House, Width = 2 },
+                new Building { Id = 3, Name = "c", BuildingType = buildings_building_type.Shop, Width = 2 },
+            });
+            game.Street.OtherStatuses = new OtherStatusSet(game.Street, new[] { new OtherStatus { Id = 1, LastGachaSeriesBuildingId = 1 } });
+            var series = new GachaSeries {
+                Id = 9, WeightOfHouse = 1,
+                GachaSeriesBuildings = new[] { 1, 2, 3 }.Select(id => new GachaSeriesBuilding { Id = id, GachaSeriesId = 9, BuildingId = id, weight = 1 }).ToList(),
+            };
+
+            for (int i = 0; i < 10; i++) {
+                Assert.Equal(2, new PremiumGacha(series).DoGacha().BuildingId);
+            }
+        }
     }
 }
