@@ -525,7 +525,7 @@ public class SE9UIManager : MonoBehaviour {
 		gameObj.transform.localPosition = new Vector3(prevPos.x, prevPos.y, (layer.size - layer.count - 1) * scale);
 		gameObj.layer = layer.gameObject.layer;
 		gameObj.SetActive(true);
-		window.Show();
+		window.Show(true);
 	}
 
 

@@ -23,6 +23,88 @@ namespace TallaZa.Tests
             street.PlayerMissions = new PlayerMissionSet(street);
         }
 
+        /// <summary>
+        /// The UI root SE9UIManager works in (its six layers), and blank placeholder prefabs of the given windows under
+        /// "UI/<layer>/<name>", each child the window finds by name and each unset UI field given a blank object.
+        /// </summary>
+        internal static void Windows(params Type[] windows)
+        {
+            SE9UIManager.Reset();
+            var root = new GameObject("UI Root");
+            root.SetActive(false);
+            var manager = root.AddComponent<SE9UIManager>();
+            manager.Layers = new[] { "Background", "Panel", "Draggable", "Dialog", "DialogDraggable", "Overlap" }.Select((name, i) => {
+                var layer = new GameObject(name).AddComponent<SE9UILayer>();
+                layer.transform.parent = root.transform;
+                layer.order = i;
+                return layer;
+            }).ToArray();
+            root.SetActive(true);
+
+            // Prefabs are active, as in a project, but kept out of the scene under an inactive holder.
+            var prefabs = new GameObject("prefabs");
+            prefabs.SetActive(false);
+            foreach (var type in windows) {
+                var prefab = new GameObject(type.Name);
+                prefab.transform.parent = prefabs.transform;
+                // The children the dialogs find by name (LSConfirmDialog, LSFortuneTellingGetPrizeDialog).
+                IconLabel(prefab, "Title");
+                IconLabel(prefab, "IconLabel");
+                Child<SE9UIGrid>(prefab, "Buttons");
+                var main = Child<Transform>(prefab, "Main").gameObject;
+                Child<LSUILabel>(main, "Title");
+                IconLabel(main, "IconLabel");
+                Fill(prefab.AddComponent(type), 2);
+                var layerName = typeof(SE9UIDragPanel).IsAssignableFrom(type) ? "DragPanel" : typeof(SE9UIPanel).IsAssignableFrom(type) ? "Panel"
+                    : typeof(SE9UIDialog).IsAssignableFrom(type) ? "Dialog" : "Overlap";
+                Resources.Register("UI/" + layerName + "/" + type.Name, prefab);
+            }
+        }
+
+        /// <summary>Gives each unset UI field of a component a blank object (and theirs, to the given depth).</summary>
+        static void Fill(Component component, int depth)
+        {
+            for (var t = component.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
+                foreach (var field in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
+                    if (field.GetValue(component) as object != null) continue;
+                    if (field.FieldType == typeof(GameObject)) {
+                        field.SetValue(component, Child<Transform>(component.gameObject, field.Name).gameObject);
+                    } else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract) {
+                        var child = Child(component.gameObject, field.Name, field.FieldType);
+                        field.SetValue(component, child);
+                        if (depth > 0 && child is MonoBehaviour) Fill(child, depth - 1);
+                    } else if (field.FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType.GetElementType())) {
+                        field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+                    }
+                }
+            }
+        }
+
+        /// <summary>A blank LSIconLabelController with the template children it finds in Awake.</summary>
+        static void IconLabel(GameObject parent, string name)
+        {
+            var holder = new GameObject(name);
+            holder.SetActive(false);
+            holder.transform.parent = parent.transform;
+            Child<LSUILabel>(holder, "Text_Base").font = new GameObject("font").AddComponent<LSUIFont>();
+            Child<Transform>(holder, "Line_Base");
+            Child<UISprite>(holder, "Icon_Base");
+            holder.AddComponent<LSIconLabelController>();
+            holder.SetActive(true);
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            return (T)Child(parent, name, typeof(T));
+        }
+
+        static Component Child(GameObject parent, string name, Type type)
+        {
+            var child = new GameObject(name);
+            child.transform.parent = parent.transform;
+            return type == typeof(Transform) ? child.transform : child.AddComponent(type);
+        }
+
         [Fact]
         public void TakarakujiTicketsBoughtWithCoinsGetNumbersOfTheEntry()
         {
@@ -160,6 +242,36 @@ namespace TallaZa.Tests
             for (int i = 0; i < 10; i++) {
                 Assert.Equal(2, new PremiumGacha(series).DoGacha().BuildingId);
             }
+        }
+    
+        [Fact]
+        public void TheMarbleWizardStopsWhenTheBalanceIsShort()
+        {
+            var game = ManagersTests.NewGame();
+            Windows(typeof(LSConfirmDialog));
+            game.PlayerMarbleActionTransactions = new PlayerMarbleActionTransactionSet(game);
+            // Marble actions are coin transactions of the platform SDK: its bridge object is in the scene, as at start.
+            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
+            var wizard = new LSMarbleConsumptionWizard("title", "[MARBLE]", new LSMarbleKeseranPasaranAction(game, 10));
+            wizard.SkipConsumptionConfirmDialog();
+            bool consumed = false, cancelled = false, finished = false;
+            wizard.OnMarbleConsumed += _ => consumed = true;
+            wizard.OnCancelled += _ => cancelled = true;
+            wizard.OnFinished += _ => finished = true;
+
+            wizard.Start();
+            EngineLoop.RunFrames(30);
+
+            // The player has no marbles: the wizard asks whether to buy some and goes no further.
+            var dialog = SE9UIManager.GetShownWindow<LSConfirmDialog>();
+            Assert.NotNull(dialog);
+            Assert.False(finished);
+            dialog.OnCancelClick(dialog.cancelButton);
+
+            Assert.True(cancelled);
+            Assert.True(finished);
+            Assert.False(consumed);
+            Assert.Equal(0, (int)game.Player.Marble);
         }
     }
 }
