@@ -200,6 +200,7 @@ public class LSFortuneTellingRoomPanel : LSBasePanel
         
         GachaItem resultGachaInfo = result.gachaInfo;
         IncrementItem(result, resultGachaInfo);
+        AddHistory(result);                        // 自分の占い結果履歴に追加する
         
         // The dialog is filled here but shown later through showGetPrizeDialog.
         getPrizeDialog = SE9UIManager.CreateWindow<LSFortuneTellingGetPrizeDialog>();

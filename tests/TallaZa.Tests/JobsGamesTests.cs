@@ -273,5 +273,26 @@ namespace TallaZa.Tests
             Assert.False(consumed);
             Assert.Equal(0, (int)game.Player.Marble);
         }
+    
+        [Fact]
+        public void AFortuneCostsItsHeartsAndRecordsThePrize()
+        {
+            var game = ManagersTests.NewGame();
+            Windows(typeof(LSFortuneTellingGetPrizeDialog));
+            game.BalanceSettingsSet = new BalanceSettingsSet(game, new[] { new BalanceSettings { Id = 1, RequiredHeartForGacha = 10 } });
+            game.GachaItems = new GachaItemSet(game, new[] {
+                new GachaItem { Id = 2, ItemType = gacha_items_item_type.Coin, Coin = 100, RarityType = gacha_items_rarity_type.Normal, WinWeight = 1, LanguageMask = new LSLanguageMask(1) },
+            });
+            game.Street.PlayerUranaiHistories = new PlayerUranaiHistorySet(game.Street);
+            game.Player.AddHeart(25);
+            var room = new GameObject("room").AddComponent<LSFortuneTellingRoomPanel>();
+
+            // The card turned over (FortuneCardController) draws one fortune.
+            room.DoFortuneTelling();
+
+            Assert.Equal(15, (int)game.Player.Heart);
+            Assert.Equal(100, game.Player.Coin);
+            Assert.Equal(2, game.Street.PlayerUranaiHistories.OrderByCreatedDescending().Single().ResultGachaItemId);
+        }
     }
 }
