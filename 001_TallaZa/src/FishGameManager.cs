@@ -156,8 +156,8 @@ public class FishGameManager : MonoBehaviour
 
     void BeginOrInvokeGame()
     {
-        // Removes any pending timer so a second call does not schedule InitializeGame twice.
-        CancelInvoke("InitializeGame");
+        // Removes any pending timer so a second call does not schedule StartGame twice.
+        CancelInvoke("StartGame");
         if (LSDateTime.JapanNow >= NextScheduledTime)
         {
             StartGame();
@@ -166,7 +166,7 @@ public class FishGameManager : MonoBehaviour
         float second = (float)(NextScheduledTime - LSDateTime.JapanNow).TotalSeconds;
         // Waits out the rest of the cooldown, which is stored in saved status and so survives a
         // restart.
-        Invoke("InitializeGame", second);
+        Invoke("StartGame", second);
     }
 
     public void ResetGameStatus()
@@ -326,7 +326,7 @@ public class FishGameManager : MonoBehaviour
             // the saved time and for Invoke.
             int recoveryTime = fishingHouse.NowLevelData.RecoveryTime;
             NextScheduledTime = LSDateTime.JapanNow.AddSeconds(recoveryTime);
-            Invoke("InitializeGame", recoveryTime);
+            Invoke("StartGame", recoveryTime);
         }
     }
 

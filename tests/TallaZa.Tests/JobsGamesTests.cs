@@ -294,5 +294,57 @@ namespace TallaZa.Tests
             Assert.Equal(100, game.Player.Coin);
             Assert.Equal(2, game.Street.PlayerUranaiHistories.OrderByCreatedDescending().Single().ResultGachaItemId);
         }
+    
+        [Fact]
+        public void FishingGivesThreeCatchesThenRestartsAfterTheFishingHousesRecoveryTime()
+        {
+            var game = ManagersTests.NewGame();
+            Windows(typeof(LSFishDialog));
+            var level = new LevelBuilding();
+            typeof(LevelBuilding).GetField("_recoveryTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(level, (int?)5);
+            TownWith(game, (int)buildings_id.FishingHouse, buildings_building_type.Fishing, level);
+            game.Items = new ItemSet(game, new[] { new Item { Id = 30, Name = "fish", ImageSpriteId = 1, FieldItemAppearedWeight = 1, LanguageMask = new LSLanguageMask(1) } });
+            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1, Name = "fish" } });
+            game.AssetBundleData = new AssetBundleDataSet(game);
+            Activities(game.Street);
+            // The fish was caught before (a first catch writes its record to the save database at once).
+            game.Street.PlayerHadItems = new PlayerHadItemSet(game.Street, new[] { new PlayerHadItem { Id = 1, ItemId = 30, NumberOfGet = 1 } });
+
+            var river = new GameObject("river");
+            river.SetActive(false);
+            var manager = river.AddComponent<FishGameManager>();
+            manager.fishRodManager = new GameObject("rod").AddComponent<FishRodManager>();
+            manager.fishRodManager.fishRod = manager.fishRodManager.gameObject.AddComponent<FishRod>();
+            manager.fishRodManager.fishRod.chainArr = new[] { new GameObject("chain") };
+            manager.fish = new GameObject("fish");
+            manager.fish.SetActive(false);
+            manager.fishScript = manager.fish.AddComponent<Fish>();
+            manager.fishDetector = new GameObject("detector").AddComponent<FishDetector>();
+            manager.timeApparitionMin = manager.timeApparationMax = 1000;
+            new GameObject("SoundManager").AddComponent<SoundManager>();
+            river.SetActive(true);
+
+            // The fish field's panel or building starts the game; each fish pulled out ends with FishRodManager's call.
+            manager.StartGame();
+            for (int i = 0; i < 3; i++) {
+                Assert.True(manager.CanFishing);
+                manager.OnFishTakenProcessEnd();
+                // The catch is shown; its OK button (a UIButtonMessage) sends the next fish.
+                var dialog = SE9UIManager.GetShownWindow<LSFishDialog>();
+                Assert.NotNull(dialog);
+                dialog.SendMessage("Ok_Click", dialog.okButton);
+                EngineLoop.Step();
+            }
+
+            Assert.Equal(3, game.Street.PlayerItems.GetQuantityOfPlayerItems(30));
+            Assert.False(manager.CanFishing);
+
+            EngineLoop.FrameTime = 1f;
+            try { EngineLoop.RunFrames(7); }
+            finally { EngineLoop.FrameTime = 1f / 30f; }
+
+            Assert.True(manager.CanFishing);
+            Assert.Equal(3, manager.FishingRemainingNum);
+        }
     }
 }
