@@ -32,5 +32,46 @@ namespace TallaZa.Tests
             Assert.Equal(50, game.Player.Coin);
             Assert.False(resident.Wears(coat));
         }
+    
+        [Fact]
+        public void LewisClockMarksTheDialsWhoseItemIsHeldAndHintsTheOthers()
+        {
+            var game = ManagersTests.NewGame();
+            var street = game.Street;
+            JobsGamesTests.Windows(typeof(LSClockPanel), typeof(LSHintDialog));
+            game.ClockDials = new ClockDialSet(game, new[] { new ClockDial { Id = 1, ItemId = 40, ClockNo = 1 }, new ClockDial { Id = 2, ItemId = 41, ClockNo = 2 } });
+            // The hint of the highest priority whose mission is done.
+            game.ClockDialMessages = new ClockDialMessageSet(game, new[] {
+                new ClockDialMessage { Id = 1, ClockDialId = 2, HintMessage = "not yet", RequiredMissionId = 8, Priority = 3 },
+                new ClockDialMessage { Id = 2, ClockDialId = 2, HintMessage = "by the river", RequiredMissionId = 7, Priority = 2 },
+                new ClockDialMessage { Id = 3, ClockDialId = 2, HintMessage = "somewhere", RequiredMissionId = 7, Priority = 1 },
+            });
+            game.Missions = new MissionSet(game, new[] { new Mission { Id = 7, LanguageMask = new LSLanguageMask(1) } });
+            street.PlayerMissions = new PlayerMissionSet(street, new[] { new PlayerMission { Id = 1, MissionId = 7, Status = player_missions_status.Completed } });
+            street.PlayerItems = new PlayerItemSet(street, new[] { new PlayerItem { Id = 1, PlayerId = 1, ItemId = 40, Quantity = 1 } });
+
+            // The resident's panel (LSPanelResident.OnClockClick) opens the clock.
+            var clock = SE9UIManager.CreateWindow<LSClockPanel>();
+            clock.clockItem = new[] { Dial(), Dial() };
+            Assert.True(SE9UIManager.ShowWindow(clock));
+            UnityEngine.EngineLoop.Step();
+
+            Assert.Equal(1, game.ClockDials.CountCompleted(street));
+            Assert.True(clock.clockItem[0].completeItem.activeSelf);
+            Assert.False(clock.clockItem[1].completeItem.activeSelf);
+            Assert.True(clock.clockItem[1].unfinished.activeSelf);
+
+            // A dial's number (a UIButtonMessage) asks for its hint.
+            clock.SendMessage("OnClockNumber", "2");
+            Assert.Equal("by the river", SE9UIManager.GetShownWindow<LSHintDialog>().hintMessageLabel.text);
+        }
+
+        static ClockItemParameter Dial()
+        {
+            var dial = new UnityEngine.GameObject("dial").AddComponent<ClockItemParameter>();
+            dial.completeItem = new UnityEngine.GameObject("complete");
+            dial.unfinished = new UnityEngine.GameObject("unfinished");
+            return dial;
+        }
     }
 }
