@@ -17,7 +17,7 @@ namespace TallaZa.Tests
     {
         static readonly LSUserLanguage Japanese = new LSUserLanguage(LSUserLanguageCode.ja);
 
-        static GameContext NewGame()
+        internal static GameContext NewGame()
         {
             EngineLoop.Reset();
             var game = new GameContext();
