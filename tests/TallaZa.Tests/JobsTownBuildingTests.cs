@@ -47,6 +47,8 @@ namespace TallaZa.Tests
             street.PlayerBuildings = new PlayerBuildingSet(street);
             street.PlayerActivities = new PlayerActivitySet(street);
             street.PlayerMissions = new PlayerMissionSet(street);
+            street.PlayerActivityHistories = new PlayerActivityHistorySet(street);
+            street.PlayerReservationBuildings = new PlayerReservationBuildingSet(street);
             game.Player.AddCoin(coins, "TEST");
             return game;
         }
@@ -100,6 +102,157 @@ namespace TallaZa.Tests
             Assert.Null(bought);
             Assert.Equal(0, game.Street.PlayerBuildings.CountByBuildingId(MarbleShopId));
             Assert.Equal(700, game.Player.Coin);
+        }
+        sealed class DecoTarget : IDecoConstructionModeTarget
+        {
+            public Building Deco { get; set; }
+            public BuildingLaneType LaneType { get { return Deco.LaneType; } }
+            public int SectionWidth { get { return Deco.Width; } }
+            public Transform transform { get { return null; } }
+            public PlayerBuilding Placed;
+            public void OnModeStarted(DecoConstructionMode mode) { }
+            public void OnPositionChanged(DecoConstructionMode mode) { }
+            public void OnModeFinished(DecoConstructionMode mode, bool commited, PlayerBuilding commitedBuilding) { Placed = commitedBuilding; }
+        }
+
+        static PlayerBuilding Decorate(GameContext game, int decoId, float section)
+        {
+            var deco = game.Buildings.Get(decoId);
+            var target = new DecoTarget { Deco = deco };
+            var mode = new DecoConstructionMode(game.Street, scenes_id.Loft, deco.LaneType, target, 0);
+            mode.MoveTo(section);
+            mode.Commit();
+            Assert.True(mode.IsFinished);
+            return target.Placed;
+        }
+
+        // Job 3: a deco goes where the player drops it, and a floor laid over another replaces it.
+        [Fact]
+        public void ADecoIsBuiltWhereDroppedAndANewFloorReplacesTheOld()
+        {
+            var game = NewTown(1000);
+
+            var bench = Decorate(game, DecoId, 3.5f);
+            Assert.Equal(3, bench.LeftSection);
+            Assert.Equal(player_buildings_status.ConstructCompleted, bench.Status);
+            Assert.Equal(950, game.Player.Coin);
+
+            var stone = Decorate(game, RoadId, 2.5f);
+            var brick = Decorate(game, OtherRoadId, 2.5f);
+            Assert.Equal(BuildingLaneType.Road, brick.LaneType);
+            Assert.Same(brick, game.Street.PlayerBuildings.GetPlayerBuildingAt(2, scenes_id.Loft, BuildingLaneType.Road));
+            Assert.Null(game.Street.PlayerBuildings.GetPlayerBuilding(stone.Id));
+            Assert.Same(bench, game.Street.PlayerBuildings.GetPlayerBuildingAt(3, scenes_id.Loft, BuildingLaneType.Building));
+            Assert.Equal(930, game.Player.Coin);
+        }
+
+        sealed class MoveTarget : IBuildingMoveModeTarget, IBuildingReplaceModeTarget
+        {
+            public PlayerBuilding PlayerBuilding { get; set; }
+            public BuildingLaneType LaneType { get { return PlayerBuilding.LaneType; } }
+            public int SectionWidth { get { return PlayerBuilding.Width; } }
+            public Transform transform { get { return null; } }
+            public PlayerBuilding[] GetPlayerBuildings() { return new[] { PlayerBuilding }; }
+            public void OnModeStarted(BuildingMoveMode mode) { }
+            public void OnPositionChanged(BuildingMoveMode mode) { }
+            public void OnModeFinished(BuildingMoveMode mode, bool commited) { }
+            public void OnModeStarted(BuildingReplaceMode mode) { }
+            public void OnModeFinished(BuildingReplaceMode mode, bool commited, PlayerBuilding secondTarget) { }
+        }
+
+        // Job 4: a building moves only onto free land, swaps places with another, and a sale pays its price.
+        [Fact]
+        public void ABuildingMovesOntoFreeLandSwapsPlacesAndIsSoldForItsPrice()
+        {
+            var game = NewTown(1000, landX2: 5);
+            game.Buildings.Get(ShopId).MaxBuildings = 0;
+            var shop = Place(game, ShopId);
+            var bench = Place(game, DecoId);
+            Assert.Equal(2, bench.LeftSection);
+
+            var move = new BuildingMoveMode(game.Street, scenes_id.Loft, new MoveTarget { PlayerBuilding = shop }, false);
+            move.MoveTo(2f);
+            Assert.False(move.Commit());
+            move.MoveTo(4f);
+            Assert.True(move.Commit());
+            Assert.Equal(3, shop.LeftSection);
+
+            Assert.True(new BuildingReplaceMode(game.Street, scenes_id.Loft, new MoveTarget { PlayerBuilding = bench }).Commit(shop));
+            Assert.Equal(2, shop.LeftSection);
+            Assert.Equal(4, bench.LeftSection);
+
+            // Selling, as the utility panel's OK does: the level's price, then the building leaves the town.
+            SetSellingPrice(game, ShopId, 1, 150);
+            var coins = game.Player.Coin;
+            Assert.True(shop.BuildingData.ShouldBeSoldByCoin);
+            game.Player.AddCoin(shop.SellingPrice, "SELL_BUILDING_" + shop.BuildingId);
+            Assert.True(game.Street.PlayerBuildings.RemoveBuilding(shop.Id));
+            Assert.Equal(coins + 150, game.Player.Coin);
+            Assert.Equal(0, game.Street.PlayerBuildings.CountByBuildingId(ShopId));
+        }
+
+        static void SetSellingPrice(GameContext game, int buildingId, int level, int price)
+        {
+            var levelData = game.Buildings.Get(buildingId).GetLevelData(level);
+            typeof(LevelBuilding).GetField("_sellingPrice", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(levelData, (ProtectedInteger)price);
+        }
+
+        // Job 6: an upgrade is offered only when the next level can be paid and nothing is being built; shortening
+        // the wait finishes it; a level change shows a lower level for three seconds.
+        [Fact]
+        public void AnUpgradeIsOfferedOnlyWhenPayableAndALevelChangeShowsTheLowerLevel()
+        {
+            var game = NewTown(800);
+            var shop = (PlayerShopBuilding)game.Street.PlayerBuildings.BuyBuildingWithoutMarbles(scenes_id.Loft, game.Buildings.Get(ShopId));
+            Assert.Equal(UpgradeStatus.None, shop.CheckUpgradeStatus());
+            shop.ShortenBuildTime();
+            Assert.True(shop.GetRemainConstructionTime() <= 0);
+            shop.Status = player_buildings_status.ConstructCompleted;
+            Assert.Equal(UpgradeStatus.Valid, shop.CheckUpgradeStatus());
+
+            game.Player.RemoveCoin(1, "TEST");
+            Assert.Equal(UpgradeStatus.InValid, shop.CheckUpgradeStatus());
+            game.Player.AddCoin(1, "TEST");
+
+            game.Street.PlayerBuildings.PayAndUpgradeBuildingWithoutMarbles(shop, 2);
+            Assert.Equal(UpgradeStatus.None, shop.CheckUpgradeStatus());
+            Assert.InRange(shop.GetRemainConstructionTime(), 119, 120);
+            shop.ShortenBuildTime();
+            Assert.True(shop.GetRemainConstructionTime() <= 0);
+            Assert.True(shop.IsConstructionCompletedAsAt(LSDateTime.JapanNow));
+
+            shop.Status = player_buildings_status.ConstructCompleted;
+            shop.LevelChange(1);
+            Assert.Equal(player_buildings_status.UnderLevelChanging, shop.Status);
+            Assert.Equal(1, shop.AppearanceLevel);
+            Assert.Equal(2, shop.Level);
+            Assert.InRange(shop.GetRemainConstructionTime(), 2, 3);
+        }
+
+        // Job 7: the next section's price comes from the ExpandLands table, the coins are paid and the land grows
+        // by one section of five, as LSSectionManager's coin button does.
+        [Fact]
+        public void ExpandingTheLandPaysTheNextSectionsPriceAndAddsFiveSections()
+        {
+            var game = NewTown(1000);
+            game.ExpandLands = new ExpandLandSet(game, new[] {
+                new ExpandLand { Id = 1, SceneId = scenes_id.Loft, LandSize = 1, RequiredCoin = 400, RequiredMarble = 10 },
+                new ExpandLand { Id = 2, SceneId = scenes_id.Loft, LandSize = 2, RequiredCoin = 900, RequiredMarble = 20 },
+            });
+            var scene = game.Street.PlayerScenes.GetItem(scenes_id.Loft, true);
+
+            var land = game.ExpandLands.GetRequiredItems(LSGameManager.CurrentScene, 1);
+            Assert.True(land.IsDisplay());
+            var wizard = new LSCoinConsumptionWizard(land.RequiredCoin, "EXPAND_LAND_1");
+            wizard.SkipConsumptionConfirmDialog();
+            wizard.OnCoinConsumed += _ => LSSectionManager.AddSection(LSGameManager.CurrentScene, SectionListDirection.RIGHT);
+            wizard.Start();
+
+            Assert.Equal(600, game.Player.Coin);
+            Assert.Equal(11, scene.LandX2);
+            Assert.Equal(11, scene.GetNumberOfSections());
+            Assert.Equal(900, game.ExpandLands.GetRequiredItems(scenes_id.Loft, 2).RequiredCoin);
         }
     }
 }
