@@ -254,5 +254,39 @@ namespace TallaZa.Tests
             Assert.Equal(11, scene.GetNumberOfSections());
             Assert.Equal(900, game.ExpandLands.GetRequiredItems(scenes_id.Loft, 2).RequiredCoin);
         }
+        // Job 1: the start panel's Prepare enters the day's login bonus once; the start-up dialog's receive pays it and
+        // the next day's is the following bonus.
+        [Fact]
+        public void TheStartPanelEntersTheDaysLoginBonusOnceAndReceivingItPays()
+        {
+            var game = NewTown(0);
+            var now = LSDateTime.LocalNow;
+            game.LoginBonusSettingsSet = new LoginBonusSettingsSet(game, new[] { new LoginBonusSettings { Id = 1, DailyLoginBorderTime = TimeSpan.FromHours(4) } });
+            game.LoginBonusSeries = new LoginBonusSeriesSet(game, new[] {
+                new LoginBonusSeries { Id = 1, LanguageMask = new LSLanguageMask(1), StartDatetime = now.AddDays(-3), EndDatetime = now.AddDays(3) },
+            });
+            game.LoginBonuses = new LoginBonusSet(game, new[] {
+                new LoginBonus { Id = 1, LoginBonusSeriesId = 1, Day = 1, RewardType = LSReceivableRewardType.Coin, RewardQuantity = (ProtectedInteger)100 },
+                new LoginBonus { Id = 2, LoginBonusSeriesId = 1, Day = 2, RewardType = LSReceivableRewardType.Coin, RewardQuantity = (ProtectedInteger)200 },
+            });
+            var street = game.Street;
+            street.PlayerLoginBonuses = new PlayerLoginBonusSet(street);
+
+            street.PlayerLoginBonuses.MakeEntryLoginBonus();
+            street.PlayerLoginBonuses.MakeEntryLoginBonus();
+
+            var bonus = street.PlayerLoginBonuses.GetReceivableBonuses().Single();
+            Assert.Equal(1, bonus.Day);
+            Assert.True(bonus.Receive(street));
+            Assert.Equal(100, game.Player.Coin);
+            Assert.True(street.PlayerLoginBonuses.IsReceivedLoginBonus());
+            street.PlayerLoginBonuses.MakeEntryLoginBonus();
+            Assert.Empty(street.PlayerLoginBonuses.GetReceivableBonuses());
+
+            // The next day (the border passed), the series goes on with day 2.
+            bonus.LoggedInDatetime = bonus.LoggedInDatetime.AddDays(-1);
+            street.PlayerLoginBonuses.MakeEntryLoginBonus();
+            Assert.Equal(2, street.PlayerLoginBonuses.GetReceivableBonuses().Single().Day);
+        }
     }
 }
