@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using TallaZa.BuildingManagerMode;
 using TallaZa.Data;
+using TallaZa.Data.SQLite;
 using UnityEngine;
 using Xunit;
 
@@ -9,17 +11,55 @@ namespace TallaZa.Tests
 {
     /// <summary>
     /// The player's town-building jobs (start panel, shop, decorating, moving and selling, changing area, upgrading,
-    /// expanding the land) through their core rules, on a game context built from entity lists and handed to
-    /// LSGameManager as ManagersTests does.
+    /// expanding the land) through their core rules. The town is a fresh save database, migrated as at start, with the
+    /// master tables given as entity lists; the context is handed to LSGameManager as in ManagersTests.
     /// </summary>
-    [Collection("Engine")]
-    public class JobsTownBuildingTests
+    [Collection("Boot")]
+    public sealed class JobsTownBuildingTests : IDisposable
     {
         const int ShopId = 7, DecoId = 300, RoadId = 301, OtherRoadId = 302, MarbleShopId = 8;
+        readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-jobs-" + Guid.NewGuid().ToString("N"));
+
+        public JobsTownBuildingTests()
+        {
+            Environment.SetEnvironmentVariable("TALLAZA_DATA_DIR", root);
+        }
+
+        public void Dispose()
+        {
+            SaveDataConnectionProvider.Close();
+            EngineLoop.Reset();
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
 
         static GameContext NewTown(int coins, int landX2 = 6)
         {
-            var game = ManagersTests.NewGame();
+            // The provider fixes its paths once per process: start from no save file there.
+            SaveDataConnectionProvider.Close();
+            var path = SaveDataConnectionProvider.SAVE_DATA_PATH;
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            foreach (var f in new[] { path, path + "-wal", path + "-shm" }) File.Delete(f);
+            SaveDataConnectionProvider.Open(true);
+            LSSaveDataMigrator.Migrate();
+
+            EngineLoop.Reset();
+            var game = ManagersTests.Manage(new GameContext(SaveDataConnectionProvider.Get()));
+            // The platform SDK's bridge object is in the scene, as at start (a new player asks it for the region).
+            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
+            var street = game.Street;
+            street.Load<Player>();
+            street.Load<PlayerScene>();
+            street.Load<PlayerItem>();
+            street.Load<PlayerBuilding>();
+            street.Load<PlayerActivity>();
+            street.Load<PlayerActivityHistory>();
+            street.Load<PlayerMission>();
+            street.Load<PlayerReservationBuilding>();
+            street.Load<PlayerLoginBonus>();
+            game.Load<PlayerMarbleActionTransaction>();
+            var player = game.Players.Create(new PlayerRegistrationData { playerID = "1", installKey = "key" });
+            player.Language = new LSUserLanguage(LSUserLanguageCode.ja);
+
             game.Buildings = new BuildingSet(game, new[] {
                 new Building { Id = ShopId, Name = "shop", BuildingType = buildings_building_type.Shop, Width = 2, MaxBuildings = 1 },
                 new Building { Id = MarbleShopId, Name = "marble shop", BuildingType = buildings_building_type.Shop, Width = 1, MaxBuildings = 0 },
@@ -28,8 +68,8 @@ namespace TallaZa.Tests
                 new Building { Id = OtherRoadId, Name = "brick road", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Road, Width = 1 },
             });
             game.LevelBuildings = new LevelBuildingSet(game, new[] {
-                new LevelBuilding { Id = 1, BuildingId = ShopId, Level = 1, RequiredCoin = 300, WaitTime = 60, Income = 100, MaxCollectionStock = 5, MinCollectionTime = 60, },
-                new LevelBuilding { Id = 2, BuildingId = ShopId, Level = 2, RequiredCoin = 500, WaitTime = 120, Income = 200, MaxCollectionStock = 5, MinCollectionTime = 60, },
+                new LevelBuilding { Id = 1, BuildingId = ShopId, Level = 1, RequiredCoin = 300, WaitTime = 60, Income = 100, MaxCollectionStock = 5, MinCollectionTime = 60 },
+                new LevelBuilding { Id = 2, BuildingId = ShopId, Level = 2, RequiredCoin = 500, WaitTime = 120, Income = 200, MaxCollectionStock = 5, MinCollectionTime = 60 },
                 new LevelBuilding { Id = 3, BuildingId = MarbleShopId, Level = 1, RequiredMarble = 30, WaitTime = 60, Income = 100, MaxCollectionStock = 5, MinCollectionTime = 60 },
                 new LevelBuilding { Id = 4, BuildingId = DecoId, Level = 1, RequiredCoin = 50 },
                 new LevelBuilding { Id = 5, BuildingId = RoadId, Level = 1, RequiredCoin = 10 },
@@ -37,19 +77,10 @@ namespace TallaZa.Tests
             });
             game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game);
             game.LevelPlayers = new LevelPlayerSet(game, new[] { new LevelPlayer { Id = 1, Level = 1, ExperienceOrFillCount = 0 } });
-            game.PlayerMarbleActionTransactions = new PlayerMarbleActionTransactionSet(game);
 
-            var street = game.Street;
-            street.PlayerScenes = new PlayerSceneSet(street, new[] {
-                new PlayerScene { Id = 1, PlayerId = 1, SceneId = scenes_id.Loft, LandX1 = 0, LandX2 = landX2 },
-            });
-            street.PlayerItems = new PlayerItemSet(street);
-            street.PlayerBuildings = new PlayerBuildingSet(street);
-            street.PlayerActivities = new PlayerActivitySet(street);
-            street.PlayerMissions = new PlayerMissionSet(street);
-            street.PlayerActivityHistories = new PlayerActivityHistorySet(street);
-            street.PlayerReservationBuildings = new PlayerReservationBuildingSet(street);
-            game.Player.AddCoin(coins, "TEST");
+            street.PlayerScenes.AddScene(scenes_id.Loft, 0, landX2);
+            player.AddCoin(coins - player.Coin, "TEST");
+            game.SaveChanges(true);
             return game;
         }
 
@@ -87,8 +118,11 @@ namespace TallaZa.Tests
 
             // The platform's balance is empty (the billing stand-in sells nothing), though the game thinks it has 50.
             Assert.Equal(ShopBuyRejectionCauseType.CouldNotPayPrice, WhyNot(game, MarbleShopId).CauseType);
-            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
+            JavaSide.HSPUnityPluginActivity.SetCoinBalanceForTest(0);
             Assert.True(HSPCore.CreateInstance(1, "tallaza", "1.0.0"));
+            HSPResult signedIn = null;
+            HSPCore.GetInstance().Login(true, new HSPLoginCallback((r, playable) => signedIn = r));
+            Assert.True(EngineLoop.RunUntil(() => signedIn != null, 5) && signedIn.IsSuccess());
             game.Player.SetMarble(50);
             Assert.Null(WhyNot(game, MarbleShopId));
 
@@ -98,11 +132,12 @@ namespace TallaZa.Tests
             EngineLoop.RunUntil(() => error != null, 30);
 
             Assert.Equal(BuyErrorInformation.ErrorType.MarbleRequest, error.type);
-            Assert.False(error.marbleActionResult.IsSucceeded);
+            Assert.Equal(LSMarbleActionErrorType.RejectedOnApplicationLayer, error.marbleActionResult.ErrorType);
             Assert.Null(bought);
             Assert.Equal(0, game.Street.PlayerBuildings.CountByBuildingId(MarbleShopId));
             Assert.Equal(700, game.Player.Coin);
         }
+
         sealed class DecoTarget : IDecoConstructionModeTarget
         {
             public Building Deco { get; set; }
@@ -270,7 +305,6 @@ namespace TallaZa.Tests
                 new LoginBonus { Id = 2, LoginBonusSeriesId = 1, Day = 2, RewardType = LSReceivableRewardType.Coin, RewardQuantity = (ProtectedInteger)200 },
             });
             var street = game.Street;
-            street.PlayerLoginBonuses = new PlayerLoginBonusSet(street);
 
             street.PlayerLoginBonuses.MakeEntryLoginBonus();
             street.PlayerLoginBonuses.MakeEntryLoginBonus();
@@ -287,6 +321,32 @@ namespace TallaZa.Tests
             bonus.LoggedInDatetime = bonus.LoggedInDatetime.AddDays(-1);
             street.PlayerLoginBonuses.MakeEntryLoginBonus();
             Assert.Equal(2, street.PlayerLoginBonuses.GetReceivableBonuses().Single().Day);
+        }
+        // Job 5: an area is entered only through its door (the water wheel for the warehouse), and each area's
+        // composition is loaded from its own asset. The switch itself builds the area in the main scene, which has
+        // no stand-in here yet.
+        [Fact]
+        public void AnAreaIsEnteredOnlyThroughItsDoorWithItsOwnComposition()
+        {
+            var game = NewTown(0);
+            const int doorId = (int)buildings_id.ForestDoor;
+            game.Buildings = new BuildingSet(game, new[] { new Building { Id = doorId, Name = "door", BuildingType = buildings_building_type.Gate, Width = 1 } });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] { new LevelBuilding { Id = 1, BuildingId = doorId, Level = 1 } });
+            var manager = LSGameManager.Instance;
+
+            Assert.Null(manager.SwitchScene(scenes_id.Forest, false));
+            Assert.Null(manager.SwitchScene(scenes_id.Warehouse, false));
+            Assert.False(manager.IsSwitchingScene);
+            Assert.Equal(scenes_id.Loft, LSGameManager.CurrentScene);
+
+            Place(game, doorId);
+            Assert.NotNull(manager.SwitchScene(scenes_id.Forest, false));
+            Assert.Null(manager.SwitchScene(scenes_id.Warehouse, false));
+
+            var forest = ScriptableObject.CreateInstance<SceneCompositionData>();
+            Resources.Register("AssetFile/ForestSceneComposition", forest);
+            Assert.Same(forest, manager.GetSceneConfig(scenes_id.Forest));
+            Assert.NotSame(forest, manager.GetSceneConfig(scenes_id.Warehouse));
         }
     }
 }

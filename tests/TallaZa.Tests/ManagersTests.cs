@@ -24,7 +24,12 @@ namespace TallaZa.Tests
             var street = game.Street;
             var player = new Player { Id = 1, Created = DateTime.Now, Language = Japanese };
             street.Players = new PlayerSet(street, player);
+            return Manage(game);
+        }
 
+        /// <summary>Hands the game context to an LSGameManager on an inactive object.</summary>
+        internal static GameContext Manage(GameContext game)
+        {
             var holder = new GameObject("LSGameManager");
             holder.SetActive(false);
             var manager = holder.AddComponent<LSGameManager>();
