@@ -17,7 +17,7 @@ namespace TallaZa.Tests
     [Collection("Boot")]
     public sealed class JobsTownBuildingTests : IDisposable
     {
-        const int ShopId = 7, DecoId = 300, RoadId = 301, OtherRoadId = 302, MarbleShopId = 8;
+        const int ShopId = 7, DecoId = 300, RoadId = 301, OtherRoadId = 302, WallpaperId = 303, PinId = 304, MarbleShopId = 8;
         readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-jobs-" + Guid.NewGuid().ToString("N"));
 
         public JobsTownBuildingTests()
@@ -66,6 +66,8 @@ namespace TallaZa.Tests
                 new Building { Id = DecoId, Name = "bench", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Other, Width = 1 },
                 new Building { Id = RoadId, Name = "stone road", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Road, Width = 1 },
                 new Building { Id = OtherRoadId, Name = "brick road", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Road, Width = 1 },
+                new Building { Id = WallpaperId, Name = "wallpaper", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Wallpaper, Width = 1 },
+                new Building { Id = PinId, Name = "lamp", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Pin, Width = 1 },
             });
             game.LevelBuildings = new LevelBuildingSet(game, new[] {
                 new LevelBuilding { Id = 1, BuildingId = ShopId, Level = 1, RequiredCoin = 300, WaitTime = 60, Income = 100, MaxCollectionStock = 5, MinCollectionTime = 60 },
@@ -74,6 +76,8 @@ namespace TallaZa.Tests
                 new LevelBuilding { Id = 4, BuildingId = DecoId, Level = 1, RequiredCoin = 50 },
                 new LevelBuilding { Id = 5, BuildingId = RoadId, Level = 1, RequiredCoin = 10 },
                 new LevelBuilding { Id = 6, BuildingId = OtherRoadId, Level = 1, RequiredCoin = 10 },
+                new LevelBuilding { Id = 7, BuildingId = WallpaperId, Level = 1, RequiredCoin = 20 },
+                new LevelBuilding { Id = 8, BuildingId = PinId, Level = 1, RequiredCoin = 20 },
             });
             game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game);
             game.LevelPlayers = new LevelPlayerSet(game, new[] { new LevelPlayer { Id = 1, Level = 1, ExperienceOrFillCount = 0 } });
@@ -161,7 +165,8 @@ namespace TallaZa.Tests
             return target.Placed;
         }
 
-        // Job 3: a deco goes where the player drops it, and a floor laid over another replaces it.
+        // Job 3: a deco goes where the player drops it, a floor laid over another replaces it, wallpapers and pins go on
+        // their own lanes.
         [Fact]
         public void ADecoIsBuiltWhereDroppedAndANewFloorReplacesTheOld()
         {
@@ -179,51 +184,96 @@ namespace TallaZa.Tests
             Assert.Null(game.Street.PlayerBuildings.GetPlayerBuilding(stone.Id));
             Assert.Same(bench, game.Street.PlayerBuildings.GetPlayerBuildingAt(3, scenes_id.Loft, BuildingLaneType.Building));
             Assert.Equal(930, game.Player.Coin);
+
+            // Wallpapers and pins have lanes of their own, over the same sections.
+            var wallpaper = Decorate(game, WallpaperId, 3.5f);
+            var pin = Decorate(game, PinId, 3.5f);
+            Assert.Same(wallpaper, game.Street.PlayerBuildings.GetAllWallpapers(false).Single());
+            Assert.Same(pin, game.Street.PlayerBuildings.GetPlayerBuildingAt(3, scenes_id.Loft, BuildingLaneType.Pin));
+            Assert.Equal(890, game.Player.Coin);
         }
 
-        sealed class MoveTarget : IBuildingMoveModeTarget, IBuildingReplaceModeTarget
+        // What the building objects are to the modes: the group of buildings the player picked.
+        sealed class Picked : IBuildingMoveModeTarget, IBuildingReplaceModeTarget, IBuildingRangeSelectionModeTarget
         {
-            public PlayerBuilding PlayerBuilding { get; set; }
-            public BuildingLaneType LaneType { get { return PlayerBuilding.LaneType; } }
-            public int SectionWidth { get { return PlayerBuilding.Width; } }
+            readonly PlayerBuilding[] group;
+            public Picked(params PlayerBuilding[] group) { this.group = group; }
+            public PlayerBuilding PlayerBuilding { get { return group[0]; } }
+            public BuildingLaneType LaneType { get { return group[0].LaneType; } }
+            public int SectionWidth { get { return group.Max(x => x.LeftSection + x.Width) - group.Min(x => x.LeftSection); } }
             public Transform transform { get { return null; } }
-            public PlayerBuilding[] GetPlayerBuildings() { return new[] { PlayerBuilding }; }
+            public bool CanMoveNow { get { return true; } }
+            public PlayerBuilding[] GetPlayerBuildings() { return group; }
+            public bool Committed;
             public void OnModeStarted(BuildingMoveMode mode) { }
             public void OnPositionChanged(BuildingMoveMode mode) { }
             public void OnModeFinished(BuildingMoveMode mode, bool commited) { }
             public void OnModeStarted(BuildingReplaceMode mode) { }
             public void OnModeFinished(BuildingReplaceMode mode, bool commited, PlayerBuilding secondTarget) { }
+            public void OnModeStarted(BuildingInsertMode mode) { }
+            public void OnPositionChanged(BuildingInsertMode mode) { }
+            public void OnModeFinished(BuildingInsertMode mode, bool commited) { }
+            public void OnModeStarted(BuildingRangeSelectionMode mode) { }
+            public void OnSelectionChanged(BuildingRangeSelectionMode mode) { }
+            public void OnModeFinished(BuildingRangeSelectionMode mode, bool commited) { Committed = commited; }
         }
 
-        // Job 4: a building moves only onto free land, swaps places with another, and a sale pays its price.
+        // Job 4: a building moves only onto free land, swaps places with another, is inserted pushing the others
+        // aside, moves with a selected range, and a sale pays its price.
         [Fact]
-        public void ABuildingMovesOntoFreeLandSwapsPlacesAndIsSoldForItsPrice()
+        public void BuildingsAreMovedSwappedInsertedAndRangeMovedAndASalePaysThePrice()
         {
-            var game = NewTown(1000, landX2: 5);
+            var game = NewTown(1000, landX2: 6);
             game.Buildings.Get(ShopId).MaxBuildings = 0;
+            var street = game.Street;
+            street.Load<PlayerCanPopItem>();
             var shop = Place(game, ShopId);
             var bench = Place(game, DecoId);
             Assert.Equal(2, bench.LeftSection);
 
-            var move = new BuildingMoveMode(game.Street, scenes_id.Loft, new MoveTarget { PlayerBuilding = shop }, false);
+            var move = new BuildingMoveMode(street, scenes_id.Loft, new Picked(shop), false);
             move.MoveTo(2f);
             Assert.False(move.Commit());
             move.MoveTo(4f);
             Assert.True(move.Commit());
             Assert.Equal(3, shop.LeftSection);
 
-            Assert.True(new BuildingReplaceMode(game.Street, scenes_id.Loft, new MoveTarget { PlayerBuilding = bench }).Commit(shop));
+            Assert.True(new BuildingReplaceMode(street, scenes_id.Loft, new Picked(bench)).Commit(shop));
             Assert.Equal(2, shop.LeftSection);
             Assert.Equal(4, bench.LeftSection);
+
+            // The bench put in front of the shop: the shop makes room to its right.
+            var insert = new BuildingInsertMode(street, scenes_id.Loft, new Picked(bench), false);
+            insert.InsertTo(2.2f);
+            insert.Commit();
+            Assert.Equal(2, bench.LeftSection);
+            Assert.Equal(3, shop.LeftSection);
+
+            // Only buildings whose objects stand in the town can be selected.
+            shop.BuildingObject = new GameObject("shop");
+            bench.BuildingObject = new GameObject("bench");
+            var picked = new Picked(bench);
+            var range = new BuildingRangeSelectionMode(street, scenes_id.Loft, BuildingLaneType.Building, picked, bench);
+            range.ExpandOrShrinkTo(shop);
+            var selected = range.Selections.ToArray();
+            Assert.Equal(new[] { bench, shop }, selected);
+            range.Commit();
+            Assert.True(picked.Committed);
+            move = new BuildingMoveMode(street, scenes_id.Loft, new Picked(selected), false);
+            move.MoveTo(0.4f);
+            Assert.True(move.Commit());
+            Assert.Equal(0, bench.LeftSection);
+            Assert.Equal(1, shop.LeftSection);
 
             // Selling, as the utility panel's OK does: the level's price, then the building leaves the town.
             SetSellingPrice(game, ShopId, 1, 150);
             var coins = game.Player.Coin;
             Assert.True(shop.BuildingData.ShouldBeSoldByCoin);
             game.Player.AddCoin(shop.SellingPrice, "SELL_BUILDING_" + shop.BuildingId);
-            Assert.True(game.Street.PlayerBuildings.RemoveBuilding(shop.Id));
+            Assert.True(street.PlayerBuildings.RemoveBuilding(shop.Id));
             Assert.Equal(coins + 150, game.Player.Coin);
-            Assert.Equal(0, game.Street.PlayerBuildings.CountByBuildingId(ShopId));
+            Assert.Equal(0, street.PlayerBuildings.CountByBuildingId(ShopId));
+            game.SaveChanges(true);
         }
 
         static void SetSellingPrice(GameContext game, int buildingId, int level, int price)
