@@ -165,32 +165,41 @@ namespace TallaZa.Tests
             return target.Placed;
         }
 
-        // Job 3: a deco goes where the player drops it, a floor laid over another replaces it, wallpapers and pins go on
-        // their own lanes.
+        static PlayerBuilding BuyFromShop(GameContext game, int buildingId)
+        {
+            BuyErrorInformation error = null;
+            PlayerBuilding bought = null;
+            game.Street.PlayerBuildings.BuyBuilding(LSGameManager.CurrentScene, game.Buildings.Get(buildingId), (e, pb) => { error = e; bought = pb; });
+            Assert.Equal(BuyErrorInformation.ErrorType.None, error.type);
+            return bought;
+        }
+
+        // Job 3: floors and wallpapers are laid where the player drops them (a floor over another replaces it); decos
+        // and pins are bought from the shop onto a free section of their own lane.
         [Fact]
-        public void ADecoIsBuiltWhereDroppedAndANewFloorReplacesTheOld()
+        public void FloorsAndWallpapersGoWhereDroppedAndDecosAndPinsOnTheirLanes()
         {
             var game = NewTown(1000);
 
-            var bench = Decorate(game, DecoId, 3.5f);
-            Assert.Equal(3, bench.LeftSection);
-            Assert.Equal(player_buildings_status.ConstructCompleted, bench.Status);
-            Assert.Equal(950, game.Player.Coin);
-
             var stone = Decorate(game, RoadId, 2.5f);
+            Assert.Equal(2, stone.LeftSection);
+            Assert.Equal(player_buildings_status.ConstructCompleted, stone.Status);
             var brick = Decorate(game, OtherRoadId, 2.5f);
-            Assert.Equal(BuildingLaneType.Road, brick.LaneType);
             Assert.Same(brick, game.Street.PlayerBuildings.GetPlayerBuildingAt(2, scenes_id.Loft, BuildingLaneType.Road));
             Assert.Null(game.Street.PlayerBuildings.GetPlayerBuilding(stone.Id));
-            Assert.Same(bench, game.Street.PlayerBuildings.GetPlayerBuildingAt(3, scenes_id.Loft, BuildingLaneType.Building));
-            Assert.Equal(930, game.Player.Coin);
-
-            // Wallpapers and pins have lanes of their own, over the same sections.
             var wallpaper = Decorate(game, WallpaperId, 3.5f);
-            var pin = Decorate(game, PinId, 3.5f);
             Assert.Same(wallpaper, game.Street.PlayerBuildings.GetAllWallpapers(false).Single());
-            Assert.Same(pin, game.Street.PlayerBuildings.GetPlayerBuildingAt(3, scenes_id.Loft, BuildingLaneType.Pin));
-            Assert.Equal(890, game.Player.Coin);
+            Assert.Equal(3, wallpaper.LeftSection);
+            Assert.Equal(960, game.Player.Coin);
+
+            var shop = Place(game, ShopId);
+            var bench = BuyFromShop(game, DecoId);
+            var pin = BuyFromShop(game, PinId);
+            Assert.Same(bench, game.Street.PlayerBuildings.GetPlayerBuildingAt(2, scenes_id.Loft, BuildingLaneType.Building));
+            Assert.Same(pin, game.Street.PlayerBuildings.GetPlayerBuildingAt(0, scenes_id.Loft, BuildingLaneType.Pin));
+            Assert.Same(shop, game.Street.PlayerBuildings.GetPlayerBuildingAt(0, scenes_id.Loft, BuildingLaneType.Building));
+            Assert.Equal(590, game.Player.Coin);
+            game.SaveChanges(true);
         }
 
         // What the building objects are to the modes: the group of buildings the player picked.
