@@ -324,8 +324,8 @@ namespace TallaZa.Tests
             Assert.InRange(shop.GetRemainConstructionTime(), 2, 3);
         }
 
-        // Job 7: the next section's price comes from the ExpandLands table, the coins are paid and the land grows
-        // by one section of five, as LSSectionManager's coin button does.
+        // Job 7: the price of the next expansion (counted by LSSectionManager from the Loft's first size) comes from the
+        // ExpandLands table; the coins are paid and the land grows by five sections, as the coin button does.
         [Fact]
         public void ExpandingTheLandPaysTheNextSectionsPriceAndAddsFiveSections()
         {
@@ -334,20 +334,27 @@ namespace TallaZa.Tests
                 new ExpandLand { Id = 1, SceneId = scenes_id.Loft, LandSize = 1, RequiredCoin = 400, RequiredMarble = 10 },
                 new ExpandLand { Id = 2, SceneId = scenes_id.Loft, LandSize = 2, RequiredCoin = 900, RequiredMarble = 20 },
             });
-            var scene = game.Street.PlayerScenes.GetItem(scenes_id.Loft, true);
+            var loft = ScriptableObject.CreateInstance<SceneCompositionData>();
+            loft.leftSectionCount = 0;
+            loft.rightSectionCount = 6;
+            Resources.Register("AssetFile/LoftSceneComposition", loft);
+            var sections = SE9Singleton<LSSectionManager>.Instance;
+            Assert.Equal(0, sections.CurrentExpandCount);
 
-            var land = game.ExpandLands.GetRequiredItems(LSGameManager.CurrentScene, 1);
+            var land = game.ExpandLands.GetRequiredItems(LSGameManager.CurrentScene, sections.CurrentExpandCount + 1);
             Assert.True(land.IsDisplay());
-            var wizard = new LSCoinConsumptionWizard(land.RequiredCoin, "EXPAND_LAND_1");
+            var wizard = new LSCoinConsumptionWizard(land.RequiredCoin, "EXPAND_LAND_" + (sections.CurrentExpandCount + 1));
             wizard.SkipConsumptionConfirmDialog();
             wizard.OnCoinConsumed += _ => LSSectionManager.AddSection(LSGameManager.CurrentScene, SectionListDirection.RIGHT);
             wizard.Start();
 
             Assert.Equal(600, game.Player.Coin);
-            Assert.Equal(11, scene.LandX2);
-            Assert.Equal(11, scene.GetNumberOfSections());
-            Assert.Equal(900, game.ExpandLands.GetRequiredItems(scenes_id.Loft, 2).RequiredCoin);
+            Assert.Equal(11, sections.MaxSectionNumber);
+            Assert.Equal(1, sections.CurrentExpandCount);
+            Assert.Equal(900, game.ExpandLands.GetRequiredItems(LSGameManager.CurrentScene, sections.CurrentExpandCount + 1).RequiredCoin);
+            game.SaveChanges(true);
         }
+
         // Job 1: the start panel's Prepare enters the day's login bonus once; the start-up dialog's receive pays it and
         // the next day's is the following bonus.
         [Fact]
