@@ -388,9 +388,9 @@ namespace TallaZa.Tests
             street.PlayerLoginBonuses.MakeEntryLoginBonus();
             Assert.Equal(2, street.PlayerLoginBonuses.GetReceivableBonuses().Single().Day);
         }
-        // Job 5: an area is entered only through its door (the water wheel for the warehouse), and each area's
-        // composition is loaded from its own asset. The switch itself builds the area in the main scene, which has
-        // no stand-in here yet.
+        // Job 5: asked to need an entrance, LSGameManager.SwitchScene refuses an area whose door (the water wheel for the
+        // warehouse) the town lacks; each area's composition is loaded from its own asset. The switch itself builds the
+        // area in the main scene (LSSceneController, cameras, loading animation), which is not composed here yet.
         [Fact]
         public void AnAreaIsEnteredOnlyThroughItsDoorWithItsOwnComposition()
         {
