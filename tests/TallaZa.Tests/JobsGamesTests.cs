@@ -346,5 +346,27 @@ namespace TallaZa.Tests
             Assert.True(manager.CanFishing);
             Assert.Equal(3, manager.FishingRemainingNum);
         }
+    
+        [Fact]
+        public void AFullStampCardGivesItsRewardsAndStartsOver()
+        {
+            var game = ManagersTests.NewGame();
+            var street = game.Street;
+            game.StampRewards = new StampRewardSet(game, new[] {
+                new StampReward { Id = 1, StampCounts = 5, RewardType = (int)LSReceivableRewardType.Coin, RewardQuantity = 100 },
+                new StampReward { Id = 2, StampCounts = 10, RewardType = (int)LSReceivableRewardType.Heart, RewardQuantity = 30 },
+            });
+            // Ten stamps from premium gachas charged into the card; each reward is claimed from LSGachaStampGetItemDialogOverlap.
+            street.PlayerStampCounts = new PlayerStampCountSet(street, new[] { new PlayerStampCount { Id = 1, PlayerId = 1, StampCounts = 10 } });
+            var card = street.PlayerStampCount;
+
+            Assert.True(card.ReceiveStampItem(game.StampRewards.Get(1)));
+            Assert.Equal(100, game.Player.Coin);
+            Assert.Equal(5, card.LastReceivedRewardStampCounts);
+
+            Assert.True(card.ReceiveStampItem(game.StampRewards.Get(2)));
+            Assert.Equal(30, (int)game.Player.Heart);
+            Assert.Equal(0, card.LastReceivedRewardStampCounts);
+        }
     }
 }
