@@ -148,6 +148,16 @@ namespace TallaZa.Tests
                 new SlotMachineSymbol { Id = 3, Name = "C", PrizeType = LSReceivableRewardType.Coin, PrizeQuantity = 90, PrizeRank = 3 },
             });
             game.SlotMachineOmenEffects = new SlotMachineOmenEffectSet(game);
+            game.SlotMachineRichiEffects = new SlotMachineRichiEffectSet(game);
+            // The one lot: the top row of its first symbol, the rest of the reels from its other two.
+            game.SlotMachineLayoutGroups = new SlotMachineLayoutGroupSet(game, new[] { new SlotMachineLayoutGroup { Id = 1 } });
+            game.SlotMachineLayoutGroupMaps = new SlotMachineLayoutGroupMapSet(game, new[] { new SlotMachineLayoutGroupMap {
+                Id = 1, SlotMachineLayoutGroupId = 1,
+                Reel1Symbol = 1, Reel2Symbol = 1, Reel3Symbol = 1, Reel4Symbol = 2, Reel5Symbol = 3, Reel6Symbol = 2, Reel7Symbol = 3, Reel8Symbol = 2, Reel9Symbol = 3,
+            } });
+            game.SlotMachineLots = new SlotMachineLotSet(game, new[] {
+                new SlotMachineLot { Id = 1, SlotMachineLayoutGroupId = 1, SlotMachineSymbolId1 = 1, SlotMachineSymbolId2 = 2, SlotMachineSymbolId3 = 3, Weight = 1 },
+            });
             game.Sprites = new SpriteSet(game);
 
             var prefab = new GameObject("slot");
@@ -170,8 +180,9 @@ namespace TallaZa.Tests
             machine.Bet = 2;
             EngineLoop.Step();
 
+            // LSSlotMachinePanel.StartRolling, once the bet is paid.
             Assert.True(machine.Roll());
-            machine.StopWith(new[,] { { "A", "A", "A" }, { "B", "C", "B" }, { "C", "B", "C" } });
+            machine.DrawLotAndStop();
             Assert.True(EngineLoop.RunUntil(() => !machine.IsRolling, 3000));
 
             Assert.Equal(100, game.Player.Coin);
