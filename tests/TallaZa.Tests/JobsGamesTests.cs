@@ -395,60 +395,64 @@ namespace TallaZa.Tests
             });
             Activities(game.Street);
             // The player is in the Sweets area, whose scene holds the cameras, the field and the shooter.
-            typeof(LSGameManager).GetField("currentScene", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, scenes_id.Sweets);
-            var cameraHolder = new GameObject("Camera Root");
-            LSGameManager.Instance.main3dCamera = new GameObject("Camera");
-            LSGameManager.Instance.main3dCamera.transform.parent = cameraHolder.transform;
-            LSGameManager.Instance.main3dCamera.AddComponent<Camera>().cullingMask = ~0;
-            new GameObject("field").tag = "SweetsCatchField";
-            var taps = new GameObject("TapManager");
-            taps.AddComponent<TapRecognizer>();
-            taps.AddComponent<TapManager>();
+            var currentScene = typeof(LSGameManager).GetField("currentScene", BindingFlags.NonPublic | BindingFlags.Static);
+            currentScene.SetValue(null, scenes_id.Sweets);
+            try {
+                var cameraHolder = new GameObject("Camera Root");
+                LSGameManager.Instance.main3dCamera = new GameObject("Camera");
+                LSGameManager.Instance.main3dCamera.transform.parent = cameraHolder.transform;
+                LSGameManager.Instance.main3dCamera.AddComponent<Camera>().cullingMask = ~0;
+                new GameObject("field").tag = "SweetsCatchField";
+                var taps = new GameObject("TapManager");
+                taps.AddComponent<TapRecognizer>();
+                taps.AddComponent<TapManager>();
 
-            var prefabs = new GameObject("prefabs");
-            prefabs.SetActive(false);
-            var sweetObject = new GameObject("sweet");
-            sweetObject.transform.parent = prefabs.transform;
-            sweetObject.AddComponent<BoxCollider>();
-            sweetObject.AddComponent<Rigidbody>();
-            var sweetPrefab = sweetObject.AddComponent<SweetsCatchGameSweet>();
-            sweetPrefab.uiSprite = new GameObject("sprite").AddComponent<UISprite>();
-            sweetPrefab.uiSprite.transform.parent = sweetObject.transform;
-            sweetPrefab.tweenOnShooted = sweetObject.AddComponent<TweenScale>();
-            sweetPrefab.tweenOnCatched = sweetObject.AddComponent<TweenAlpha>();
+                var prefabs = new GameObject("prefabs");
+                prefabs.SetActive(false);
+                var sweetObject = new GameObject("sweet");
+                sweetObject.transform.parent = prefabs.transform;
+                sweetObject.AddComponent<BoxCollider>();
+                sweetObject.AddComponent<Rigidbody>();
+                var sweetPrefab = sweetObject.AddComponent<SweetsCatchGameSweet>();
+                sweetPrefab.uiSprite = new GameObject("sprite").AddComponent<UISprite>();
+                sweetPrefab.uiSprite.transform.parent = sweetObject.transform;
+                sweetPrefab.tweenOnShooted = sweetObject.AddComponent<TweenScale>();
+                sweetPrefab.tweenOnCatched = sweetObject.AddComponent<TweenAlpha>();
 
-            var shooterObject = new GameObject("shooter");
-            shooterObject.SetActive(false);
-            var shooter = shooterObject.AddComponent<SweetsCatchGameShooter>();
-            shooter.sweetPrefab = sweetPrefab;
-            shooter.sprite = shooterObject.AddComponent<SsSprite>();
-            shooter.sprite.Animation = ScriptableObject.CreateInstance<SsAnimation>();
-            shooter.startPoint = shooterObject.transform;
-            shooter.heartSpriteImage = new LSSpriteImage(null, "heart");
-            shooterObject.SetActive(true);
+                var shooterObject = new GameObject("shooter");
+                shooterObject.SetActive(false);
+                var shooter = shooterObject.AddComponent<SweetsCatchGameShooter>();
+                shooter.sweetPrefab = sweetPrefab;
+                shooter.sprite = shooterObject.AddComponent<SsSprite>();
+                shooter.sprite.Animation = ScriptableObject.CreateInstance<SsAnimation>();
+                shooter.startPoint = shooterObject.transform;
+                shooter.heartSpriteImage = new LSSpriteImage(null, "heart");
+                shooterObject.SetActive(true);
 
-            var bottleObject = new GameObject("sweets house");
-            bottleObject.SetActive(false);
-            // The house's own building controller (art, rides, combos) is not started here: only its building is read.
-            var buildingController = bottleObject.AddComponent<BuildingController>();
-            buildingController.Initialize(building);
-            buildingController.enabled = false;
-            var controller = bottleObject.AddComponent<SweetsCatchGameController>();
-            bottleObject.SetActive(true);
-            EngineLoop.Step();
+                var bottleObject = new GameObject("sweets house");
+                bottleObject.SetActive(false);
+                // The house's own building controller (art, rides, combos) is not started here: only its building is read.
+                var buildingController = bottleObject.AddComponent<BuildingController>();
+                buildingController.Initialize(building);
+                buildingController.enabled = false;
+                var controller = bottleObject.AddComponent<SweetsCatchGameController>();
+                bottleObject.SetActive(true);
+                EngineLoop.Step();
 
-            // LSSweetsCatchStartDialog's start button.
-            Assert.True(controller.CanStartGame());
-            controller.StartGame();
-            Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<SweetsCatchGameSweet>() != null, 300));
-            Assert.True(SweetsCatchGameController.InSession);
-            Assert.InRange(controller.TimeToNextGame.TotalSeconds, 590, 600);
+                // LSSweetsCatchStartDialog's start button.
+                Assert.True(controller.CanStartGame());
+                controller.StartGame();
+                Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<SweetsCatchGameSweet>() != null, 300));
+                Assert.True(SweetsCatchGameController.InSession);
+                Assert.InRange(controller.TimeToNextGame.TotalSeconds, 590, 600);
 
-            // The player taps the falling sweet (NGUI's OnClick); its catch animation ends the catch.
-            var sweet = UnityEngine.Object.FindObjectOfType<SweetsCatchGameSweet>();
-            sweet.SendMessage("OnClick");
-            Assert.True(EngineLoop.RunUntil(() => (int)game.Player.Heart > 0, 300));
-            Assert.Equal(2, (int)game.Player.Heart);
+                // The player taps the falling sweet (NGUI's OnClick); its catch animation ends the catch.
+                var sweet = UnityEngine.Object.FindObjectOfType<SweetsCatchGameSweet>();
+                sweet.SendMessage("OnClick");
+                Assert.True(EngineLoop.RunUntil(() => (int)game.Player.Heart > 0, 300));
+                Assert.Equal(2, (int)game.Player.Heart);
+            }
+            finally { currentScene.SetValue(null, scenes_id.None); }
         }
     }
 }
