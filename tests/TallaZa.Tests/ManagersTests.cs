@@ -24,7 +24,13 @@ namespace TallaZa.Tests
             var street = game.Street;
             var player = new Player { Id = 1, Created = DateTime.Now, Language = Japanese };
             street.Players = new PlayerSet(street, player);
+            HandToGameManager(game);
+            return game;
+        }
 
+        /// <summary>Makes the context the one LSGameManager.GameContext hands out.</summary>
+        internal static void HandToGameManager(GameContext game)
+        {
             var holder = new GameObject("LSGameManager");
             holder.SetActive(false);
             var manager = holder.AddComponent<LSGameManager>();
@@ -32,7 +38,6 @@ namespace TallaZa.Tests
             typeof(GameContextManager).GetProperty("GameContext").GetSetMethod(true).Invoke(contexts, new object[] { game });
             typeof(LSGameManager).GetField("gameContextManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, contexts);
             typeof(LSGameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, manager);
-            return game;
         }
 
         static GachaItem Prize(int id, int? weight, bool japanese = true)

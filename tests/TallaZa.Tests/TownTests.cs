@@ -13,9 +13,9 @@ namespace TallaZa.Tests
     /// </summary>
     public class TownTests
     {
-        const int ShopId = 7;
+        internal const int ShopId = 7;
 
-        static GameContext NewGame(int coins)
+        internal static GameContext NewGame(int coins)
         {
             var game = new GameContext();
             var shop = new Building { Id = ShopId, Name = "shop", BuildingType = buildings_building_type.Shop, Width = 2, MaxBuildings = 0 };
@@ -43,7 +43,7 @@ namespace TallaZa.Tests
             return game;
         }
 
-        static PlayerBuilding Buy(GameContext game, out BuyErrorInformation error)
+        internal static PlayerBuilding Buy(GameContext game, out BuyErrorInformation error)
         {
             BuyErrorInformation got = null;
             PlayerBuilding bought = null;
