@@ -20,6 +20,7 @@ namespace TallaZa.Tests
             var game = TownTests.NewGame(coins);
             ManagersTests.HandToGameManager(game);
             new GameObject("SoundManager").AddComponent<SoundManager>();
+            game.Player.Language = new LSUserLanguage(LSUserLanguageCode.ja);
             var street = game.Street;
             street.PlayerActivities = new PlayerActivitySet(street);
             street.PlayerActivityHistories = new PlayerActivityHistorySet(street);
@@ -53,6 +54,35 @@ namespace TallaZa.Tests
             Assert.Equal(0, shop.Income);
             Assert.Equal(0, shop.StockCollectionCount);
             Assert.Equal(5, game.Street.PlayerActivityHistories.GetCount((int)ActivityType.ChargeCommodity));
+        }
+
+        [Fact]
+        public void TappingAFieldItemUntilItIsUsedUpGathersItsItemAndRollsItsNextKind()
+        {
+            var game = NewTown(0);
+            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1 }, new Sprite { Id = 2 } });
+            // A field stone (two tap stages) that yields item 2 when gathered.
+            game.Items = new ItemSet(game, new[] {
+                new Item { Id = 1, FieldItemId = 2, FieldItemSceneId = (int)scenes_id.Loft, FieldItemAppearedWeight = 1, ImageSpriteId = 1, ImageSpriteId2 = 2, LanguageMask = new LSLanguageMask(0xff) },
+                new Item { Id = 2, ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) },
+            });
+            var street = game.Street;
+            // Had before (a first get saves the record at once, through the database).
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerItemAutoCollections = new PlayerItemAutoCollectionSet(street);
+            street.PlayerCanPopItems = new PlayerCanPopItemSet(street);
+            var stone = street.PlayerCanPopItems.AddItem(game.Items.Get(1), 3, scenes_id.Loft);
+            Assert.Equal(2, stone.CanTapNum);
+
+            stone.Collect();
+            stone.Collect();
+
+            Assert.Equal(2, street.PlayerItems.FindByItemId(2, true).Quantity);
+            Assert.Equal(2, street.PlayerHadItems.FindByItemId(2).NumberOfGet);
+            // Used up: it waits out its time, already rolled as its next kind with full taps.
+            Assert.False(stone.IsSpawned);
+            Assert.Equal(1, stone.ItemId);
+            Assert.Equal(2, stone.CanTapNum);
         }
     }
 }
