@@ -36,6 +36,23 @@ namespace TallaZa.Tests
             return shop;
         }
 
+        /// <summary>A field stone (item 1, two tap stages) at the section, which yields item 2 when gathered.</summary>
+        static PlayerCanPopItem AddFieldStone(GameContext game, int section)
+        {
+            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1 }, new Sprite { Id = 2 } });
+            game.Items = new ItemSet(game, new[] {
+                new Item { Id = 1, FieldItemId = 2, FieldItemSceneId = (int)scenes_id.Loft, FieldItemAppearedWeight = 1, ImageSpriteId = 1, ImageSpriteId2 = 2, LanguageMask = new LSLanguageMask(0xff) },
+                new Item { Id = 2, ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) },
+            });
+            var street = game.Street;
+            // Had before (a first get saves the record at once, through the database).
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerItemAutoCollections = new PlayerItemAutoCollectionSet(street);
+            street.PlayerItemAutoCollectionEntries = new PlayerItemAutoCollectionEntrySet(street);
+            street.PlayerCanPopItems = new PlayerCanPopItemSet(street);
+            return street.PlayerCanPopItems.AddItem(game.Items.Get(1), section, scenes_id.Loft);
+        }
+
         [Fact]
         public void ASoldOutShopPaysItsWholeIncomeOverItsStockCollections()
         {
@@ -60,18 +77,8 @@ namespace TallaZa.Tests
         public void TappingAFieldItemUntilItIsUsedUpGathersItsItemAndRollsItsNextKind()
         {
             var game = NewTown(0);
-            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1 }, new Sprite { Id = 2 } });
-            // A field stone (two tap stages) that yields item 2 when gathered.
-            game.Items = new ItemSet(game, new[] {
-                new Item { Id = 1, FieldItemId = 2, FieldItemSceneId = (int)scenes_id.Loft, FieldItemAppearedWeight = 1, ImageSpriteId = 1, ImageSpriteId2 = 2, LanguageMask = new LSLanguageMask(0xff) },
-                new Item { Id = 2, ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) },
-            });
             var street = game.Street;
-            // Had before (a first get saves the record at once, through the database).
-            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
-            street.PlayerItemAutoCollections = new PlayerItemAutoCollectionSet(street);
-            street.PlayerCanPopItems = new PlayerCanPopItemSet(street);
-            var stone = street.PlayerCanPopItems.AddItem(game.Items.Get(1), 3, scenes_id.Loft);
+            var stone = AddFieldStone(game, 3);
             Assert.Equal(2, stone.CanTapNum);
 
             stone.Collect();
@@ -83,6 +90,40 @@ namespace TallaZa.Tests
             Assert.False(stone.IsSpawned);
             Assert.Equal(1, stone.ItemId);
             Assert.Equal(2, stone.CanTapNum);
+        }
+
+        [Fact]
+        public void AnAutoCollectorGathersTheFieldItemsInItsRangeWhenItsTimeIsUp()
+        {
+            var game = NewTown(0);
+            const int collectorId = 8;
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = collectorId, Name = "collector", BuildingType = buildings_building_type.ItemAutoCollector, Width = 1, MaxBuildings = 0 },
+            });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] {
+                new LevelBuilding { Id = 1, BuildingId = collectorId, Level = 1, RequiredCoin = 0, WaitTime = 60 },
+            });
+            // Expectation and variance 0: the result is exactly what lay in range at the start.
+            game.ItemAutoCollectors = new ItemAutoCollectorSet(game, new[] {
+                new ItemAutoCollector { Id = 1, BuildingId = collectorId, Level = 1, CollectionTimeSeconds = 600, RecoveryTimeSeconds = 60, OneSideSectionCount = 2 },
+            });
+            var stone = AddFieldStone(game, 1);
+            PlayerItemAutoCollectorBuilding collector = null;
+            game.Street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(collectorId), (e, pb) => collector = (PlayerItemAutoCollectorBuilding)pb);
+            collector.Status = player_buildings_status.ConstructCompleted;
+            Assert.Equal(0, collector.LeftSection);
+
+            var collection = collector.StartCollection();
+            Assert.False(stone.IsSpawned);
+            Assert.False(collector.CanStartCollection);
+
+            collection.UpdateStatus(collection.DoneDatetime);
+            Assert.Equal(player_item_auto_collections_status.DoneAndWaitingReceived, collection.Status);
+            collection.ReceiveCollectedItems();
+
+            Assert.Equal(2, game.Street.PlayerItems.FindByItemId(2, true).Quantity);
+            Assert.Null(collector.GetCurrentCollection());
+            Assert.Equal(collection.DoneDatetime.AddSeconds(60), collector.NextRecoveredTime);
         }
     }
 }
