@@ -125,5 +125,48 @@ namespace TallaZa.Tests
             Assert.Null(collector.GetCurrentCollection());
             Assert.Equal(collection.DoneDatetime.AddSeconds(60), collector.NextRecoveredTime);
         }
+
+        [Fact]
+        public void AWorkshopUsesTheMaterialsAndHandsOverTheCraftedItem()
+        {
+            var game = NewTown(0);
+            const int workshopId = 9;
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = workshopId, Name = "workshop", BuildingType = buildings_building_type.Craft, Width = 1, MaxBuildings = 0 },
+            });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] {
+                new LevelBuilding { Id = 1, BuildingId = workshopId, Level = 1, RequiredCoin = 0, WaitTime = 60 },
+            });
+            game.Items = new ItemSet(game, new[] {
+                new Item { Id = 2, Name = "plank", LanguageMask = new LSLanguageMask(0xff) },
+                new Item { Id = 3, Name = "chair", LanguageMask = new LSLanguageMask(0xff) },
+            });
+            var chair = new ItemMaterial { Id = 1, ItemId = 3, CraftBuildingId = workshopId, CraftMaterialId1 = 2, CraftMaterialQuantity1 = 2, BaseRequiredSeconds = 120 };
+            game.ItemMaterials = new ItemMaterialSet(game, new[] { chair });
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 }, new PlayerHadItem { Id = 2, ItemId = 3 } });
+            street.PlayerReservationBuildings = new PlayerReservationBuildingSet(street);
+            street.PlayerItems.IncrementItem(2, 3);
+            PlayerBuilding workshop = null;
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(workshopId), (e, pb) => workshop = pb);
+            workshop.Status = player_buildings_status.ConstructCompleted;
+
+            workshop.StartGeneratingItem(chair);
+
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(game.Items.Get(2)));
+            Assert.Equal(player_buildings_status.GeneratingItem, workshop.Status);
+            Assert.InRange(workshop.GeneratingPlayerItem.GetRemainingTimeForGenerating(workshop.Level), 119, 120);
+            Assert.False(workshop.HasGenerationCompletedItem());
+
+            // Time shortened (as by marbles) to the end; the workshop's timer (LSWorkShopController.CompleteItem) marks it done.
+            workshop.ShortenGeneratingTime(120);
+            Assert.True(workshop.HasGenerationCompletedItem());
+            workshop.Status = player_buildings_status.GeneratingItemCompleted;
+            workshop.AcquireGeneratedItem();
+
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(game.Items.Get(3)));
+            Assert.Null(workshop.GeneratingPlayerItem);
+            Assert.Equal(player_buildings_status.ConstructCompleted, workshop.Status);
+        }
     }
 }
