@@ -168,5 +168,28 @@ namespace TallaZa.Tests
             Assert.Null(workshop.GeneratingPlayerItem);
             Assert.Equal(player_buildings_status.ConstructCompleted, workshop.Status);
         }
+
+        [Fact]
+        public void ABusStopCallsItsVehiclesWithNoneTwiceInARound()
+        {
+            var game = NewTown(0);
+            const int stopId = 10;
+            game.VehicleStationData = new VehicleStationDataSet(game, new[] {
+                new VehicleStationData { Id = 1, BuildingId = stopId, NumVehiclesPerCall = 3 },
+            });
+            game.VehicleData = new VehicleDataSet(game, new[] {
+                new VehicleData { Id = 1, VehicleStationId = 1 },
+                new VehicleData { Id = 2, VehicleStationId = 1 },
+                new VehicleData { Id = 3, VehicleStationId = 2 },
+            });
+            var station = game.VehicleStationData.FindByBuildingId(stopId);
+
+            for (int i = 0; i < 10; i++) {
+                var called = station.DrawVehiclesLotToCall().Select(v => v.Id).ToList();
+                Assert.Equal(3, called.Count);
+                Assert.NotEqual(called[0], called[1]);
+                Assert.All(called, id => Assert.Contains(id, new[] { 1, 2 }));
+            }
+        }
     }
 }
