@@ -25,6 +25,7 @@ namespace TallaZa.Tests
             street.PlayerActivities = new PlayerActivitySet(street);
             street.PlayerActivityHistories = new PlayerActivityHistorySet(street);
             street.PlayerMissions = new PlayerMissionSet(street);
+            street.PlayerReservationBuildings = new PlayerReservationBuildingSet(street);
             return game;
         }
 
@@ -145,7 +146,6 @@ namespace TallaZa.Tests
             game.ItemMaterials = new ItemMaterialSet(game, new[] { chair });
             var street = game.Street;
             street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 }, new PlayerHadItem { Id = 2, ItemId = 3 } });
-            street.PlayerReservationBuildings = new PlayerReservationBuildingSet(street);
             street.PlayerItems.IncrementItem(2, 3);
             PlayerBuilding workshop = null;
             street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(workshopId), (e, pb) => workshop = pb);
@@ -190,6 +190,37 @@ namespace TallaZa.Tests
                 Assert.NotEqual(called[0], called[1]);
                 Assert.All(called, id => Assert.Contains(id, new[] { 1, 2 }));
             }
+        }
+
+        [Fact]
+        public void TheHelperAskedForHelpBringsAnItemTheTownIsShortOf()
+        {
+            var game = NewTown(1000);
+            var shop = BuiltShop(game);
+            // The shop's next level asks for two planks; the player has none.
+            game.Items = new ItemSet(game, new[] { new Item { Id = 2, Name = "plank", LanguageMask = new LSLanguageMask(0xff) } });
+            game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game, new[] {
+                new RequiredItemsToBuild { Id = 1, BuildingId = TownTests.ShopId, Level = 2, ItemId = 2, Quantity = 2 },
+            });
+            game.JheonSettingsSet = new JheonSettingsSet(game, new[] {
+                new JheonSettings { Id = 1, WinItemsProbability = 1, LevelUpBuildingRequirementsWeight = 1, RequiredSecondsToHelp = 0, WonHeartsQuantity = 5 },
+            });
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerJheons = new PlayerJheonSet(street, new[] { new PlayerJheon { Id = 1 } });
+            var jheon = street.PlayerJheon;
+            Assert.True(jheon.CanRequestHelp());
+
+            jheon.RequestHelp();
+            Assert.True(jheon.CanAcquireWonItem);
+            Item won;
+            int quantity;
+            var type = jheon.AcquireWonItem(out won, out quantity);
+
+            Assert.Equal(player_jheons_won_type.Item, type);
+            Assert.Equal(2, won.Id);
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
+            Assert.False(jheon.HelpRequested);
         }
     }
 }
