@@ -222,5 +222,26 @@ namespace TallaZa.Tests
             Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
             Assert.False(jheon.HelpRequested);
         }
+
+        [Fact]
+        public void SellingFromTheBagTakesTheItemsAndCountsTheSale()
+        {
+            // The sale itself runs in the confirm dialog's OK (LSPanelItems.ConfirmAndSell), which needs the dialog's
+            // prefab; this takes the items as that OK does and checks the bag's records.
+            var game = NewTown(0);
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerItems.IncrementItem(2, 3);
+            var changes = new System.Collections.Generic.List<int>();
+            street.PlayerItems.OnItemChanged += (id, n) => changes.Add(n);
+
+            Assert.True(street.PlayerItems.DecrementItem(2, 2, PlayerHadItemUsedType.Sale));
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
+            Assert.True(street.PlayerItems.DecrementItem(2, 1, PlayerHadItemUsedType.Sale));
+
+            Assert.Null(street.PlayerItems.FindByItemId(2, true));
+            Assert.Equal(3, street.PlayerHadItems.FindByItemId(2).NumberOfSales);
+            Assert.Equal(new[] { -2, -1 }, changes);
+        }
     }
 }
