@@ -243,5 +243,24 @@ namespace TallaZa.Tests
             Assert.Equal(3, street.PlayerHadItems.FindByItemId(2).NumberOfSales);
             Assert.Equal(new[] { -2, -1 }, changes);
         }
+
+        [Fact]
+        public void MelodiesFlyingToTheStatusBarFillTheCarnivalGaugeUpToItsMark()
+        {
+            // The carnival itself is its prefab's animation and music (Carnival, not here); it opens when this gauge is full.
+            var game = NewTown(0);
+            game.Player.NowLevelData.RequiredHeartsForFesta = 3;
+            var camera = new GameObject("StaticCamera2D");
+            camera.AddComponent<Camera>();
+            typeof(LSGameManager).GetProperty("StaticUI2dCamera").GetSetMethod(true).Invoke(LSGameManager.Instance, new object[] { camera });
+            Resources.Register("Prefab/FlyingStatusEntity/FlyingStatusObject", new GameObject("FlyingStatusObject"));
+            var passerby = new GameObject("passerby");
+
+            for (int i = 0; i < 4; i++)
+                FlyingStatusObjectManager.StartFlyingFrom(passerby, FlyingObjectType.Melody, null, camera.camera);
+            EngineLoop.Step();
+
+            Assert.Equal(3, (int)game.Player.Melody);
+        }
     }
 }
