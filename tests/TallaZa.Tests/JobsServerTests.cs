@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using EVVEVEX.Promise;
+using TallaZa.Data;
+using UnityEngine;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// Jobs that talk to the game server, against the server stand-in run in-process on 127.0.0.1: the player signs in as
+    /// a guest and is created by the starting sequence's CreatePlayer step, as on a first launch.
+    /// (In the Boot collection: the save connection is one per process.)
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class JobsServerTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-jobs-" + Guid.NewGuid().ToString("N"));
+        readonly HttpListener listener = new HttpListener();
+        readonly GameServer.PlayerStore store;
+        readonly string baseUrl;
+
+        public JobsServerTests()
+        {
+            Environment.SetEnvironmentVariable("TALLAZA_DATA_DIR", root);
+            Environment.SetEnvironmentVariable("TALLAZA_HSP_MEMBER_NO", "4242");
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            baseUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            store = new GameServer.PlayerStore(Path.Combine(root, "server"));
+            var server = new GameServer.Server(store,
+                GameServer.MasterData.Load(Path.Combine(AppContext.BaseDirectory, "masterdata.json"), baseUrl), Path.Combine(root, "assets"));
+            listener.Prefixes.Add(baseUrl + "/");
+            listener.Start();
+            new Thread(() => {
+                while (listener.IsListening) {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch (Exception) { return; }
+                    server.Handle(context);
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+            EngineLoop.Reset();
+            SaveDataConnectionProvider.Close();
+            Environment.SetEnvironmentVariable("TALLAZA_HSP_MEMBER_NO", null);
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+
+        /// <summary>The main scene on a device with no save data, signed in to the platform; returns the game context.</summary>
+        GameContext StartOnNewDevice()
+        {
+            EngineLoop.Reset();
+            SaveDataConnectionProvider.Close();
+            var path = SaveDataConnectionProvider.SAVE_DATA_PATH;
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            foreach (var f in new[] { path, path + "-wal", path + "-shm" }) File.Delete(f);
+            PlayerRegistrationDataManager.Instance.ResetRegistrationData();
+            File.Delete(Path.Combine(Application.persistentDataPath, "line_profile.xml"));
+
+            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
+            new GameObject("LSRebootRequestService").AddComponent<LSRebootRequestService>();
+            var go = new GameObject("LSGameManager");
+            go.SetActive(false);
+            var gameManager = go.AddComponent<LSGameManager>();
+            gameManager.config = new LSConfiguration { apiBaseUrl = baseUrl, logLevel = LogLevel.Debug };
+            gameManager.appVersion = "1.0.0";
+            go.SetActive(true);
+            gameManager.enabled = false;
+            SaveDataConnectionProvider.Open(true);
+            LSSaveDataMigrator.Migrate();
+            typeof(LSGameManager).GetMethod("InstancePlayerGameInfomation", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gameManager, null);
+            var game = LSGameManager.GameContext;
+            game.Street.Load<Player>();
+            game.Street.Load<OtherStatus>();
+            Wait(SE9Singleton<LSHSPManager>.Instance.LoginToHSP(true));
+            return game;
+        }
+
+        /// <summary>The CreatePlayer step of the starting sequence (with the LINE information it sends).</summary>
+        static GameStartingSequence CreatePlayer(GameContext game)
+        {
+            var sequence = new GameObject("GameStartingSequence").AddComponent<GameStartingSequence>();
+            typeof(GameStartingSequence).GetProperty("Context").SetValue(sequence, game);
+            Wait((IPromise)typeof(GameStartingSequence).GetMethod("LoadAndSaveLineInformation", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sequence, null));
+            Wait(sequence.CreatePlayer());
+            return sequence;
+        }
+
+        static void Wait(IPromise promise)
+        {
+            bool done = false;
+            object error = null;
+            promise.Then(() => done = true).Catch((object e) => { error = e; done = true; });
+            var deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done && DateTime.UtcNow < deadline) { EngineLoop.Step(); Thread.Sleep(2); }
+            Assert.True(done, "timed out");
+            Assert.Null(error);
+        }
+
+        static void LoadAll(GameContext game)
+        {
+            var load = game.LoadAll();
+            while (load.MoveNext()) { }
+        }
+
+        [Fact]
+        public void SaveToServerUploadsThePlayersStreet()
+        {
+            var game = StartOnNewDevice();
+            CreatePlayer(game);
+            LoadAll(game);
+            game.Player.AddCoin(1234, "TEST");
+            game.SaveChanges(true);
+
+            Wait(game.SaveToServer(true));
+
+            var saved = store.Find(game.Player.Id.ToString()).Saved;
+            Assert.NotNull(saved);
+            Assert.Equal(game.Player.Coin, (long)saved["players"]["free_coin"]);
+            Assert.Equal(game.Street.OtherStatus.StartGameNumber, game.Street.OtherStatus.LastServerSavedLaunch);
+        }
+    }
+}
