@@ -809,7 +809,7 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 				this.NewOrTransferringState = GameStartingSequenceNewOrTransferringState.NewPlayer;
 			} else {
 				playerRegistrationDataManager.TakeOverSaveData (resp);
-				context.Load<Player> ();
+				context.Load<Player> (true);
 				context.OtherStatus.InitialDownloadFlag = true;
 				
 				this.NewOrTransferringState = GameStartingSequenceNewOrTransferringState.TransferringPlayer;

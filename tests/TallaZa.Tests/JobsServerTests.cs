@@ -129,5 +129,28 @@ namespace TallaZa.Tests
             Assert.Equal(game.Player.Coin, (long)saved["players"]["free_coin"]);
             Assert.Equal(game.Street.OtherStatus.StartGameNumber, game.Street.OtherStatus.LastServerSavedLaunch);
         }
+
+        [Fact]
+        public void CreatingThePlayerOnANewDeviceTakesOverTheServerSave()
+        {
+            var game = StartOnNewDevice();
+            CreatePlayer(game);
+            LoadAll(game);
+            game.Player.AddCoin(777, "TEST");
+            game.Player.Name = "Tallan";
+            game.SaveChanges(true);
+            Wait(game.SaveToServer(true));
+            int playerId = game.Player.Id;
+
+            game = StartOnNewDevice();
+            var sequence = CreatePlayer(game);
+
+            Assert.Equal(GameStartingSequenceNewOrTransferringState.TransferringPlayer, sequence.NewOrTransferringState);
+            Assert.Equal(playerId.ToString(), PlayerRegistrationDataManager.Instance.GetRegistrationData().playerID);
+            Assert.Equal(playerId, game.Player.Id);
+            Assert.Equal(777, game.Player.Coin);
+            Assert.Equal("Tallan", game.Player.Name);
+            Assert.True(game.Street.OtherStatus.InitialDownloadFlag);
+        }
     }
 }
