@@ -152,5 +152,31 @@ namespace TallaZa.Tests
             Assert.Equal("Tallan", game.Player.Name);
             Assert.True(game.Street.OtherStatus.InitialDownloadFlag);
         }
+
+        [Fact]
+        public void AMissionReachingItsGoalPaysItsRewardAndCompletes()
+        {
+            var game = StartOnNewDevice();
+            CreatePlayer(game);
+            LoadAll(game);
+            game.Rewards = new RewardSet(game, new[] { new Reward { Id = 5, Coin = 300, Heart = 2 } });
+            game.RewardItems = new RewardItemSet(game);
+            game.Missions = new MissionSet(game, new[] { new Mission { Id = 1, MissionType = missions_mission_type.Quest, RewardId = 5 } });
+            game.MissionGoals = new MissionGoalSet(game);
+            var street = game.Street;
+            var mission = street.PlayerMissions.AddPlayerMissions(1, true);
+            game.SaveChanges(true);
+            long coins = game.Player.Coin;
+
+            mission.OnGoal();
+            EngineLoop.RunUntil(() => !game.PlayerMarbleActionTransactions.Any(), 30);
+
+            Assert.Equal(coins + 300, game.Player.Coin);
+            Assert.Equal(2, (int)game.Player.Heart);
+            Assert.Equal(player_missions_status.WaitingClosingStage, mission.Status);
+            Assert.Empty(game.PlayerMarbleActionTransactions);
+            street.PlayerMissions.CompleteMission(mission);
+            Assert.True(street.PlayerMissions.IsPlayerMissionsCompleteByMissionId(1));
+        }
     }
 }
