@@ -215,5 +215,30 @@ namespace TallaZa.Tests
             Assert.Equal(11, egg.LarvaId);
             Assert.Equal(11, pets.EggOrLarvaTableItem.Id);
         }
+
+        [Fact]
+        public void MarblesExchangedForCoinsAreSpentFromTheBalanceAndPaidInCoins()
+        {
+            var game = StartOnNewDevice();
+            CreatePlayer(game);
+            LoadAll(game);
+            JavaSide.HSPUnityPluginActivity.SetCoinBalanceForTest(30);
+            try
+            {
+                long coins = game.Player.Coin;
+                LSMarbleActionResult result = null;
+                new LSMarbleCoinExchangeAction(game, 10, 10500, 500, "COIN_10").Request(r => result = r);
+                EngineLoop.RunUntil(() => result != null, 30);
+
+                Assert.True(result.IsSucceeded, result.ToString());
+                Assert.Equal(coins + 10500, game.Player.Coin);
+                Assert.Equal(20, (int)game.Player.Marble);
+                Assert.Empty(game.PlayerMarbleActionTransactions);
+            }
+            finally
+            {
+                JavaSide.HSPUnityPluginActivity.SetCoinBalanceForTest(0);
+            }
+        }
     }
 }
