@@ -217,7 +217,7 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void MarblesExchangedForCoinsAreSpentFromTheBalanceAndPaidInCoins()
+        public void MarblesExchangeForCoinsFromTheBalanceAndAnUnpaidPurchaseGivesNone()
         {
             var game = StartOnNewDevice();
             CreatePlayer(game);
@@ -234,6 +234,13 @@ namespace TallaZa.Tests
                 Assert.Equal(coins + 10500, game.Player.Coin);
                 Assert.Equal(20, (int)game.Player.Marble);
                 Assert.Empty(game.PlayerMarbleActionTransactions);
+
+                // Buying marbles: the billing stand-in answers unpaid, and no marble is given.
+                bool? bought = null;
+                SE9Singleton<LSPurchaseManager>.Instance.Purchase(new RealMoneyItem { Id = 1, ProductId = "marble_100", Marble = 100, Price = 120 }, ok => bought = ok);
+                EngineLoop.RunUntil(() => bought != null, 30);
+                Assert.False(bought);
+                Assert.Equal(20, (int)game.Player.Marble);
             }
             finally
             {
