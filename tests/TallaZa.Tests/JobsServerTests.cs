@@ -53,6 +53,8 @@ namespace TallaZa.Tests
             EngineLoop.Reset();
             SaveDataConnectionProvider.Close();
             Environment.SetEnvironmentVariable("TALLAZA_HSP_MEMBER_NO", null);
+            // Settings read from this data folder are not kept for the next test.
+            typeof(LSApplicationSettingsManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             try { Directory.Delete(root, true); } catch (IOException) { }
         }
 
@@ -246,6 +248,62 @@ namespace TallaZa.Tests
             {
                 JavaSide.HSPUnityPluginActivity.SetCoinBalanceForTest(0);
             }
+        }
+
+        static string ResetAndReload(Action reset)
+        {
+            string loaded = null;
+            EngineLoop.SceneLoader = name => loaded = name;
+            reset();
+            EngineLoop.Step();
+            return loaded;
+        }
+
+        [Fact]
+        public void ResettingSaveDataWipesItOnTheNextStart()
+        {
+            var game = StartOnNewDevice();
+            CreatePlayer(game);
+            Assert.True(PlayerRegistrationDataManager.Instance.IsPlayerRegistered());
+            var manager = LSGameManager.Instance;
+
+            Assert.Equal(LSGameManager.SCENE_NAME_LOADING_TO_RESET, ResetAndReload(() => manager.ResetGame(deleteSaveData: true)));
+            Assert.Equal(LSGameState.ReLaunching, LSGameManager.GameState);
+            // The main scene again: the new game manager's Awake deletes the save data.
+            var go = new GameObject("LSGameManager");
+            go.SetActive(false);
+            go.AddComponent<LSGameManager>().config = new LSConfiguration { apiBaseUrl = baseUrl };
+            go.SetActive(true);
+
+            Assert.False(PlayerRegistrationDataManager.Instance.IsPlayerRegistered());
+            Assert.Empty(Directory.GetFiles(SE9IOHelper.GetUserDataPath()));
+        }
+
+        [Fact]
+        public void SettingsAreSavedAndAChangedLanguageIsKeptOnThePlayerAcrossTheRestart()
+        {
+            var game = StartOnNewDevice();
+            CreatePlayer(game);
+            LoadAll(game);
+            typeof(LSGameManager).GetProperty("GameState").SetValue(null, LSGameState.Playing);
+            // The settings dialog's sound switches, saved on close.
+            var settings = LSApplicationSettingsManager.Instance.Settings;
+            settings.SoundBGM = false;
+            LSApplicationSettingsManager.Instance.Save(settings);
+            var confirm = new GameObject("LSResetConfirmOverlap").AddComponent<LSResetConfirmOverlap>();
+            confirm.Language = new LSUserLanguage(LSUserLanguageCode.th);
+
+            Assert.Equal(LSGameManager.SCENE_NAME_LOADING_TO_RESET, ResetAndReload(() =>
+                typeof(LSResetConfirmOverlap).GetMethod("OkClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(confirm, null)));
+
+            SaveDataConnectionProvider.Open(true);
+            var again = new GameContext(SaveDataConnectionProvider.Get());
+            again.Street.Load<Player>();
+            Assert.Equal(LSUserLanguageCode.th, again.Player.Language.Code);
+            // A new process reads the settings back from their file.
+            typeof(LSApplicationSettingsManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Assert.False(LSApplicationSettingsManager.Instance.Settings.SoundBGM);
+            Assert.True(LSApplicationSettingsManager.Instance.Settings.SoundEffect);
         }
     }
 }
