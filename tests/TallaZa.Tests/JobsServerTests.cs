@@ -305,5 +305,31 @@ namespace TallaZa.Tests
             Assert.False(LSApplicationSettingsManager.Instance.Settings.SoundBGM);
             Assert.True(LSApplicationSettingsManager.Instance.Settings.SoundEffect);
         }
+
+        [Fact]
+        public void ANoticesIncentiveIsGivenOnceFromItsButton()
+        {
+            var game = StartOnNewDevice();
+            CreatePlayer(game);
+            LoadAll(game);
+            var notice = new Notice { Id = 3, Url = "http://127.0.0.1/notice/3" };
+            game.Notices = new NoticeSet(game, new[] { notice });
+            game.NoticeIncentives = new NoticeIncentiveSet(game, new[] { new NoticeIncentive { Id = 1, NoticeId = 3,
+                IncentiveType = 4, IncentiveQuantity = 500, IncentiveButtonUrl = "http://127.0.0.1/notice/3/button" } });
+            var go = new GameObject("LSNoticeDialog");
+            go.SetActive(false);
+            var dialog = go.AddComponent<LSNoticeDialog>();
+            dialog.incentiveButton = new GameObject("incentiveButton");
+            dialog.indicator = new GameObject("indicator");
+            go.SetActive(true);
+            dialog.SetInfo(notice);
+            long coins = game.Player.Coin;
+
+            UIEventListener.Get(dialog.incentiveButton).onClick(dialog.incentiveButton);
+            UIEventListener.Get(dialog.incentiveButton).onClick(dialog.incentiveButton);
+
+            Assert.Equal(coins + 500, game.Player.Coin);
+            Assert.True(game.Street.PlayerNotices.Get(notice).ReceivedIncentive);
+        }
     }
 }
