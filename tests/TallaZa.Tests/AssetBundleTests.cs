@@ -32,7 +32,7 @@ namespace TallaZa.Tests
             var import = SE9AssetBundleManager.Import(0, name, version, Compressed(new byte[] { 1, 2, 3, 4 }));
             // The import runs on the worker's thread; frames pass while it works.
             Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(5); return import.State != PromiseState.Pending; }, 1000));
-            Assert.Equal(PromiseState.Resolved, import.State);
+            Assert.True(import.State == PromiseState.Resolved, "import: " + import.Error);
         }
 
         [Fact]
