@@ -263,6 +263,9 @@ public static class SE9AssetBundleManager
 		UnloadAll(true);
 		SE9IOHelper.DeleteFilesUnderDirectory(bundleRealPath);
 		Database.Execute("DELETE FROM " + SE9AssetBundleFileInfo.TableName);
+		// Closed so that the next use reopens it: the save-data wipe that follows deletes its file.
+		database.Close();
+		database = null;
 	}
 
 	/// <summary>
