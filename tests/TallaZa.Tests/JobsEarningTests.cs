@@ -1,0 +1,266 @@
+using System;
+using System.Linq;
+using TallaZa.Data;
+using UnityEngine;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// The earning loop in town (jobs 8-15): collecting shop sales, harvesting and crafting items, the item bag,
+    /// vehicles, taps in town and the carnival. The town is built from entity lists (TownTests) and handed to
+    /// LSGameManager (ManagersTests).
+    /// </summary>
+    [Collection("Engine")]
+    public class JobsEarningTests
+    {
+        static GameContext NewTown(int coins)
+        {
+            EngineLoop.Reset();
+            var game = TownTests.NewGame(coins);
+            ManagersTests.Manage(game);
+            new GameObject("SoundManager").AddComponent<SoundManager>();
+            game.Player.Language = new LSUserLanguage(LSUserLanguageCode.ja);
+            var street = game.Street;
+            street.PlayerActivities = new PlayerActivitySet(street);
+            street.PlayerActivityHistories = new PlayerActivityHistorySet(street);
+            street.PlayerMissions = new PlayerMissionSet(street);
+            street.PlayerReservationBuildings = new PlayerReservationBuildingSet(street);
+            return game;
+        }
+
+        static PlayerShopBuilding BuiltShop(GameContext game)
+        {
+            BuyErrorInformation error;
+            var shop = (PlayerShopBuilding)TownTests.Buy(game, out error);
+            shop.Status = player_buildings_status.ConstructCompleted;
+            return shop;
+        }
+
+        /// <summary>A field stone (item 1, two tap stages) at the section, which yields item 2 when gathered.</summary>
+        static PlayerCanPopItem AddFieldStone(GameContext game, int section)
+        {
+            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1 }, new Sprite { Id = 2 } });
+            game.Items = new ItemSet(game, new[] {
+                new Item { Id = 1, FieldItemId = 2, FieldItemSceneId = (int)scenes_id.Loft, FieldItemAppearedWeight = 1, ImageSpriteId = 1, ImageSpriteId2 = 2, LanguageMask = new LSLanguageMask(0xff) },
+                new Item { Id = 2, ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) },
+            });
+            var street = game.Street;
+            // Had before (a first get saves the record at once, through the database).
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerItemAutoCollections = new PlayerItemAutoCollectionSet(street);
+            street.PlayerItemAutoCollectionEntries = new PlayerItemAutoCollectionEntrySet(street);
+            street.PlayerCanPopItems = new PlayerCanPopItemSet(street);
+            return street.PlayerCanPopItems.AddItem(game.Items.Get(1), section, scenes_id.Loft);
+        }
+
+        [Fact]
+        public void ASoldOutShopPaysItsWholeIncomeOverItsStockCollections()
+        {
+            var game = NewTown(1000);
+            var shop = BuiltShop(game);
+
+            shop.ShoppingAll(true, true);
+            Assert.Equal(100, shop.Income);
+            Assert.Equal(5, shop.StockCollectionCount);
+
+            int coins = 0;
+            for (int i = 0; i < 5; i++)
+                coins += shop.InventoryReplenishment().Coin;
+
+            Assert.Equal(100, coins);
+            Assert.Equal(0, shop.Income);
+            Assert.Equal(0, shop.StockCollectionCount);
+            Assert.Equal(5, game.Street.PlayerActivityHistories.GetCount((int)ActivityType.ChargeCommodity));
+        }
+
+        [Fact]
+        public void TappingAFieldItemUntilItIsUsedUpGathersItsItemAndRollsItsNextKind()
+        {
+            var game = NewTown(0);
+            var street = game.Street;
+            var stone = AddFieldStone(game, 3);
+            Assert.Equal(2, stone.CanTapNum);
+
+            stone.Collect();
+            stone.Collect();
+
+            Assert.Equal(2, street.PlayerItems.FindByItemId(2, true).Quantity);
+            Assert.Equal(2, street.PlayerHadItems.FindByItemId(2).NumberOfGet);
+            // Used up: it waits out its time, already rolled as its next kind with full taps.
+            Assert.False(stone.IsSpawned);
+            Assert.Equal(1, stone.ItemId);
+            Assert.Equal(2, stone.CanTapNum);
+        }
+
+        [Fact]
+        public void AnAutoCollectorGathersTheFieldItemsInItsRangeWhenItsTimeIsUp()
+        {
+            var game = NewTown(0);
+            const int collectorId = 8;
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = collectorId, Name = "collector", BuildingType = buildings_building_type.ItemAutoCollector, Width = 1, MaxBuildings = 0 },
+            });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] {
+                new LevelBuilding { Id = 1, BuildingId = collectorId, Level = 1, RequiredCoin = 0, WaitTime = 60 },
+            });
+            // Expectation and variance 0: the result is exactly what lay in range at the start.
+            game.ItemAutoCollectors = new ItemAutoCollectorSet(game, new[] {
+                new ItemAutoCollector { Id = 1, BuildingId = collectorId, Level = 1, CollectionTimeSeconds = 600, RecoveryTimeSeconds = 60, OneSideSectionCount = 2 },
+            });
+            var stone = AddFieldStone(game, 1);
+            PlayerItemAutoCollectorBuilding collector = null;
+            game.Street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(collectorId), (e, pb) => collector = (PlayerItemAutoCollectorBuilding)pb);
+            collector.Status = player_buildings_status.ConstructCompleted;
+            Assert.Equal(0, collector.LeftSection);
+
+            var collection = collector.StartCollection();
+            Assert.False(stone.IsSpawned);
+            Assert.False(collector.CanStartCollection);
+
+            collection.UpdateStatus(collection.DoneDatetime);
+            Assert.Equal(player_item_auto_collections_status.DoneAndWaitingReceived, collection.Status);
+            collection.ReceiveCollectedItems();
+
+            Assert.Equal(2, game.Street.PlayerItems.FindByItemId(2, true).Quantity);
+            Assert.Null(collector.GetCurrentCollection());
+            Assert.Equal(collection.DoneDatetime.AddSeconds(60), collector.NextRecoveredTime);
+        }
+
+        [Fact]
+        public void AWorkshopUsesTheMaterialsAndHandsOverTheCraftedItem()
+        {
+            var game = NewTown(0);
+            const int workshopId = 9;
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = workshopId, Name = "workshop", BuildingType = buildings_building_type.Craft, Width = 1, MaxBuildings = 0 },
+            });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] {
+                new LevelBuilding { Id = 1, BuildingId = workshopId, Level = 1, RequiredCoin = 0, WaitTime = 60 },
+            });
+            game.Items = new ItemSet(game, new[] {
+                new Item { Id = 2, Name = "plank", LanguageMask = new LSLanguageMask(0xff) },
+                new Item { Id = 3, Name = "chair", LanguageMask = new LSLanguageMask(0xff) },
+            });
+            var chair = new ItemMaterial { Id = 1, ItemId = 3, CraftBuildingId = workshopId, CraftMaterialId1 = 2, CraftMaterialQuantity1 = 2, BaseRequiredSeconds = 120 };
+            game.ItemMaterials = new ItemMaterialSet(game, new[] { chair });
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 }, new PlayerHadItem { Id = 2, ItemId = 3 } });
+            street.PlayerItems.IncrementItem(2, 3);
+            PlayerBuilding workshop = null;
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(workshopId), (e, pb) => workshop = pb);
+            workshop.Status = player_buildings_status.ConstructCompleted;
+
+            workshop.StartGeneratingItem(chair);
+
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(game.Items.Get(2)));
+            Assert.Equal(player_buildings_status.GeneratingItem, workshop.Status);
+            Assert.InRange(workshop.GeneratingPlayerItem.GetRemainingTimeForGenerating(workshop.Level), 119, 120);
+            Assert.False(workshop.HasGenerationCompletedItem());
+
+            // Time shortened (as by marbles) to the end; the workshop's timer (LSWorkShopController.CompleteItem) marks it done.
+            workshop.ShortenGeneratingTime(120);
+            Assert.True(workshop.HasGenerationCompletedItem());
+            workshop.Status = player_buildings_status.GeneratingItemCompleted;
+            workshop.AcquireGeneratedItem();
+
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(game.Items.Get(3)));
+            Assert.Null(workshop.GeneratingPlayerItem);
+            Assert.Equal(player_buildings_status.ConstructCompleted, workshop.Status);
+        }
+
+        [Fact]
+        public void ABusStopCallsItsVehiclesWithNoneTwiceInARound()
+        {
+            var game = NewTown(0);
+            const int stopId = 10;
+            game.VehicleStationData = new VehicleStationDataSet(game, new[] {
+                new VehicleStationData { Id = 1, BuildingId = stopId, NumVehiclesPerCall = 3 },
+            });
+            game.VehicleData = new VehicleDataSet(game, new[] {
+                new VehicleData { Id = 1, VehicleStationId = 1 },
+                new VehicleData { Id = 2, VehicleStationId = 1 },
+                new VehicleData { Id = 3, VehicleStationId = 2 },
+            });
+            var station = game.VehicleStationData.FindByBuildingId(stopId);
+
+            for (int i = 0; i < 10; i++) {
+                var called = station.DrawVehiclesLotToCall().Select(v => v.Id).ToList();
+                Assert.Equal(3, called.Count);
+                Assert.NotEqual(called[0], called[1]);
+                Assert.All(called, id => Assert.Contains(id, new[] { 1, 2 }));
+            }
+        }
+
+        [Fact]
+        public void TheHelperAskedForHelpBringsAnItemTheTownIsShortOf()
+        {
+            var game = NewTown(1000);
+            var shop = BuiltShop(game);
+            // The shop's next level asks for two planks; the player has none.
+            game.Items = new ItemSet(game, new[] { new Item { Id = 2, Name = "plank", LanguageMask = new LSLanguageMask(0xff) } });
+            game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game, new[] {
+                new RequiredItemsToBuild { Id = 1, BuildingId = TownTests.ShopId, Level = 2, ItemId = 2, Quantity = 2 },
+            });
+            game.JheonSettingsSet = new JheonSettingsSet(game, new[] {
+                new JheonSettings { Id = 1, WinItemsProbability = 1, LevelUpBuildingRequirementsWeight = 1, RequiredSecondsToHelp = 0, WonHeartsQuantity = 5 },
+            });
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerJheons = new PlayerJheonSet(street, new[] { new PlayerJheon { Id = 1 } });
+            var jheon = street.PlayerJheon;
+            Assert.True(jheon.CanRequestHelp());
+
+            jheon.RequestHelp();
+            Assert.True(jheon.CanAcquireWonItem);
+            Item won;
+            int quantity;
+            var type = jheon.AcquireWonItem(out won, out quantity);
+
+            Assert.Equal(player_jheons_won_type.Item, type);
+            Assert.Equal(2, won.Id);
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
+            Assert.False(jheon.HelpRequested);
+        }
+
+        [Fact]
+        public void SellingFromTheBagTakesTheItemsAndCountsTheSale()
+        {
+            // The sale itself runs in the confirm dialog's OK (LSPanelItems.ConfirmAndSell), which needs the dialog's
+            // prefab; this takes the items as that OK does and checks the bag's records.
+            var game = NewTown(0);
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerItems.IncrementItem(2, 3);
+            var changes = new System.Collections.Generic.List<int>();
+            street.PlayerItems.OnItemChanged += (id, n) => changes.Add(n);
+
+            Assert.True(street.PlayerItems.DecrementItem(2, 2, PlayerHadItemUsedType.Sale));
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
+            Assert.True(street.PlayerItems.DecrementItem(2, 1, PlayerHadItemUsedType.Sale));
+
+            Assert.Null(street.PlayerItems.FindByItemId(2, true));
+            Assert.Equal(3, street.PlayerHadItems.FindByItemId(2).NumberOfSales);
+            Assert.Equal(new[] { -2, -1 }, changes);
+        }
+
+        [Fact]
+        public void MelodiesFlyingToTheStatusBarFillTheCarnivalGaugeUpToItsMark()
+        {
+            // The carnival itself is its prefab's animation and music (Carnival, not here); it opens when this gauge is full.
+            var game = NewTown(0);
+            game.Player.NowLevelData.RequiredHeartsForFesta = 3;
+            var camera = new GameObject("StaticCamera2D");
+            camera.AddComponent<Camera>();
+            typeof(LSGameManager).GetProperty("StaticUI2dCamera").GetSetMethod(true).Invoke(LSGameManager.Instance, new object[] { camera });
+            Resources.Register("Prefab/FlyingStatusEntity/FlyingStatusObject", new GameObject("FlyingStatusObject"));
+            var passerby = new GameObject("passerby");
+
+            for (int i = 0; i < 4; i++)
+                FlyingStatusObjectManager.StartFlyingFrom(passerby, FlyingObjectType.Melody, null, camera.camera);
+            EngineLoop.Step();
+
+            Assert.Equal(3, (int)game.Player.Melody);
+        }
+    }
+}

@@ -1,0 +1,350 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using TallaZa.Data;
+using TallaZa.SlotMachine;
+using UnityEngine;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// Games of chance and mini-games (jobs 18-24) through their own rules, on a game context built from
+    /// entity lists and handed to LSGameManager (ManagersTests.NewGame).
+    /// </summary>
+    [Collection("Engine")]
+    public class JobsGamesTests
+    {
+        /// <summary>The player's activity records, which the jobs count for missions.</summary>
+        internal static void Activities(StreetContext street)
+        {
+            street.PlayerActivities = new PlayerActivitySet(street);
+            street.PlayerActivityHistories = new PlayerActivityHistorySet(street);
+            street.PlayerMissions = new PlayerMissionSet(street);
+        }
+
+        /// <summary>
+        /// The UI root SE9UIManager works in (its six layers), and blank placeholder prefabs of the given windows under
+        /// "UI/<layer>/<name>", each child the window finds by name and each unset UI field given a blank object.
+        /// </summary>
+        internal static void Windows(params Type[] windows)
+        {
+            SE9UIManager.Reset();
+            var root = new GameObject("UI Root");
+            root.SetActive(false);
+            var manager = root.AddComponent<SE9UIManager>();
+            manager.Layers = new[] { "Background", "Panel", "Draggable", "Dialog", "DialogDraggable", "Overlap" }.Select((name, i) => {
+                var layer = new GameObject(name).AddComponent<SE9UILayer>();
+                layer.transform.parent = root.transform;
+                layer.order = i;
+                return layer;
+            }).ToArray();
+            root.SetActive(true);
+
+            // Prefabs are active, as in a project, but kept out of the scene under an inactive holder.
+            var prefabs = new GameObject("prefabs");
+            prefabs.SetActive(false);
+            foreach (var type in windows) {
+                var prefab = new GameObject(type.Name);
+                prefab.transform.parent = prefabs.transform;
+                // The children the dialogs find by name (LSConfirmDialog, LSFortuneTellingGetPrizeDialog).
+                IconLabel(prefab, "Title");
+                IconLabel(prefab, "IconLabel");
+                Child<SE9UIGrid>(prefab, "Buttons");
+                var main = Child<Transform>(prefab, "Main").gameObject;
+                Child<LSUILabel>(main, "Title");
+                IconLabel(main, "IconLabel");
+                Fill(prefab.AddComponent(type), 2);
+                var layerName = typeof(SE9UIDragPanel).IsAssignableFrom(type) ? "DragPanel" : typeof(SE9UIPanel).IsAssignableFrom(type) ? "Panel"
+                    : typeof(SE9UIDialog).IsAssignableFrom(type) ? "Dialog" : "Overlap";
+                Resources.Register("UI/" + layerName + "/" + type.Name, prefab);
+            }
+        }
+
+        /// <summary>Gives each unset UI field of a component a blank object (and theirs, to the given depth).</summary>
+        static void Fill(Component component, int depth)
+        {
+            for (var t = component.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
+                foreach (var field in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
+                    if (field.GetValue(component) as object != null) continue;
+                    if (field.FieldType == typeof(GameObject)) {
+                        field.SetValue(component, Child<Transform>(component.gameObject, field.Name).gameObject);
+                    } else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract) {
+                        var child = Child(component.gameObject, field.Name, field.FieldType);
+                        field.SetValue(component, child);
+                        if (depth > 0 && child is MonoBehaviour) Fill(child, depth - 1);
+                    } else if (field.FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType.GetElementType())) {
+                        field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+                    }
+                }
+            }
+        }
+
+        /// <summary>A blank LSIconLabelController with the template children it finds in Awake.</summary>
+        static void IconLabel(GameObject parent, string name)
+        {
+            var holder = new GameObject(name);
+            holder.SetActive(false);
+            holder.transform.parent = parent.transform;
+            Child<LSUILabel>(holder, "Text_Base").font = new GameObject("font").AddComponent<LSUIFont>();
+            Child<Transform>(holder, "Line_Base");
+            Child<UISprite>(holder, "Icon_Base");
+            holder.AddComponent<LSIconLabelController>();
+            holder.SetActive(true);
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            return (T)Child(parent, name, typeof(T));
+        }
+
+        static Component Child(GameObject parent, string name, Type type)
+        {
+            var child = new GameObject(name);
+            child.transform.parent = parent.transform;
+            return type == typeof(Transform) ? child.transform : child.AddComponent(type);
+        }
+
+        [Fact]
+        public void TakarakujiTicketsBoughtWithCoinsGetNumbersOfTheEntry()
+        {
+            var game = ManagersTests.NewGame();
+            var street = game.Street;
+            var lottery = new TakarakujiEvent {
+                Id = 4, TicketPrice = 300, MaxPurchasableCount = 10,
+                SaleStartDatetime = DateTime.Now.AddDays(-1), SaleEndDatetime = DateTime.Now.AddDays(1),
+            };
+            game.TakarakujiEvents = new TakarakujiEventSet(game, new[] { lottery });
+            street.PlayerTakarakujiEvents = new PlayerTakarakujiEventSet(street);
+            // The entry the server gave (MakeTakarakujiEventEntryAPI).
+            street.PlayerTakarakujiEvents.Get(lottery, createIfNotExists: true).EntryId = 12;
+            street.PlayerTakarakujiTickets = new PlayerTakarakujiTicketSet(street);
+            Activities(street);
+            game.Player.AddCoin(1000, "TEST");
+
+            PlayerTakarakujiTicket[] tickets;
+            PlayerTakarakujiTicketSet.CauseCantPurchase cause;
+            Assert.True(street.PlayerTakarakujiTickets.Purchase(lottery, 3, out tickets, out cause));
+            foreach (var ticket in tickets) ticket.GenerateNumber();
+
+            Assert.Equal(100, game.Player.Coin);
+            Assert.Equal(3, street.PlayerTakarakujiTickets.CountPurchasedOfEvent(4));
+            Assert.All(tickets, t => Assert.True(t.IsNumberGenerated));
+            Assert.Equal(3, tickets.Select(t => t.SetNumber + t.Number).Distinct().Count());
+
+            Assert.False(street.PlayerTakarakujiTickets.Purchase(lottery, 1, out tickets, out cause));
+            Assert.Equal(PlayerTakarakujiTicketSet.CauseCantPurchase.ShortOfCoin, cause);
+            Assert.Equal(100, game.Player.Coin);
+        }
+
+        [Fact]
+        public void ASlotMachineLineOfOneSymbolPaysItsPrizeTimesTheBet()
+        {
+            var game = ManagersTests.NewGame();
+            game.SlotMachineSettingSet = new SlotMachineSettingSet(game, new[] { new SlotMachineSettings { Id = 1, BetUnit = 10, MaxBetCount = 3 } });
+            game.SlotMachineSymbols = new SlotMachineSymbolSet(game, new[] {
+                new SlotMachineSymbol { Id = 1, Name = "A", PrizeType = LSReceivableRewardType.Coin, PrizeQuantity = 50, PrizeRank = 1 },
+                new SlotMachineSymbol { Id = 2, Name = "B", PrizeType = LSReceivableRewardType.Coin, PrizeQuantity = 70, PrizeRank = 2 },
+                new SlotMachineSymbol { Id = 3, Name = "C", PrizeType = LSReceivableRewardType.Coin, PrizeQuantity = 90, PrizeRank = 3 },
+            });
+            game.SlotMachineOmenEffects = new SlotMachineOmenEffectSet(game);
+            game.Sprites = new SpriteSet(game);
+
+            var prefab = new GameObject("slot");
+            prefab.SetActive(false);
+            var machine = prefab.AddComponent<SlotMachine.SlotMachine>();
+            machine.reels = new SlotMachine.SlotMachine.ReelSet { reels = new Reel[9] };
+            for (int i = 0; i < 9; i++) {
+                var reelObject = new GameObject("reel" + i);
+                reelObject.transform.parent = prefab.transform;
+                var reel = reelObject.AddComponent<Reel>();
+                reel.slot = machine;
+                reel.uiSymbols = Enumerable.Range(0, 3).Select(_ => new GameObject("symbol").AddComponent<UISprite>()).ToArray();
+                reel.initialSpeed = 5; reel.powerToAccelerate = 10; reel.maxSpeed = 20; reel.powerToStop = -20; reel.overrunToStop = 0.5f;
+                machine.reels.reels[i] = reel;
+            }
+            machine.minStopInterval = machine.maxStopInterval = 0.2f;
+            machine.lastReelMinStopIntervalAfterOthers = machine.lastReelMaxStopIntervalAfterOthers = 0.2f;
+            prefab.SetActive(true);
+            machine.Initialize(game.Street);
+            machine.Bet = 2;
+            EngineLoop.Step();
+
+            Assert.True(machine.Roll());
+            machine.StopWith(new[,] { { "A", "A", "A" }, { "B", "C", "B" }, { "C", "B", "C" } });
+            Assert.True(EngineLoop.RunUntil(() => !machine.IsRolling, 3000));
+
+            Assert.Equal(100, game.Player.Coin);
+            Assert.Equal("A", machine.reels[0, 1].CenterSymbol.Name);
+        }
+    
+        /// <summary>A town holding one building of the given id, bought as the shop does, and the player's other status.</summary>
+        internal static PlayerBuilding TownWith(GameContext game, int buildingId, buildings_building_type type, LevelBuilding level)
+        {
+            game.Buildings = new BuildingSet(game, new[] { new Building { Id = buildingId, Name = "b", BuildingType = type, Width = 2, MaxBuildings = 0 } });
+            level.Id = 1; level.BuildingId = buildingId; level.Level = 1;
+            game.LevelBuildings = new LevelBuildingSet(game, new[] { level });
+            game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game);
+            game.LevelPlayers = new LevelPlayerSet(game, new[] { new LevelPlayer { Id = 1, Level = 1, ExperienceOrFillCount = 0 } });
+            var street = game.Street;
+            street.PlayerScenes = new PlayerSceneSet(street, new[] { new PlayerScene { Id = 1, PlayerId = 1, SceneId = scenes_id.Loft, LandX1 = 0, LandX2 = 6 } });
+            street.PlayerItems = new PlayerItemSet(street);
+            street.PlayerBuildings = new PlayerBuildingSet(street);
+            street.OtherStatuses = new OtherStatusSet(street, new[] { new OtherStatus { Id = 1 } });
+            PlayerBuilding bought = null;
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(buildingId), (e, pb) => bought = pb);
+            bought.Status = player_buildings_status.ConstructCompleted;
+            return bought;
+        }
+
+        [Fact]
+        public void KeseranPasaranPlaysARoundThenWaitsTheBottlesRecoveryTime()
+        {
+            var game = ManagersTests.NewGame();
+            var level = new LevelBuilding { MarbleToShortenRecoveryTime = 5 };
+            // The column the master data fills (recovery_time) has no setter.
+            typeof(LevelBuilding).GetField("_recoveryTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(level, (int?)3600);
+            TownWith(game, (int)buildings_id.KeseranPasaranBottle, buildings_building_type.Special, level);
+            var status = game.Street.OtherStatus;
+            var manager = KeseranPasaranGameManager.Instance;
+            int changes = 0;
+            manager.StatusChanged += _ => changes++;
+
+            // The town is ready (LSGameManager.ConstructScene): no game was ever played, so one begins.
+            manager.Initialize();
+            Assert.True(manager.InSession);
+            Assert.Equal(1, status.KeseranPasaranInSession);
+
+            EngineLoop.FrameTime = 1f;
+            try { EngineLoop.RunFrames((int)KeseranPasaranGameManager.SESSION_SECONDS + 2); }
+            finally { EngineLoop.FrameTime = 1f / 30f; }
+
+            Assert.False(manager.InSession);
+            Assert.InRange(manager.TimeToNext.TotalSeconds, 3000, 3600);
+            Assert.Equal(3, changes);
+        }
+    
+        [Fact]
+        public void PremiumGachaNeverDrawsTheBuildingDrawnLastTime()
+        {
+            var game = ManagersTests.NewGame();
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = 1, Name = "a", BuildingType = buildings_building_type.House, Width = 2 },
+                new Building { Id = 2, Name = "b", BuildingType = buildings_building_type.House, Width = 2 },
+                new Building { Id = 3, Name = "c", BuildingType = buildings_building_type.Shop, Width = 2 },
+            });
+            game.Street.OtherStatuses = new OtherStatusSet(game.Street, new[] { new OtherStatus { Id = 1, LastGachaSeriesBuildingId = 1 } });
+            var series = new GachaSeries {
+                Id = 9, WeightOfHouse = 1,
+                GachaSeriesBuildings = new[] { 1, 2, 3 }.Select(id => new GachaSeriesBuilding { Id = id, GachaSeriesId = 9, BuildingId = id, weight = 1 }).ToList(),
+            };
+
+            for (int i = 0; i < 10; i++) {
+                Assert.Equal(2, new PremiumGacha(series).DoGacha().BuildingId);
+            }
+        }
+    
+        [Fact]
+        public void TheMarbleWizardStopsWhenTheBalanceIsShort()
+        {
+            var game = ManagersTests.NewGame();
+            Windows(typeof(LSConfirmDialog));
+            game.PlayerMarbleActionTransactions = new PlayerMarbleActionTransactionSet(game);
+            // Marble actions are coin transactions of the platform SDK: its bridge object is in the scene, as at start.
+            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
+            var wizard = new LSMarbleConsumptionWizard("title", "[MARBLE]", new LSMarbleKeseranPasaranAction(game, 10));
+            wizard.SkipConsumptionConfirmDialog();
+            bool consumed = false, cancelled = false, finished = false;
+            wizard.OnMarbleConsumed += _ => consumed = true;
+            wizard.OnCancelled += _ => cancelled = true;
+            wizard.OnFinished += _ => finished = true;
+
+            wizard.Start();
+            EngineLoop.RunFrames(30);
+
+            // The player has no marbles: the wizard asks whether to buy some and goes no further.
+            var dialog = SE9UIManager.GetShownWindow<LSConfirmDialog>();
+            Assert.NotNull(dialog);
+            Assert.False(finished);
+            dialog.OnCancelClick(dialog.cancelButton);
+
+            Assert.True(cancelled);
+            Assert.True(finished);
+            Assert.False(consumed);
+            Assert.Equal(0, (int)game.Player.Marble);
+        }
+    
+        [Fact]
+        public void AFortuneCostsItsHeartsAndRecordsThePrize()
+        {
+            var game = ManagersTests.NewGame();
+            Windows(typeof(LSFortuneTellingGetPrizeDialog));
+            game.BalanceSettingsSet = new BalanceSettingsSet(game, new[] { new BalanceSettings { Id = 1, RequiredHeartForGacha = 10 } });
+            game.GachaItems = new GachaItemSet(game, new[] {
+                new GachaItem { Id = 2, ItemType = gacha_items_item_type.Coin, Coin = 100, RarityType = gacha_items_rarity_type.Normal, WinWeight = 1, LanguageMask = new LSLanguageMask(1) },
+            });
+            game.Street.PlayerUranaiHistories = new PlayerUranaiHistorySet(game.Street);
+            game.Player.AddHeart(25);
+            var room = new GameObject("room").AddComponent<LSFortuneTellingRoomPanel>();
+
+            // The card turned over (FortuneCardController) draws one fortune.
+            room.DoFortuneTelling();
+
+            Assert.Equal(15, (int)game.Player.Heart);
+            Assert.Equal(100, game.Player.Coin);
+            Assert.Equal(2, game.Street.PlayerUranaiHistories.OrderByCreatedDescending().Single().ResultGachaItemId);
+        }
+    
+        [Fact]
+        public void FishingGivesThreeCatchesThenRestartsAfterTheFishingHousesRecoveryTime()
+        {
+            var game = ManagersTests.NewGame();
+            Windows(typeof(LSFishDialog));
+            var level = new LevelBuilding();
+            typeof(LevelBuilding).GetField("_recoveryTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(level, (int?)5);
+            TownWith(game, (int)buildings_id.FishingHouse, buildings_building_type.Fishing, level);
+            game.Items = new ItemSet(game, new[] { new Item { Id = 30, Name = "fish", ImageSpriteId = 1, FieldItemAppearedWeight = 1, LanguageMask = new LSLanguageMask(1) } });
+            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1, Name = "fish" } });
+            game.AssetBundleData = new AssetBundleDataSet(game);
+            Activities(game.Street);
+            // The fish was caught before (a first catch writes its record to the save database at once).
+            game.Street.PlayerHadItems = new PlayerHadItemSet(game.Street, new[] { new PlayerHadItem { Id = 1, ItemId = 30, NumberOfGet = 1 } });
+
+            var river = new GameObject("river");
+            river.SetActive(false);
+            var manager = river.AddComponent<FishGameManager>();
+            manager.fishRodManager = new GameObject("rod").AddComponent<FishRodManager>();
+            manager.fishRodManager.fishRod = manager.fishRodManager.gameObject.AddComponent<FishRod>();
+            manager.fishRodManager.fishRod.chainArr = new[] { new GameObject("chain") };
+            manager.fish = new GameObject("fish");
+            manager.fish.SetActive(false);
+            manager.fishScript = manager.fish.AddComponent<Fish>();
+            manager.fishDetector = new GameObject("detector").AddComponent<FishDetector>();
+            manager.timeApparitionMin = manager.timeApparationMax = 1000;
+            new GameObject("SoundManager").AddComponent<SoundManager>();
+            river.SetActive(true);
+
+            // The fish field's panel or building starts the game; each fish pulled out ends with FishRodManager's call.
+            manager.StartGame();
+            for (int i = 0; i < 3; i++) {
+                Assert.True(manager.CanFishing);
+                manager.OnFishTakenProcessEnd();
+                // The catch is shown; its OK button (a UIButtonMessage) sends the next fish.
+                var dialog = SE9UIManager.GetShownWindow<LSFishDialog>();
+                Assert.NotNull(dialog);
+                dialog.SendMessage("Ok_Click", dialog.okButton);
+                EngineLoop.Step();
+            }
+
+            Assert.Equal(3, game.Street.PlayerItems.GetQuantityOfPlayerItems(30));
+            Assert.False(manager.CanFishing);
+
+            EngineLoop.FrameTime = 1f;
+            try { EngineLoop.RunFrames(7); }
+            finally { EngineLoop.FrameTime = 1f / 30f; }
+
+            Assert.True(manager.CanFishing);
+            Assert.Equal(3, manager.FishingRemainingNum);
+        }
+    }
+}
