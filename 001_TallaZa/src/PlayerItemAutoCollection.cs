@@ -592,7 +592,7 @@ public class PlayerItemAutoCollection :
 				section >= rightSection || 
 				section < playerScene.LandX1 || 
 				section >= playerScene.LandX2 ||
-				playerBuildings.HasPlayerBuildingAt(section, (scenes_id)playerScene.Id, BuildingLaneType.Building)) {
+				playerBuildings.HasPlayerBuildingAt(section, playerScene.SceneId, BuildingLaneType.Building)) {
 				return false;
 			}
 

@@ -108,11 +108,18 @@ namespace TallaZa.Tests
             game.ItemAutoCollectors = new ItemAutoCollectorSet(game, new[] {
                 new ItemAutoCollector { Id = 1, BuildingId = collectorId, Level = 1, CollectionTimeSeconds = 600, RecoveryTimeSeconds = 60, OneSideSectionCount = 2 },
             });
-            var stone = AddFieldStone(game, 1);
-            PlayerItemAutoCollectorBuilding collector = null;
-            game.Street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(collectorId), (e, pb) => collector = (PlayerItemAutoCollectorBuilding)pb);
+            // The town's row for the Loft need not have the Loft's id (rows are made as areas are first visited).
+            var street = game.Street;
+            street.PlayerScenes = new PlayerSceneSet(street, new[] {
+                new PlayerScene { Id = 3, PlayerId = 1, SceneId = scenes_id.Loft, LandX1 = 0, LandX2 = 6 },
+            });
+            var stone = AddFieldStone(game, 2);
+            PlayerItemAutoCollectorBuilding collector = null, second = null;
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(collectorId), (e, pb) => collector = (PlayerItemAutoCollectorBuilding)pb);
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(collectorId), (e, pb) => second = (PlayerItemAutoCollectorBuilding)pb);
             collector.Status = player_buildings_status.ConstructCompleted;
             Assert.Equal(0, collector.LeftSection);
+            Assert.Equal(1, second.LeftSection);
 
             var collection = collector.StartCollection();
             Assert.False(stone.IsSpawned);
@@ -120,9 +127,11 @@ namespace TallaZa.Tests
 
             collection.UpdateStatus(collection.DoneDatetime);
             Assert.Equal(player_item_auto_collections_status.DoneAndWaitingReceived, collection.Status);
+            // In range (sections 1-2) only section 2 is open land: the second collector stands on 1.
+            Assert.Equal(1, collection.TargetSectionCount);
             collection.ReceiveCollectedItems();
 
-            Assert.Equal(2, game.Street.PlayerItems.FindByItemId(2, true).Quantity);
+            Assert.Equal(2, street.PlayerItems.FindByItemId(2, true).Quantity);
             Assert.Null(collector.GetCurrentCollection());
             Assert.Equal(collection.DoneDatetime.AddSeconds(60), collector.NextRecoveredTime);
         }
