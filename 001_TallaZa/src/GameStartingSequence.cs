@@ -485,9 +485,9 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 								new Task (TaskToken.ConstructScene, this.ConstructScene)
 								),
 							new Task (TaskToken.RetryUnfixedMarbleTransactions, this.RetryUnfixedMarbleTransactions),
-							new Task (TaskToken.RetryRetriableRequestActions, this.RetryRetriableRequestActions)
-							),
-						new Task (TaskToken.MoveToLoft, this.MoveToLoft)
+							new Task (TaskToken.RetryRetriableRequestActions, this.RetryRetriableRequestActions),
+							new Task (TaskToken.MoveToLoft, this.MoveToLoft)
+							)
 						)
 				)
 			),
@@ -809,7 +809,7 @@ public class GameStartingSequence : SE9Singleton<GameStartingSequence>
 				this.NewOrTransferringState = GameStartingSequenceNewOrTransferringState.NewPlayer;
 			} else {
 				playerRegistrationDataManager.TakeOverSaveData (resp);
-				context.Load<Player> ();
+				context.Load<Player> (true);
 				context.OtherStatus.InitialDownloadFlag = true;
 				
 				this.NewOrTransferringState = GameStartingSequenceNewOrTransferringState.TransferringPlayer;

@@ -18,7 +18,7 @@ namespace TallaZa.Tests
         {
             EngineLoop.Reset();
             var game = TownTests.NewGame(coins);
-            ManagersTests.HandToGameManager(game);
+            ManagersTests.Manage(game);
             new GameObject("SoundManager").AddComponent<SoundManager>();
             game.Player.Language = new LSUserLanguage(LSUserLanguageCode.ja);
             var street = game.Street;

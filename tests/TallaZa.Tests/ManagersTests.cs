@@ -17,19 +17,18 @@ namespace TallaZa.Tests
     {
         static readonly LSUserLanguage Japanese = new LSUserLanguage(LSUserLanguageCode.ja);
 
-        static GameContext NewGame()
+        internal static GameContext NewGame()
         {
             EngineLoop.Reset();
             var game = new GameContext();
             var street = game.Street;
             var player = new Player { Id = 1, Created = DateTime.Now, Language = Japanese };
             street.Players = new PlayerSet(street, player);
-            HandToGameManager(game);
-            return game;
+            return Manage(game);
         }
 
-        /// <summary>Makes the context the one LSGameManager.GameContext hands out.</summary>
-        internal static void HandToGameManager(GameContext game)
+        /// <summary>Hands the game context to an LSGameManager on an inactive object.</summary>
+        internal static GameContext Manage(GameContext game)
         {
             var holder = new GameObject("LSGameManager");
             holder.SetActive(false);
@@ -38,6 +37,7 @@ namespace TallaZa.Tests
             typeof(GameContextManager).GetProperty("GameContext").GetSetMethod(true).Invoke(contexts, new object[] { game });
             typeof(LSGameManager).GetField("gameContextManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, contexts);
             typeof(LSGameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, manager);
+            return game;
         }
 
         static GachaItem Prize(int id, int? weight, bool japanese = true)
