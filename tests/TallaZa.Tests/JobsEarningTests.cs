@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using TallaZa.Data;
 using UnityEngine;
 using Xunit;
@@ -22,9 +23,7 @@ namespace TallaZa.Tests
             new GameObject("SoundManager").AddComponent<SoundManager>();
             game.Player.Language = new LSUserLanguage(LSUserLanguageCode.ja);
             var street = game.Street;
-            street.PlayerActivities = new PlayerActivitySet(street);
-            street.PlayerActivityHistories = new PlayerActivityHistorySet(street);
-            street.PlayerMissions = new PlayerMissionSet(street);
+            JobsGamesTests.Activities(street);
             street.PlayerReservationBuildings = new PlayerReservationBuildingSet(street);
             return game;
         }
@@ -233,24 +232,39 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void SellingFromTheBagTakesTheItemsAndCountsTheSale()
+        public void SellingFromTheBagPaysTheItemsPriceOnceConfirmed()
         {
-            // The sale itself runs in the confirm dialog's OK (LSPanelItems.ConfirmAndSell), which needs the dialog's
-            // prefab; this takes the items as that OK does and checks the bag's records.
             var game = NewTown(0);
+            JobsGamesTests.Windows(typeof(LSConfirmDialogOverlap));
+            game.AssetBundleData = new AssetBundleDataSet(game);
+            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1, Name = "plank" } });
+            var plank = new Item { Id = 2, Name = "plank", ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) };
+            // The price as read from the master table (no setter).
+            typeof(Item).GetField("_sellingPrice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(plank, (ProtectedInteger)30);
+            game.Items = new ItemSet(game, new[] { plank });
             var street = game.Street;
             street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
             street.PlayerItems.IncrementItem(2, 3);
-            var changes = new System.Collections.Generic.List<int>();
-            street.PlayerItems.OnItemChanged += (id, n) => changes.Add(n);
+            // The bag panel, with the overlay it masks while the dialog is open (found when the panel shows).
+            var overlap = new GameObject("overlap").AddComponent<LSCloseOverlap>();
+            overlap.buttonMask = new GameObject("mask");
+            overlap.closeButton = new GameObject("close");
+            overlap.closeButton.AddComponent<BoxCollider>();
+            var holder = new GameObject("items");
+            holder.SetActive(false);
+            var bag = holder.AddComponent<LSPanelItems>();
+            typeof(LSPanelItems).GetField("lsCloseOverlap", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bag, overlap);
 
-            Assert.True(street.PlayerItems.DecrementItem(2, 2, PlayerHadItemUsedType.Sale));
+            bag.ConfirmAndSell(street.PlayerItems.FindByItemId(2, true), 2);
+            EngineLoop.RunFrames(30);
+            var dialog = SE9UIManager.GetShownWindow<LSConfirmDialogOverlap>();
+            Assert.NotNull(dialog);
+            Assert.Equal(0, game.Player.Coin);
+            dialog.OnOkClick(dialog.okButton);
+
+            Assert.Equal(60, game.Player.Coin);
             Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
-            Assert.True(street.PlayerItems.DecrementItem(2, 1, PlayerHadItemUsedType.Sale));
-
-            Assert.Null(street.PlayerItems.FindByItemId(2, true));
-            Assert.Equal(3, street.PlayerHadItems.FindByItemId(2).NumberOfSales);
-            Assert.Equal(new[] { -2, -1 }, changes);
+            Assert.Equal(2, street.PlayerHadItems.FindByItemId(2).NumberOfSales);
         }
 
         [Fact]
