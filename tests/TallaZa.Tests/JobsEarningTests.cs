@@ -59,6 +59,7 @@ namespace TallaZa.Tests
             var game = NewTown(1000);
             var shop = BuiltShop(game);
 
+            // The sell-out LSMarbleShoppingAllAction makes once its marbles are paid (the platform's coins answer unpaid here).
             shop.ShoppingAll(true, true);
             Assert.Equal(100, shop.Income);
             Assert.Equal(5, shop.StockCollectionCount);
