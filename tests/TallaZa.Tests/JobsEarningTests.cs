@@ -1,0 +1,290 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using TallaZa.Data;
+using UnityEngine;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// The earning loop in town (jobs 8-15): collecting shop sales, harvesting and crafting items, the item bag,
+    /// vehicles, taps in town and the carnival. The town is built from entity lists (TownTests) and handed to
+    /// LSGameManager (ManagersTests).
+    /// </summary>
+    [Collection("Engine")]
+    public class JobsEarningTests
+    {
+        static GameContext NewTown(int coins)
+        {
+            EngineLoop.Reset();
+            var game = TownTests.NewGame(coins);
+            ManagersTests.Manage(game);
+            new GameObject("SoundManager").AddComponent<SoundManager>();
+            game.Player.Language = new LSUserLanguage(LSUserLanguageCode.ja);
+            var street = game.Street;
+            JobsGamesTests.Activities(street);
+            street.PlayerReservationBuildings = new PlayerReservationBuildingSet(street);
+            return game;
+        }
+
+        static PlayerShopBuilding BuiltShop(GameContext game)
+        {
+            BuyErrorInformation error;
+            var shop = (PlayerShopBuilding)TownTests.Buy(game, out error);
+            shop.Status = player_buildings_status.ConstructCompleted;
+            return shop;
+        }
+
+        /// <summary>A field stone (item 1, two tap stages) at the section, which yields item 2 when gathered.</summary>
+        static PlayerCanPopItem AddFieldStone(GameContext game, int section)
+        {
+            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1 }, new Sprite { Id = 2 } });
+            game.Items = new ItemSet(game, new[] {
+                new Item { Id = 1, FieldItemId = 2, FieldItemSceneId = (int)scenes_id.Loft, FieldItemAppearedWeight = 1, ImageSpriteId = 1, ImageSpriteId2 = 2, LanguageMask = new LSLanguageMask(0xff) },
+                new Item { Id = 2, ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) },
+            });
+            var street = game.Street;
+            // Had before (a first get saves the record at once, through the database).
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerItemAutoCollections = new PlayerItemAutoCollectionSet(street);
+            street.PlayerItemAutoCollectionEntries = new PlayerItemAutoCollectionEntrySet(street);
+            street.PlayerCanPopItems = new PlayerCanPopItemSet(street);
+            return street.PlayerCanPopItems.AddItem(game.Items.Get(1), section, scenes_id.Loft);
+        }
+
+        [Fact]
+        public void ASoldOutShopPaysItsWholeIncomeOverItsStockCollections()
+        {
+            var game = NewTown(1000);
+            var shop = BuiltShop(game);
+
+            // The sell-out LSMarbleShoppingAllAction makes once its marbles are paid (the platform's coins answer unpaid here).
+            shop.ShoppingAll(true, true);
+            Assert.Equal(100, shop.Income);
+            Assert.Equal(5, shop.StockCollectionCount);
+
+            int coins = 0;
+            for (int i = 0; i < 5; i++)
+                coins += shop.InventoryReplenishment().Coin;
+
+            Assert.Equal(100, coins);
+            Assert.Equal(0, shop.Income);
+            Assert.Equal(0, shop.StockCollectionCount);
+            Assert.Equal(5, game.Street.PlayerActivityHistories.GetCount((int)ActivityType.ChargeCommodity));
+        }
+
+        [Fact]
+        public void TappingAFieldItemUntilItIsUsedUpGathersItsItemAndRollsItsNextKind()
+        {
+            var game = NewTown(0);
+            var street = game.Street;
+            var stone = AddFieldStone(game, 3);
+            Assert.Equal(2, stone.CanTapNum);
+
+            stone.Collect();
+            stone.Collect();
+
+            Assert.Equal(2, street.PlayerItems.FindByItemId(2, true).Quantity);
+            Assert.Equal(2, street.PlayerHadItems.FindByItemId(2).NumberOfGet);
+            // Used up: it waits out its time, already rolled as its next kind with full taps.
+            Assert.False(stone.IsSpawned);
+            Assert.Equal(1, stone.ItemId);
+            Assert.Equal(2, stone.CanTapNum);
+        }
+
+        [Fact]
+        public void AnAutoCollectorGathersTheFieldItemsInItsRangeWhenItsTimeIsUp()
+        {
+            var game = NewTown(0);
+            const int collectorId = 8;
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = collectorId, Name = "collector", BuildingType = buildings_building_type.ItemAutoCollector, Width = 1, MaxBuildings = 0 },
+            });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] {
+                new LevelBuilding { Id = 1, BuildingId = collectorId, Level = 1, RequiredCoin = 0, WaitTime = 60 },
+            });
+            // Expectation and variance 0: the result is exactly what lay in range at the start.
+            game.ItemAutoCollectors = new ItemAutoCollectorSet(game, new[] {
+                new ItemAutoCollector { Id = 1, BuildingId = collectorId, Level = 1, CollectionTimeSeconds = 600, RecoveryTimeSeconds = 60, OneSideSectionCount = 2 },
+            });
+            // The town's row for the Loft need not have the Loft's id (rows are made as areas are first visited).
+            var street = game.Street;
+            street.PlayerScenes = new PlayerSceneSet(street, new[] {
+                new PlayerScene { Id = 3, PlayerId = 1, SceneId = scenes_id.Loft, LandX1 = 0, LandX2 = 6 },
+            });
+            var stone = AddFieldStone(game, 2);
+            PlayerItemAutoCollectorBuilding collector = null, second = null;
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(collectorId), (e, pb) => collector = (PlayerItemAutoCollectorBuilding)pb);
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(collectorId), (e, pb) => second = (PlayerItemAutoCollectorBuilding)pb);
+            collector.Status = player_buildings_status.ConstructCompleted;
+            Assert.Equal(0, collector.LeftSection);
+            Assert.Equal(1, second.LeftSection);
+
+            var collection = collector.StartCollection();
+            Assert.False(stone.IsSpawned);
+            Assert.False(collector.CanStartCollection);
+
+            collection.UpdateStatus(collection.DoneDatetime);
+            Assert.Equal(player_item_auto_collections_status.DoneAndWaitingReceived, collection.Status);
+            // In range (sections 1-2) only section 2 is open land: the second collector stands on 1.
+            Assert.Equal(1, collection.TargetSectionCount);
+            collection.ReceiveCollectedItems();
+
+            Assert.Equal(2, street.PlayerItems.FindByItemId(2, true).Quantity);
+            Assert.Null(collector.GetCurrentCollection());
+            Assert.Equal(collection.DoneDatetime.AddSeconds(60), collector.NextRecoveredTime);
+        }
+
+        [Fact]
+        public void AWorkshopUsesTheMaterialsAndHandsOverTheCraftedItem()
+        {
+            var game = NewTown(0);
+            const int workshopId = 9;
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = workshopId, Name = "workshop", BuildingType = buildings_building_type.Craft, Width = 1, MaxBuildings = 0 },
+            });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] {
+                new LevelBuilding { Id = 1, BuildingId = workshopId, Level = 1, RequiredCoin = 0, WaitTime = 60 },
+            });
+            game.Items = new ItemSet(game, new[] {
+                new Item { Id = 2, Name = "plank", LanguageMask = new LSLanguageMask(0xff) },
+                new Item { Id = 3, Name = "chair", LanguageMask = new LSLanguageMask(0xff) },
+            });
+            var chair = new ItemMaterial { Id = 1, ItemId = 3, CraftBuildingId = workshopId, CraftMaterialId1 = 2, CraftMaterialQuantity1 = 2, BaseRequiredSeconds = 120 };
+            game.ItemMaterials = new ItemMaterialSet(game, new[] { chair });
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 }, new PlayerHadItem { Id = 2, ItemId = 3 } });
+            street.PlayerItems.IncrementItem(2, 3);
+            PlayerBuilding workshop = null;
+            street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(workshopId), (e, pb) => workshop = pb);
+            workshop.Status = player_buildings_status.ConstructCompleted;
+
+            workshop.StartGeneratingItem(chair);
+
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(game.Items.Get(2)));
+            Assert.Equal(player_buildings_status.GeneratingItem, workshop.Status);
+            Assert.InRange(workshop.GeneratingPlayerItem.GetRemainingTimeForGenerating(workshop.Level), 119, 120);
+            Assert.False(workshop.HasGenerationCompletedItem());
+
+            // Time shortened (as by marbles) to the end; the workshop's timer (LSWorkShopController.CompleteItem) marks it done.
+            workshop.ShortenGeneratingTime(120);
+            Assert.True(workshop.HasGenerationCompletedItem());
+            workshop.Status = player_buildings_status.GeneratingItemCompleted;
+            workshop.AcquireGeneratedItem();
+
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(game.Items.Get(3)));
+            Assert.Null(workshop.GeneratingPlayerItem);
+            Assert.Equal(player_buildings_status.ConstructCompleted, workshop.Status);
+        }
+
+        [Fact]
+        public void ABusStopCallsItsVehiclesWithNoneTwiceInARound()
+        {
+            var game = NewTown(0);
+            const int stopId = 10;
+            game.VehicleStationData = new VehicleStationDataSet(game, new[] {
+                new VehicleStationData { Id = 1, BuildingId = stopId, NumVehiclesPerCall = 3 },
+            });
+            game.VehicleData = new VehicleDataSet(game, new[] {
+                new VehicleData { Id = 1, VehicleStationId = 1 },
+                new VehicleData { Id = 2, VehicleStationId = 1 },
+                new VehicleData { Id = 3, VehicleStationId = 2 },
+            });
+            var station = game.VehicleStationData.FindByBuildingId(stopId);
+
+            for (int i = 0; i < 10; i++) {
+                var called = station.DrawVehiclesLotToCall().Select(v => v.Id).ToList();
+                Assert.Equal(3, called.Count);
+                Assert.NotEqual(called[0], called[1]);
+                Assert.All(called, id => Assert.Contains(id, new[] { 1, 2 }));
+            }
+        }
+
+        [Fact]
+        public void TheHelperAskedForHelpBringsAnItemTheTownIsShortOf()
+        {
+            var game = NewTown(1000);
+            var shop = BuiltShop(game);
+            // The shop's next level asks for two planks; the player has none.
+            game.Items = new ItemSet(game, new[] { new Item { Id = 2, Name = "plank", LanguageMask = new LSLanguageMask(0xff) } });
+            game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game, new[] {
+                new RequiredItemsToBuild { Id = 1, BuildingId = TownTests.ShopId, Level = 2, ItemId = 2, Quantity = 2 },
+            });
+            game.JheonSettingsSet = new JheonSettingsSet(game, new[] {
+                new JheonSettings { Id = 1, WinItemsProbability = 1, LevelUpBuildingRequirementsWeight = 1, RequiredSecondsToHelp = 0, WonHeartsQuantity = 5 },
+            });
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerJheons = new PlayerJheonSet(street, new[] { new PlayerJheon { Id = 1 } });
+            var jheon = street.PlayerJheon;
+            Assert.True(jheon.CanRequestHelp());
+
+            jheon.RequestHelp();
+            Assert.True(jheon.CanAcquireWonItem);
+            Item won;
+            int quantity;
+            var type = jheon.AcquireWonItem(out won, out quantity);
+
+            Assert.Equal(player_jheons_won_type.Item, type);
+            Assert.Equal(2, won.Id);
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
+            Assert.False(jheon.HelpRequested);
+        }
+
+        [Fact]
+        public void SellingFromTheBagPaysTheItemsPriceOnceConfirmed()
+        {
+            var game = NewTown(0);
+            JobsGamesTests.Windows(typeof(LSConfirmDialogOverlap));
+            game.AssetBundleData = new AssetBundleDataSet(game);
+            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1, Name = "plank" } });
+            var plank = new Item { Id = 2, Name = "plank", ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) };
+            // The price as read from the master table (no setter).
+            typeof(Item).GetField("_sellingPrice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(plank, (ProtectedInteger)30);
+            game.Items = new ItemSet(game, new[] { plank });
+            var street = game.Street;
+            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
+            street.PlayerItems.IncrementItem(2, 3);
+            // The bag panel, with the overlay it masks while the dialog is open (found when the panel shows).
+            var overlap = new GameObject("overlap").AddComponent<LSCloseOverlap>();
+            overlap.buttonMask = new GameObject("mask");
+            overlap.closeButton = new GameObject("close");
+            overlap.closeButton.AddComponent<BoxCollider>();
+            var holder = new GameObject("items");
+            holder.SetActive(false);
+            var bag = holder.AddComponent<LSPanelItems>();
+            typeof(LSPanelItems).GetField("lsCloseOverlap", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bag, overlap);
+
+            bag.ConfirmAndSell(street.PlayerItems.FindByItemId(2, true), 2);
+            EngineLoop.RunFrames(30);
+            var dialog = SE9UIManager.GetShownWindow<LSConfirmDialogOverlap>();
+            Assert.NotNull(dialog);
+            Assert.Equal(0, game.Player.Coin);
+            dialog.OnOkClick(dialog.okButton);
+
+            Assert.Equal(60, game.Player.Coin);
+            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
+            Assert.Equal(2, street.PlayerHadItems.FindByItemId(2).NumberOfSales);
+        }
+
+        [Fact]
+        public void MelodiesFlyingToTheStatusBarFillTheCarnivalGaugeUpToItsMark()
+        {
+            // The carnival itself is its prefab's animation and music (Carnival, not here); it opens when this gauge is full.
+            var game = NewTown(0);
+            game.Player.NowLevelData.RequiredHeartsForFesta = 3;
+            var camera = new GameObject("StaticCamera2D");
+            camera.AddComponent<Camera>();
+            typeof(LSGameManager).GetProperty("StaticUI2dCamera").GetSetMethod(true).Invoke(LSGameManager.Instance, new object[] { camera });
+            Resources.Register("Prefab/FlyingStatusEntity/FlyingStatusObject", new GameObject("FlyingStatusObject"));
+            var passerby = new GameObject("passerby");
+
+            for (int i = 0; i < 4; i++)
+                FlyingStatusObjectManager.StartFlyingFrom(passerby, FlyingObjectType.Melody, null, camera.camera);
+            EngineLoop.Step();
+
+            Assert.Equal(3, (int)game.Player.Melody);
+        }
+    }
+}
