@@ -135,6 +135,9 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "save_player_data":
                 store.Save(Known(playerId), input);
                 return new JsonObject();
+            case "get_player":
+                Known(playerId);
+                return PlayerTown(input["player_id"]?.ToString());
             case "get_harapeko_info":
                 // No hungry visitor is on the way (no player_harapekos node).
                 return new JsonObject();
@@ -143,6 +146,27 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 // a plain success.
                 return new JsonObject();
         }
+    }
+
+    /// <summary>Another player's town as that player last saved it: its players row under "player", every other table
+    /// as its rows.</summary>
+    JsonNode PlayerTown(string targetId)
+    {
+        var saved = (targetId == null ? null : store.Find(targetId))?.Saved ?? throw new ApiFailure("no saved town for player " + targetId);
+        // No lucky-friend reward is drawn here.
+        var data = new JsonObject { ["lucky_friend_reward_id"] = null };
+        foreach (var table in saved)
+        {
+            if (table.Key == "player_coin_histories")
+                continue; // the player's own coin log (sent as tag + data, not as rows): not part of the town
+            if (table.Key == "players")
+                data["player"] = (table.Value is JsonArray players ? players[0] : table.Value)?.DeepClone();
+            else if (table.Value is JsonArray rows)
+                data[table.Key] = rows.DeepClone();
+            else if (table.Value is JsonObject row)
+                data[table.Key] = new JsonArray(row.DeepClone());
+        }
+        return data;
     }
 
     PlayerRecord Known(string playerId) =>

@@ -18,7 +18,7 @@ namespace TallaZa.Tests
     /// (In the Boot collection: the save connection is one per process.)
     /// </summary>
     [Collection("Boot")]
-    public sealed class JobsServerTests : IDisposable
+    public sealed partial class JobsServerTests : IDisposable
     {
         readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-jobs-" + Guid.NewGuid().ToString("N"));
         readonly HttpListener listener = new HttpListener();
