@@ -13,6 +13,8 @@ public class PlayerRecord
     public string MemberNo;
     /// <summary>The tables of the last save_player_data, as the client sent them.</summary>
     public JsonObject Saved;
+    /// <summary>The player's hungry visitor: its "player_harapekos" row (with its "limit" time) and "player_harapeko_feeds".</summary>
+    public JsonObject Harapeko;
 
     public JsonObject ToJson() => new()
     {
@@ -21,6 +23,7 @@ public class PlayerRecord
         ["did"] = Did,
         ["hsp_member_no"] = MemberNo,
         ["saved"] = Saved?.DeepClone(),
+        ["harapeko"] = Harapeko?.DeepClone(),
     };
 
     public static PlayerRecord FromJson(JsonObject o) => new()
@@ -30,6 +33,7 @@ public class PlayerRecord
         Did = (string)o["did"],
         MemberNo = (string)o["hsp_member_no"],
         Saved = o["saved"] as JsonObject,
+        Harapeko = o["harapeko"] as JsonObject,
     };
 }
 
@@ -93,6 +97,15 @@ public class PlayerStore
             saved.Remove("did");
             saved.Remove("mid");
             record.Saved = saved;
+            Write(record);
+        }
+    }
+
+    public void SaveHarapeko(PlayerRecord record, JsonObject harapeko)
+    {
+        lock (gate)
+        {
+            record.Harapeko = harapeko;
             Write(record);
         }
     }

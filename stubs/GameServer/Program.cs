@@ -31,8 +31,11 @@ public static class Program
     }
 }
 
-/// <summary>An API failure the client sees as result=false with the messages.</summary>
-public class ApiFailure(string message) : Exception(message);
+/// <summary>An API failure the client sees as result=false with the messages (and the error code, when given, beside the data).</summary>
+public class ApiFailure(string message, int code = 0) : Exception(message)
+{
+    public int Code { get; } = code;
+}
 
 public class Server(PlayerStore store, MasterData master, string assetDir)
 {
@@ -62,6 +65,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             Console.WriteLine($"{DateTime.Now:HH:mm:ss} {api} player={playerId ?? "-"}");
 
             var answer = new JsonObject();
+            int errorCode = 0;
             try
             {
                 answer["result"] = true;
@@ -69,6 +73,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             }
             catch (ApiFailure failure)
             {
+                errorCode = failure.Code;
                 answer = new JsonObject { ["result"] = false, ["error"] = new JsonObject { ["message"] = new JsonArray(failure.Message) } };
             }
             bool compress = form.GetValueOrDefault("compress") == "1";
@@ -80,6 +85,8 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             }
             string outIv = Codec.NewIV();
             var envelope = new JsonObject { ["method"] = api, ["iv"] = outIv, ["data"] = Codec.Encrypt(output, outIv) };
+            if (errorCode != 0)
+                envelope["error"] = new JsonObject { ["code"] = errorCode };
             Write(response, 200, "application/json", Encoding.UTF8.GetBytes(envelope.ToJsonString()));
         }
         catch (Exception ex)
@@ -139,8 +146,13 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 Known(playerId);
                 return PlayerTown(input["player_id"]?.ToString());
             case "get_harapeko_info":
-                // No hungry visitor is on the way (no player_harapekos node).
-                return new JsonObject();
+                Known(playerId);
+                // Without one, no player_harapekos node: no hungry visitor is on the way.
+                return HarapekoAnswer(store.Find(input["player_id"]?.ToString() ?? playerId) ?? throw new ApiFailure("unknown player"));
+            case "create_harapeko":
+                return CreateHarapeko(Known(playerId), input);
+            case "feed_harapeko":
+                return FeedHarapeko(Known(playerId), input);
             default:
                 // receive_gift_building, the log_* calls, send_error_reports and any other call:
                 // a plain success.
@@ -166,7 +178,73 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             else if (table.Value is JsonObject row)
                 data[table.Key] = new JsonArray(row.DeepClone());
         }
+        foreach (var node in HarapekoAnswer(store.Find(targetId)))
+            data[node.Key] = node.Value?.DeepClone();
         return data;
+    }
+
+    /// <summary>How long the stand-in keeps a hungry visitor waiting.</summary>
+    static readonly TimeSpan HarapekoStay = TimeSpan.FromDays(1);
+
+    /// <summary>The player's hungry visitor as the client parses it, its time left counted from now.</summary>
+    static JsonObject HarapekoAnswer(PlayerRecord owner)
+    {
+        if (owner.Harapeko == null)
+            return new JsonObject();
+        var answer = (JsonObject)owner.Harapeko.DeepClone();
+        var row = answer["player_harapekos"].AsObject();
+        var left = DateTime.Parse((string)row["limit"], null, System.Globalization.DateTimeStyles.RoundtripKind) - DateTime.UtcNow;
+        row.Remove("limit");
+        row["remaining_seconds"] = Math.Max(0, (int)left.TotalSeconds);
+        if (left <= TimeSpan.Zero && (int)row["status"] == 1)
+            row["status"] = 3; // time up
+        return answer;
+    }
+
+    JsonNode CreateHarapeko(PlayerRecord owner, JsonObject input)
+    {
+        var old = owner.Harapeko?["player_harapekos"];
+        if (old != null && DateTime.Parse((string)old["limit"], null, System.Globalization.DateTimeStyles.RoundtripKind) > DateTime.UtcNow && (int)old["status"] == 1)
+            throw new ApiFailure("harapeko already created", 230);
+        store.SaveHarapeko(owner, new JsonObject
+        {
+            ["player_harapekos"] = new JsonObject
+            {
+                ["id"] = ((int?)old?["id"] ?? 0) + 1,
+                ["player_id"] = int.Parse(owner.PlayerId),
+                ["harapeko_id"] = input["harapeko_id"]?.DeepClone(),
+                ["position_x"] = input["position_x"]?.DeepClone(),
+                ["status"] = 1, // hungry
+                ["remaining_number_of_help_friend"] = 0,
+                ["limit"] = DateTime.UtcNow.Add(HarapekoStay).ToString("o"),
+            },
+            ["player_harapeko_feeds"] = new JsonArray(),
+        });
+        return HarapekoAnswer(owner);
+    }
+
+    /// <summary>Keeps what was fed (once a guid) in the visitor's feed history.</summary>
+    JsonNode FeedHarapeko(PlayerRecord feeder, JsonObject input)
+    {
+        var owner = store.Find(input["player_id"]?.ToString()) ?? throw new ApiFailure("unknown player");
+        var row = owner.Harapeko?["player_harapekos"];
+        if (row == null || (int)row["id"] != (int?)input["player_harapeko_id"])
+            throw new ApiFailure("no such harapeko");
+        var feeds = owner.Harapeko["player_harapeko_feeds"].AsArray();
+        string guid = input["guid"]?.ToString();
+        if (feeds.Any(f => (string)f["guid"] == guid))
+            throw new ApiFailure("duplicate request", 233);
+        feeds.Add(new JsonObject
+        {
+            ["guid"] = guid,
+            ["was_item_fed_player_id"] = int.Parse(feeder.PlayerId),
+            ["kind"] = feeder.PlayerId == owner.PlayerId ? 1 : 3, // by the owner / by a friend unasked
+            ["created"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss"), // Japan time
+            ["player_harapeko_feed_items"] = new JsonArray((input["feed_items"] as JsonArray ?? new JsonArray())
+                .Select(i => (JsonNode)new JsonObject { ["item_id"] = i["item_id"]?.DeepClone(), ["quantity"] = i["quantity"]?.DeepClone() }).ToArray()),
+        });
+        store.SaveHarapeko(owner, owner.Harapeko);
+        return HarapekoAnswer(owner);
     }
 
     PlayerRecord Known(string playerId) =>

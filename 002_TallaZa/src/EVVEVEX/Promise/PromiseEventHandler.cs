@@ -263,6 +263,8 @@ namespace EVVEVEX.Promise
             return new PromiseEventHandler<TSource, Void>((source, resolve, reject) =>
             {
                 var promise = action(source);
+                // No promise returned: nothing to wait for (callers return null for that).
+                if (promise == null) { resolve((Void)null); return; }
                 // Only settlement of the returned promise is forwarded; any value it holds is
                 // discarded.
                 promise.ExecuteOnResolved(() => resolve((Void)null));
