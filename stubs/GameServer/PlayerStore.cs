@@ -15,6 +15,8 @@ public class PlayerRecord
     public JsonObject Saved;
     /// <summary>The player's hungry visitor: its "player_harapekos" row (with its "limit" time) and "player_harapeko_feeds".</summary>
     public JsonObject Harapeko;
+    /// <summary>Buildings other players gifted this player, not yet received (player_gift_buildings rows).</summary>
+    public JsonArray GiftBuildings = new();
 
     public JsonObject ToJson() => new()
     {
@@ -24,6 +26,7 @@ public class PlayerRecord
         ["hsp_member_no"] = MemberNo,
         ["saved"] = Saved?.DeepClone(),
         ["harapeko"] = Harapeko?.DeepClone(),
+        ["gift_buildings"] = GiftBuildings.DeepClone(),
     };
 
     public static PlayerRecord FromJson(JsonObject o) => new()
@@ -34,6 +37,7 @@ public class PlayerRecord
         MemberNo = (string)o["hsp_member_no"],
         Saved = o["saved"] as JsonObject,
         Harapeko = o["harapeko"] as JsonObject,
+        GiftBuildings = o["gift_buildings"] as JsonArray ?? new JsonArray(),
     };
 }
 
@@ -97,6 +101,15 @@ public class PlayerStore
             saved.Remove("did");
             saved.Remove("mid");
             record.Saved = saved;
+            Write(record);
+        }
+    }
+
+    public void SaveGiftBuildings(PlayerRecord record, JsonArray gifts)
+    {
+        lock (gate)
+        {
+            record.GiftBuildings = gifts;
             Write(record);
         }
     }

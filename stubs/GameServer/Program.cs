@@ -125,8 +125,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "create_player":
                 return CreatePlayer(input, did);
             case "auth":
-                Known(playerId);
-                // No data fixes, confiscations, pet visits or gift buildings are pending.
+                // No data fixes, confiscations or pet visits are pending; the buildings gifted to the player are.
                 return new JsonObject
                 {
                     ["mst_player_data_fixes"] = new JsonArray(),
@@ -134,8 +133,21 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                     ["mst_player_data_fix_filter_queries"] = new JsonArray(),
                     ["mst_confiscations"] = new JsonArray(),
                     ["player_pet_visits"] = new JsonArray(),
-                    ["player_gift_buildings"] = new JsonArray(),
+                    ["player_gift_buildings"] = Known(playerId).GiftBuildings.DeepClone(),
                 };
+            case "gift_building_for_friend":
+                return GiftBuilding(Known(playerId), input);
+            case "receive_gift_building":
+            {
+                // The client takes its first pending gift (it sends that row's player_id as from_player_id).
+                var receiver = Known(playerId);
+                if (receiver.GiftBuildings.Count > 0)
+                {
+                    receiver.GiftBuildings.RemoveAt(0);
+                    store.SaveGiftBuildings(receiver, receiver.GiftBuildings);
+                }
+                return new JsonObject();
+            }
             case "sync":
                 Known(playerId);
                 return master.Sync(input["digest"] as JsonObject ?? new JsonObject());
@@ -181,6 +193,22 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         foreach (var node in HarapekoAnswer(store.Find(targetId)))
             data[node.Key] = node.Value?.DeepClone();
         return data;
+    }
+
+    /// <summary>Keeps the gift for the friend until they receive it at their next start.</summary>
+    JsonNode GiftBuilding(PlayerRecord giver, JsonObject input)
+    {
+        var friend = store.Find(input["player_id"]?.ToString()) ?? throw new ApiFailure("unknown player");
+        var gifts = friend.GiftBuildings;
+        gifts.Add(new JsonObject
+        {
+            ["id"] = gifts.Select(g => (int)g["id"]).DefaultIfEmpty(0).Max() + 1,
+            ["player_id"] = int.Parse(friend.PlayerId),
+            ["from_player_id"] = int.Parse(giver.PlayerId),
+            ["status"] = 0,
+        });
+        store.SaveGiftBuildings(friend, gifts);
+        return new JsonObject();
     }
 
     /// <summary>How long the stand-in keeps a hungry visitor waiting.</summary>

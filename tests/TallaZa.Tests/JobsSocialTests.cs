@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using TallaZa.Data;
 using UnityEngine;
 using Xunit;
@@ -28,6 +29,14 @@ namespace TallaZa.Tests
             LoadAll(game);
             Assert.NotEqual(friendId, game.Player.Id);
             return friendId;
+        }
+
+        /// <summary>Steps frames while the server answers.</summary>
+        static void WaitFor(Func<bool> done)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done() && DateTime.UtcNow < deadline) { EngineLoop.Step(); System.Threading.Thread.Sleep(2); }
+            Assert.True(done(), "timed out");
         }
 
         [Fact]
@@ -68,14 +77,14 @@ namespace TallaZa.Tests
             var harapeko = new PlayerHarapekoModelData(game, game.Player.Id, master, false) { PositionX = 1.5f };
             bool? created = null;
             harapeko.CreateOnServer(false, ok => created = ok);
-            EngineLoop.RunUntil(() => created != null, 300);
+            WaitFor(() => created != null);
             Assert.True(created, "" + harapeko.LastUpdateError);
             Assert.True(harapeko.AlreadyCreatedOnServer);
             Assert.Equal(PlayerHarapekoStatus.Hungry, harapeko.Status);
 
             LSFeedHarapekoAction.Result fed = null;
             harapeko.FeedItems(new Dictionary<Item, int> { { rice, 2 } }, (result, model, failed) => fed = result);
-            EngineLoop.RunUntil(() => fed != null, 300);
+            WaitFor(() => fed != null);
 
             Assert.Equal(1, game.Street.PlayerItems.GetQuantityOfPlayerItems(rice));
             Assert.Equal(2, harapeko.GetEatenItemsCount(rice));
@@ -84,11 +93,39 @@ namespace TallaZa.Tests
             var again = new PlayerHarapekoModelData(game, game.Player.Id);
             bool? updated = null;
             again.UpdateFromServer(false, false, ok => updated = ok);
-            EngineLoop.RunUntil(() => updated != null, 300);
+            WaitFor(() => updated != null);
             Assert.True(updated);
             Assert.Equal(harapeko.Id, again.Id);
             Assert.Equal(1.5f, again.PositionX);
             Assert.Equal(2, again.GetEatenItemsCount(rice));
+        }
+
+        [Fact]
+        public void ABuildingGiftedToAnotherPlayerIsBuiltInTheirTownAtTheirNextStart()
+        {
+            int friendId = SaveATownAndSignInAsAnother(game => game.Street.PlayerScenes.AddScene(scenes_id.Loft, 0, 9));
+            LSAPIResponse gave = null;
+            APISingletonModel<GiftBuildingForFriendAPI>.Instance.Call(friendId, r => gave = r);
+            WaitFor(() => gave != null);
+            Assert.True(gave.IsSucceeded, gave.ToString());
+
+            // The friend starts the game again on their own device.
+            Environment.SetEnvironmentVariable("TALLAZA_HSP_MEMBER_NO", "4242");
+            System.IO.File.Delete(SE9IOHelper.GetUserDataPath("line_profile.xml"));
+            var friend = StartOnNewDevice();
+            var sequence = CreatePlayer(friend);
+            LoadAll(friend);
+            Assert.Equal(friendId, friend.Player.Id);
+            friend.Buildings = new BuildingSet(friend, new[] { new Building { Id = 40, Name = "gift house", BuildingType = buildings_building_type.House, Width = 2 } });
+            friend.BalanceSettingsSet = new BalanceSettingsSet(friend, new[] { new BalanceSettings { Id = 1, GiftFriendBuildingId = 40 } });
+            Wait((EVVEVEX.Promise.IPromise)typeof(GameStartingSequence).GetMethod("AuthUser", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sequence, null));
+            Assert.Equal(friendId, Assert.Single(friend.PlayerGiftBuildings).PlayerId);
+
+            typeof(GameStartingSequence).GetMethod("ReceiveGiftBuilding", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sequence, null);
+            WaitFor(() => friend.Street.PlayerBuildings.Any());
+
+            Assert.Equal(40, Assert.Single(friend.Street.PlayerBuildings).BuildingId);
+            Assert.Empty(store.Find(friendId.ToString()).GiftBuildings);
         }
     }
 }
