@@ -166,7 +166,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "feed_harapeko":
                 return FeedHarapeko(Known(playerId), input);
             default:
-                // receive_gift_building, the log_* calls, send_error_reports and any other call:
+                // receive_harapeko_reward, the log_* calls, send_error_reports and any other call:
                 // a plain success.
                 return new JsonObject();
         }
