@@ -3,8 +3,8 @@
 /// </summary>
 public enum DataType
 {
-	Main,		// 起動直後 (まだどの街も開いていない)
-	Player,		// 自分の街
-	Friend,		// 友だちの街
-	Visitor,	// NPC の訪問先の街
+	Main,			// NPC の街 (プレイヤー ID 2)
+	Player,			// 自分の街
+	Friend,			// 友だちの街
+	Visitor = Main,	// NPC の街の別名 (ChangeFriendScene が付ける)
 }
