@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
+using BestHTTP;
 
 public class PostLooper<T> where T : IWWWCreatable
 {
@@ -85,18 +86,31 @@ public class PostLooper<T> where T : IWWWCreatable
     public IEnumerator CyclicQueuePosting(float postingCycle)
     {
         float nextClock = postingCycle;
+        IsQueuePosting = true;
 
         while (true)
         {
             yield return new WaitForSeconds(nextClock);
             nextClock = postingCycle;
 
-            if (shouldStopQueuePosting)
+            if (shouldStopQueuePosting || IsQueueEmpty())
             {
                 IsQueuePosting = false;
                 shouldStopQueuePosting = false;
 
                 yield break;
+            }
+
+            // One post a cycle, oldest first; a post that fails stays at the head for the next cycle.
+            HTTPRequest request = PostingQueueObject.Peek().CreateRequest();
+            request.Send();
+            while (!request.IsDone())
+            {
+                yield return null;
+            }
+            if (request.Response != null && request.Response.IsSuccess)
+            {
+                RemoveQueue();
             }
         }
     }

@@ -162,6 +162,28 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void AQueuedCashPaymentLogIsPostedOnTheNextCycleAndLeavesTheQueue()
+        {
+            if (LSGameManager.GameContext.Player == null)
+                LSGameManager.GameContext.Players.Create(new PlayerRegistrationData { playerID = "7", installKey = "key" });
+            var looper = LSAPIPostLooper.Instance;
+            looper.PostingQueueObject.Clear();
+
+            LogCashPaymentAPI.Instance.AddMarbleLog(1, 1, 100, PaymentPlaceCode.NONE);
+            Assert.Single(looper.PostingQueueObject);
+
+            var deadline = DateTime.UtcNow.AddSeconds(20);
+            while (looper.PostingQueueObject.Count > 0 && DateTime.UtcNow < deadline)
+            {
+                EngineLoop.Step();
+                Thread.Sleep(2);
+            }
+            Assert.Empty(looper.PostingQueueObject);
+            var request = received.Single(r => r.Key == "log_cash_payment").Value;
+            Assert.Contains("\"amount\":100", SE9Security.Decrypt(request["data"], request["iv"]));
+        }
+
+        [Fact]
         public void ErrorCode700RequestsAMaintenanceReboot()
         {
             answer = (api, form) => new Reply
