@@ -17,14 +17,19 @@ namespace TallaZa.Tests
     {
         static readonly LSUserLanguage Japanese = new LSUserLanguage(LSUserLanguageCode.ja);
 
-        static GameContext NewGame()
+        internal static GameContext NewGame()
         {
             EngineLoop.Reset();
             var game = new GameContext();
             var street = game.Street;
             var player = new Player { Id = 1, Created = DateTime.Now, Language = Japanese };
             street.Players = new PlayerSet(street, player);
+            return Manage(game);
+        }
 
+        /// <summary>Hands the game context to an LSGameManager on an inactive object.</summary>
+        internal static GameContext Manage(GameContext game)
+        {
             var holder = new GameObject("LSGameManager");
             holder.SetActive(false);
             var manager = holder.AddComponent<LSGameManager>();

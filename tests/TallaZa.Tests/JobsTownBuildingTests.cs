@@ -1,0 +1,418 @@
+using System;
+using System.IO;
+using System.Linq;
+using TallaZa.BuildingManagerMode;
+using TallaZa.Data;
+using TallaZa.Data.SQLite;
+using UnityEngine;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// The player's town-building jobs (start panel, shop, decorating, moving and selling, changing area, upgrading,
+    /// expanding the land) through their core rules. The town is a fresh save database, migrated as at start, with the
+    /// master tables given as entity lists; the context is handed to LSGameManager as in ManagersTests.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class JobsTownBuildingTests : IDisposable
+    {
+        const int ShopId = 7, DecoId = 300, RoadId = 301, OtherRoadId = 302, WallpaperId = 303, PinId = 304, MarbleShopId = 8;
+        readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-jobs-" + Guid.NewGuid().ToString("N"));
+
+        public JobsTownBuildingTests()
+        {
+            Environment.SetEnvironmentVariable("TALLAZA_DATA_DIR", root);
+        }
+
+        public void Dispose()
+        {
+            SaveDataConnectionProvider.Close();
+            EngineLoop.Reset();
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+
+        static GameContext NewTown(int coins, int landX2 = 6)
+        {
+            // The provider fixes its paths once per process: start from no save file there.
+            SaveDataConnectionProvider.Close();
+            var path = SaveDataConnectionProvider.SAVE_DATA_PATH;
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            foreach (var f in new[] { path, path + "-wal", path + "-shm" }) File.Delete(f);
+            SaveDataConnectionProvider.Open(true);
+            LSSaveDataMigrator.Migrate();
+
+            EngineLoop.Reset();
+            var game = ManagersTests.Manage(new GameContext(SaveDataConnectionProvider.Get()));
+            // The platform SDK's bridge object is in the scene, as at start (a new player asks it for the region).
+            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
+            var street = game.Street;
+            street.Load<Player>();
+            street.Load<PlayerScene>();
+            street.Load<PlayerItem>();
+            street.Load<PlayerBuilding>();
+            street.Load<PlayerActivity>();
+            street.Load<PlayerActivityHistory>();
+            street.Load<PlayerMission>();
+            street.Load<PlayerReservationBuilding>();
+            street.Load<PlayerLoginBonus>();
+            game.Load<PlayerMarbleActionTransaction>();
+            var player = game.Players.Create(new PlayerRegistrationData { playerID = "1", installKey = "key" });
+            player.Language = new LSUserLanguage(LSUserLanguageCode.ja);
+
+            game.Buildings = new BuildingSet(game, new[] {
+                new Building { Id = ShopId, Name = "shop", BuildingType = buildings_building_type.Shop, Width = 2, MaxBuildings = 1 },
+                new Building { Id = MarbleShopId, Name = "marble shop", BuildingType = buildings_building_type.Shop, Width = 1, MaxBuildings = 0 },
+                new Building { Id = DecoId, Name = "bench", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Other, Width = 1 },
+                new Building { Id = RoadId, Name = "stone road", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Road, Width = 1 },
+                new Building { Id = OtherRoadId, Name = "brick road", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Road, Width = 1 },
+                new Building { Id = WallpaperId, Name = "wallpaper", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Wallpaper, Width = 1 },
+                new Building { Id = PinId, Name = "lamp", BuildingType = buildings_building_type.Deco, DecoType = buildings_deco_type.Pin, Width = 1 },
+            });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] {
+                new LevelBuilding { Id = 1, BuildingId = ShopId, Level = 1, RequiredCoin = 300, WaitTime = 60, Income = 100, MaxCollectionStock = 5, MinCollectionTime = 60 },
+                new LevelBuilding { Id = 2, BuildingId = ShopId, Level = 2, RequiredCoin = 500, WaitTime = 120, Income = 200, MaxCollectionStock = 5, MinCollectionTime = 60 },
+                new LevelBuilding { Id = 3, BuildingId = MarbleShopId, Level = 1, RequiredMarble = 30, WaitTime = 60, Income = 100, MaxCollectionStock = 5, MinCollectionTime = 60 },
+                new LevelBuilding { Id = 4, BuildingId = DecoId, Level = 1, RequiredCoin = 50 },
+                new LevelBuilding { Id = 5, BuildingId = RoadId, Level = 1, RequiredCoin = 10 },
+                new LevelBuilding { Id = 6, BuildingId = OtherRoadId, Level = 1, RequiredCoin = 10 },
+                new LevelBuilding { Id = 7, BuildingId = WallpaperId, Level = 1, RequiredCoin = 20 },
+                new LevelBuilding { Id = 8, BuildingId = PinId, Level = 1, RequiredCoin = 20 },
+            });
+            game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game);
+            game.LevelPlayers = new LevelPlayerSet(game, new[] { new LevelPlayer { Id = 1, Level = 1, ExperienceOrFillCount = 0 } });
+
+            street.PlayerScenes.AddScene(scenes_id.Loft, 0, landX2);
+            player.AddCoin(coins - player.Coin, "TEST");
+            game.SaveChanges(true);
+            return game;
+        }
+
+        static PlayerBuilding Place(GameContext game, int buildingId)
+        {
+            var pb = game.Street.PlayerBuildings.BuyBuildingWithoutMarbles(scenes_id.Loft, game.Buildings.Get(buildingId));
+            pb.Status = player_buildings_status.ConstructCompleted;
+            return pb;
+        }
+
+        static ShopBuyRejectionCause WhyNot(GameContext game, int buildingId)
+        {
+            ShopBuyRejectionCause cause;
+            var entry = new ShopListBuildingDescription(game.Buildings.Get(buildingId), game.Street);
+            var canBuy = entry.CanBuy(out cause);
+            Assert.Equal(cause == null, canBuy);
+            return cause;
+        }
+
+        // Job 2: the shop refuses what can't be bought, and a marble price is paid only through the platform's coins.
+        [Fact]
+        public void TheShopRefusesWhatCannotBeBoughtAndMarblesAreNeverTakenUnpaid()
+        {
+            var game = NewTown(1000, landX2: 4);
+            Assert.Null(WhyNot(game, ShopId));
+
+            Place(game, ShopId);
+            Assert.Equal(ShopBuyRejectionCauseType.ReachedToPossessionsLimit, WhyNot(game, ShopId).CauseType);
+            game.Buildings.Get(ShopId).MaxBuildings = 0;
+            Assert.Null(WhyNot(game, ShopId));
+            game.Street.PlayerScenes.GetItem(scenes_id.Loft, true).LandX2 = 3;
+            Assert.Equal(ShopBuyRejectionCauseType.NoAvailableSections, WhyNot(game, ShopId).CauseType);
+            game.Buildings.Get(ShopId).ReleaseLevel = 5;
+            Assert.Equal(5, ((ShopBuyRejectionCauses.LevelConditionNotSatisfied)WhyNot(game, ShopId)).RequiredLevel);
+
+            // The platform's balance is empty (the billing stand-in sells nothing), though the game thinks it has 50.
+            Assert.Equal(ShopBuyRejectionCauseType.CouldNotPayPrice, WhyNot(game, MarbleShopId).CauseType);
+            JavaSide.HSPUnityPluginActivity.SetCoinBalanceForTest(0);
+            Assert.True(HSPCore.CreateInstance(1, "tallaza", "1.0.0"));
+            HSPResult signedIn = null;
+            HSPCore.GetInstance().Login(true, new HSPLoginCallback((r, playable) => signedIn = r));
+            Assert.True(EngineLoop.RunUntil(() => signedIn != null, 5) && signedIn.IsSuccess());
+            game.Player.SetMarble(50);
+            Assert.Null(WhyNot(game, MarbleShopId));
+
+            BuyErrorInformation error = null;
+            PlayerBuilding bought = null;
+            game.Street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(MarbleShopId), (e, pb) => { error = e; bought = pb; });
+            EngineLoop.RunUntil(() => error != null, 30);
+
+            Assert.Equal(BuyErrorInformation.ErrorType.MarbleRequest, error.type);
+            Assert.Equal(LSMarbleActionErrorType.RejectedOnApplicationLayer, error.marbleActionResult.ErrorType);
+            Assert.Null(bought);
+            Assert.Equal(0, game.Street.PlayerBuildings.CountByBuildingId(MarbleShopId));
+            Assert.Equal(700, game.Player.Coin);
+        }
+
+        sealed class DecoTarget : IDecoConstructionModeTarget
+        {
+            public Building Deco { get; set; }
+            public BuildingLaneType LaneType { get { return Deco.LaneType; } }
+            public int SectionWidth { get { return Deco.Width; } }
+            public Transform transform { get { return null; } }
+            public PlayerBuilding Placed;
+            public void OnModeStarted(DecoConstructionMode mode) { }
+            public void OnPositionChanged(DecoConstructionMode mode) { }
+            public void OnModeFinished(DecoConstructionMode mode, bool commited, PlayerBuilding commitedBuilding) { Placed = commitedBuilding; }
+        }
+
+        static PlayerBuilding Decorate(GameContext game, int decoId, float section)
+        {
+            var deco = game.Buildings.Get(decoId);
+            var target = new DecoTarget { Deco = deco };
+            var mode = new DecoConstructionMode(game.Street, scenes_id.Loft, deco.LaneType, target, 0);
+            mode.MoveTo(section);
+            mode.Commit();
+            Assert.True(mode.IsFinished);
+            return target.Placed;
+        }
+
+        static PlayerBuilding BuyFromShop(GameContext game, int buildingId)
+        {
+            BuyErrorInformation error = null;
+            PlayerBuilding bought = null;
+            game.Street.PlayerBuildings.BuyBuilding(LSGameManager.CurrentScene, game.Buildings.Get(buildingId), (e, pb) => { error = e; bought = pb; });
+            Assert.Equal(BuyErrorInformation.ErrorType.None, error.type);
+            return bought;
+        }
+
+        // Job 3: floors and wallpapers are laid where the player drops them (a floor over another replaces it); decos
+        // and pins are bought from the shop onto a free section of their own lane.
+        [Fact]
+        public void FloorsAndWallpapersGoWhereDroppedAndDecosAndPinsOnTheirLanes()
+        {
+            var game = NewTown(1000);
+
+            var stone = Decorate(game, RoadId, 2.5f);
+            Assert.Equal(2, stone.LeftSection);
+            Assert.Equal(player_buildings_status.ConstructCompleted, stone.Status);
+            var brick = Decorate(game, OtherRoadId, 2.5f);
+            Assert.Same(brick, game.Street.PlayerBuildings.GetPlayerBuildingAt(2, scenes_id.Loft, BuildingLaneType.Road));
+            Assert.Null(game.Street.PlayerBuildings.GetPlayerBuilding(stone.Id));
+            var wallpaper = Decorate(game, WallpaperId, 3.5f);
+            Assert.Same(wallpaper, game.Street.PlayerBuildings.GetAllWallpapers(false).Single());
+            Assert.Equal(3, wallpaper.LeftSection);
+            Assert.Equal(960, game.Player.Coin);
+
+            var shop = Place(game, ShopId);
+            var bench = BuyFromShop(game, DecoId);
+            var pin = BuyFromShop(game, PinId);
+            Assert.Same(bench, game.Street.PlayerBuildings.GetPlayerBuildingAt(2, scenes_id.Loft, BuildingLaneType.Building));
+            Assert.Same(pin, game.Street.PlayerBuildings.GetPlayerBuildingAt(0, scenes_id.Loft, BuildingLaneType.Pin));
+            Assert.Same(shop, game.Street.PlayerBuildings.GetPlayerBuildingAt(0, scenes_id.Loft, BuildingLaneType.Building));
+            Assert.Equal(590, game.Player.Coin);
+            game.SaveChanges(true);
+        }
+
+        // What the building objects are to the modes: the group of buildings the player picked.
+        sealed class Picked : IBuildingMoveModeTarget, IBuildingReplaceModeTarget, IBuildingRangeSelectionModeTarget
+        {
+            readonly PlayerBuilding[] group;
+            public Picked(params PlayerBuilding[] group) { this.group = group; }
+            public PlayerBuilding PlayerBuilding { get { return group[0]; } }
+            public BuildingLaneType LaneType { get { return group[0].LaneType; } }
+            public int SectionWidth { get { return group.Max(x => x.LeftSection + x.Width) - group.Min(x => x.LeftSection); } }
+            public Transform transform { get { return null; } }
+            public bool CanMoveNow { get { return true; } }
+            public PlayerBuilding[] GetPlayerBuildings() { return group; }
+            public bool Committed;
+            public void OnModeStarted(BuildingMoveMode mode) { }
+            public void OnPositionChanged(BuildingMoveMode mode) { }
+            public void OnModeFinished(BuildingMoveMode mode, bool commited) { }
+            public void OnModeStarted(BuildingReplaceMode mode) { }
+            public void OnModeFinished(BuildingReplaceMode mode, bool commited, PlayerBuilding secondTarget) { }
+            public void OnModeStarted(BuildingInsertMode mode) { }
+            public void OnPositionChanged(BuildingInsertMode mode) { }
+            public void OnModeFinished(BuildingInsertMode mode, bool commited) { }
+            public void OnModeStarted(BuildingRangeSelectionMode mode) { }
+            public void OnSelectionChanged(BuildingRangeSelectionMode mode) { }
+            public void OnModeFinished(BuildingRangeSelectionMode mode, bool commited) { Committed = commited; }
+        }
+
+        // Job 4: a building moves only onto free land, swaps places with another, is inserted pushing the others
+        // aside, moves with a selected range, and a sale pays its price.
+        [Fact]
+        public void BuildingsAreMovedSwappedInsertedAndRangeMovedAndASalePaysThePrice()
+        {
+            var game = NewTown(1000, landX2: 6);
+            game.Buildings.Get(ShopId).MaxBuildings = 0;
+            var street = game.Street;
+            street.Load<PlayerCanPopItem>();
+            var shop = Place(game, ShopId);
+            var bench = Place(game, DecoId);
+            Assert.Equal(2, bench.LeftSection);
+
+            var move = new BuildingMoveMode(street, scenes_id.Loft, new Picked(shop), false);
+            move.MoveTo(2f);
+            Assert.False(move.Commit());
+            move.MoveTo(4f);
+            Assert.True(move.Commit());
+            Assert.Equal(3, shop.LeftSection);
+
+            Assert.True(new BuildingReplaceMode(street, scenes_id.Loft, new Picked(bench)).Commit(shop));
+            Assert.Equal(2, shop.LeftSection);
+            Assert.Equal(4, bench.LeftSection);
+
+            // The bench put in front of the shop: the shop makes room to its right.
+            var insert = new BuildingInsertMode(street, scenes_id.Loft, new Picked(bench), false);
+            insert.InsertTo(2.2f);
+            insert.Commit();
+            Assert.Equal(2, bench.LeftSection);
+            Assert.Equal(3, shop.LeftSection);
+
+            // Only buildings whose objects stand in the town can be selected.
+            shop.BuildingObject = new GameObject("shop");
+            bench.BuildingObject = new GameObject("bench");
+            var picked = new Picked(bench);
+            var range = new BuildingRangeSelectionMode(street, scenes_id.Loft, BuildingLaneType.Building, picked, bench);
+            range.ExpandOrShrinkTo(shop);
+            var selected = range.Selections.ToArray();
+            Assert.Equal(new[] { bench, shop }, selected);
+            range.Commit();
+            Assert.True(picked.Committed);
+            move = new BuildingMoveMode(street, scenes_id.Loft, new Picked(selected), false);
+            move.MoveTo(0.4f);
+            Assert.True(move.Commit());
+            Assert.Equal(0, bench.LeftSection);
+            Assert.Equal(1, shop.LeftSection);
+
+            // Selling, as the utility panel's OK does: the level's price, then the building leaves the town.
+            SetSellingPrice(game, ShopId, 1, 150);
+            var coins = game.Player.Coin;
+            Assert.True(shop.BuildingData.ShouldBeSoldByCoin);
+            game.Player.AddCoin(shop.SellingPrice, "SELL_BUILDING_" + shop.BuildingId);
+            Assert.True(street.PlayerBuildings.RemoveBuilding(shop.Id));
+            Assert.Equal(coins + 150, game.Player.Coin);
+            Assert.Equal(0, street.PlayerBuildings.CountByBuildingId(ShopId));
+            game.SaveChanges(true);
+        }
+
+        static void SetSellingPrice(GameContext game, int buildingId, int level, int price)
+        {
+            var levelData = game.Buildings.Get(buildingId).GetLevelData(level);
+            typeof(LevelBuilding).GetField("_sellingPrice", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(levelData, (ProtectedInteger)price);
+        }
+
+        // Job 6: an upgrade is offered only when the next level can be paid and nothing is being built; shortening
+        // the wait finishes it; a level change shows a lower level for three seconds.
+        [Fact]
+        public void AnUpgradeIsOfferedOnlyWhenPayableAndALevelChangeShowsTheLowerLevel()
+        {
+            var game = NewTown(800);
+            var shop = (PlayerShopBuilding)game.Street.PlayerBuildings.BuyBuildingWithoutMarbles(scenes_id.Loft, game.Buildings.Get(ShopId));
+            Assert.Equal(UpgradeStatus.None, shop.CheckUpgradeStatus());
+            shop.ShortenBuildTime();
+            Assert.True(shop.GetRemainConstructionTime() <= 0);
+            shop.Status = player_buildings_status.ConstructCompleted;
+            Assert.Equal(UpgradeStatus.Valid, shop.CheckUpgradeStatus());
+
+            game.Player.RemoveCoin(1, "TEST");
+            Assert.Equal(UpgradeStatus.InValid, shop.CheckUpgradeStatus());
+            game.Player.AddCoin(1, "TEST");
+
+            game.Street.PlayerBuildings.PayAndUpgradeBuildingWithoutMarbles(shop, 2);
+            Assert.Equal(UpgradeStatus.None, shop.CheckUpgradeStatus());
+            Assert.InRange(shop.GetRemainConstructionTime(), 119, 120);
+            shop.ShortenBuildTime();
+            Assert.True(shop.GetRemainConstructionTime() <= 0);
+            Assert.True(shop.IsConstructionCompletedAsAt(LSDateTime.JapanNow));
+
+            shop.Status = player_buildings_status.ConstructCompleted;
+            shop.LevelChange(1);
+            Assert.Equal(player_buildings_status.UnderLevelChanging, shop.Status);
+            Assert.Equal(1, shop.AppearanceLevel);
+            Assert.Equal(2, shop.Level);
+            Assert.InRange(shop.GetRemainConstructionTime(), 2, 3);
+        }
+
+        // Job 7: the price of the next expansion (counted by LSSectionManager from the Loft's first size) comes from the
+        // ExpandLands table; the coins are paid and the land grows by five sections, as the coin button does.
+        [Fact]
+        public void ExpandingTheLandPaysTheNextSectionsPriceAndAddsFiveSections()
+        {
+            var game = NewTown(1000);
+            game.ExpandLands = new ExpandLandSet(game, new[] {
+                new ExpandLand { Id = 1, SceneId = scenes_id.Loft, LandSize = 1, RequiredCoin = 400, RequiredMarble = 10 },
+                new ExpandLand { Id = 2, SceneId = scenes_id.Loft, LandSize = 2, RequiredCoin = 900, RequiredMarble = 20 },
+            });
+            var loft = ScriptableObject.CreateInstance<SceneCompositionData>();
+            loft.leftSectionCount = 0;
+            loft.rightSectionCount = 6;
+            Resources.Register("AssetFile/LoftSceneComposition", loft);
+            var sections = SE9Singleton<LSSectionManager>.Instance;
+            Assert.Equal(0, sections.CurrentExpandCount);
+
+            var land = game.ExpandLands.GetRequiredItems(LSGameManager.CurrentScene, sections.CurrentExpandCount + 1);
+            Assert.True(land.IsDisplay());
+            var wizard = new LSCoinConsumptionWizard(land.RequiredCoin, "EXPAND_LAND_" + (sections.CurrentExpandCount + 1));
+            wizard.SkipConsumptionConfirmDialog();
+            wizard.OnCoinConsumed += _ => LSSectionManager.AddSection(LSGameManager.CurrentScene, SectionListDirection.RIGHT);
+            wizard.Start();
+
+            Assert.Equal(600, game.Player.Coin);
+            Assert.Equal(11, sections.MaxSectionNumber);
+            Assert.Equal(1, sections.CurrentExpandCount);
+            Assert.Equal(900, game.ExpandLands.GetRequiredItems(LSGameManager.CurrentScene, sections.CurrentExpandCount + 1).RequiredCoin);
+            game.SaveChanges(true);
+        }
+
+        // Job 1: the start panel's Prepare enters the day's login bonus once; the start-up dialog's receive pays it and
+        // the next day's is the following bonus.
+        [Fact]
+        public void TheStartPanelEntersTheDaysLoginBonusOnceAndReceivingItPays()
+        {
+            var game = NewTown(0);
+            var now = LSDateTime.LocalNow;
+            game.LoginBonusSettingsSet = new LoginBonusSettingsSet(game, new[] { new LoginBonusSettings { Id = 1, DailyLoginBorderTime = TimeSpan.FromHours(4) } });
+            game.LoginBonusSeries = new LoginBonusSeriesSet(game, new[] {
+                new LoginBonusSeries { Id = 1, LanguageMask = new LSLanguageMask(1), StartDatetime = now.AddDays(-3), EndDatetime = now.AddDays(3) },
+            });
+            game.LoginBonuses = new LoginBonusSet(game, new[] {
+                new LoginBonus { Id = 1, LoginBonusSeriesId = 1, Day = 1, RewardType = LSReceivableRewardType.Coin, RewardQuantity = (ProtectedInteger)100 },
+                new LoginBonus { Id = 2, LoginBonusSeriesId = 1, Day = 2, RewardType = LSReceivableRewardType.Coin, RewardQuantity = (ProtectedInteger)200 },
+            });
+            var street = game.Street;
+
+            street.PlayerLoginBonuses.MakeEntryLoginBonus();
+            street.PlayerLoginBonuses.MakeEntryLoginBonus();
+
+            var bonus = street.PlayerLoginBonuses.GetReceivableBonuses().Single();
+            Assert.Equal(1, bonus.Day);
+            Assert.True(bonus.Receive(street));
+            Assert.Equal(100, game.Player.Coin);
+            Assert.True(street.PlayerLoginBonuses.IsReceivedLoginBonus());
+            street.PlayerLoginBonuses.MakeEntryLoginBonus();
+            Assert.Empty(street.PlayerLoginBonuses.GetReceivableBonuses());
+
+            // The next day (the border passed), the series goes on with day 2.
+            bonus.LoggedInDatetime = bonus.LoggedInDatetime.AddDays(-1);
+            street.PlayerLoginBonuses.MakeEntryLoginBonus();
+            Assert.Equal(2, street.PlayerLoginBonuses.GetReceivableBonuses().Single().Day);
+        }
+        // Job 5: asked to need an entrance, LSGameManager.SwitchScene refuses an area whose door (the water wheel for the
+        // warehouse) the town lacks; each area's composition is loaded from its own asset. The switch itself builds the
+        // area in the main scene (LSSceneController, cameras, loading animation), which is not composed here yet.
+        [Fact]
+        public void AnAreaIsEnteredOnlyThroughItsDoorWithItsOwnComposition()
+        {
+            var game = NewTown(0);
+            const int doorId = (int)buildings_id.ForestDoor;
+            game.Buildings = new BuildingSet(game, new[] { new Building { Id = doorId, Name = "door", BuildingType = buildings_building_type.Gate, Width = 1 } });
+            game.LevelBuildings = new LevelBuildingSet(game, new[] { new LevelBuilding { Id = 1, BuildingId = doorId, Level = 1 } });
+            var manager = LSGameManager.Instance;
+
+            Assert.Null(manager.SwitchScene(scenes_id.Forest, false));
+            Assert.Null(manager.SwitchScene(scenes_id.Warehouse, false));
+            Assert.False(manager.IsSwitchingScene);
+            Assert.Equal(scenes_id.Loft, LSGameManager.CurrentScene);
+
+            Place(game, doorId);
+            Assert.NotNull(manager.SwitchScene(scenes_id.Forest, false));
+            Assert.Null(manager.SwitchScene(scenes_id.Warehouse, false));
+
+            var forest = ScriptableObject.CreateInstance<SceneCompositionData>();
+            Resources.Register("AssetFile/ForestSceneComposition", forest);
+            Assert.Same(forest, manager.GetSceneConfig(scenes_id.Forest));
+            Assert.NotSame(forest, manager.GetSceneConfig(scenes_id.Warehouse));
+        }
+    }
+}
