@@ -125,7 +125,7 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "sectionGeneratorPrefab", Prefab(s, holder, "SectionGenerator", "LSTileGenerator"));
             SceneBuilder.Set(manager, "sectionManagerPrefab", Prefab(s, holder, "SectionManager", "LSSectionManager"));
 
-            var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager", "ConstructionWorkerManager");
+            var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.
             var worker = s.Child(characters, "ConstructionWorker");
             s.Add(worker, "ConstructionWorkerMover");
@@ -136,6 +136,8 @@ namespace TallaZa.Start
             s.Fill(body, 1);
             SceneBuilder.Set(workerController, "walkingWorker", body);
             s.Fill(workerController, 1);
+            var workers = s.Add(characters, "ConstructionWorkerManager");
+            SceneBuilder.Set(workers, "constructionWorkerController", workerController);
             SceneBuilder.Set(manager, "characterManagerPrefab", characters);
 
             SceneBuilder.Set(manager, "keseranPasaranGameManagerPrefab", Prefab(s, holder, "KeseranPasaranGameManager", "KeseranPasaranGameManager"));
@@ -169,7 +171,7 @@ namespace TallaZa.Start
             s.Child(icons, "NotifyIconRight", "NotifyIconRight");
             SceneBuilder.Set(manager, "uiroot2DforIconsPrefab", icons);
 
-            var ui3d = Prefab(s, holder, "UI Root (3D)", "UIRoot");
+            var ui3d = Prefab(s, holder, "UI Root (3D)", "UIRoot", "LSSceneController");
             ui3d.tag = "Root3d";
             Camera(s, ui3d, "Camera", "Camera3D");
             var panel = s.Child(ui3d, "Panel", "root3dPanel");
@@ -208,9 +210,15 @@ namespace TallaZa.Start
             // The confirm/error dialogs the start and the game show (window prefabs under UI/<layer>/<class>).
             Resources.Register("UI/Dialog/LSConfirmDialog", Dialog(s, holder, "LSConfirmDialog"));
             Resources.Register("UI/Overlap/LSConfirmDialogOverlap", Dialog(s, holder, "LSConfirmDialogOverlap"));
+            // The panel a returning player sees first (news, login bonus), and the items that pop up on the street.
+            Resources.Register("UI/Panel/LSStartingPanel", Prefab(s, holder, "LSStartingPanel", "UIPanel", "LSStartingPanel"));
+            Resources.Register("Prefab/Items/CanPopItem", Prefab(s, holder, "CanPopItem", "CanPopItemController"));
+            // Its friends' ranking list.
+            Resources.Register("UI/ListView/LSRankingListView", Prefab(s, holder, "LSRankingListView", "UIPanel", "LSRankingListView"));
+            Resources.Register("UI/ListViewItem/LSRankingListViewItem", Prefab(s, holder, "LSRankingListViewItem", "LSRankingListViewItem"));
             // Each area's composition (floor, camera bounds, preset buildings): blank.
             foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
-                Resources.Register("AssetFile/" + area, SceneBuilder.Asset("SceneCompositionData"));
+                Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
         }
 
         // The new player's opening: the story's sequence and dialog (their sprites and animations are blank), and the

@@ -116,6 +116,36 @@ namespace JavaSide
             Reply("hsp_line_queryMids_onMidsReceive", handlerNum, Int(0), Success());
         }
 
+        // ---- profiles: the guest's own, with no nickname or image until the player sets them ----
+
+        sealed class Profile
+        {
+            public long memberNo;
+            public string nickname = "";
+        }
+
+        public static void hsp_myProfile_loadMyProfile(int handlerNum)
+        {
+            if (!loggedIn)
+            {
+                Reply("hsp_myProfile_loadMyProfile_onMyProfileLoad", handlerNum, Int(-1),
+                    NewResult(HSPResult.HSPResultCode.HSP_RESULT_CODE_NOT_INITIALIZED, HSPResult.HSPResultDomain.HSP_RESULT_DOMAIN_HSPSERVICE, "not logged in"));
+                return;
+            }
+            Reply("hsp_myProfile_loadMyProfile_onMyProfileLoad", handlerNum, Int(Store(new Profile { memberNo = memberNo })), Success());
+        }
+
+        public static long hsp_profile_getMemberNo(int profileNum) { var p = GetProfile(profileNum); return p == null ? 0 : p.memberNo; }
+        public static string hsp_profile_getNickname(int profileNum) { var p = GetProfile(profileNum); return p == null ? null : p.nickname; }
+        public static bool hsp_profile_isValid(int profileNum) { return GetProfile(profileNum) != null; }
+        public static string hsp_profile_getProfileImageURL(int profileNum, bool isThumbnail) { return ""; }
+
+        static Profile GetProfile(int num)
+        {
+            object o;
+            return objects.TryGetValue(num, out o) ? o as Profile : null;
+        }
+
         // ---- results ----
 
         public static bool hsp_result_isSuccess(int resultNum) { return GetResult(resultNum).code == HSPResult.HSPResultCode.HSP_RESULT_CODE_SUCCESS; }
