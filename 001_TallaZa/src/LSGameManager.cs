@@ -100,6 +100,7 @@ public class LSGameManager : SE9MonoBehaviour
 				currentScene = scenes_id.Loft;
 			return currentScene;
 		}
+		internal set { currentScene = value; }
 	}
 	
 	public static DataType CurrentData { get; private set; }
@@ -127,7 +128,7 @@ public class LSGameManager : SE9MonoBehaviour
 			
 			return sceneConfig;
 		}
-		private set
+		internal set
 		{
 			sceneConfig = value;
 		}
@@ -806,14 +807,7 @@ public class LSGameManager : SE9MonoBehaviour
 			
 			sceneController = ObjectUtil.FindObjectOfType<LSSceneController>() as LSSceneController;
 			
-			// The old scene is cleared while CurrentScene still names it; Destroy takes effect at the end
-			// of the frame, so the new scene is built on the next frame, with its own config.
-			if (!initialStartUp)
-				sceneController.FinalizeNowScene();
-			yield return null;
-			currentScene = scene;
-			SceneConfig = GetSceneConfig(scene);
-			sceneController.InitializeScene(scene);
+			yield return sceneController.SwitchScene(scene);
 
 			if (OnSceneSwitched != null)
 				OnSceneSwitched();

@@ -1,3 +1,4 @@
+using System.Collections;
 using MiniJSON;
 using UnityEngine;
 using TallaZa.Data;
@@ -173,6 +174,19 @@ public class LSSceneController : MonoBehaviour {
     FireworkManager.Instance.ChangeSceneInitialSetUp();
     // 倉庫セットアップ
     LSWarehousePanel.SettingPanel();
+  }
+
+  // シーン切り替え: 今のシーンを片付けてから、次のフレームで新しいシーンを作る
+  public IEnumerator SwitchScene(scenes_id scene)
+  {
+    // The old scene (none before the game is playing) is cleared while CurrentScene still names it;
+    // Destroy takes effect at the end of the frame, so the new scene is built on the next frame.
+    if (LSGameManager.GameState == LSGameState.Playing)
+      FinalizeNowScene();
+    yield return null;
+    LSGameManager.CurrentScene = scene;
+    LSGameManager.Instance.SceneConfig = LSGameManager.Instance.GetSceneConfig(scene);
+    InitializeScene(scene);
   }
 
   // 各シーン終了時に行う処理
