@@ -6,12 +6,12 @@ public class UILabel : UIWidget
 {
 	public enum Effect { None, Shadow, Outline }
 
-	protected UIFont mFont;
-	string mText = "";
-	int mMaxLineWidth = 0;
-	int mMaxLineCount = 0;
-	Effect mEffectStyle = Effect.None;
-	Color mEffectColor = Color.black;
+	[SerializeField] protected UIFont mFont;
+	[SerializeField] string mText = "";
+	[SerializeField] int mMaxLineWidth = 0;
+	[SerializeField] int mMaxLineCount = 0;
+	[SerializeField] Effect mEffectStyle = Effect.None;
+	[SerializeField] Color mEffectColor = Color.black;
 	public Vector2 effectDistance = Vector2.one;
 
 	/// Game patch: when applyReplaceFontSpacing is set, these replace the font's own spacing (in pixels).
