@@ -13,9 +13,7 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
     }
 
     public sealed class AnimationState
@@ -38,7 +36,6 @@ namespace UnityEngine
         AnimationState playing;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
@@ -50,7 +47,6 @@ namespace UnityEngine
         }
 
         public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-        public int GetClipCount() { return states.Count; }
 
         public bool isPlaying
         {
@@ -111,9 +107,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void Play(string stateName) { Play(stateName, -1, 0f); }
@@ -154,8 +148,6 @@ namespace UnityEngine
 
         public int length { get { return list.Count; } }
         public Keyframe this[int index] { get { return list[index]; } }
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
 
         public int AddKey(Keyframe key)
         {

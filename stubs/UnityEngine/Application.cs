@@ -30,13 +30,9 @@ namespace UnityEngine
 
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "4.6.9f1"; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         public static SystemLanguage systemLanguage
         {
@@ -73,7 +69,6 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Folder("persistent"); } }
         public static string temporaryCachePath { get { return Folder("cache"); } }
         public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
-        public static string dataPath { get { return Folder("app"); } }
 
         // ---- levels ----
         public static int loadedLevel { get; private set; }
@@ -115,7 +110,6 @@ namespace UnityEngine
         public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }
-        public static void RegisterLogCallbackThreaded(LogCallback handler) { threaded = handler; }
 
         static LogCallback threaded;
 

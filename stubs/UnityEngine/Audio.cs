@@ -22,10 +22,8 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         public int priority { get; set; } = 128;
 
@@ -40,12 +38,10 @@ namespace UnityEngine
 
         public void Play() { startedAt = Time.time; paused = false; }
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { startedAt = Time.time + delay; paused = false; }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { startedAt = -1f; paused = false; }
         public void Pause() { paused = true; }
-        public void UnPause() { paused = false; }
     }
 
     public sealed class AudioListener : Behaviour

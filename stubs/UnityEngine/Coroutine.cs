@@ -23,7 +23,6 @@ namespace UnityEngine
         public bool isDone { get { return done(); } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -11,7 +11,6 @@ namespace UnityEngine
         static readonly object gate = new object();
         [ThreadStatic] static bool inCallback;
 
-        public static bool isDebugBuild { get { return false; } }
 
         public static void Log(object message) { Write(LogType.Log, Text(message), null); }
         public static void Log(object message, Object context) { Log(message); }
@@ -21,7 +20,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
         public static void LogException(Exception exception)
         {
@@ -39,7 +37,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-        public static void Break() { }
 
         // The caller's stack, without the logging frames (as Unity gives it to the log callback).
         static string CallerTrace()

@@ -110,11 +110,6 @@ namespace UnityEngine
             AndroidJNIBridge.Clear();
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to every script, as the player does when the app goes to the background.</summary>
-        public static void SetPaused(bool paused)
-        {
-            foreach (var s in Snapshot()) if (s.gameObject != null && s.gameObject.activeInHierarchy) Lifecycle.Call(s, "OnApplicationPause", paused);
-        }
 
         internal static void Quit()
         {

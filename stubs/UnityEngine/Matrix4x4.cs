@@ -75,22 +75,9 @@ namespace UnityEngine
             return new Vector3(r.x, r.y, r.z) / (r.w == 0f ? 1f : r.w);
         }
 
-        public Vector3 MultiplyPoint3x4(Vector3 v)
-        {
-            var r = this * new Vector4(v.x, v.y, v.z, 1f);
-            return new Vector3(r.x, r.y, r.z);
-        }
 
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            var r = this * new Vector4(v.x, v.y, v.z, 0f);
-            return new Vector3(r.x, r.y, r.z);
-        }
 
-        public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-        public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
         public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-        public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -154,10 +141,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 transpose
-        {
-            get { var m = new Matrix4x4(); for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) m[i, j] = this[j, i]; return m; }
-        }
 
         public override string ToString()
         {

@@ -37,12 +37,7 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel { get { return "TallaZa stand-in device"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
         public static string operatingSystem { get { return "Android OS (stand-in on " + Environment.OSVersion + ")"; } }
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
-        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static int graphicsMemorySize { get { return 512; } }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

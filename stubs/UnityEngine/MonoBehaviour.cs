@@ -11,14 +11,12 @@ namespace UnityEngine
 
         public MonoBehaviour() { EngineLoop.scripts.Add(this); }
 
-        public bool useGUILayout { get; set; }
 
         public static void print(object message) { Debug.Log(message); }
 
         // ---- coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine) { return StartRoutine(routine, null); }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartRoutine(routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public struct Ray
     {
@@ -103,15 +102,11 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
-        public bool IsSleeping() { return sleeping; }
         bool sleeping;
         public void Sleep() { sleeping = true; }
-        public void WakeUp() { sleeping = false; }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode) { sleeping = false; }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
     }
 
     public struct JointSpring { public float spring; public float damper; public float targetPosition; }
@@ -144,7 +139,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public struct LayerMask
@@ -175,17 +169,7 @@ namespace UnityEngine
             }
         }
 
-        public static string LayerToName(int layer)
-        {
-            lock (layers) return layers.FirstOrDefault(p => p.Value == layer).Key ?? "";
-        }
 
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 
     public static class Physics

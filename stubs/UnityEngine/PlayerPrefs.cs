@@ -68,19 +68,10 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Set(s => s.floats, key, value); }
         public static float GetFloat(string key) { return Get(s => s.floats, key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return Get(s => s.floats, key, defaultValue); }
-        public static void SetString(string key, string value) { Set(s => s.strings, key, value ?? ""); }
         public static string GetString(string key) { return Get(s => s.strings, key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(s => s.strings, key, defaultValue); }
 
-        public static bool HasKey(string key)
-        {
-            lock (gate) { var d = Data; return d.ints.ContainsKey(key) || d.floats.ContainsKey(key) || d.strings.ContainsKey(key); }
-        }
 
-        public static void DeleteKey(string key)
-        {
-            lock (gate) { var d = Data; d.ints.Remove(key); d.floats.Remove(key); d.strings.Remove(key); Write(); }
-        }
 
         public static void DeleteAll()
         {

@@ -11,7 +11,6 @@ namespace UnityEngine
     public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
     public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
@@ -28,11 +27,8 @@ namespace UnityEngine
         static int w = 640, h = 1136;
         public static int width { get { return w; } }
         public static int height { get { return h; } }
-        public static float dpi { get { return 326f; } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; }
         public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; fullScreen = fullscreen; }
     }
 
     public class Renderer : Component
@@ -40,8 +36,6 @@ namespace UnityEngine
         Material[] shared = new Material[0];
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         public Material sharedMaterial
@@ -101,7 +95,6 @@ namespace UnityEngine
         public Color[] colors { get; set; } = new Color[0];
         public Color32[] colors32 { get; set; } = new Color32[0];
         public Bounds bounds { get; set; }
-        public int vertexCount { get { return vertices.Length; } }
         public int[] triangles { get { return subMeshes[0]; } set { subMeshes = new[] { value ?? new int[0] }; } }
 
         public int subMeshCount
@@ -111,7 +104,6 @@ namespace UnityEngine
         }
 
         public void SetTriangles(int[] triangles, int submesh) { if (submesh >= subMeshes.Length) subMeshCount = submesh + 1; subMeshes[submesh] = triangles ?? new int[0]; }
-        public int[] GetTriangles(int submesh) { return subMeshes[submesh]; }
 
         public void Clear() { Clear(true); }
 
@@ -142,7 +134,6 @@ namespace UnityEngine
             normals = n;
         }
 
-        public void MarkDynamic() { }
     }
 
     public class Shader : Object
@@ -153,8 +144,6 @@ namespace UnityEngine
         public static Shader Find(string name) { return string.IsNullOrEmpty(name) ? null : new Shader { name = name }; }
         public static void EnableKeyword(string keyword) { keywords.Add(keyword); }
         public static void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
         public bool isSupported { get { return true; } }
     }
 
@@ -182,8 +171,6 @@ namespace UnityEngine
 
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         T Get<T>(string key, T fallback) { object v; return values.TryGetValue(key, out v) && v is T ? (T)v : fallback; }
 
@@ -194,25 +181,19 @@ namespace UnityEngine
         public void SetInt(string propertyName, int value) { values[propertyName] = (float)value; }
         public void SetColor(string propertyName, Color color) { values[propertyName] = color; }
         public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
-        public void SetVector(string propertyName, Vector4 vector) { values[propertyName] = vector; }
-        public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
         public void SetTextureOffset(string propertyName, Vector2 offset) { values[propertyName + "_ST_offset"] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST_offset", Vector2.zero); }
         public void SetTextureScale(string propertyName, Vector2 scale) { values[propertyName + "_ST_scale"] = scale; }
         public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST_scale", Vector2.one); }
-        public bool HasProperty(string propertyName) { return values.ContainsKey(propertyName); }
         public void EnableKeyword(string keyword) { values["#" + keyword] = true; }
         public void DisableKeyword(string keyword) { values.Remove("#" + keyword); }
-        public void CopyPropertiesFromMaterial(Material mat) { foreach (var p in mat.values) values[p.Key] = p.Value; }
     }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
     public sealed class Texture2D : Texture
@@ -231,27 +212,11 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
 
         public TextureFormat format { get; private set; }
-        public int mipmapCount { get { return 1; } }
 
         Color32[] Pixels { get { if (pixels == null || pixels.Length != width * height) pixels = new Color32[width * height]; return pixels; } }
 
-        public Color32[] GetPixels32() { return (Color32[])Pixels.Clone(); }
-        public void SetPixels32(Color32[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
-        public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color; }
 
-        public Color[] GetPixels()
-        {
-            var p = Pixels; var r = new Color[p.Length];
-            for (int i = 0; i < p.Length; i++) r[i] = p[i];
-            return r;
-        }
 
-        public void SetPixels(Color[] colors)
-        {
-            var p = Pixels;
-            for (int i = 0; i < Math.Min(colors.Length, p.Length); i++) p[i] = colors[i];
-        }
 
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
@@ -372,7 +337,6 @@ namespace UnityEngine
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
         public Material material { get; set; }
-        public Vector2 pixelOffset { get; set; }
     }
 
     public sealed class TextMesh : Component
@@ -380,7 +344,6 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
@@ -415,7 +378,6 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
@@ -424,13 +386,9 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; }
         public TransparencySortMode transparencySortMode { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public RenderTexture targetTexture { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
 
         float? aspectSet;
         Matrix4x4? projectionSet;
@@ -441,8 +399,6 @@ namespace UnityEngine
             set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
         }
 
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
 
         public float aspect
         {
@@ -450,8 +406,6 @@ namespace UnityEngine
             set { aspectSet = value; }
         }
 
-        public void ResetAspect() { aspectSet = null; }
-        public void ResetProjectionMatrix() { projectionSet = null; }
 
         public Matrix4x4 projectionMatrix
         {
@@ -517,7 +471,6 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
 
-        public void Render() { }
     }
 
     public static class GUI
@@ -529,7 +482,6 @@ namespace UnityEngine
         public static bool Button(Rect position, Texture image) { return false; }
         public static void Label(Rect position, string text) { }
         public static void Box(Rect position, string text) { }
-        public static void DrawTexture(Rect position, Texture image) { }
     }
 
     public static class Gizmos
@@ -537,11 +489,8 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawRay(Ray r) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

@@ -101,7 +101,6 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get; internal set; }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -118,12 +117,7 @@ namespace UnityEngine
 
         public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return binary != null && binary.Length > 0 ? new AssetBundle() : null; }
 
-        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
-        {
-            return new AssetBundleCreateRequest { assetBundle = CreateFromMemoryImmediate(binary) };
-        }
 
-        public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
 
         public bool Contains(string name) { return false; }
         public Object Load(string name) { return null; }
@@ -133,7 +127,6 @@ namespace UnityEngine
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(); }
         public Object[] LoadAll() { return new Object[0]; }
         public Object[] LoadAll(Type type) { return new Object[0]; }
-        public string[] GetAllAssetNames() { return new string[0]; }
 
         public void Unload(bool unloadAllLoadedObjects) { DestroyImmediate(this); }
     }

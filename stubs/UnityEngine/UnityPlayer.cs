@@ -18,8 +18,6 @@ namespace UnityEngine
     internal sealed class PlayerActivity
     {
         public PlayerActivity getApplicationContext() { return this; }
-        public string getPackageName() { return "jp.tallaza.standin"; }
-        public void runOnUiThread(AndroidJavaRunnable runnable) { runnable(); }
         public override string ToString() { return "com.unity3d.player.UnityPlayerActivity"; }
     }
 }

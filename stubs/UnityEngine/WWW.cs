@@ -34,13 +34,10 @@ namespace UnityEngine
         public string url { get; private set; }
         public bool isDone { get { return task.IsCompleted; } }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
 
         public string error { get { return isDone ? errorText : null; } }
         public byte[] bytes { get { Wait(); return data ?? new byte[0]; } }
-        public int bytesDownloaded { get { return isDone ? bytes.Length : 0; } }
         public string text { get { var b = bytes; return Encoding.UTF8.GetString(b); } }
-        public Dictionary<string, string> responseHeaders { get { Wait(); return headers; } }
 
         public Texture2D texture
         {
@@ -63,7 +60,6 @@ namespace UnityEngine
             return new AudioClip { name = Path.GetFileNameWithoutExtension(url ?? ""), ready = () => isDone && errorText == null };
         }
 
-        public void LoadImageIntoTexture(Texture2D tex) { if (errorText == null) tex.LoadImage(bytes); }
 
         // Unity's WWW getters block until the transfer is over.
         void Wait() { try { task.Wait(); } catch (AggregateException) { } }
