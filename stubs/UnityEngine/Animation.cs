@@ -27,7 +27,6 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public WrapMode wrapMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
-        public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
     }
 
     public sealed class Animation : Behaviour, IEnumerable
@@ -84,9 +83,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-
         public void Stop() { if (playing != null) playing.enabled = false; playing = null; }
         public void Stop(string name) { if (playing != null && playing.name == name) Stop(); }
         public void Sample() { }
@@ -122,14 +118,13 @@ namespace UnityEngine
 
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; tangentMode = 0;
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
         }
 
         public float time { get; set; }
         public float value { get; set; }
         public float inTangent { get; set; }
         public float outTangent { get; set; }
-        public int tangentMode { get; set; }
     }
 
     [Serializable]

@@ -26,7 +26,6 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         static LogCallback registered;
-        public static event LogCallback logMessageReceived;
 
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
@@ -72,7 +71,6 @@ namespace UnityEngine
 
         // ---- levels ----
         public static int loadedLevel { get; private set; }
-        public static string loadedLevelName { get; private set; } = "";
         public static bool isLoadingLevel { get { return EngineLoop.pendingLevel != null; } }
 
         public static void LoadLevel(string name) { EngineLoop.pendingLevel = name; }
@@ -90,14 +88,12 @@ namespace UnityEngine
         {
             int index;
             loadedLevel = int.TryParse(level, out index) ? index : -1;
-            loadedLevelName = level;
             Time.levelLoadTime = Time.time;
         }
 
         internal static void ResetLevel()
         {
             loadedLevel = 0;
-            loadedLevelName = "";
         }
 
         // ---- misc ----
@@ -120,8 +116,6 @@ namespace UnityEngine
             {
                 var r = registered;
                 if (r != null) r(condition, stackTrace, type);
-                var e = logMessageReceived;
-                if (e != null) e(condition, stackTrace, type);
             }
             var t = threaded;
             if (t != null) t(condition, stackTrace, type);

@@ -11,7 +11,6 @@ namespace UnityEngine
         static readonly object gate = new object();
         [ThreadStatic] static bool inCallback;
 
-
         public static void Log(object message) { Write(LogType.Log, Text(message), null); }
         public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write(LogType.Warning, Text(message), null); }

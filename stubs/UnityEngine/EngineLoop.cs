@@ -110,7 +110,6 @@ namespace UnityEngine
             AndroidJNIBridge.Clear();
         }
 
-
         internal static void Quit()
         {
             if (HasQuit) return;

@@ -75,8 +75,6 @@ namespace UnityEngine
             return new Vector3(r.x, r.y, r.z) / (r.w == 0f ? 1f : r.w);
         }
 
-
-
         public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -140,7 +138,6 @@ namespace UnityEngine
                 return m;
             }
         }
-
 
         public override string ToString()
         {

@@ -11,12 +11,10 @@ namespace UnityEngine
 
         public MonoBehaviour() { EngineLoop.scripts.Add(this); }
 
-
         public static void print(object message) { Debug.Log(message); }
 
         // ---- coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine) { return StartRoutine(routine, null); }
-
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 

@@ -169,7 +169,6 @@ namespace UnityEngine
             }
         }
 
-
     }
 
     public static class Physics

@@ -71,8 +71,6 @@ namespace UnityEngine
         public static string GetString(string key) { return Get(s => s.strings, key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(s => s.strings, key, defaultValue); }
 
-
-
         public static void DeleteAll()
         {
             lock (gate) { store = new Store(); loadedFrom = FilePath; Write(); }

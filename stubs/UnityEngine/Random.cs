@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 
-
-
         public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
     }
 }

@@ -215,9 +215,6 @@ namespace UnityEngine
 
         Color32[] Pixels { get { if (pixels == null || pixels.Length != width * height) pixels = new Color32[width * height]; return pixels; } }
 
-
-
-
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -378,7 +375,6 @@ namespace UnityEngine
             }
         }
 
-
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
@@ -399,13 +395,11 @@ namespace UnityEngine
             set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
         }
 
-
         public float aspect
         {
             get { return aspectSet ?? (pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f); }
             set { aspectSet = value; }
         }
-
 
         public Matrix4x4 projectionMatrix
         {

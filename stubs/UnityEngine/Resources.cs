@@ -72,10 +72,6 @@ namespace UnityEngine
 
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
 
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
-
         // Built-in resources always exist in the player: a blank one of the asked type.
         public static Object GetBuiltinResource(Type type, string path)
         {
@@ -93,16 +89,6 @@ namespace UnityEngine
         internal static void Clear() { registered.Clear(); }
     }
 
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
     public class AssetBundleCreateRequest : AsyncOperation
     {
         public AssetBundle assetBundle { get; internal set; }
@@ -117,14 +103,11 @@ namespace UnityEngine
 
         public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return binary != null && binary.Length > 0 ? new AssetBundle() : null; }
 
-
-
         public bool Contains(string name) { return false; }
         public Object Load(string name) { return null; }
         public Object Load(string name, Type type) { return null; }
         public T LoadAsset<T>(string name) where T : Object { return null; }
         public Object LoadAsset(string name, Type type) { return null; }
-        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(); }
         public Object[] LoadAll() { return new Object[0]; }
         public Object[] LoadAll(Type type) { return new Object[0]; }
 

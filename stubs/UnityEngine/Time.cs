@@ -14,8 +14,6 @@ namespace UnityEngine
 
         // Inside FixedUpdate deltaTime is the fixed step, as in Unity.
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get; internal set; }
         public static int frameCount { get; private set; }
@@ -31,15 +29,13 @@ namespace UnityEngine
         internal static void Advance(float frame)
         {
             frameCount++;
-            unscaledDeltaTime = frame;
-            unscaledTime += frame;
             frameDelta = frame * scale;
             time += frameDelta;
         }
 
         internal static void Reset()
         {
-            time = frameDelta = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+            time = frameDelta = levelLoadTime = 0f;
             fixedTime = 0f;
             fixedDeltaTime = 0.02f;
             frameCount = 0;

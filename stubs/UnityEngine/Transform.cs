@@ -105,12 +105,10 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-
         public Matrix4x4 localToWorldMatrix
         {
             get { return Matrix4x4.TRS(position, rotation, lossyScale); }
         }
-
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
@@ -178,7 +176,6 @@ namespace UnityEngine
             return false;
         }
 
-
         public int GetSiblingIndex() { return parentField == null ? 0 : parentField.children.IndexOf(this); }
 
         public void SetSiblingIndex(int index)
@@ -188,7 +185,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }

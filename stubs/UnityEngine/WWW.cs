@@ -60,7 +60,6 @@ namespace UnityEngine
             return new AudioClip { name = Path.GetFileNameWithoutExtension(url ?? ""), ready = () => isDone && errorText == null };
         }
 
-
         // Unity's WWW getters block until the transfer is over.
         void Wait() { try { task.Wait(); } catch (AggregateException) { } }
 
