@@ -141,16 +141,6 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
-        }
-
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
-
         // ---- children ----
         public Transform GetChild(int index) { return children[index]; }
 
