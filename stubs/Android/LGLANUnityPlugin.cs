@@ -1,6 +1,6 @@
 // Stand-in for the Java side of the LINE LAN SDK plug-in (com.lantezo.lanunityplugin.LGLANUnityPlugin), reached by
 // LGLANUnityController: one plug-in object per application context, initialised with the game, the user and the phase.
-// The notice/help boards are web pages the SDK shows; here there is no screen, so showing one only records its category.
+// The notice/help boards are web pages the SDK shows; here there is no screen, so showing one only logs its category.
 using UnityEngine;
 
 namespace JavaSide
@@ -10,11 +10,6 @@ namespace JavaSide
     {
         static LGLANUnityPlugin plugin;
 
-        public string AppId { get; private set; }
-        public string UserId { get; private set; }
-        public string Phase { get; private set; }
-        public string LastBoard { get; private set; }
-
         public static LGLANUnityPlugin instance(object applicationContext)
         {
             return plugin ?? (plugin = new LGLANUnityPlugin());
@@ -22,21 +17,16 @@ namespace JavaSide
 
         public void init_native(string appId, string userId, string phase)
         {
-            AppId = appId;
-            UserId = userId;
-            Phase = phase;
             Debug.Log("LAN SDK: initialised for user " + userId + " (" + phase + ")");
         }
 
         public void showBoard_native(string category)
         {
-            LastBoard = category;
             Debug.Log("LAN SDK: board " + category + " (no screen here)");
         }
 
         public void showBoardWithTermsId_native(string category, string termsId, string title)
         {
-            LastBoard = category;
             Debug.Log("LAN SDK: board " + category + " terms " + termsId + " (no screen here)");
         }
     }

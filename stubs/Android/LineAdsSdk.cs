@@ -12,13 +12,11 @@ namespace JavaSide
         static readonly LineAdsSdk sdk = new LineAdsSdk();
 
         public bool debug;
-        public bool Connected { get; private set; }
 
         public static LineAdsSdk getInstance() { return sdk; }
 
         public void requestConnect(object activity, string securityKey, string appId, string userId, AndroidJavaRunnable handler)
         {
-            Connected = true;
             if (handler != null) handler();
         }
 
