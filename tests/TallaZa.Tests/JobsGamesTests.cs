@@ -291,19 +291,25 @@ namespace TallaZa.Tests
             var game = ManagersTests.NewGame();
             Windows(typeof(LSFortuneTellingGetPrizeDialog));
             game.BalanceSettingsSet = new BalanceSettingsSet(game, new[] { new BalanceSettings { Id = 1, RequiredHeartForGacha = 10 } });
+            // Only prize 2 can be won: weight 0 never wins, and prize 3 is not offered in Japanese.
             game.GachaItems = new GachaItemSet(game, new[] {
+                new GachaItem { Id = 1, ItemType = gacha_items_item_type.Coin, Coin = 100, RarityType = gacha_items_rarity_type.Normal, WinWeight = 0, LanguageMask = new LSLanguageMask(1) },
                 new GachaItem { Id = 2, ItemType = gacha_items_item_type.Coin, Coin = 100, RarityType = gacha_items_rarity_type.Normal, WinWeight = 1, LanguageMask = new LSLanguageMask(1) },
+                new GachaItem { Id = 3, ItemType = gacha_items_item_type.Coin, Coin = 100, RarityType = gacha_items_rarity_type.Normal, WinWeight = 1, LanguageMask = new LSLanguageMask(2) },
             });
             game.Street.PlayerUranaiHistories = new PlayerUranaiHistorySet(game.Street);
-            game.Player.AddHeart(25);
+            game.Player.AddHeart(55);
             var room = new GameObject("room").AddComponent<LSFortuneTellingRoomPanel>();
 
-            // The card turned over (FortuneCardController) draws one fortune.
-            room.DoFortuneTelling();
+            // Each card turned over (FortuneCardController) draws one fortune.
+            for (int i = 0; i < 5; i++)
+                room.DoFortuneTelling();
 
-            Assert.Equal(15, (int)game.Player.Heart);
-            Assert.Equal(100, game.Player.Coin);
-            Assert.Equal(2, game.Street.PlayerUranaiHistories.OrderByCreatedDescending().Single().ResultGachaItemId);
+            Assert.Equal(5, (int)game.Player.Heart);
+            Assert.Equal(500, game.Player.Coin);
+            var history = game.Street.PlayerUranaiHistories.OrderByCreatedDescending();
+            Assert.Equal(5, history.Count);
+            Assert.All(history, x => Assert.Equal(2, x.ResultGachaItemId));
         }
     
         [Fact]

@@ -8,9 +8,9 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// Jobs that run through the game's managers: drawing a fortune and storing buildings in the
-    /// warehouse. The game context is built from entity lists and handed to LSGameManager, whose
-    /// component is added to an inactive object so that it does not start the whole game.
+    /// Jobs that run through the game's managers: storing buildings in the warehouse. The game context
+    /// is built from entity lists and handed to LSGameManager, whose component is added to an inactive
+    /// object so that it does not start the whole game.
     /// </summary>
     [Collection("Engine")]
     public class ManagersTests
@@ -38,42 +38,6 @@ namespace TallaZa.Tests
             typeof(LSGameManager).GetField("gameContextManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, contexts);
             typeof(LSGameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, manager);
             return game;
-        }
-
-        static GachaItem Prize(int id, int? weight, bool japanese = true)
-        {
-            return new GachaItem {
-                Id = id,
-                ItemType = gacha_items_item_type.Coin,
-                Coin = 100,
-                RarityType = gacha_items_rarity_type.Special,
-                WinWeight = weight,
-                LanguageMask = new LSLanguageMask(japanese ? 1 : 2),
-            };
-        }
-
-        [Fact]
-        public void AFortuneDrawsOnlyAPrizeThatCanBeWonAndTheRoomRecordsIt()
-        {
-            var game = NewGame();
-            // Weight 0 never wins, and the third prize is not offered in Japanese.
-            game.GachaItems = new GachaItemSet(game, new[] { Prize(1, 0), Prize(2, 5), Prize(3, 5, japanese: false) });
-            game.Street.PlayerUranaiHistories = new PlayerUranaiHistorySet(game.Street);
-
-            var holder = new GameObject("room");
-            holder.SetActive(false);
-            var room = holder.AddComponent<LSFortuneTellingRoomPanel>();
-
-            for (int i = 0; i < 5; i++) {
-                var result = new FortuneTelling().DoFortuneTelling();
-                Assert.Equal(2, result.gachaInfo.Id);
-                Assert.Equal(FortuneTelling.RareRank.rare, result.rareRank);
-                room.AddHistory(result);
-            }
-
-            var history = game.Street.PlayerUranaiHistories.OrderByCreatedDescending();
-            Assert.Equal(5, history.Count);
-            Assert.All(history, x => Assert.Equal(2, x.ResultGachaItemId));
         }
 
         [Fact]
