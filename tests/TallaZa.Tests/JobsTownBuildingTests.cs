@@ -309,7 +309,10 @@ namespace TallaZa.Tests
             Assert.Equal(UpgradeStatus.InValid, shop.CheckUpgradeStatus());
             game.Player.AddCoin(1, "TEST");
 
-            game.Street.PlayerBuildings.PayAndUpgradeBuildingWithoutMarbles(shop, 2);
+            BuyErrorInformation upgradeError = null;
+            game.Street.PlayerBuildings.PayAndUpgradeBuilding(shop, 2, e => upgradeError = e);
+            Assert.Equal(BuyErrorInformation.ErrorType.None, upgradeError.type);
+            Assert.Equal(0, game.Player.Coin);
             Assert.Equal(UpgradeStatus.None, shop.CheckUpgradeStatus());
             Assert.InRange(shop.GetRemainConstructionTime(), 119, 120);
             shop.ShortenBuildTime();

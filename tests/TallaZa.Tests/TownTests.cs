@@ -7,7 +7,7 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// The town's economy through the game's own data classes: buying and upgrading buildings,
+    /// The town's economy through the game's own data classes: buying buildings,
     /// sales made while the app was away, and the player's level-ups.
     /// The contexts are built from entity lists, as friend streets are.
     /// </summary>
@@ -53,23 +53,7 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void BuyingABuildingPaysItsCostAndPlacesIt()
-        {
-            var game = NewGame(1000);
-            BuyErrorInformation error;
-
-            var bought = Buy(game, out error);
-
-            Assert.Equal(BuyErrorInformation.ErrorType.None, error.type);
-            Assert.IsType<PlayerShopBuilding>(bought);
-            Assert.Equal(700, game.Player.Coin);
-            Assert.Same(bought, game.Street.PlayerBuildings.GetPlayerBuildingAt(0, scenes_id.Loft, BuildingLaneType.Building));
-            Assert.Equal(player_buildings_status.UnderConstructing, bought.Status);
-            Assert.Equal(1, game.Street.PlayerBuildings.CountByBuildingId(ShopId));
-        }
-
-        [Fact]
-        public void BuyingWithoutTheCoinsFailsAndChangesNothing()
+        public void BuyingABuildingFailsWithoutTheCoinsAndOtherwisePaysItsCostAndPlacesIt()
         {
             var game = NewGame(299);
             BuyErrorInformation error;
@@ -81,23 +65,16 @@ namespace TallaZa.Tests
             Assert.Equal(1, error.shortOfAmount);
             Assert.Equal(299, game.Player.Coin);
             Assert.Equal(0, game.Street.PlayerBuildings.CountByBuildingId(ShopId));
-        }
 
-        [Fact]
-        public void AnUpgradePaysAndRaisesTheLevel()
-        {
-            var game = NewGame(1000);
-            BuyErrorInformation error;
-            var shop = Buy(game, out error);
-            shop.Status = player_buildings_status.ConstructCompleted;
+            game.Player.AddCoin(701, "TEST");
+            bought = Buy(game, out error);
 
-            BuyErrorInformation upgradeError = null;
-            game.Street.PlayerBuildings.PayAndUpgradeBuilding(shop, 2, e => upgradeError = e);
-
-            Assert.Equal(BuyErrorInformation.ErrorType.None, upgradeError.type);
-            Assert.Equal(2, shop.Level);
-            Assert.Equal(player_buildings_status.UnderUpgrading, shop.Status);
-            Assert.Equal(200, game.Player.Coin);
+            Assert.Equal(BuyErrorInformation.ErrorType.None, error.type);
+            Assert.IsType<PlayerShopBuilding>(bought);
+            Assert.Equal(700, game.Player.Coin);
+            Assert.Same(bought, game.Street.PlayerBuildings.GetPlayerBuildingAt(0, scenes_id.Loft, BuildingLaneType.Building));
+            Assert.Equal(player_buildings_status.UnderConstructing, bought.Status);
+            Assert.Equal(1, game.Street.PlayerBuildings.CountByBuildingId(ShopId));
         }
 
         [Fact]
