@@ -382,6 +382,7 @@ namespace TallaZa.Tests
             Assert.Equal(1, bonus.Day);
             Assert.True(bonus.Receive(street));
             Assert.Equal(100, game.Player.Coin);
+            Assert.Equal(player_login_bonuses_status.Received, bonus.Status);
             Assert.True(street.PlayerLoginBonuses.IsReceivedLoginBonus());
             street.PlayerLoginBonuses.MakeEntryLoginBonus();
             Assert.Empty(street.PlayerLoginBonuses.GetReceivableBonuses());
