@@ -379,9 +379,6 @@ public class HSPCore
 	    return HSPUnityPluginController.hsp_core_getTicket();
 	}
 
-	/// <summary>
-	/// Direct cast from the native int, so it relies on HSPState keeping the native ordering.
-	/// </summary>
 	/// <summary>How the player is logged in, from the native login type.</summary>
 	public HSPProperties.HSPLoginStatus hspLoginStatus
 	{
@@ -401,6 +398,9 @@ public class HSPCore
 		get { return GetState() == HSPState.HSP_STATE_ONLINE ? HSPProperties.HSPLoginResult.LoginSucceeded : HSPProperties.HSPLoginResult.LoginFailed; }
 	}
 
+	/// <summary>
+	/// Direct cast from the native int, so it relies on HSPState keeping the native ordering.
+	/// </summary>
 	public HSPState GetState()
 	{
 		return (HSPState)HSPUnityPluginController.hsp_core_getState();
