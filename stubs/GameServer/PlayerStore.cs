@@ -13,6 +13,10 @@ public class PlayerRecord
     public string MemberNo;
     /// <summary>The tables of the last save_player_data, as the client sent them.</summary>
     public JsonObject Saved;
+    /// <summary>The player's hungry visitor: its "player_harapekos" row (with its "limit" time) and "player_harapeko_feeds".</summary>
+    public JsonObject Harapeko;
+    /// <summary>Buildings other players gifted this player, not yet received (player_gift_buildings rows).</summary>
+    public JsonArray GiftBuildings = new();
 
     public JsonObject ToJson() => new()
     {
@@ -21,6 +25,8 @@ public class PlayerRecord
         ["did"] = Did,
         ["hsp_member_no"] = MemberNo,
         ["saved"] = Saved?.DeepClone(),
+        ["harapeko"] = Harapeko?.DeepClone(),
+        ["gift_buildings"] = GiftBuildings.DeepClone(),
     };
 
     public static PlayerRecord FromJson(JsonObject o) => new()
@@ -30,6 +36,8 @@ public class PlayerRecord
         Did = (string)o["did"],
         MemberNo = (string)o["hsp_member_no"],
         Saved = o["saved"] as JsonObject,
+        Harapeko = o["harapeko"] as JsonObject,
+        GiftBuildings = o["gift_buildings"] as JsonArray ?? new JsonArray(),
     };
 }
 
@@ -93,6 +101,24 @@ public class PlayerStore
             saved.Remove("did");
             saved.Remove("mid");
             record.Saved = saved;
+            Write(record);
+        }
+    }
+
+    public void SaveGiftBuildings(PlayerRecord record, JsonArray gifts)
+    {
+        lock (gate)
+        {
+            record.GiftBuildings = gifts;
+            Write(record);
+        }
+    }
+
+    public void SaveHarapeko(PlayerRecord record, JsonObject harapeko)
+    {
+        lock (gate)
+        {
+            record.Harapeko = harapeko;
             Write(record);
         }
     }
