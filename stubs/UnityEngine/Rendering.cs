@@ -11,7 +11,6 @@ namespace UnityEngine
     public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
     public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
@@ -28,7 +27,6 @@ namespace UnityEngine
         public static int width { get { return w; } }
         public static int height { get { return h; } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool fullScreen { get; set; } = true;
     }
 
     public class Renderer : Component
@@ -181,10 +179,6 @@ namespace UnityEngine
         public void SetInt(string propertyName, int value) { values[propertyName] = (float)value; }
         public void SetColor(string propertyName, Color color) { values[propertyName] = color; }
         public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
-        public void SetTextureOffset(string propertyName, Vector2 offset) { values[propertyName + "_ST_offset"] = offset; }
-        public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST_offset", Vector2.zero); }
-        public void SetTextureScale(string propertyName, Vector2 scale) { values[propertyName + "_ST_scale"] = scale; }
-        public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST_scale", Vector2.one); }
         public void EnableKeyword(string keyword) { values["#" + keyword] = true; }
         public void DisableKeyword(string keyword) { values.Remove("#" + keyword); }
     }
