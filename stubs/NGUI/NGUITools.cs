@@ -1,4 +1,5 @@
 // Stand-in for NGUI's NGUITools: child creation, layers, parent lookup, activity and destroy helpers.
+using System.Collections.Generic;
 using UnityEngine;
 
 static public class NGUITools
@@ -6,8 +7,18 @@ static public class NGUITools
 	/// A new empty child of parent (or a root object when parent is null), reset to the parent's space and layer.
 	static public GameObject AddChild(GameObject parent)
 	{
-		GameObject go = new GameObject();
-		if (parent != null)
+		return Attach(new GameObject(), parent);
+	}
+
+	/// An instance of prefab as a child of parent, reset to the parent's space and layer.
+	static public GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		return Attach(Object.Instantiate(prefab) as GameObject, parent);
+	}
+
+	static GameObject Attach(GameObject go, GameObject parent)
+	{
+		if (go != null && parent != null)
 		{
 			Transform t = go.transform;
 			t.parent = parent.transform;
@@ -19,20 +30,17 @@ static public class NGUITools
 		return go;
 	}
 
-	/// An instance of prefab as a child of parent, reset to the parent's space and layer.
-	static public GameObject AddChild(GameObject parent, GameObject prefab)
+	/// The children a grid or table lays out: inactive ones skipped when hideInactive, by name when sorted.
+	static internal List<Transform> LaidOutChildren(Transform parent, bool hideInactive, bool sorted)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
-		if (go != null && parent != null)
+		List<Transform> list = new List<Transform>();
+		for (int i = 0; i < parent.childCount; ++i)
 		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
+			Transform t = parent.GetChild(i);
+			if (t != null && (!hideInactive || GetActive(t.gameObject))) list.Add(t);
 		}
-		return go;
+		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		return list;
 	}
 
 	/// A new child named after T carrying a T component.

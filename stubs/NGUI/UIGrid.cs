@@ -43,14 +43,7 @@ public class UIGrid : MonoBehaviour
 			repositionNow = true;
 			return;
 		}
-		Transform myTrans = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; ++i)
-		{
-			Transform t = myTrans.GetChild(i);
-			if (t != null && (!hideInactive || NGUITools.GetActive(t.gameObject))) list.Add(t);
-		}
-		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		List<Transform> list = NGUITools.LaidOutChildren(transform, hideInactive, sorted);
 
 		int x = 0, y = 0;
 		foreach (Transform t in list)

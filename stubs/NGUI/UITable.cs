@@ -37,13 +37,7 @@ public class UITable : MonoBehaviour
 			return;
 		}
 		Transform myTrans = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; ++i)
-		{
-			Transform t = myTrans.GetChild(i);
-			if (t != null && (!hideInactive || NGUITools.GetActive(t.gameObject))) list.Add(t);
-		}
-		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		List<Transform> list = NGUITools.LaidOutChildren(transform, hideInactive, sorted);
 		if (list.Count == 0) return;
 
 		int cols = (columns > 0) ? columns : 1;
