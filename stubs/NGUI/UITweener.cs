@@ -121,7 +121,6 @@ public abstract class UITweener : MonoBehaviour
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
-	/// The T tween on go (added when missing), reset to play forward over duration seconds.
 	/// A tween begun with no duration jumps to its end at once.
 	internal void EndIfInstant()
 	{
@@ -132,6 +131,7 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
+	/// The T tween on go (added when missing), reset to play forward over duration seconds.
 	static public T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T comp = go.GetComponent<T>();
