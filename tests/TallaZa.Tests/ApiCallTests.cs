@@ -45,8 +45,19 @@ namespace TallaZa.Tests
 
             EngineLoop.Reset();
 
-            // The main scene's objects the call path reads: the platform SDK bridge, the game manager
-            // with its config, and the reboot request service.
+            // The provider fixes its paths once per process; make sure the folder is there.
+            SaveDataConnectionProvider.Close();
+            Directory.CreateDirectory(Path.GetDirectoryName(SaveDataConnectionProvider.SAVE_DATA_PATH));
+            OpenMainScene(baseUrl);
+        }
+
+        /// <summary>
+        /// The main scene's objects the call path reads (the platform SDK bridge, the game manager with its config
+        /// pointing at baseUrl, the reboot request service), then only the first steps of the start: the save data
+        /// and the game context; no boot.
+        /// </summary>
+        internal static void OpenMainScene(string baseUrl)
+        {
             new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
             new GameObject("LSRebootRequestService").AddComponent<LSRebootRequestService>();
             var go = new GameObject("LSGameManager");
@@ -55,11 +66,7 @@ namespace TallaZa.Tests
             gameManager.config = new LSConfiguration { apiBaseUrl = baseUrl, logLevel = LogLevel.Debug };
             gameManager.appVersion = "1.0.0";
             go.SetActive(true);
-            // Only the first steps of the start: the save data and the game context; no boot.
             gameManager.enabled = false;
-            // The provider fixes its paths once per process; make sure the folder is there.
-            SaveDataConnectionProvider.Close();
-            Directory.CreateDirectory(Path.GetDirectoryName(SaveDataConnectionProvider.SAVE_DATA_PATH));
             SaveDataConnectionProvider.Open(true);
             LSSaveDataMigrator.Migrate();
             typeof(LSGameManager).GetMethod("InstancePlayerGameInfomation", BindingFlags.Instance | BindingFlags.NonPublic)

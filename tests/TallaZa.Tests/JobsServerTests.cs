@@ -69,18 +69,7 @@ namespace TallaZa.Tests
             PlayerRegistrationDataManager.Instance.ResetRegistrationData();
             File.Delete(Path.Combine(Application.persistentDataPath, "line_profile.xml"));
 
-            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
-            new GameObject("LSRebootRequestService").AddComponent<LSRebootRequestService>();
-            var go = new GameObject("LSGameManager");
-            go.SetActive(false);
-            var gameManager = go.AddComponent<LSGameManager>();
-            gameManager.config = new LSConfiguration { apiBaseUrl = baseUrl, logLevel = LogLevel.Debug };
-            gameManager.appVersion = "1.0.0";
-            go.SetActive(true);
-            gameManager.enabled = false;
-            SaveDataConnectionProvider.Open(true);
-            LSSaveDataMigrator.Migrate();
-            typeof(LSGameManager).GetMethod("InstancePlayerGameInfomation", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gameManager, null);
+            ApiCallTests.OpenMainScene(baseUrl);
             var game = LSGameManager.GameContext;
             game.Street.Load<Player>();
             game.Street.Load<OtherStatus>();
