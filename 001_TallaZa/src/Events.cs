@@ -802,8 +802,6 @@ public enum buildings_building_class
     Craft		= 7,	// 工房建物
     gacha       = 8,    // ガチャ
     sweets      = 9,    // お菓子工房
-
-    unknown     = None, // 指定なし
 }
 
 /// <summary>

@@ -238,7 +238,7 @@ public class LSShopMenuMainPanel : LSBasePanel
             // A resource-product tab with no building class is hidden when the current scene has
             // no resource products, so the player never gets an empty tab.
             if (tabData.showResourceProductsInThis &&
-                tabData.building_class == buildings_building_class.unknown &&
+                tabData.building_class == buildings_building_class.None &&
                 !context.ResourceProducts.Any(x => x.SceneId == sceneId))
             {
                 obj.SetActive(false);
