@@ -1,7 +1,6 @@
 // Stand-in for Mobile Native Popups' MNAndroidDialog and MNAndroidMessage (Android's native alert).
-// There is no device: the popup is a GameObject that, on the next frame, answers as if the
-// player pressed its positive button (yes / ok), dispatching "complete" with MNDialogResult.YES,
-// and then removes itself.
+// There is no device screen: the popup is a GameObject holding its title, message and button labels,
+// and, as on a device until the player taps a button, it dispatches nothing.
 using UnityEngine;
 
 public enum MNDialogResult
@@ -12,24 +11,11 @@ public enum MNDialogResult
 
 public abstract class MNAndroidPopupBase : MNPopup
 {
-    bool answered;
-    int createdFrame;
-
-    void Update()
-    {
-        if (answered || Time.frameCount <= createdFrame)
-            return;
-        answered = true;
-        dispatch("complete", MNDialogResult.YES);
-        Destroy(gameObject);
-    }
-
     protected static T CreatePopup<T>(string title, string message) where T : MNAndroidPopupBase
     {
         var popup = new GameObject(typeof(T).Name).AddComponent<T>();
         popup.title = title;
         popup.message = message;
-        popup.createdFrame = Time.frameCount;
         return popup;
     }
 }
