@@ -13,9 +13,7 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
     }
 
     public sealed class AnimationState
@@ -29,7 +27,6 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public WrapMode wrapMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
-        public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
     }
 
     public sealed class Animation : Behaviour, IEnumerable
@@ -38,7 +35,6 @@ namespace UnityEngine
         AnimationState playing;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
@@ -50,7 +46,6 @@ namespace UnityEngine
         }
 
         public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-        public int GetClipCount() { return states.Count; }
 
         public bool isPlaying
         {
@@ -88,9 +83,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-
         public void Stop() { if (playing != null) playing.enabled = false; playing = null; }
         public void Stop(string name) { if (playing != null && playing.name == name) Stop(); }
         public void Sample() { }
@@ -111,9 +103,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void Play(string stateName) { Play(stateName, -1, 0f); }
@@ -128,14 +118,13 @@ namespace UnityEngine
 
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; tangentMode = 0;
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
         }
 
         public float time { get; set; }
         public float value { get; set; }
         public float inTangent { get; set; }
         public float outTangent { get; set; }
-        public int tangentMode { get; set; }
     }
 
     [Serializable]
@@ -154,8 +143,6 @@ namespace UnityEngine
 
         public int length { get { return list.Count; } }
         public Keyframe this[int index] { get { return list[index]; } }
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
 
         public int AddKey(Keyframe key)
         {

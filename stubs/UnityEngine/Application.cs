@@ -19,24 +19,17 @@ namespace UnityEngine
         Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         static LogCallback registered;
-        public static event LogCallback logMessageReceived;
 
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "4.6.9f1"; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         public static SystemLanguage systemLanguage
         {
@@ -73,11 +66,9 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Folder("persistent"); } }
         public static string temporaryCachePath { get { return Folder("cache"); } }
         public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
-        public static string dataPath { get { return Folder("app"); } }
 
         // ---- levels ----
         public static int loadedLevel { get; private set; }
-        public static string loadedLevelName { get; private set; } = "";
         public static bool isLoadingLevel { get { return EngineLoop.pendingLevel != null; } }
 
         public static void LoadLevel(string name) { EngineLoop.pendingLevel = name; }
@@ -95,14 +86,12 @@ namespace UnityEngine
         {
             int index;
             loadedLevel = int.TryParse(level, out index) ? index : -1;
-            loadedLevelName = level;
             Time.levelLoadTime = Time.time;
         }
 
         internal static void ResetLevel()
         {
             loadedLevel = 0;
-            loadedLevelName = "";
         }
 
         // ---- misc ----
@@ -115,7 +104,6 @@ namespace UnityEngine
         public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }
-        public static void RegisterLogCallbackThreaded(LogCallback handler) { threaded = handler; }
 
         static LogCallback threaded;
 
@@ -126,8 +114,6 @@ namespace UnityEngine
             {
                 var r = registered;
                 if (r != null) r(condition, stackTrace, type);
-                var e = logMessageReceived;
-                if (e != null) e(condition, stackTrace, type);
             }
             var t = threaded;
             if (t != null) t(condition, stackTrace, type);
