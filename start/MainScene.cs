@@ -52,7 +52,9 @@ namespace TallaZa.Start
             foreach (var name in new[] { "Background", "Panel", "Draggable", "Dialog", "DialogDraggable", "Overlap" })
             {
                 var layer = s.Child(ui, name);
-                Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
+                var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
+                // List views on the draggable layers scroll with its camera.
+                if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }
                 layers.Add(s.Add(layer, "SE9UILayer"));
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
@@ -211,11 +213,14 @@ namespace TallaZa.Start
             Resources.Register("UI/Dialog/LSConfirmDialog", Dialog(s, holder, "LSConfirmDialog"));
             Resources.Register("UI/Overlap/LSConfirmDialogOverlap", Dialog(s, holder, "LSConfirmDialogOverlap"));
             // The panel a returning player sees first (news, login bonus), and the items that pop up on the street.
-            Resources.Register("UI/Panel/LSStartingPanel", Prefab(s, holder, "LSStartingPanel", "UIPanel", "LSStartingPanel"));
+            Resources.Register("UI/Panel/LSStartingPanel", StartingPanel(s, holder));
             Resources.Register("Prefab/Items/CanPopItem", Prefab(s, holder, "CanPopItem", "CanPopItemController"));
             // Its friends' ranking list.
             Resources.Register("UI/ListView/LSRankingListView", Prefab(s, holder, "LSRankingListView", "UIPanel", "LSRankingListView"));
-            Resources.Register("UI/ListViewItem/LSRankingListViewItem", Prefab(s, holder, "LSRankingListViewItem", "LSRankingListViewItem"));
+            Resources.Register("UI/ListViewItem/LSRankingListViewItem", RankingListViewItem(s, holder));
+            var invite = Prefab(s, holder, "LSRankingListViewItem_Last", "LSRankingListViewItem_Last");
+            invite.GetComponentInChildren<UITexture>(true).material = new Material((Shader)null);
+            Resources.Register("UI/ListViewItem/LSRankingListViewItem_Last", invite);
             // Each area's composition (floor, camera bounds, preset buildings): blank.
             foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
                 Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
@@ -251,6 +256,30 @@ namespace TallaZa.Start
             SceneBuilder.Set(button.GetComponent("UIButtonMessage"), "target", skip);
             SceneBuilder.Set(button.GetComponent("UIButtonMessage"), "functionName", "OnSkip");
             return root;
+        }
+
+        // The starting panel: its message and news counts sit on badges that are shown and hidden.
+        static GameObject StartingPanel(SceneBuilder s, GameObject holder)
+        {
+            var panel = s.Child(holder, "LSStartingPanel");
+            s.Add(panel, "UIPanel");
+            var script = panel.GetComponent("LSStartingPanel") ?? s.Add(panel, "LSStartingPanel");
+            foreach (var count in new[] { "messageCountText", "newsBadgeCountText" })
+                SceneBuilder.Set(script, count, s.Add(s.Child(s.Child(panel, count + "Badge"), count), "LSUILabel"));
+            s.Fill(script, 2);
+            return panel;
+        }
+
+        // A friend's row in the ranking: its eight stars and the mask texture's material, tinted per row.
+        static GameObject RankingListViewItem(SceneBuilder s, GameObject holder)
+        {
+            var item = Prefab(s, holder, "LSRankingListViewItem", "LSRankingListViewItem");
+            var script = item.GetComponent("LSRankingListViewItem");
+            var stars = new System.Collections.Generic.List<GameObject>();
+            for (int i = 1; i <= 8; i++) stars.Add(s.Child(item, "Star" + i));
+            SceneBuilder.Set(script, "starObjectList", stars);
+            item.GetComponentInChildren<UITexture>(true).material = new Material((Shader)null);
+            return item;
         }
 
         // A confirm dialog: its title and message labels and the grid its buttons go in.

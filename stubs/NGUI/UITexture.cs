@@ -3,9 +3,9 @@ using UnityEngine;
 
 public class UITexture : UIWidget
 {
-	Material mMat;
-	Texture mTexture;
-	Shader mShader;
+	[HideInInspector][SerializeField] Material mMat;
+	[HideInInspector][SerializeField] Texture mTexture;
+	[HideInInspector][SerializeField] Shader mShader;
 
 	public override Material material
 	{
