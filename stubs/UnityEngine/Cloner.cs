@@ -101,8 +101,8 @@ namespace UnityEngine
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
             if (typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.Assembly == engine) return t.IsValueType || t == typeof(AnimationCurve);
             if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && SerializableType(t.GetElementType());
+            if (t.Assembly == engine) return t.IsValueType || t == typeof(AnimationCurve);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.IsGenericTypeDefinition) return false;
             if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
