@@ -83,6 +83,8 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "appVersion", Environment.GetEnvironmentVariable("TALLAZA_APP_VERSION") ?? "1.0.0");
             SceneBuilder.Set(manager, "titleSplash", title);
             SetPrefabs(s, prefabs, manager);
+            ProgressBarSprites(prefabs);
+            ProgressBarSprites(s.Assets);
             // The fonts are bundles named per language in the scene; the names are not here, so no font is named.
             s.Add(gm, "LSFontManager");
 
@@ -161,7 +163,12 @@ namespace TallaZa.Start
             s.Fill(s.Add(leftIcons, "LeftIconManager"), 2);
             // The HUD: main menu, status bar and the panel controller.
             foreach (var hud in new[] { "MainMenuController", "LSStatusBarController", "LSPanelController" })
-                s.Fill(s.Add(s.Child(ui2d, hud), hud), 2);
+            {
+                var go = s.Child(ui2d, hud);
+                if (hud == "LSStatusBarController") StatusBarParts(s, go);
+                if (hud == "MainMenuController") s.Fill(s.Add(go, "LSMainMenuBadgesContainer"), 1);
+                s.Fill(s.Add(go, hud), 2);
+            }
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
@@ -206,19 +213,35 @@ namespace TallaZa.Start
             Resources.Register("Prefab/LoadingAnimation/LoadingAnimationManager", Prefab(s, holder, "LoadingAnimationManager", "LoadingAnimationManager"));
             Resources.Register("Prefab/OpeningConstructor/OpeningRoot", OpeningRoot(s, holder));
             foreach (var loading in new[] { "LoadingAnimationModalLewis", "LoadingAnimationModelessSmallLewis", "LoadingAnimationModalWait", "LoadingAnimationSave" })
-                Resources.Register("Prefab/LoadingAnimation/" + loading, Prefab(s, holder, loading, "UIPanel", "LoadingAnimation"));
+            {
+                // Deep enough for its tips message's label.
+                var animation = Prefab(s, holder, loading, "UIPanel");
+                s.Fill(s.Add(animation, "LoadingAnimation"), 3);
+                Resources.Register("Prefab/LoadingAnimation/" + loading, animation);
+            }
             // The confirm/error dialogs the start and the game show (window prefabs under UI/<layer>/<class>).
             Resources.Register("UI/Dialog/LSConfirmDialog", Dialog(s, holder, "LSConfirmDialog"));
             Resources.Register("UI/Overlap/LSConfirmDialogOverlap", Dialog(s, holder, "LSConfirmDialogOverlap"));
             // The panel a returning player sees first (news, login bonus), and the items that pop up on the street.
             Resources.Register("UI/Panel/LSStartingPanel", Prefab(s, holder, "LSStartingPanel", "UIPanel", "LSStartingPanel"));
-            Resources.Register("Prefab/Items/CanPopItem", Prefab(s, holder, "CanPopItem", "CanPopItemController"));
+            var canPop = Prefab(s, holder, "CanPopItem", "CanPopItemController");
+            // Its sprite prefabs, one for each way an item is drawn.
+            foreach (var sprite in new[] { "NGUISpriteWithDefaultMotion:NGUISpriteCanPopItemSprite", "SsAnimation:SsAnimationCanPopItemSprite" })
+            {
+                var parts = sprite.Split(':');
+                var drawn = Prefab(s, holder, parts[1], parts[1]).GetComponent(parts[1]);
+                // Its spawn tween fades it in.
+                SceneBuilder.Set(drawn, "spawnTween", s.Add(drawn.gameObject, "TweenAlpha"));
+                SceneBuilder.Set(canPop.GetComponent("CanPopItemController"), "prefabSpriteFor" + parts[0], drawn);
+            }
+            Resources.Register("Prefab/Items/CanPopItem", canPop);
             // Its friends' ranking list.
             Resources.Register("UI/ListView/LSRankingListView", Prefab(s, holder, "LSRankingListView", "UIPanel", "LSRankingListView"));
             Resources.Register("UI/ListViewItem/LSRankingListViewItem", Prefab(s, holder, "LSRankingListViewItem", "LSRankingListViewItem"));
             // Each area's composition (floor, camera bounds, preset buildings): blank.
             foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
                 Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
+            ProgressBarSprites(holder);
         }
 
         // The new player's opening: the story's sequence and dialog (their sprites and animations are blank), and the
@@ -251,6 +274,39 @@ namespace TallaZa.Start
             SceneBuilder.Set(button.GetComponent("UIButtonMessage"), "target", skip);
             SceneBuilder.Set(button.GetComponent("UIButtonMessage"), "functionName", "OnSkip");
             return root;
+        }
+
+        // A progress bar's gauge is drawn by a sprite on its foreground.
+        static void ProgressBarSprites(GameObject root)
+        {
+            var type = SceneBuilder.FindType("ProgressBar");
+            var foreground = type.GetField("foreground");
+            foreach (var bar in root.GetComponentsInChildren(type, true))
+            {
+                var gauge = foreground.GetValue(bar) as Transform;
+                if (gauge != null && gauge.GetComponent("UISprite") == null) gauge.gameObject.AddComponent(SceneBuilder.FindType("UISprite"));
+            }
+        }
+
+        // The status bar's gauges and labels, at the paths its Awake finds them.
+        static void StatusBarParts(SceneBuilder s, GameObject bar)
+        {
+            var coin = s.Child(bar, "root_coin");
+            // The coin label shows a number from the first (the bar compares the coins with it).
+            SceneBuilder.Set(s.Add(s.Child(coin, "CoinLabel"), "LSUILabel"), "mText", "0");
+            s.Add(s.Child(coin, "Sprite (flash)"), "UISprite");
+            s.Add(s.Child(s.Child(bar, "root_marble"), "MarbleLabel"), "LSUILabel");
+            s.Add(s.Child(s.Child(bar, "root_heart"), "HeartLabel"), "LSUILabel");
+            var onpu = s.Child(bar, "root_onpu");
+            s.Add(s.Child(onpu, "NowValue"), "LSUILabel");
+            s.Child(onpu, "Sprite (statusbar_onpu_gauge_orange)");
+            s.Add(s.Child(onpu, "Sprite (flash)"), "UISprite");
+            s.Add(s.Child(onpu, "CarnivalGroupObject"), "TweenPosition");
+            var star = s.Child(bar, "root_star");
+            s.Add(s.Child(star, "NowValue"), "LSUILabel");
+            s.Add(s.Child(star, "Label - Reaching To Max Level"), "LSUILabel");
+            s.Child(star, "Sprite (statusbar_star_gauge_orange)");
+            s.Add(s.Child(star, "Sprite (flash)"), "UISprite");
         }
 
         // A confirm dialog: its title and message labels and the grid its buttons go in.
