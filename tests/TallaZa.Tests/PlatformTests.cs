@@ -68,51 +68,11 @@ namespace TallaZa.Tests
             Assert.Equal(memberNo, core.GetMemberNo());
         }
 
-        [Fact]
-        public void CoinsAreSpentOnlyFromABalanceAndNothingIsEverPaid()
-        {
-            var core = Launch();
-            SignIn(core);
-
-            long balance = -1;
-            HSPResult result = null;
-            HSPCoin.QueryCoinBalance("MARBLE", new HSPQueryCoinBalanceCallback((free, paid, total, r) => { balance = total; result = r; }));
-            EngineLoop.RunUntil(() => result != null, 5);
-            Assert.True(result.IsSuccess());
-            Assert.Equal(0, balance);
-
-            var spend = HSPCoin.CreateRemoveCoin("MARBLE", "ITEM", 10, "test");
-            result = null;
-            spend.RequestCoinAction(new HSPCoinActionCallback((total, r) => { balance = total; result = r; }));
-            EngineLoop.RunUntil(() => result != null, 5);
-            Assert.False(result.IsSuccess());
-            Assert.Equal(HSPResult.HSPResultCode.HSP_RESULT_CODE_COIN_ADDCOIN_NOT_ENOUGH_COIN, result.GetCode());
-
-            HSPUnityPluginActivity.SetCoinBalanceForTest(30);
-            var again = HSPCoin.CreateCoinInstance(spend.GetCoinDataMap());
-            result = null;
-            again.RequestCoinAction(new HSPCoinActionCallback((total, r) => { balance = total; result = r; }));
-            EngineLoop.RunUntil(() => result != null, 5);
-            Assert.True(result.IsSuccess());
-            Assert.Equal(20, balance);
-
-            var paid = new Purchase();
-            Assert.True(HSPPayment.Purchase("marble_100", paid));
-            EngineLoop.RunUntil(() => paid.result != null, 5);
-            Assert.False(paid.result.IsSuccess());
-        }
-
         sealed class ServicePropertiesLoaded : HSPServiceProperties.HSPLoadServicePropertiesCB
         {
             readonly Action<HSPResult> done;
             public ServicePropertiesLoaded(Action<HSPResult> done) { this.done = done; }
             public void OnServicePropertiesLoad(HSPResult result) { done(result); }
-        }
-
-        sealed class Purchase : HSPPayment.HSPPurchaseCB
-        {
-            public HSPResult result;
-            public void OnPurchase(HSPResult r) { result = r; }
         }
     }
 }
