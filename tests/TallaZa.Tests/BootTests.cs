@@ -44,7 +44,7 @@ namespace TallaZa.Tests
             Assert.Equal(Db("select count(*) from player_buildings"), shown["buildings"]);
         }
 
-        [Fact(Skip = "the second start still waits at the starting panel (its placeholders)")]
+        [Fact]
         public void SecondStartFindsTheRegisteredPlayer()
         {
             StartServer();
