@@ -188,7 +188,7 @@ namespace TallaZa.Start
             foreach (var name in new[] { "Floor", "DecoFloor", "Characters", "Buildings", "FlyingObject" }) s.Child(panel, name);
             foreach (var tagged in new[] { "SceneLimitLeft", "SceneLimitRight", "FireworkParent", "ObakeParent" }) s.Child(panel, tagged, tagged);
             s.Add(s.Child(panel, "SunLight", "SweetsSunLight"), "SunLightController");
-            s.Child(s.Child(panel, "BackGround"), "Wallpaper");
+            s.Add(s.Child(s.Child(panel, "BackGround"), "Wallpaper"), "LSTexturePrefetcher");
             var scroll = s.Child(panel, "ScrollObject");
             s.Child(scroll, "LeftScrollObject", "LeftScrollObject");
             s.Child(scroll, "RightScrollObject", "RightScrollObject");
@@ -347,8 +347,10 @@ namespace TallaZa.Start
             {
                 // A label of text and icons, built from its template children.
                 var label = s.Child(dialog, part);
-                s.Add(s.Child(label, "Text_Base"), "UILabel");
-                s.Child(label, "Line_Base");
+                var text = s.Add(s.Child(label, "Text_Base"), "LSUILabel");
+                // Its font: a font asset of the game's kind (type and size), blank.
+                SceneBuilder.Set(text, "mLsFont", s.Add(s.Child(s.Assets, window + part + "Font"), "LSUIFont"));
+                s.Add(s.Child(label, "Line_Base"), "UITable");
                 s.Add(s.Child(label, "Icon_Base"), "UISprite");
                 s.Fill(s.Add(label, "LSIconLabelController"), 2);
             }
