@@ -92,7 +92,9 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         catch (Exception ex)
         {
             Console.WriteLine("error: " + ex);
-            Write(response, 500, "text/plain", Encoding.UTF8.GetBytes(ex.Message));
+            // A reply already under way (the client gone while it was written) can't become a 500.
+            try { Write(response, 500, "text/plain", Encoding.UTF8.GetBytes(ex.Message)); }
+            catch (Exception) { response.Abort(); }
         }
     }
 
