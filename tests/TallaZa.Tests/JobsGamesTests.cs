@@ -24,7 +24,7 @@ namespace TallaZa.Tests
         }
 
         /// <summary>
-        /// The UI root SE9UIManager works in (its six layers), and blank placeholder prefabs of the given windows under
+        /// The UI root SE9UIManager works in (its six layers and their cameras), and blank placeholder prefabs of the given windows under
         /// "UI/<layer>/<name>", each child the window finds by name and each unset UI field given a blank object.
         /// </summary>
         internal static void Windows(params Type[] windows)
@@ -37,6 +37,11 @@ namespace TallaZa.Tests
                 var layer = new GameObject(name).AddComponent<SE9UILayer>();
                 layer.transform.parent = root.transform;
                 layer.order = i;
+                // Each layer is drawn by its own camera, whose event mask the manager clears while a window opens.
+                var camera = new GameObject("Camera");
+                camera.transform.parent = layer.transform;
+                camera.AddComponent<Camera>();
+                camera.AddComponent<UICamera>();
                 return layer;
             }).ToArray();
             root.SetActive(true);
