@@ -195,18 +195,10 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 		// model in Awake.
 		bool prefabActive = prefab.activeSelf;
 		prefab.SetActive(false);
-		var characterObject = (GameObject)Instantiate(prefab);
+		var characterObject = NGUITools.AddChild(LSGameManager.Instance.characters, prefab);
 		prefab.SetActive(prefabActive);
 		characterObject.name = prefab.name;
 		models[characterObject] = model;
-
-		var parent = LSGameManager.Instance.characters;
-		var trans = characterObject.transform;
-		trans.parent = parent.transform;
-		trans.localPosition = Vector3.zero;
-		trans.localRotation = Quaternion.identity;
-		trans.localScale = Vector3.one;
-		characterObject.layer = parent.layer;
 		SE9UnityTools.GetOrAddComponent<CharacterObjectCore>(characterObject);
 
 		characterObject.SetActive(prefabActive);

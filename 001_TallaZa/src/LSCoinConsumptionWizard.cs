@@ -260,9 +260,9 @@ public class LSCoinConsumptionWizard
     }
 
     /// <summary>
-    /// 確認ダイアログを作成する。
+    /// 確認ダイアログを作成する。endTime (日本時間) になるとダイアログは閉じる (LSMarbleConsumptionWizard も使う)。
     /// </summary>
-    private static SE9UIWindow MakeConfirmDialog(bool useOverlapLayer, string title, string msg, Action<GameObject> onOkClick, Action<GameObject> onCancelClick)
+    internal static SE9UIWindow MakeConfirmDialog(bool useOverlapLayer, string title, string msg, Action<GameObject> onOkClick, Action<GameObject> onCancelClick, DateTime? endTime = null)
     {
         // Both branches wire the same callbacks; only the overlap variant omits SetDialogType.
         if (useOverlapLayer)
@@ -270,6 +270,7 @@ public class LSCoinConsumptionWizard
             var dialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty, true);
             dialog.SetTitle(title);
             dialog.SetMessage(msg);
+            dialog.countDownEndTimeOrNull = endTime;
             dialog.OnOkClick     = onOkClick;
             dialog.OnCancelClick = onCancelClick;
 
@@ -281,6 +282,7 @@ public class LSCoinConsumptionWizard
             dialog.SetTitle(title);
             dialog.SetMessage(msg);
             dialog.SetDialogType(ConfirmDialogType.Normal);
+            dialog.countDownEndTimeOrNull = endTime;
             dialog.OnOkClick     = onOkClick;
             dialog.OnCancelClick = onCancelClick;
 

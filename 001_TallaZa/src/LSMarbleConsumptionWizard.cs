@@ -114,8 +114,8 @@ public class LSMarbleConsumptionWizard
         string title = string.Format(Localization.instance.Get("Error_MarbleTitle"), "[MARBLE]");
         string msg   = string.Format(Localization.instance.Get("Error_MarbleMessage"), "[MARBLE]", lackMarble);
 
-        var window = MakeConfirmDialog(
-            useOverlapLayer, title, msg, null,
+        var window = LSCoinConsumptionWizard.MakeConfirmDialog(
+            useOverlapLayer, title, msg,
             _1 => {
                 GoToMarbleShop();
                 onWentToMarbleShop();
@@ -139,7 +139,7 @@ public class LSMarbleConsumptionWizard
             return;
         }
 
-        var window = MakeConfirmDialog(useOverlapLayer, title, msg, endTime, _1 => onOk(), _1 => onCancell());
+        var window = LSCoinConsumptionWizard.MakeConfirmDialog(useOverlapLayer, title, msg, _1 => onOk(), _1 => onCancell(), endTime);
         bool isShow = SE9UIManager.ShowWindow(window, false, false);
         // A window that cannot be shown counts as a cancel.
         if (!isShow) {
@@ -195,34 +195,6 @@ public class LSMarbleConsumptionWizard
         SE9UIManager.DismissAllWindow(false);
         SE9UIManager.DismissAllListView();
         LSShopMenuMainPanel.ShowPurchaseMenu();
-    }
-
-    /// <summary>
-    /// 確認ダイアログを作成する。
-    /// </summary>
-    private static SE9UIWindow MakeConfirmDialog(bool useOverlapLayer, string title, string msg, DateTime? endTime, Action<GameObject> onOkClick, Action<GameObject> onCancelClick)
-    {
-        if (useOverlapLayer)
-        {
-            var dialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty, true);
-            dialog.SetTitle(title);
-            dialog.SetMessage(msg);
-            dialog.countDownEndTimeOrNull = endTime;
-            dialog.OnOkClick     = onOkClick;
-            dialog.OnCancelClick = onCancelClick;
-            return dialog;
-        }
-        else
-        {
-            var dialog = SE9UIManager.CreateWindow<LSConfirmDialog>(string.Empty, true);
-            dialog.SetTitle(title);
-            dialog.SetMessage(msg);
-            dialog.SetDialogType(ConfirmDialogType.Normal);
-            dialog.countDownEndTimeOrNull = endTime;
-            dialog.OnOkClick     = onOkClick;
-            dialog.OnCancelClick = onCancelClick;
-            return dialog;
-        }
     }
     #endregion
 }

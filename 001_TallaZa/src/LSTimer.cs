@@ -25,13 +25,13 @@ public class LSTimer : MonoBehaviour
 	}
 
 	/// <summary>Calls the action once, delay seconds from now.</summary>
-	public static new Coroutine Invoke(Action action, float delay)
+	public static Coroutine Invoke(Action action, float delay)
 	{
 		return Instance.StartCoroutine(InvokeLater(action, delay));
 	}
 
 	/// <summary>Calls the action delay seconds from now and then every interval seconds.</summary>
-	public static new Coroutine InvokeRepeating(Action action, float delay, float interval)
+	public static Coroutine InvokeRepeating(Action action, float delay, float interval)
 	{
 		return Instance.StartCoroutine(InvokeRepeatedly(action, delay, interval));
 	}

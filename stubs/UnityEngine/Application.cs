@@ -105,8 +105,6 @@ namespace UnityEngine
 
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }
 
-        static LogCallback threaded;
-
         // As in Unity, the (non-threaded) callback hears only what is logged on the main thread.
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
@@ -115,8 +113,6 @@ namespace UnityEngine
                 var r = registered;
                 if (r != null) r(condition, stackTrace, type);
             }
-            var t = threaded;
-            if (t != null) t(condition, stackTrace, type);
         }
     }
 }

@@ -102,10 +102,9 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
-        bool sleeping;
-        public void Sleep() { sleeping = true; }
+        public void Sleep() { }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode) { sleeping = false; }
+        public void AddForce(Vector3 force, ForceMode mode) { }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
     }
 
