@@ -62,10 +62,7 @@ namespace TallaZa.Tests
         GameContext StartOnNewDevice()
         {
             EngineLoop.Reset();
-            SaveDataConnectionProvider.Close();
-            var path = SaveDataConnectionProvider.SAVE_DATA_PATH;
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            foreach (var f in new[] { path, path + "-wal", path + "-shm" }) File.Delete(f);
+            SaveDataTests.NoSaveFile();
             PlayerRegistrationDataManager.Instance.ResetRegistrationData();
             File.Delete(Path.Combine(Application.persistentDataPath, "line_profile.xml"));
 

@@ -34,11 +34,7 @@ namespace TallaZa.Tests
 
         static GameContext NewTown(int coins, int landX2 = 6)
         {
-            // The provider fixes its paths once per process: start from no save file there.
-            SaveDataConnectionProvider.Close();
-            var path = SaveDataConnectionProvider.SAVE_DATA_PATH;
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            foreach (var f in new[] { path, path + "-wal", path + "-shm" }) File.Delete(f);
+            SaveDataTests.NoSaveFile();
             SaveDataConnectionProvider.Open(true);
             LSSaveDataMigrator.Migrate();
 

@@ -26,7 +26,12 @@ namespace TallaZa.Tests
             // A new player asks the platform SDK for the device's region: the bridge object is in the scene, as at start.
             EngineLoop.Reset();
             new UnityEngine.GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
-            // The provider fixes its paths once per process: start from no save file there.
+            NoSaveFile();
+        }
+
+        /// <summary>The provider fixes its paths once per process: start from no save file there.</summary>
+        internal static void NoSaveFile()
+        {
             SaveDataConnectionProvider.Close();
             var path = SaveDataConnectionProvider.SAVE_DATA_PATH;
             Directory.CreateDirectory(Path.GetDirectoryName(path));
