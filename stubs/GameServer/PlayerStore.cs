@@ -17,6 +17,8 @@ public class PlayerRecord
     public JsonObject Harapeko;
     /// <summary>Buildings other players gifted this player, not yet received (player_gift_buildings rows).</summary>
     public JsonArray GiftBuildings = new();
+    /// <summary>The player's lottery entries: takarakuji event id -> entry id.</summary>
+    public JsonObject TakarakujiEntries = new();
 
     public JsonObject ToJson() => new()
     {
@@ -27,6 +29,7 @@ public class PlayerRecord
         ["saved"] = Saved?.DeepClone(),
         ["harapeko"] = Harapeko?.DeepClone(),
         ["gift_buildings"] = GiftBuildings.DeepClone(),
+        ["takarakuji_entries"] = TakarakujiEntries.DeepClone(),
     };
 
     public static PlayerRecord FromJson(JsonObject o) => new()
@@ -38,6 +41,7 @@ public class PlayerRecord
         Saved = o["saved"] as JsonObject,
         Harapeko = o["harapeko"] as JsonObject,
         GiftBuildings = o["gift_buildings"] as JsonArray ?? new JsonArray(),
+        TakarakujiEntries = o["takarakuji_entries"] as JsonObject ?? new JsonObject(),
     };
 }
 
@@ -120,6 +124,21 @@ public class PlayerStore
         {
             record.Harapeko = harapeko;
             Write(record);
+        }
+    }
+
+    /// <summary>The player's entry id in the event, made (one more than the event's entries so far) if it has none.</summary>
+    public int MakeTakarakujiEntry(PlayerRecord record, string eventId)
+    {
+        lock (gate)
+        {
+            if (record.TakarakujiEntries[eventId] is JsonNode existing)
+                return (int)existing;
+            int entries = Directory.GetFiles(dir, "*.json")
+                .Count(f => JsonNode.Parse(File.ReadAllText(f))["takarakuji_entries"]?[eventId] != null);
+            record.TakarakujiEntries[eventId] = entries + 1;
+            Write(record);
+            return entries + 1;
         }
     }
 

@@ -167,6 +167,12 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 return CreateHarapeko(Known(playerId), input);
             case "feed_harapeko":
                 return FeedHarapeko(Known(playerId), input);
+            case "get_gacha_series":
+                // The premium gacha's series on offer, each with its prize buildings and stamp count weights.
+                Known(playerId);
+                return master.Rows("gacha_series");
+            case "make_takarakuji_event_entry":
+                return TakarakujiEntry(Known(playerId), input);
             default:
                 // receive_harapeko_reward, the log_* calls, send_error_reports and any other call:
                 // a plain success.
@@ -275,6 +281,15 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         });
         store.SaveHarapeko(owner, owner.Harapeko);
         return HarapekoAnswer(owner);
+    }
+
+    /// <summary>The player's entry in a lottery: entries of one event are numbered 1, 2, ... across all players, and a
+    /// player asking again gets the same entry.</summary>
+    JsonNode TakarakujiEntry(PlayerRecord player, JsonObject input)
+    {
+        string eventId = input["takarakuji_event_id"]?.ToString() ?? throw new ApiFailure("no takarakuji_event_id");
+        int entryId = store.MakeTakarakujiEntry(player, eventId);
+        return new JsonObject { ["takarakuji_event_entry_id"] = entryId };
     }
 
     PlayerRecord Known(string playerId) =>
