@@ -51,7 +51,8 @@ namespace TallaZa.Start
             var layers = new System.Collections.Generic.List<object>();
             foreach (var name in new[] { "Background", "Panel", "Draggable", "Dialog", "DialogDraggable", "Overlap" })
             {
-                var layer = s.Child(ui, name);
+                // Each layer is on a layer of its own name, which its camera draws (SE9UIManager.RepositionLayers).
+                var layer = s.Child(ui, name, null, name);
                 var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 // List views on the draggable layers scroll with its camera.
                 if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }

@@ -2,7 +2,8 @@
 # Starts the game server stand-in on 127.0.0.1 and then the game against it; stops the server when the game ends.
 # Settings: TALLAZA_SERVER_PORT (18080), TALLAZA_DATA_DIR (./data: the phone's storage), TALLAZA_SERVER_DATA
 # (./server-data: the server's player saves), TALLAZA_AES_KEY (shared by both). Arguments go to the game
-# (--frames N or --seconds S; by default it runs until the game state is Playing).
+# (--fast, --frames N or --seconds S; by default it runs until the game state is Playing, then takes the player's
+# actions from standard input: see the README).
 set -e
 cd "$(dirname "$0")/.."
 export TALLAZA_SERVER_PORT="${TALLAZA_SERVER_PORT:-18080}"

@@ -110,6 +110,12 @@ namespace UnityEngine
             AndroidJNIBridge.Clear();
         }
 
+        /// <summary>The app leaves the screen (true) or comes back (false): OnApplicationPause reaches the active scripts.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var s in Snapshot()) if (s.gameObject != null && s.gameObject.activeInHierarchy) Lifecycle.Call(s, "OnApplicationPause", paused);
+        }
+
         internal static void Quit()
         {
             if (HasQuit) return;

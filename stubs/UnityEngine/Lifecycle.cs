@@ -45,7 +45,8 @@ namespace UnityEngine
             catch (Exception) { return value; }
         }
 
-        // SendMessage: calls `name` on every script of the object; true when some script has it.
+        // SendMessage: calls `name` on every script of the object; true when some script has it. A method that returns
+        // an IEnumerator runs as a coroutine of its script, as Unity does.
         internal static bool Deliver(GameObject go, string name, object value)
         {
             if (go.destroyed || !go.activeInHierarchy) return false;
@@ -56,7 +57,8 @@ namespace UnityEngine
                 var m = value != null ? Find(c.GetType(), name, 1) ?? Find(c.GetType(), name, 0) : Find(c.GetType(), name, -1);
                 if (m == null) continue;
                 received = true;
-                Invoke(c, m, value);
+                var routine = Invoke(c, m, value) as System.Collections.IEnumerator;
+                if (routine != null && !c.destroyed) ((MonoBehaviour)c).StartCoroutine(routine);
             }
             return received;
         }

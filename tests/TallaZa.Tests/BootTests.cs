@@ -1,10 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 namespace TallaZa.Tests
@@ -13,135 +7,72 @@ namespace TallaZa.Tests
     /// The start as a player's launches of the app: each start is its own process (the start program, which loads the
     /// main scene, taps the start button and skips the opening), against the game server stand-in, also a process, on a
     /// fresh phone. The first start registers the player and plays in the Loft; a second start finds the registered
-    /// player; with the server gone the starting sequence goes to its error dialog.
+    /// player; with the server gone the starting sequence goes to its error dialog. Once it plays, the player's actions
+    /// come from standard input.
     /// </summary>
     [Collection("Boot")]
     public sealed class BootTests : IDisposable
     {
-        readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-boot-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> calls = new List<string>();
-        readonly int port = FreePort();
-        Process server;
+        readonly StartSession session = new StartSession();
 
         public void Dispose()
         {
-            StopServer();
-            try { Directory.Delete(root, true); } catch (IOException) { }
+            session.Dispose();
         }
 
         [Fact]
         public void FirstStartRegistersThePlayerAndPlaysInTheLoft()
         {
-            StartServer();
-            var output = Start();
+            session.StartServer();
+            var output = session.Play("");
 
             Assert.Contains("start: game state Playing", output);
             foreach (var api in new[] { "create_player", "auth", "sync", "save_player_data" })
-                Assert.Contains(api, Calls());
-            var shown = Summary(output);
+                Assert.Contains(api, session.Calls());
+            var shown = StartSession.Summary(output);
             Assert.Equal("Loft", shown["scene"]);
-            Assert.Equal(Db("select sum(free_coin + pay_coin) from players"), shown["coins"]);
-            Assert.Equal(Db("select count(*) from player_buildings"), shown["buildings"]);
+            Assert.Equal(session.Db("select sum(free_coin + pay_coin) from players"), shown["coins"]);
+            Assert.Equal(session.Db("select count(*) from player_buildings"), shown["buildings"]);
         }
 
         [Fact]
         public void SecondStartFindsTheRegisteredPlayer()
         {
-            StartServer();
-            var first = Summary(Start());
-            lock (calls) calls.Clear();
+            session.StartServer();
+            var first = StartSession.Summary(session.Play(""));
+            session.ClearCalls();
 
-            var output = Start();
+            var output = session.Play("");
             Assert.Contains("start: game state Playing", output);
-            Assert.DoesNotContain("create_player", Calls());
-            Assert.Contains("auth", Calls());
-            Assert.Equal(first, Summary(output));
+            Assert.DoesNotContain("create_player", session.Calls());
+            Assert.Contains("auth", session.Calls());
+            Assert.Equal(first, StartSession.Summary(output));
         }
 
         [Fact]
         public void WithoutTheServerTheStartShowsItsErrorDialog()
         {
-            var output = Start("--seconds", "10");
+            var output = session.Play("", "--seconds", "60");
             Assert.Contains("error occured while launching at CreatePlayer", output);
             Assert.Contains("start: game state Launching", output);
         }
 
-        string Start(params string[] args)
+        /// <summary>
+        /// The player's actions: the screen and the state are shown, a tap on a thing in the town reaches the game's tap
+        /// handler, a tap on nothing is told and the game goes on, and quitting pauses and quits the app.
+        /// </summary>
+        [Fact]
+        public void ThePlayerTapsAndSeesTheScreenAndTheState()
         {
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "TallaZa.Start.dll"));
-            foreach (var a in args) info.ArgumentList.Add(a);
-            info.Environment["TALLAZA_DATA_DIR"] = Path.Combine(root, "phone");
-            info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
-            info.Environment.Remove("TALLAZA_SERVER_URL");
-            using (var game = Process.Start(info))
-            {
-                var output = game.StandardOutput.ReadToEndAsync();
-                Assert.True(game.WaitForExit(60000), "the start did not end");
-                return output.Result;
-            }
-        }
+            session.StartServer();
+            var output = session.Play("screen\nstate\ntap Nowhere/Button\ntap UI Root (3D)/Panel/Buildings/CanPopItem(Clone)\nstate\nquit\n");
 
-        // "start: scene Loft, coins 0, buildings 3"
-        static Dictionary<string, string> Summary(string output)
-        {
-            var line = output.Split('\n').Select(l => l.Trim()).LastOrDefault(l => l.StartsWith("start: scene "));
-            Assert.True(line != null, "the start printed no summary");
-            return line.Substring("start: ".Length).Split(',').Select(p => p.Trim().Split(' '))
-                .ToDictionary(p => p[0], p => p[1]);
-        }
-
-        string Db(string query)
-        {
-            var db = Directory.GetFiles(Path.Combine(root, "phone"), "global.db", SearchOption.AllDirectories)
-                .Single(f => !f.Contains("StreamingAssets"));
-            var connection = new SQLite4Unity3d.SQLiteConnection(db, SQLite4Unity3d.SQLiteOpenFlags.ReadWrite);
-            try { return connection.ExecuteScalar<long>(query).ToString(); }
-            finally { connection.Close(); }
-        }
-
-        List<string> Calls()
-        {
-            lock (calls) return calls.ToList();
-        }
-
-        void StartServer()
-        {
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
-            info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
-            info.Environment["TALLAZA_SERVER_DATA"] = Path.Combine(root, "server");
-            server = Process.Start(info);
-            server.OutputDataReceived += (s, e) =>
-            {
-                // "HH:mm:ss <api> player=<id>"
-                var words = (e.Data ?? "").Split(' ');
-                if (words.Length == 3 && words[2].StartsWith("player=")) lock (calls) calls.Add(words[1]);
-            };
-            server.BeginOutputReadLine();
-            var until = DateTime.UtcNow.AddSeconds(30);
-            while (DateTime.UtcNow < until)
-            {
-                try { using (new TcpClient("127.0.0.1", port)) return; }
-                catch (SocketException) { System.Threading.Thread.Sleep(100); }
-            }
-            throw new TimeoutException("the server stand-in did not start");
-        }
-
-        void StopServer()
-        {
-            if (server == null || server.HasExited) return;
-            server.Kill();
-            server.WaitForExit();
-        }
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int p = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return p;
+            Assert.Contains("  tap UI Root (3D)/Panel/Buildings/CanPopItem(Clone)", output);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 0, marbles 0, hearts 0, buildings 0", output);
+            Assert.Contains("start: no object 'Nowhere/Button' on the screen", output);
+            Assert.Contains("tapped object = CanPopItem(Clone)", output);
+            Assert.True(output.IndexOf("OnApplicationPause", StringComparison.Ordinal) < output.IndexOf("OnApplicationQuit", StringComparison.Ordinal));
+            Assert.Contains("start: game state Playing", output);
         }
     }
 }

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace TallaZa.Start
+{
+    /// <summary>
+    /// What the person holding the phone does, one action a line: `tap <path>`, `drag <path> <dx> <dy>`,
+    /// `wait <seconds>`, `screen`, `state`, `quit`. Paths are object names from the root, as GameObject.Find takes them.
+    /// A finger on an NGUI collider (a window's button, whose camera sends NGUI events) gives UICamera's press, release
+    /// and click; on anything the tap manager's cameras receive (the town, its icons, the HUD) it gives the
+    /// FingerGestures tap or drag, through the recognizers and raycasts the code registers.
+    /// </summary>
+    public static class Actions
+    {
+        /// <summary>Frames a drag lasts.</summary>
+        const int DragFrames = 10;
+
+        /// <summary>Does one action; false when the player quits.</summary>
+        public static bool Do(string line)
+        {
+            var words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) return true;
+            Console.WriteLine("> " + line.Trim());
+            string rest = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : "";
+            switch (words[0])
+            {
+                case "tap": Tap(rest); break;
+                case "drag":
+                    // The path may hold spaces: the two numbers are the last two words.
+                    int y = rest.LastIndexOf(' '), x = y < 0 ? -1 : rest.LastIndexOf(' ', y - 1);
+                    float dx, dy;
+                    if (x < 0 || !Number(rest.Substring(x + 1, y - x - 1), out dx) || !Number(rest.Substring(y + 1), out dy))
+                        Console.WriteLine("start: drag <object path> <dx> <dy>");
+                    else
+                        Drag(rest.Substring(0, x).TrimEnd(), dx, dy);
+                    break;
+                case "wait":
+                    float seconds;
+                    if (words.Length != 2 || !Number(words[1], out seconds)) Console.WriteLine("start: wait <seconds>");
+                    else GamePlayer.RunUntil(() => EngineLoop.HasQuit, (int)Math.Ceiling(seconds / EngineLoop.FrameTime));
+                    break;
+                case "screen": Console.Write(Screen()); break;
+                case "state": Console.WriteLine(State()); break;
+                case "quit": return false;
+                default: Console.WriteLine("start: unknown action '" + words[0] + "' (tap, drag, wait, screen, state, quit)"); break;
+            }
+            return !EngineLoop.HasQuit;
+        }
+
+        static bool Number(string s, out float value)
+        {
+            return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+        }
+
+        static GameObject Target(string path)
+        {
+            var go = GameObject.Find(path);
+            if (go == null) Console.WriteLine("start: no object '" + path + "' on the screen");
+            return go;
+        }
+
+        /// <summary>A finger put on the object and lifted.</summary>
+        public static void Tap(string path)
+        {
+            var go = Target(path);
+            if (go == null) return;
+            var camera = TownCamera(go);
+            if (camera == null)
+            {
+                go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            }
+            else
+            {
+                var uncovered = new List<Collider>();
+                var position = FingerOn(go, camera, uncovered);
+                var gesture = new TapGesture { Position = position, StartPosition = position, Selection = go, StartSelection = go };
+                foreach (TapRecognizer r in UnityEngine.Object.FindObjectsOfType(typeof(TapRecognizer))) r.Raise(gesture);
+                Cover(uncovered);
+            }
+            GamePlayer.Frame();
+        }
+
+        /// <summary>A finger put on the object, moved by (dx, dy) screen pixels over a few frames, and lifted.</summary>
+        public static void Drag(string path, float dx, float dy)
+        {
+            var go = Target(path);
+            if (go == null) return;
+            var step = new Vector2(dx, dy) / DragFrames;
+            var camera = TownCamera(go);
+            if (camera == null)
+            {
+                go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                for (int i = 0; i < DragFrames; i++)
+                {
+                    go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
+                    GamePlayer.Frame();
+                }
+                go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                GamePlayer.Frame();
+                return;
+            }
+            var uncovered = new List<Collider>();
+            var start = FingerOn(go, camera, uncovered);
+            for (int i = 0; i <= DragFrames + 1; i++)
+            {
+                var phase = i == 0 ? ContinuousGesturePhase.Started : i <= DragFrames ? ContinuousGesturePhase.Updated : ContinuousGesturePhase.Ended;
+                var move = i == 0 || i > DragFrames ? Vector2.zero : step;
+                var gesture = new DragGesture
+                {
+                    Phase = phase, DeltaMove = move, StartPosition = start, Position = start + step * Math.Min(i, DragFrames),
+                    StartSelection = go, Selection = go, ElapsedTime = i * EngineLoop.FrameTime,
+                };
+                foreach (DragRecognizer r in UnityEngine.Object.FindObjectsOfType(typeof(DragRecognizer))) r.Raise(gesture);
+                GamePlayer.Frame();
+            }
+            Cover(uncovered);
+        }
+
+        /// <summary>
+        /// The tap manager's camera that shows the object (the town, its icons and the HUD are seen through them), or
+        /// null for an object whose touches NGUI takes (a window's widgets, on a layer camera that is no tap receiver).
+        /// </summary>
+        static Camera TownCamera(GameObject go)
+        {
+            var taps = TapManager.Instance;
+            if (taps == null || !taps.isActiveAndEnabled || taps.tapReceiverCameras == null) return null;
+            var own = OwnCamera(go);
+            return own != null && taps.tapReceiverCameras.Contains(own) ? own : null;
+        }
+
+        /// <summary>The camera of the object's UI root: the nearest camera beside it or beside one of its parents.</summary>
+        static Camera OwnCamera(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                foreach (Transform sibling in (IEnumerable<Transform>)(t.parent != null ? t.parent.Cast<Transform>() : Enumerable.Empty<Transform>()))
+                {
+                    var camera = sibling.GetComponent<Camera>();
+                    if (camera != null && camera.enabled && sibling.gameObject.activeInHierarchy && (camera.cullingMask & (1 << go.layer)) != 0) return camera;
+                }
+            return null;
+        }
+
+        /// <summary>
+        /// Where on the screen a finger touches the object: its collider's centre as its camera sees it. The blank
+        /// placeholders have no layout (they sit where the code puts them, many at one spot), so what the tap manager's
+        /// cameras would meet before the object there is set aside until the finger is lifted (`uncovered`).
+        /// </summary>
+        static Vector2 FingerOn(GameObject go, Camera own, List<Collider> uncovered)
+        {
+            var collider = go.GetComponent<Collider>();
+            Vector2 point = own.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+            foreach (var camera in TapManager.Instance.tapReceiverCameras.Where(c => c != null))
+            {
+                var hits = Physics.RaycastAll(camera.ScreenPointToRay(point), Mathf.Infinity, camera.cullingMask).OrderBy(h => h.distance).Select(h => h.collider).ToList();
+                int reached = hits.FindIndex(c => c.gameObject == go);
+                foreach (var c in reached < 0 ? hits : hits.Take(reached)) { c.enabled = false; uncovered.Add(c); }
+                if (reached >= 0) break;
+            }
+            return point;
+        }
+
+        static void Cover(List<Collider> uncovered)
+        {
+            foreach (var c in uncovered) if (c != null) c.enabled = true;
+        }
+
+        /// <summary>
+        /// What the player sees: each window SE9UIManager shows, layer by layer from the back, with its labels' texts
+        /// and the objects in it that take a tap; then what else takes a tap (the HUD, the town).
+        /// </summary>
+        public static string Screen()
+        {
+            var text = new StringBuilder();
+            var listed = new HashSet<GameObject>();
+            var manager = SE9UIManager.Instance;
+            if (manager != null && manager.Layers != null)
+                foreach (var layer in manager.Layers.Where(l => l != null))
+                    foreach (var shown in layer.GetComponentsInChildren<MonoBehaviour>(false).Where(b => b is SE9UIWindow || b is SE9UIListView))
+                    {
+                        var window = shown as SE9UIWindow;
+                        text.Append("window ").Append(layer.name).Append(": ").Append(Path(shown.gameObject)).Append(" (").Append(shown.GetType().Name);
+                        if (window != null) text.Append(", ").Append(window.State);
+                        text.AppendLine(")");
+                        foreach (var label in shown.GetComponentsInChildren<UILabel>(false))
+                            if (label.enabled && !string.IsNullOrEmpty(label.text)) text.Append("  label ").Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
+                        foreach (var c in shown.GetComponentsInChildren<Collider>(false))
+                            if (c.enabled && listed.Add(c.gameObject)) text.Append("  tap ").AppendLine(Path(c.gameObject));
+                    }
+            var others = UnityEngine.Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
+                .Where(c => c.enabled && c.gameObject.activeInHierarchy && !listed.Contains(c.gameObject))
+                .Select(c => Path(c.gameObject)).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();
+            if (others.Count > 0) text.AppendLine("elsewhere:");
+            foreach (var path in others) text.Append("  tap ").AppendLine(path);
+            return text.ToString();
+        }
+
+        /// <summary>The game state, the area, and the player's level, coins, marbles, hearts and buildings (name and level).</summary>
+        public static string State()
+        {
+            var text = new StringBuilder("state: game ").Append(LSGameManager.GameState);
+            var context = LSGameManager.GameContext;
+            if (context == null || context.Player == null) return text.Append(", no player").ToString();
+            var player = context.Player;
+            text.Append(", scene ").Append(LSGameManager.CurrentScene)
+                .Append(", level ").Append((int)player.Level)
+                .Append(", coins ").Append(player.Coin)
+                .Append(", marbles ").Append((int)player.Marble)
+                .Append(", hearts ").Append((int)player.Heart);
+            var buildings = context.Street.PlayerBuildings.Select(b => (b.BuildingData != null ? b.BuildingData.Name : "?") + " " + b.Level).ToList();
+            text.Append(", buildings ").Append(buildings.Count);
+            if (buildings.Count > 0) text.Append(": ").Append(string.Join(", ", buildings));
+            return text.ToString();
+        }
+
+        /// <summary>The object's path from the root, as GameObject.Find takes it.</summary>
+        public static string Path(GameObject go)
+        {
+            var names = new List<string>();
+            for (var t = go.transform; t != null; t = t.parent) names.Add(t.name);
+            names.Reverse();
+            return string.Join("/", names);
+        }
+    }
+}

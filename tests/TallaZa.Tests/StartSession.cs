@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// The start as a player plays it: the game server stand-in (a process) and, for each launch of the app, the start
+    /// program (a process) on a fresh phone, its actions given on standard input and its frames run back to back
+    /// (`--fast`). Play returns what the start printed; Db reads the phone's save, Calls the server's log of calls.
+    /// </summary>
+    public sealed class StartSession : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-start-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> calls = new List<string>();
+        readonly int port = FreePort();
+        Process server;
+
+        /// <summary>The phone's data folder below the session's folder (another name is another phone).</summary>
+        public string Phone = "phone";
+
+        /// <summary>Settings for the start beside the data folder and the server's port.</summary>
+        public readonly Dictionary<string, string> Environment = new Dictionary<string, string>();
+
+        public void Dispose()
+        {
+            StopServer();
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+
+        /// <summary>One launch of the app: the actions are typed in after it plays (see the start's Actions).</summary>
+        public string Play(string actions, params string[] args)
+        {
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardInput = true, UseShellExecute = false };
+            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "TallaZa.Start.dll"));
+            info.ArgumentList.Add("--fast");
+            foreach (var a in args) info.ArgumentList.Add(a);
+            info.Environment["TALLAZA_DATA_DIR"] = Path.Combine(root, Phone);
+            info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
+            info.Environment.Remove("TALLAZA_SERVER_URL");
+            foreach (var setting in Environment) info.Environment[setting.Key] = setting.Value;
+            using (var game = Process.Start(info))
+            {
+                var output = game.StandardOutput.ReadToEndAsync();
+                game.StandardInput.Write(actions);
+                game.StandardInput.Close();
+                Assert.True(game.WaitForExit(120000), "the start did not end");
+                return output.Result;
+            }
+        }
+
+        /// <summary>The start's last summary, "start: scene Loft, coins 0, buildings 3", as name → value.</summary>
+        public static Dictionary<string, string> Summary(string output)
+        {
+            var line = output.Split('\n').Select(l => l.Trim()).LastOrDefault(l => l.StartsWith("start: scene "));
+            Assert.True(line != null, "the start printed no summary");
+            return line.Substring("start: ".Length).Split(',').Select(p => p.Trim().Split(' '))
+                .ToDictionary(p => p[0], p => p[1]);
+        }
+
+        public string Db(string query)
+        {
+            var db = Directory.GetFiles(Path.Combine(root, Phone), "global.db", SearchOption.AllDirectories)
+                .Single(f => !f.Contains("StreamingAssets"));
+            var connection = new SQLite4Unity3d.SQLiteConnection(db, SQLite4Unity3d.SQLiteOpenFlags.ReadWrite);
+            try { return connection.ExecuteScalar<long>(query).ToString(); }
+            finally { connection.Close(); }
+        }
+
+        /// <summary>The APIs the server stand-in was called with, in order.</summary>
+        public List<string> Calls()
+        {
+            lock (calls) return calls.ToList();
+        }
+
+        public void ClearCalls()
+        {
+            lock (calls) calls.Clear();
+        }
+
+        public void StartServer()
+        {
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
+            info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
+            info.Environment["TALLAZA_SERVER_DATA"] = Path.Combine(root, "server");
+            server = Process.Start(info);
+            server.OutputDataReceived += (s, e) =>
+            {
+                // "HH:mm:ss <api> player=<id>"
+                var words = (e.Data ?? "").Split(' ');
+                if (words.Length == 3 && words[2].StartsWith("player=")) lock (calls) calls.Add(words[1]);
+            };
+            server.BeginOutputReadLine();
+            var until = DateTime.UtcNow.AddSeconds(30);
+            while (DateTime.UtcNow < until)
+            {
+                try { using (new TcpClient("127.0.0.1", port)) return; }
+                catch (SocketException) { System.Threading.Thread.Sleep(100); }
+            }
+            throw new TimeoutException("the server stand-in did not start");
+        }
+
+        void StopServer()
+        {
+            if (server == null || server.HasExited) return;
+            server.Kill();
+            server.WaitForExit();
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int p = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return p;
+        }
+    }
+}
