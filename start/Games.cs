@@ -1,0 +1,104 @@
+using UnityEngine;
+
+namespace TallaZa.Start
+{
+    /// <summary>
+    /// The placeholders of the games' own parts that no rule gives (their prefabs are not here, and they are blank):
+    /// the carnival the melody gauge opens, and the slot machine with its nine reels that the slot machine's window
+    /// makes. The window itself gets its buttons by rule (Windows).
+    /// </summary>
+    public static class Games
+    {
+        public static void Register(SceneBuilder s, GameObject holder)
+        {
+            Resources.Register("Prefab/Carnival/Carnival", Carnival(s, holder));
+            Resources.Register("UI/Panel/LSSlotMachinePanel", SlotMachinePanel(s, holder));
+            Resources.Register("UI/Panel/LSFortuneTellingRoomPanel", FortuneTellingRoomPanel(s, holder));
+        }
+
+        // The fortune teller's room: its draw button (the consecutive draw's button calls its handler too, so the rule
+        // gives it none) and the three cards that come out, each turned over by a tap.
+        static GameObject FortuneTellingRoomPanel(SceneBuilder s, GameObject holder)
+        {
+            var panel = s.Child(holder, "LSFortuneTellingRoomPanel");
+            s.Add(panel, "UIPanel");
+            var script = s.Add(panel, "LSFortuneTellingRoomPanel");
+            var button = Button(s, panel, "OnFortuneTellingButtonClick");
+            SceneBuilder.Set(script, "fortuneTellingButton", button);
+            var cards = new object[3];
+            var controllers = new object[3];
+            var pikapika = new object[3];
+            for (int i = 0; i < cards.Length; i++)
+            {
+                var card = Button(s, panel, null, "Card" + (i + 1));
+                cards[i] = s.Add(card, "SpringPosition");
+                s.Add(card, "TweenRotation");
+                controllers[i] = s.Add(card, "FortuneCardController");
+                SceneBuilder.Set(controllers[i], "fortuneTellingPanel", script);
+                pikapika[i] = s.Add(s.Child(card, "pikaPikaAnimation"), "SsSprite");
+                SceneBuilder.Set(controllers[i], "pikaPikaAnimation", pikapika[i]);
+                s.Fill((Component)controllers[i], 1);
+            }
+            SceneBuilder.Set(script, "cards", cards);
+            SceneBuilder.Set(script, "cardControllers", controllers);
+            SceneBuilder.Set(script, "pikapikaAnimations", pikapika);
+            s.Fill(script, 2);
+            return panel;
+        }
+
+        // A child that takes a tap (a collider), sending the handler (if any) to the target as NGUI's button message does.
+        static GameObject Button(SceneBuilder s, GameObject target, string handler, string name = null)
+        {
+            var button = s.Child(target, name ?? handler);
+            s.Add(button, "BoxCollider");
+            if (handler == null) return button;
+            var message = s.Add(button, "UIButtonMessage");
+            SceneBuilder.Set(message, "target", target);
+            SceneBuilder.Set(message, "functionName", handler);
+            return button;
+        }
+
+        // The carnival: its music player beside it, and one melody note to throw about the town.
+        static GameObject Carnival(SceneBuilder s, GameObject holder)
+        {
+            var carnival = s.Child(holder, "Carnival");
+            s.Add(carnival, "LSBGMPlayerBase");
+            var script = s.Add(carnival, "Carnival");
+            SceneBuilder.Set(script, "melodyAnimations", new object[] { s.Add(s.Child(carnival, "melody"), "SsSprite") });
+            s.Fill(script, 2);
+            return carnival;
+        }
+
+        // The slot machine's window: the machine it generates has its nine reels (three rows of three), three symbols each.
+        static GameObject SlotMachinePanel(SceneBuilder s, GameObject holder)
+        {
+            var panel = s.Child(holder, "LSSlotMachinePanel");
+            s.Add(panel, "UIPanel");
+            var script = s.Add(panel, "LSSlotMachinePanel");
+            var machine = s.Child(s.Assets, "SlotMachine");
+            var slot = s.Add(machine, "TallaZa.SlotMachine.SlotMachine");
+            var reels = new object[9];
+            for (int i = 0; i < reels.Length; i++)
+            {
+                var reel = s.Add(s.Child(machine, "Reel" + (i + 1)), "TallaZa.SlotMachine.Reel");
+                SceneBuilder.Set(reel, "slot", slot);
+                var symbols = new object[3];
+                for (int j = 0; j < symbols.Length; j++) symbols[j] = s.Add(s.Child(reel.gameObject, "Symbol" + (j + 1)), "UISprite");
+                SceneBuilder.Set(reel, "uiSymbols", symbols);
+                SceneBuilder.Set(reel, "initialSpeed", 5f);
+                SceneBuilder.Set(reel, "powerToAccelerate", 10f);
+                SceneBuilder.Set(reel, "maxSpeed", 20f);
+                SceneBuilder.Set(reel, "powerToStop", -20f);
+                SceneBuilder.Set(reel, "overrunToStop", 0.5f);
+                reels[i] = reel;
+            }
+            var set = SceneBuilder.New("TallaZa.SlotMachine.SlotMachine+ReelSet");
+            SceneBuilder.Set(set, "reels", reels);
+            SceneBuilder.Set(slot, "reels", set);
+            s.Fill(slot, 1);
+            SceneBuilder.Set(script, "slotMachinePrefab", slot);
+            s.Fill(script, 2);
+            return panel;
+        }
+    }
+}
