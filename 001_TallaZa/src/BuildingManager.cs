@@ -590,6 +590,10 @@ public class BuildingManager : MonoBehaviour
                 {
                     prefabType = PrefabType.PikoPikoHammer;
                 }
+                else if (buildingData.Id == (int)buildings_id.SlotMachine)
+                {
+                    prefabType = PrefabType.SlotMachine;
+                }
                 break;
 
             case buildings_building_type.Craft:
