@@ -62,7 +62,7 @@ namespace TallaZa.Start
         static GameObject Carnival(SceneBuilder s, GameObject holder)
         {
             var carnival = s.Child(holder, "Carnival");
-            s.Add(carnival, "LSBGMPlayerBase");
+            s.Add(carnival, "LSResourceBGMPlayer");
             var script = s.Add(carnival, "Carnival");
             SceneBuilder.Set(script, "melodyAnimations", new object[] { s.Add(s.Child(carnival, "melody"), "SsSprite") });
             s.Fill(script, 2);
