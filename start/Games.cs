@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace TallaZa.Start
@@ -14,6 +15,32 @@ namespace TallaZa.Start
             Resources.Register("Prefab/Carnival/Carnival", Carnival(s, holder));
             Resources.Register("UI/Panel/LSSlotMachinePanel", SlotMachinePanel(s, holder));
             Resources.Register("UI/Panel/LSFortuneTellingRoomPanel", FortuneTellingRoomPanel(s, holder));
+            SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
+        }
+
+        // The sugar cannon (the sweets catch's building, once the town's building prefabs are registered): its game
+        // controller, the shooter that throws sweets and hearts, and the field they fall on (tagged for the shooter).
+        static void SweetsShooter(SceneBuilder s, GameObject building)
+        {
+            if (building == null) return;
+            s.Add(building, "SweetsCatchGameController");
+            var field = s.Child(building, "SweetsCatchField", "SweetsCatchField");
+            var sweet = s.Child(s.Assets, "Sweet");
+            s.Add(sweet, "BoxCollider");
+            s.Add(sweet, "Rigidbody");
+            var sweetScript = s.Add(sweet, "SweetsCatchGameSweet");
+            SceneBuilder.Set(sweetScript, "uiSprite", s.Add(s.Child(sweet, "Sprite"), "UISprite"));
+            SceneBuilder.Set(sweetScript, "tweenOnShooted", s.Add(sweet, "TweenScale"));
+            SceneBuilder.Set(sweetScript, "tweenOnCatched", s.Add(sweet, "TweenAlpha"));
+            s.Fill(sweetScript, 1);
+            var shooter = s.Child(building, "Shooter");
+            var shooterScript = s.Add(shooter, "SweetsCatchGameShooter");
+            SceneBuilder.Set(shooterScript, "sweetPrefab", sweetScript);
+            var sprite = s.Add(shooter, "SsSprite");
+            SceneBuilder.Set(sprite, "_animation", ScriptableObject.CreateInstance(SceneBuilder.FindType("SsAnimation")));
+            SceneBuilder.Set(shooterScript, "sprite", sprite);
+            SceneBuilder.Set(shooterScript, "startPoint", shooter.transform);
+            SceneBuilder.Set(shooterScript, "heartSpriteImage", Activator.CreateInstance(SceneBuilder.FindType("LSSpriteImage"), null, "heart"));
         }
 
         // The fortune teller's room: its draw button (the consecutive draw's button calls its handler too, so the rule
