@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace TallaZa.Start
@@ -16,6 +17,39 @@ namespace TallaZa.Start
             Resources.Register("UI/Panel/LSSlotMachinePanel", SlotMachinePanel(s, holder));
             Resources.Register("UI/Panel/LSFortuneTellingRoomPanel", FortuneTellingRoomPanel(s, holder));
             SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
+        }
+
+        /// <summary>
+        /// The side panels a tap on the games' buildings opens (in the HUD, each registering itself with the panel
+        /// controller): the shop's (with the fortune teller's door, shown to a player with the hearts), the lottery stand's,
+        /// the keseran pasaran bottle's and the sugar cannon's. Their buttons take taps (a collider); the fortune teller's
+        /// door sends its handler, as no code calls it.
+        /// </summary>
+        public static void SidePanels(SceneBuilder s, GameObject hud)
+        {
+            var buttons = new[]
+            {
+                new[] { "LSPanelShop", "fortuneTellingPanel:OnFortuneTellingPanelClick" },
+                new[] { "LSPanelTakarakujiSeller", "uiPurchaseButton", "uiPrizeListButton", "uiMyTicketButton" },
+                new[] { "LSPanelKeseranPasaran", "uiShortenTimeButton" },
+                new[] { "LSPanelSweetsCatch", "uiStartGameButton", "uiShortenTimeButton" },
+            };
+            foreach (var panel in buttons)
+            {
+                var go = s.Child(hud, panel[0]);
+                s.Add(go, "UIPanel");
+                var script = s.Add(go, panel[0]);
+                s.Fill(script, 2);
+                foreach (var button in panel.Skip(1).Select(b => b.Split(':')))
+                {
+                    var field = go.transform.Find(button[0]).gameObject;
+                    s.Add(field, "BoxCollider");
+                    if (button.Length == 1) continue;
+                    var message = s.Add(field, "UIButtonMessage");
+                    SceneBuilder.Set(message, "target", go);
+                    SceneBuilder.Set(message, "functionName", button[1]);
+                }
+            }
         }
 
         // The sugar cannon (the sweets catch's building, once the town's building prefabs are registered): its game

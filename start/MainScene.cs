@@ -172,6 +172,7 @@ namespace TallaZa.Start
                 if (hud == "MainMenuController") s.Fill(s.Add(go, "LSMainMenuBadgesContainer"), 1);
                 s.Fill(s.Add(go, hud), 2);
             }
+            Games.SidePanels(s, ui2d);
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
