@@ -170,7 +170,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "get_gacha_series":
                 // The premium gacha's series on offer, each with its prize buildings and stamp count weights.
                 Known(playerId);
-                return master.Rows("gacha_series");
+                return new JsonArray(master.Rows("gacha_series").Select(series => series.DeepClone()).ToArray());
             case "make_takarakuji_event_entry":
                 return TakarakujiEntry(Known(playerId), input);
             default:
