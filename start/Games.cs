@@ -17,6 +17,16 @@ namespace TallaZa.Start
             Resources.Register("UI/Panel/LSSlotMachinePanel", SlotMachinePanel(s, holder));
             Resources.Register("UI/Panel/LSFortuneTellingRoomPanel", FortuneTellingRoomPanel(s, holder));
             SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
+            // Windows that stay open under the dialogs they open (their prefabs clear forceClose).
+            foreach (var window in new[] { "LSTakarakujiPurchasePanel", "LSTakarakujiMyTicketPanel" })
+            {
+                var go = s.Child(holder, window);
+                s.Add(go, "UIPanel");
+                var script = s.Add(go, window);
+                s.Fill(script, 2);
+                SceneBuilder.Set(script, "forceClose", false);
+                Resources.Register("UI/Panel/" + window, go);
+            }
         }
 
         /// <summary>
@@ -136,6 +146,8 @@ namespace TallaZa.Start
             var panel = s.Child(holder, "LSSlotMachinePanel");
             s.Add(panel, "UIPanel");
             var script = s.Add(panel, "LSSlotMachinePanel");
+            // It stays open under the dialogs it opens (the prize, not enough coins).
+            SceneBuilder.Set(script, "forceClose", false);
             var machine = s.Child(s.Assets, "SlotMachine");
             var slot = s.Add(machine, "TallaZa.SlotMachine.SlotMachine");
             var reels = new object[9];
