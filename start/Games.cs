@@ -17,6 +17,7 @@ namespace TallaZa.Start
             Resources.Register("UI/Panel/LSSlotMachinePanel", SlotMachinePanel(s, holder));
             Resources.Register("UI/Panel/LSFortuneTellingRoomPanel", FortuneTellingRoomPanel(s, holder));
             SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
+            Resources.Register("UI/ListViewItem/LSTakarakujiMyTicketListViewItem", MyTicketListViewItem(s, holder));
             // Windows that stay open under the dialogs they open (their prefabs clear forceClose).
             foreach (var window in new[] { "LSTakarakujiPurchasePanel", "LSTakarakujiMyTicketPanel" })
             {
@@ -60,6 +61,20 @@ namespace TallaZa.Start
                     SceneBuilder.Set(message, "functionName", button[1]);
                 }
             }
+        }
+
+        // A lottery ticket's row: its number drawn digit by digit, six sprites from the ten digits' images.
+        static GameObject MyTicketListViewItem(SceneBuilder s, GameObject holder)
+        {
+            var item = s.Child(holder, "LSTakarakujiMyTicketListViewItem");
+            var script = s.Add(item, "LSTakarakujiMyTicketListViewItem");
+            var digits = new object[6];
+            for (int i = 0; i < digits.Length; i++) digits[i] = s.Add(s.Child(item, "Digit" + (i + 1)), "UISprite");
+            SceneBuilder.Set(script, "uiNumberSprites", digits);
+            var type = SceneBuilder.FindType("LSSpriteImage");
+            SceneBuilder.Set(script, "numberIcons", Enumerable.Range(0, 10).Select(n => Activator.CreateInstance(type, null, "number_" + n)).ToArray());
+            s.Fill(script, 2);
+            return item;
         }
 
         // The sugar cannon (the sweets catch's building, once the town's building prefabs are registered): its game
