@@ -26,6 +26,9 @@ namespace TallaZa.Start
                 var script = s.Add(go, window);
                 s.Fill(script, 2);
                 SceneBuilder.Set(script, "forceClose", false);
+                // Its buttons (UIEventListener's) take taps.
+                foreach (var button in new[] { "uiCheckWinningTicketButton", "uiCheckWinningNumberButton" })
+                    if (go.transform.Find(button) != null) s.Add(go.transform.Find(button).gameObject, "BoxCollider");
                 Resources.Register("UI/Panel/" + window, go);
             }
         }
