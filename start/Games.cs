@@ -18,6 +18,7 @@ namespace TallaZa.Start
             Resources.Register("UI/Panel/LSFortuneTellingRoomPanel", FortuneTellingRoomPanel(s, holder));
             SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
             Resources.Register("UI/ListViewItem/LSTakarakujiMyTicketListViewItem", MyTicketListViewItem(s, holder));
+            Resources.Register("UI/Dialog/LSFortuneTellingGetPrizeDialog", FortuneTellingGetPrizeDialog(s, holder));
             // Windows that stay open under the dialogs they open (their prefabs clear forceClose).
             foreach (var window in new[] { "LSTakarakujiPurchasePanel", "LSTakarakujiMyTicketPanel" })
             {
@@ -64,6 +65,23 @@ namespace TallaZa.Start
                     SceneBuilder.Set(message, "functionName", button[1]);
                 }
             }
+        }
+
+        // The fortune's prize: its title label and its message, a label of text and icons built from its template children.
+        static GameObject FortuneTellingGetPrizeDialog(SceneBuilder s, GameObject holder)
+        {
+            var dialog = s.Child(holder, "LSFortuneTellingGetPrizeDialog");
+            s.Add(dialog, "UIPanel");
+            var main = s.Child(dialog, "Main");
+            s.Add(s.Child(main, "Title"), "LSUILabel");
+            var label = s.Child(main, "IconLabel");
+            var text = s.Add(s.Child(label, "Text_Base"), "LSUILabel");
+            SceneBuilder.Set(text, "mLsFont", s.Add(s.Child(s.Assets, "LSFortuneTellingGetPrizeDialogFont"), "LSUIFont"));
+            s.Add(s.Child(label, "Line_Base"), "UITable");
+            s.Add(s.Child(label, "Icon_Base"), "UISprite");
+            s.Fill(s.Add(label, "LSIconLabelController"), 2);
+            s.Fill(s.Add(dialog, "LSFortuneTellingGetPrizeDialog"), 2);
+            return dialog;
         }
 
         // A lottery ticket's row: its number drawn digit by digit, six sprites from the ten digits' images.
