@@ -19,6 +19,12 @@ namespace TallaZa.Start
             SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
             Resources.Register("UI/ListViewItem/LSTakarakujiMyTicketListViewItem", MyTicketListViewItem(s, holder));
             Resources.Register("UI/Dialog/LSFortuneTellingGetPrizeDialog", FortuneTellingGetPrizeDialog(s, holder));
+            // The slot machine's prize: its picture is fitted by the sprite scaler beside it.
+            var prize = s.Child(holder, "LSSlotMachinePrizeDialog");
+            s.Add(prize, "UIPanel");
+            s.Fill(s.Add(prize, "LSSlotMachinePrizeDialog"), 3);
+            s.Add(prize.transform.Find("uiSprite").gameObject, "LSUISpriteScaler");
+            Resources.Register("UI/Dialog/LSSlotMachinePrizeDialog", prize);
             // Windows that stay open under the dialogs they open (their prefabs clear forceClose).
             foreach (var window in new[] { "LSTakarakujiPurchasePanel", "LSTakarakujiMyTicketPanel" })
             {
