@@ -246,6 +246,8 @@ namespace TallaZa.Start
             // Each area's composition (floor, camera bounds, preset buildings): blank.
             foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
                 Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
+            // Every other window, list view and list item, by rule (and the buttons of those above).
+            Windows.Register(s, holder);
             ProgressBarSprites(holder);
         }
 

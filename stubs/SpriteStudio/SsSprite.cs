@@ -1,10 +1,11 @@
 // Stand-in for SpriteStudio's SsSprite player component: plays an SsAnimation by advancing its frame
 // over time (the animation's FPS times Speed, in PlayDirection, from StartFrame to EndFrame), counts
 // plays against PlayCount (0 = loop for ever) and raises AnimationFinished when the count is reached.
-// Nothing is drawn; parts are made from the animation's PartList.
+// Nothing is drawn; parts are made from the animation's PartList. It carries the MeshRenderer it would draw with.
 using System;
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]
 public class SsSprite : MonoBehaviour
 {
     public delegate void AnimationCallback(SsSprite sprite);
