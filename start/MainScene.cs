@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace TallaZa.Start
@@ -169,7 +170,13 @@ namespace TallaZa.Start
                 var go = s.Child(ui2d, hud);
                 if (hud == "LSStatusBarController") StatusBarParts(s, go);
                 if (hud == "MainMenuController") s.Fill(s.Add(go, "LSMainMenuBadgesContainer"), 1);
-                s.Fill(s.Add(go, hud), 2);
+                var script = s.Add(go, hud);
+                s.Fill(script, 2);
+                var buttons = Windows.Handlers(script.GetType()).Select(handler => Windows.Button(s, go, handler)).ToArray();
+                // The menu's buttons (all but the roll that opens and closes it) fade in, and take taps once it is open.
+                var menu = buttons.Where(b => b.name != "MenuRoll_Tap").ToArray();
+                if (hud == "MainMenuController") SceneBuilder.Set(script, "menuButtons", menu);
+                if (hud == "MainMenuController") SceneBuilder.Set(script, "menuColliders", menu.Select(b => b.GetComponent<BoxCollider>()).ToList());
             }
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
@@ -237,6 +244,10 @@ namespace TallaZa.Start
                 SceneBuilder.Set(canPop.GetComponent("CanPopItemController"), "prefabSpriteFor" + parts[0], drawn);
             }
             Resources.Register("Prefab/Items/CanPopItem", canPop);
+            // A mission's icon in the left panel: a tap on it (OnTap) opens the mission's dialog.
+            var leftIcon = Prefab(s, holder, "LeftIcon", "LeftIcon", "BoxCollider", "UISprite", "UIButtonMessage");
+            SceneBuilder.Set(leftIcon.GetComponent("UIButtonMessage"), "functionName", "OnTap");
+            Resources.Register("Prefab/LeftPanel/LeftIcon", leftIcon);
             // Its friends' ranking list.
             Resources.Register("UI/ListView/LSRankingListView", Prefab(s, holder, "LSRankingListView", "UIPanel", "LSRankingListView"));
             Resources.Register("UI/ListViewItem/LSRankingListViewItem", RankingListViewItem(s, holder));

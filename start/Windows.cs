@@ -32,6 +32,7 @@ namespace TallaZa.Start
         /// <summary>Registers a placeholder for each screen; one the start already made gets only what the rule adds.</summary>
         public static void Register(SceneBuilder s, GameObject holder)
         {
+            font = s.Add(s.Child(s.Assets, "LabelFont"), "LSUIFont");
             var types = GameTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition).OrderBy(t => t.Name).ToList();
             foreach (var t in types.Where(t => Is(t, "SE9UIListViewItem")))
                 Resources.Register("UI/ListViewItem/" + t.Name, Placeholder(s, holder, "UI/ListViewItem/" + t.Name, t));
@@ -67,12 +68,33 @@ namespace TallaZa.Start
                 if (Is(type, "SE9UIWindow")) s.Add(go, "UIPanel");
                 script = s.Add(go, type.Name);
                 if (Is(type, "SE9UIListView")) SceneBuilder.Set(script, "itemPrefab", ItemPrefab(type));
-                s.Fill(script, 2);
+                s.Fill(script, 3);
             }
-            Parts(s, go, type);
+            Complete(s, go);
+            foreach (var tabs in go.GetComponents(SceneBuilder.FindType("LSShopMenuMainPanel")))
+                foreach (var asset in new[] { "shopMenuDefineAsset", "shopMenuDefineAssetExceptForMarble" }) ShopTabs(tabs.GetType().GetField(asset).GetValue(tabs));
             foreach (var handler in Handlers(type)) Button(s, go, handler);
             if (Is(type, "SE9UIWindow")) Button(s, go, "Close");
             return go;
+        }
+
+        /// <summary>The shop's tabs in each area of the player's own town: a scroll tab of the buildings of each class the shop sells.</summary>
+        static void ShopTabs(dynamic define)
+        {
+            foreach (int scene in Enum.GetValues(SceneBuilder.FindType("scenes_id")))
+            {
+                if (scene == 0) continue;
+                dynamic area = SceneBuilder.New("SceneShopMenuTabDefine");
+                SceneBuilder.Set(area, "scene", scene);
+                foreach (var buildingClass in new[] { "Shop", "House", "Deco" })
+                {
+                    dynamic tab = SceneBuilder.New("TabDefine");
+                    SceneBuilder.Set(tab, "name", buildingClass);
+                    SceneBuilder.Set(tab, "building_class", buildingClass);
+                    area.tabDefineList.Add(tab);
+                }
+                define.tabDefineList.Add(area);
+            }
         }
 
         /// <summary>A list view's items: those of the item class named after it (or after the list view it extends).</summary>
@@ -100,33 +122,158 @@ namespace TallaZa.Start
             return button;
         }
 
-        /// <summary>The children the class finds by path, with the component it reads from each, and the components it looks for in its children.</summary>
-        static void Parts(SceneBuilder s, GameObject go, Type type)
+        /// <summary>What a script reads of its object: a child at a path, a component on a referenced object or in its children.</summary>
+        sealed class Need
         {
+            public string Path;
+            public FieldInfo Field;
+            public Type Part;
+            public bool InChildren;
+        }
+
+        static readonly Dictionary<Type, List<Need>> needs = new Dictionary<Type, List<Need>>();
+
+        /// <summary>The font the placeholders' labels are drawn with: a blank font asset of the game's kind.</summary>
+        static Component font;
+
+        /// <summary>
+        /// Gives each of the game's scripts in a placeholder what its code reads by path or type: `transform.Find("a/b")`
+        /// (a literal, or one formatted from literals) makes the children, with the component the code then gets from
+        /// it; `GetComponent&lt;T&gt;()` puts T on the script's object, `field.GetComponent&lt;T&gt;()` (or `.collider`, `.renderer`), also on a copy of the field's prefab or on a
+        /// part handed to a method, puts T on the object the field holds; `GetComponentInChildren&lt;T&gt;()` finds a child
+        /// carrying T. Parts added this way, and the prefabs the fields hold, get theirs in turn, a few levels deep.
+        /// </summary>
+        static void Complete(SceneBuilder s, GameObject go)
+        {
+            var done = new HashSet<Component>();
+            var roots = new List<GameObject> { go };
+            for (int pass = 0; pass < 4; pass++)
+                foreach (var c in roots.ToList().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true))
+                    .Where(c => c.GetType().Assembly == game && done.Add(c)).ToList())
+                    foreach (var need in Needs(c.GetType()))
+                    {
+                        var at = c.gameObject;
+                        if (!string.IsNullOrEmpty(need.Path))
+                            foreach (var name in need.Path.Split('/'))
+                                at = (at.transform.Find(name) ?? s.Child(at, name).transform).gameObject;
+                        else if (need.Path != null) { }
+                        else if (need.Field != null)
+                        {
+                            var held = need.Field.GetValue(c);
+                            at = held is GameObject ? (GameObject)held : held is Component ? ((Component)held).gameObject : null;
+                            if (at == null || !at) continue;
+                            if (!roots.Contains(at)) roots.Add(at);
+                        }
+                        else if (c.GetComponentInChildren(need.Part, true) != null) continue;
+                        else at = s.Child(at, need.Part.Name);
+                        if (need.Part != null && at.GetComponent(need.Part) == null) s.Fill(s.Add(at, need.Part.Name), 1);
+                        // A button message is clicked through its collider.
+                        if (need.Part == typeof(UIButtonMessage)) s.Add(at, "BoxCollider");
+                    }
+            // The data assets the scripts name are blank ones of their type, as a blank asset loads.
+            foreach (var c in done)
+                foreach (var f in Fields(c.GetType()).Where(f => typeof(ScriptableObject).IsAssignableFrom(f.FieldType) && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)))
+                    if (f.GetValue(c) == null) f.SetValue(c, s.Asset(f.FieldType.Name));
+            foreach (var label in roots.SelectMany(r => r.GetComponentsInChildren(SceneBuilder.FindType("LSUILabel"), true)))
+                if (((dynamic)label).font == null) SceneBuilder.Set(label, "mLsFont", font);
+        }
+
+        static List<Need> Needs(Type type)
+        {
+            List<Need> found;
+            if (needs.TryGetValue(type, out found)) return found;
+            needs[type] = found = new List<Need>();
             foreach (var m in Code(type))
             {
                 var code = IL.Read(m).ToList();
+                var ps = m.GetParameters();
+                // The strings the code has in hand: literals, and those formatted or joined from literals.
+                var strings = new Stack<string>();
+                // The locals holding a copy of a field's prefab, and the field whose prefab was copied last (kept by the next local).
+                var copies = new Dictionary<int, FieldInfo>();
+                FieldInfo copied = null, loaded = null;
                 for (int i = 0; i < code.Count; i++)
                 {
-                    var called = code[i].Op.FlowControl == FlowControl.Call ? IL.Method(m, code[i].Token) : null;
-                    if (called == null || called.DeclaringType != typeof(Transform) || (called.Name != "Find" && called.Name != "FindChild")) continue;
-                    if (i == 0 || code[i - 1].Op != OpCodes.Ldstr) continue;
-                    var child = go.transform;
-                    foreach (var name in m.Module.ResolveString(code[i - 1].Token).Split('/'))
-                        child = child.Find(name) ?? s.Child(child.gameObject, name).transform;
-                    var next = i + 1 < code.Count && code[i + 1].Op.FlowControl == FlowControl.Call ? IL.Method(m, code[i + 1].Token) as MethodInfo : null;
-                    if (next != null && next.Name == "GetComponent" && next.IsGenericMethod && Addable(next.GetGenericArguments()[0]))
-                        s.Fill(s.Add(child.gameObject, next.GetGenericArguments()[0].Name), 1);
-                }
-                foreach (var op in code.Where(c => c.Op.FlowControl == FlowControl.Call))
-                {
-                    var called = IL.Method(m, op.Token) as MethodInfo;
-                    if (called == null || !called.IsGenericMethod || !called.Name.StartsWith("GetComponent") || !called.Name.Contains("InChildren")) continue;
-                    var part = called.GetGenericArguments()[0];
-                    if (!Addable(part) || go.GetComponentInChildren(part, true) != null) continue;
-                    s.Fill(s.Add(s.Child(go, part.Name), part.Name), 1);
+                    var op = code[i];
+                    var called = op.Op.FlowControl == FlowControl.Call ? IL.Method(m, op.Token) as MethodInfo : null;
+                    if (op.Op == OpCodes.Ldstr) { strings.Push(m.Module.ResolveString(op.Token)); continue; }
+                    if (called != null && called.DeclaringType == typeof(string) && (called.Name == "Format" || called.Name == "Concat")
+                        && called.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType == typeof(object)) && strings.Count >= called.GetParameters().Length)
+                    {
+                        var args = Enumerable.Range(0, called.GetParameters().Length).Select(_ => strings.Pop()).Reverse().ToArray();
+                        strings.Push(called.Name == "Format" ? string.Format(args[0], args.Skip(1).ToArray()) : string.Concat(args));
+                        continue;
+                    }
+                    var part = Reads(m, code, i);
+                    var field = op.Op == OpCodes.Ldfld ? IL.Field(m, op.Token) : null;
+                    if (field != null && !field.DeclaringType.IsAssignableFrom(type)) field = null;
+                    int local = Local(op, "ldloc"), arg = m.IsStatic ? Local(op, "ldarg") : Local(op, "ldarg") - 1;
+                    if (called != null && called.DeclaringType == typeof(Transform) && (called.Name == "Find" || called.Name == "FindChild") && strings.Count > 0)
+                        found.Add(new Need { Path = strings.Peek(), Part = part });
+                    else if (arg == -1 && !m.IsStatic && part != null)
+                        found.Add(new Need { Path = "", Part = part });
+                    else if (field != null && part != null)
+                        found.Add(new Need { Field = field, Part = part });
+                    else if (local >= 0 && part != null && copies.ContainsKey(local))
+                        found.Add(new Need { Field = copies[local], Part = part });
+                    else if (arg >= 0 && arg < ps.Length && part != null)
+                        // A part handed in: each of the class's fields of that type.
+                        found.AddRange(Fields(type).Where(f => f.FieldType == ps[arg].ParameterType).Select(f => new Need { Field = f, Part = part }));
+                    else if (called != null && called.IsGenericMethod && called.Name.StartsWith("GetComponent") && called.Name.Contains("InChildren")
+                        && Concrete(called.GetGenericArguments()[0]) != null)
+                        found.Add(new Need { InChildren = true, Part = Concrete(called.GetGenericArguments()[0]) });
+                    if (called != null && called.Name == "Instantiate" && called.DeclaringType == typeof(UnityEngine.Object)) copied = loaded;
+                    else if (Local(op, "stloc") >= 0 && copied != null) { copies[Local(op, "stloc")] = copied; copied = null; }
+                    if (op.Op != OpCodes.Castclass && op.Op != OpCodes.Isinst) loaded = field;
+                    strings.Clear();
                 }
             }
+            return found;
+        }
+
+        static IEnumerable<FieldInfo> Fields(Type type)
+        {
+            for (var t = type; t != null && t.Assembly == game; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
+        }
+
+        /// <summary>The local or argument an ldloc/stloc/ldarg instruction names, else -1.</summary>
+        static int Local(IL.Instruction op, string kind)
+        {
+            var name = op.Op.Name;
+            if (!name.StartsWith(kind) || name.StartsWith(kind + "a")) return -1;
+            if (name.Length > kind.Length + 1 && char.IsDigit(name[kind.Length + 1])) return name[kind.Length + 1] - '0';
+            return op.Token;
+        }
+
+        /// <summary>
+        /// The component the code reads next from what it has just loaded (past its `gameObject`/`transform` and a local
+        /// it is kept in): `GetComponent&lt;T&gt;()`, or the collider or renderer it uses.
+        /// </summary>
+        static Type Reads(MethodBase m, List<IL.Instruction> code, int i)
+        {
+            for (int j = i + 1; j < code.Count && j <= i + 3; j++)
+            {
+                var op = code[j];
+                if (Local(op, "stloc") >= 0 || Local(op, "ldloc") >= 0) continue;
+                var called = op.Op.FlowControl == FlowControl.Call ? IL.Method(m, op.Token) as MethodInfo : null;
+                if (called == null) return null;
+                if (called.Name == "get_gameObject" || called.Name == "get_transform") continue;
+                if (called.Name == "GetComponent" && called.IsGenericMethod) return Concrete(called.GetGenericArguments()[0]);
+                if (called.Name == "get_collider") return typeof(BoxCollider);
+                if (called.Name == "get_renderer") return typeof(MeshRenderer);
+                return null;
+            }
+            return null;
+        }
+
+        /// <summary>The component a placeholder carries for a type the code asks for: itself, or the plain kind of an engine base class.</summary>
+        static Type Concrete(Type t)
+        {
+            if (t == typeof(Collider)) t = typeof(BoxCollider);
+            if (t == typeof(Renderer)) t = typeof(MeshRenderer);
+            return Addable(t) ? t : null;
         }
 
         /// <summary>A component a placeholder can carry: a class that is not abstract, nor needs an abstract one beside it.</summary>
@@ -234,9 +381,9 @@ namespace TallaZa.Start
                 {
                     case OperandType.InlineNone: break;
                     case OperandType.ShortInlineBrTarget:
-                    case OperandType.ShortInlineI:
-                    case OperandType.ShortInlineVar: i += 1; break;
-                    case OperandType.InlineVar: i += 2; break;
+                    case OperandType.ShortInlineI: i += 1; break;
+                    case OperandType.ShortInlineVar: token = il[i]; i += 1; break;
+                    case OperandType.InlineVar: token = BitConverter.ToUInt16(il, i); i += 2; break;
                     case OperandType.InlineI8:
                     case OperandType.InlineR: i += 8; break;
                     case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
@@ -244,6 +391,18 @@ namespace TallaZa.Start
                 }
                 yield return new Instruction { Op = op, Token = token };
             }
+        }
+
+        /// <summary>The field an instruction's token names, or null if it can't be resolved.</summary>
+        public static FieldInfo Field(MethodBase m, int token)
+        {
+            try
+            {
+                var typeArgs = m.DeclaringType != null && m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null;
+                var methodArgs = m is MethodInfo && m.IsGenericMethod ? m.GetGenericArguments() : null;
+                return m.Module.ResolveField(token, typeArgs, methodArgs);
+            }
+            catch (Exception) { return null; }
         }
 
         /// <summary>The method an instruction's token names, or null if it can't be resolved.</summary>

@@ -56,7 +56,9 @@ namespace UnityEngine
                 var m = value != null ? Find(c.GetType(), name, 1) ?? Find(c.GetType(), name, 0) : Find(c.GetType(), name, -1);
                 if (m == null) continue;
                 received = true;
-                Invoke(c, m, value);
+                // A message method that is a coroutine runs as one, as a message from Unity does.
+                var routine = Invoke(c, m, value) as IEnumerator;
+                if (routine != null && !c.destroyed) ((MonoBehaviour)c).StartCoroutine(routine);
             }
             return received;
         }
