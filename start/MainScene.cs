@@ -157,9 +157,14 @@ namespace TallaZa.Start
 
             var ui2d = Prefab(s, holder, "UI Root (2D)", "UIRoot");
             ui2d.tag = "Root2d";
-            Camera(s, ui2d, "MainMenuCamera", "MainMenuCamera2D");
-            Camera(s, ui2d, "StaticCamera", "StaticCamera2D");
-            Camera(s, ui2d, "StatusBarCamera", "StatusBarCamera2D");
+            // The 2D UI's cameras look at it orthographically from in front, as NGUI's 2D cameras do (near -10, far 10).
+            foreach (var hudCamera in new[] { Camera(s, ui2d, "MainMenuCamera", "MainMenuCamera2D"), Camera(s, ui2d, "StaticCamera", "StaticCamera2D"),
+                Camera(s, ui2d, "StatusBarCamera", "StatusBarCamera2D") }.Select(go => go.GetComponent<Camera>()))
+            {
+                hudCamera.orthographic = true;
+                hudCamera.nearClipPlane = -10f;
+                hudCamera.farClipPlane = 10f;
+            }
             s.Child(ui2d, "DropMenu", "DropMenu");
             s.Child(ui2d, "System");
             var leftIcons = s.Child(ui2d, "LeftIconPanel");
