@@ -150,6 +150,16 @@ namespace TallaZa.Start
             for (int pass = 0; pass < 4; pass++)
                 foreach (var c in roots.ToList().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true))
                     .Where(c => c.GetType().Assembly == game && done.Add(c)).ToList())
+                {
+                    // The game's own scripts (not the UI kit's widgets) have their references filled, a level at a time.
+                    if (!c.GetType().Name.StartsWith("UI") && !(c is UITweener)) s.Fill(c, 1);
+                    // The prefabs its fields hold (asleep among the assets) are completed too.
+                    foreach (var f in Fields(c.GetType()))
+                    {
+                        var held = f.GetValue(c);
+                        var prefab = held is GameObject ? (GameObject)held : held is Component ? ((Component)held).gameObject : null;
+                        if (prefab != null && prefab && prefab.transform.root == s.Assets.transform && !roots.Contains(prefab)) roots.Add(prefab);
+                    }
                     foreach (var need in Needs(c.GetType()))
                     {
                         var at = c.gameObject;
@@ -170,10 +180,17 @@ namespace TallaZa.Start
                         // A button message is clicked through its collider.
                         if (need.Part == typeof(UIButtonMessage)) s.Add(at, "BoxCollider");
                     }
+                }
             // The data assets the scripts name are blank ones of their type, as a blank asset loads.
             foreach (var c in done)
                 foreach (var f in Fields(c.GetType()).Where(f => typeof(ScriptableObject).IsAssignableFrom(f.FieldType) && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)))
                     if (f.GetValue(c) == null) f.SetValue(c, s.Asset(f.FieldType.Name));
+            // An icon label's line template lays out its copies as a table.
+            foreach (var iconLabel in roots.SelectMany(r => r.GetComponentsInChildren(SceneBuilder.FindType("LSIconLabelController"), true)))
+            {
+                var line = iconLabel.transform.Find("Line_Base");
+                if (line != null) s.Add(line.gameObject, "UITable");
+            }
             foreach (var label in roots.SelectMany(r => r.GetComponentsInChildren(SceneBuilder.FindType("LSUILabel"), true)))
                 if (((dynamic)label).font == null) SceneBuilder.Set(label, "mLsFont", font);
         }
@@ -183,6 +200,7 @@ namespace TallaZa.Start
             List<Need> found;
             if (needs.TryGetValue(type, out found)) return found;
             needs[type] = found = new List<Need>();
+            var paths = new Dictionary<FieldInfo, string>();
             foreach (var m in Code(type))
             {
                 var code = IL.Read(m).ToList();
@@ -209,14 +227,19 @@ namespace TallaZa.Start
                     if (field != null && !field.DeclaringType.IsAssignableFrom(type)) field = null;
                     int local = Local(op, "ldloc"), arg = m.IsStatic ? Local(op, "ldarg") : Local(op, "ldarg") - 1;
                     if (called != null && called.DeclaringType == typeof(Transform) && (called.Name == "Find" || called.Name == "FindChild") && strings.Count > 0)
+                    {
                         found.Add(new Need { Path = strings.Peek(), Part = part });
+                        // A field the found child is kept in.
+                        var kept = Enumerable.Range(i + 1, 2).Where(j => j < code.Count && code[j].Op == OpCodes.Stfld).Select(j => IL.Field(m, code[j].Token)).FirstOrDefault();
+                        if (kept != null) paths[kept] = strings.Peek();
+                    }
                     else if (arg == -1 && !m.IsStatic && part != null)
                         found.Add(new Need { Path = "", Part = part });
                     else if (field != null && part != null)
                         found.Add(new Need { Field = field, Part = part });
                     else if (local >= 0 && part != null && copies.ContainsKey(local))
                         found.Add(new Need { Field = copies[local], Part = part });
-                    else if (arg >= 0 && arg < ps.Length && part != null)
+                    else if (arg >= 0 && arg < ps.Length && part != null && !m.IsStatic && typeof(Component).IsAssignableFrom(ps[arg].ParameterType) && ps[arg].ParameterType != typeof(Transform))
                         // A part handed in: each of the class's fields of that type.
                         found.AddRange(Fields(type).Where(f => f.FieldType == ps[arg].ParameterType).Select(f => new Need { Field = f, Part = part }));
                     else if (called != null && called.IsGenericMethod && called.Name.StartsWith("GetComponent") && called.Name.Contains("InChildren")
@@ -228,6 +251,9 @@ namespace TallaZa.Start
                     strings.Clear();
                 }
             }
+            // What the code reads from a field that keeps a child it found by path is read from that child.
+            foreach (var need in found.Where(n => n.Field != null && paths.ContainsKey(n.Field)).ToList())
+                found.Add(new Need { Path = paths[need.Field], Part = need.Part });
             return found;
         }
 
@@ -253,10 +279,10 @@ namespace TallaZa.Start
         /// </summary>
         static Type Reads(MethodBase m, List<IL.Instruction> code, int i)
         {
-            for (int j = i + 1; j < code.Count && j <= i + 3; j++)
+            for (int j = i + 1; j < code.Count && j <= i + 4; j++)
             {
                 var op = code[j];
-                if (Local(op, "stloc") >= 0 || Local(op, "ldloc") >= 0) continue;
+                if (Local(op, "stloc") >= 0 || Local(op, "ldloc") >= 0 || op.Op == OpCodes.Ldarg_0) continue;
                 var called = op.Op.FlowControl == FlowControl.Call ? IL.Method(m, op.Token) as MethodInfo : null;
                 if (called == null) return null;
                 if (called.Name == "get_gameObject" || called.Name == "get_transform") continue;
@@ -273,6 +299,8 @@ namespace TallaZa.Start
         {
             if (t == typeof(Collider)) t = typeof(BoxCollider);
             if (t == typeof(Renderer)) t = typeof(MeshRenderer);
+            // The game's labels are its own kind, drawn with its fonts.
+            if (t == typeof(UILabel)) t = SceneBuilder.FindType("LSUILabel");
             return Addable(t) ? t : null;
         }
 

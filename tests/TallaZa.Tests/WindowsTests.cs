@@ -1,11 +1,25 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using TallaZa.Data;
+using TallaZa.Start;
+using UnityEngine;
 using Xunit;
 
 namespace TallaZa.Tests
 {
-    /// <summary>The game's windows, each a placeholder built by the start's rule, opened and closed by the player.</summary>
-    public sealed class WindowsTests
+    /// <summary>
+    /// The game's windows, each a placeholder built by the start's rule: opened and closed by the player through the
+    /// start; and in the running game (booted in-process as the start does, in the Boot collection: the save connection
+    /// is one per process), each window class created and shown through SE9UIManager.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class WindowsTests : IDisposable
     {
         /// <summary>
         /// The main menu as the player uses it: the roll button opens it, and each of its buttons (shop, friends, map,
@@ -46,6 +60,133 @@ namespace TallaZa.Tests
                 // The shop lists the buildings on sale with their menu images, whose master rows are the shop's job.
                 Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("> tap " + menu + windows[1][0], StringComparison.Ordinal)));
             }
+        }
+
+        readonly string root = Path.Combine(Path.GetTempPath(), "tallaza-windows-" + Guid.NewGuid().ToString("N"));
+        readonly HttpListener listener = new HttpListener();
+
+        public WindowsTests()
+        {
+            Environment.SetEnvironmentVariable("TALLAZA_DATA_DIR", Path.Combine(root, "phone"));
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Environment.SetEnvironmentVariable("TALLAZA_SERVER_PORT", port.ToString());
+            var baseUrl = "http://127.0.0.1:" + port;
+            var server = new GameServer.Server(new GameServer.PlayerStore(Path.Combine(root, "server")),
+                GameServer.MasterData.Load(Path.Combine(AppContext.BaseDirectory, "masterdata.json"), baseUrl), Path.Combine(AppContext.BaseDirectory, "assets"));
+            listener.Prefixes.Add(baseUrl + "/");
+            listener.Start();
+            new Thread(() => {
+                while (listener.IsListening) {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch (Exception) { return; }
+                    server.Handle(context);
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+            // The bundle database is kept open across starts, as on the phone: closed with this phone's data.
+            SE9AssetBundleManager.DeleteAll();
+            EngineLoop.Reset();
+            SaveDataConnectionProvider.Close();
+            Environment.SetEnvironmentVariable("TALLAZA_SERVER_PORT", null);
+            typeof(LSApplicationSettingsManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// Windows whose opener hands them what they show before showing them (a property it sets, or its Prepare or
+        /// SetParameter): shown alone they fail on that, so they are only created here.
+        /// </summary>
+        static readonly string[] OpenedWithTheirData = {
+            "LSBuildingUpgradeDialog", "LSClothChangeBuyConfirmDialog", "LSCompensationReceiptPageOverlap", "LSDialogInviteSpecialReward",
+            "LSDialogMissionConversation", "LSHarapekoEatDialog", "LSHarapekoHistoryDialog", "LSItemAutoCollectionResultPanel",
+            "LSLoginBonusConfirmOverlap", "LSLoginBonusSeriesDialog", "LSLuckyFriendRewardAnimationPanel", "LSLuckyFriendRewardDialog",
+            "LSLvUpDialog", "LSMissionLibraryConversationOverlap", "LSNoticeDialog", "LSPanelLookingForOther", "LSPanelLookingForShop",
+            "LSPanelWorkShopContent", "LSPetAsobuPanel", "LSPremiumGachaItemListDialog", "LSShopMenuMainPanel", "LSShortOfMaterialsDialog",
+            "LSSlotMachinePrizeDialog", "LSSweetsCatchResultDialog", "LSSweetsCatchStartDialog", "LSTakarakujiMyTicketPanel",
+            "LSTakarakujiPrizeListPanel", "LSTakarakujiPurchasePanel", "LSTakarakujiWinningNumberDialog", "WelcomePanel",
+        };
+
+        /// <summary>
+        /// Windows that show what other jobs' master data and prefab rows hold (character bodies, workshop and slot
+        /// machine settings, the pets' parameter and picture book rows): only created here until those land.
+        /// </summary>
+        static readonly string[] ShowingOtherJobsData = {
+            "LSAppSettingsDialog", "LSReservationDescriptionPanel", "LSSlotMachinePanel", "LSPetRenkinPanel", "LSPetPictureBookDialog",
+        };
+
+        [Fact]
+        public void EachWindowClassIsCreatedAndShownWithoutAnException()
+        {
+            EngineLoop.Reset();
+            SaveDataTests.NoSaveFile();
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            var failed = new List<string>();
+            try
+            {
+                GamePlayer.RealTime = false;
+                GamePlayer.Launch();
+                Assert.True(GamePlayer.RunUntil(() => GamePlayer.GameState == "Playing", 20000), "the boot did not reach Playing");
+                var create = typeof(SE9UIManager).GetMethods().Single(m => m.Name == "CreateWindow" && m.GetParameters()[0].ParameterType == typeof(string));
+                var windows = typeof(SE9UIWindow).Assembly.GetTypes()
+                    .Where(t => typeof(SE9UIWindow).IsAssignableFrom(t) && !t.IsAbstract && !t.Name.StartsWith("SE9UI")).OrderBy(t => t.Name).ToList();
+                Assert.True(windows.Count > 110);
+                foreach (var type in windows)
+                {
+                    var before = log.ToString().Length;
+                    var ui = new HashSet<string> { "SE9UIManager", type.Name };
+                    SE9UIWindow window = null;
+                    try
+                    {
+                        window = (SE9UIWindow)create.MakeGenericMethod(type).Invoke(null, new object[] { "", false });
+                        if (!OpenedWithTheirData.Contains(type.Name) && !ShowingOtherJobsData.Contains(type.Name)) SE9UIManager.ShowWindow(window);
+                        GamePlayer.RunUntil(() => false, 10);
+                        // The exceptions of the window's own parts count, not those of the town that goes on behind it.
+                        foreach (var c in SE9UIManager.Instance.GetComponentsInChildren<Component>(true)) ui.Add(c.GetType().Name);
+                        SE9UIManager.CloseWindow(window);
+                        GamePlayer.RunUntil(() => false, 5);
+                    }
+                    catch (Exception e) { Debug.LogException(e is TargetInvocationException ? e.InnerException : e); }
+                    var output = log.ToString().Substring(before);
+                    var error = Errors(output).FirstOrDefault(e => e.Contains("instantiate is null") || e.Split('\n').Skip(1).Any(f => ui.Contains(Frame(f))));
+                    if (window == null) error = "not created";
+                    if (error != null) failed.Add(type.Name + ": " + error);
+                    SE9UIManager.DismissAllWindow(true);
+                    GamePlayer.RunUntil(() => false, 5);
+                }
+            }
+            finally { Console.SetOut(console); }
+            Assert.True(failed.Count == 0, failed.Count + " windows failed:\n" + string.Join("\n\n", failed));
+        }
+
+        /// <summary>The errors logged: each its message line and the stack frames under it.</summary>
+        static IEnumerable<string> Errors(string output)
+        {
+            var lines = output.Split('\n');
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (!lines[i].StartsWith("[Error] ")) continue;
+                int j = i + 1;
+                while (j < lines.Length && lines[j].StartsWith("   at ")) j++;
+                yield return string.Join("\n", lines.Skip(i).Take(Math.Min(j - i, 4)).Select(l => l.Trim()));
+            }
+        }
+
+        /// <summary>The class of a stack frame ("at LSPanelItems.&lt;OnShow&gt;d__12.MoveNext() in ..." is LSPanelItems).</summary>
+        static string Frame(string line)
+        {
+            var name = line.Trim().Substring(3);
+            name = name.Substring(0, Math.Max(0, name.IndexOf('(')));
+            var parts = name.Split('.');
+            return parts.Length < 2 ? "" : parts.Reverse().Skip(1).FirstOrDefault(p => !p.StartsWith("<")) ?? "";
         }
     }
 }
