@@ -12,8 +12,8 @@ namespace TallaZa.Start
     /// The game's screens as blank placeholders, made by rule from the game's classes (the prefabs are not here):
     /// each window class (SE9UIWindow) under `UI/&lt;layer&gt;/&lt;class&gt;`, the layer as SE9UIManager.CreateWindow picks it,
     /// each list view under `UI/ListView/&lt;class&gt;` and each list item under `UI/ListViewItem/&lt;class&gt;`. A placeholder
-    /// carries its script with its serialized references filled, the children its code finds by path
-    /// (`transform.Find("a/b")`, with the component it then reads) and the components it looks for in its children.
+    /// carries its script with its serialized references filled, the children its code finds by path and the components
+    /// it reads by type (see Complete), blank data assets and label fonts; the shop's panel carries its tabs' definitions.
     /// Its buttons, as NGUI 2.x prefabs wire them: each handler the class writes and no code calls (a method taking
     /// nothing or the sender, that no code calls or names) is a child named after the handler, with a BoxCollider and a
     /// UIButtonMessage sending that handler to the placeholder; a window also has its close button, `Close`.
@@ -59,14 +59,12 @@ namespace TallaZa.Start
         static GameObject Placeholder(SceneBuilder s, GameObject holder, string path, Type type)
         {
             var go = Resources.Load(path) as GameObject;
-            var script = go == null ? null : go.GetComponent(type);
             if (go == null)
             {
-                var name = path.Substring(path.LastIndexOf('/') + 1);
-                go = s.Child(holder, name);
+                go = s.Child(holder, path.Substring(path.LastIndexOf('/') + 1));
                 // A window is drawn by its panel; an item and a list view by the list's.
                 if (Is(type, "SE9UIWindow")) s.Add(go, "UIPanel");
-                script = s.Add(go, type.Name);
+                var script = s.Add(go, type.Name);
                 if (Is(type, "SE9UIListView")) SceneBuilder.Set(script, "itemPrefab", ItemPrefab(type));
                 s.Fill(script, 3);
             }
