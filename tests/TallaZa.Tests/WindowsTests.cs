@@ -52,7 +52,8 @@ namespace TallaZa.Tests
                 {
                     var path = "UIRoot/" + windows[i][1] + "/Anchor/" + windows[i][2] + "[UIWindow]";
                     Assert.Contains("window " + windows[i][1] + ": " + path + " (" + windows[i][2] + ", Opened)", screens[2 * i]);
-                    Assert.Contains("  tap " + path + "/Close", screens[2 * i]);
+                    foreach (var button in Windows.Handlers(typeof(SE9UIWindow).Assembly.GetType(windows[i][2])).Concat(new[] { "Close" }))
+                        Assert.Contains("  tap " + path + "/" + button + "\n", screens[2 * i]);
                     Assert.DoesNotContain(path, screens[2 * i + 1]);
                 }
                 Assert.Contains("  tap " + menu + "MenuRoll_Tap", screens[1]);
