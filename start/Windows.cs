@@ -120,7 +120,7 @@ namespace TallaZa.Start
             return button;
         }
 
-        /// <summary>What a script reads of its object: a child at a path, a component on a referenced object or in its children.</summary>
+        /// <summary>What a script reads of its object: a child at a path ("" for itself), a component on an object a field holds, or in its children.</summary>
         sealed class Need
         {
             public string Path;
@@ -135,11 +135,12 @@ namespace TallaZa.Start
         static Component font;
 
         /// <summary>
-        /// Gives each of the game's scripts in a placeholder what its code reads by path or type: `transform.Find("a/b")`
-        /// (a literal, or one formatted from literals) makes the children, with the component the code then gets from
-        /// it; `GetComponent&lt;T&gt;()` puts T on the script's object, `field.GetComponent&lt;T&gt;()` (or `.collider`, `.renderer`), also on a copy of the field's prefab or on a
-        /// part handed to a method, puts T on the object the field holds; `GetComponentInChildren&lt;T&gt;()` finds a child
-        /// carrying T. Parts added this way, and the prefabs the fields hold, get theirs in turn, a few levels deep.
+        /// Gives each of the game's scripts in a placeholder what its code reads by path or type (read from its IL):
+        /// `transform.Find("a/b")` (a literal, or one formatted from literals) makes the children, with the component the
+        /// code then gets from it; `GetComponent&lt;T&gt;()` puts T on the script's object; `field.GetComponent&lt;T&gt;()` (or
+        /// `.collider`, `.renderer`), also on a copy of the field's prefab or on a part handed to a method, puts T on the
+        /// object the field holds; `GetComponentInChildren&lt;T&gt;()` finds a child carrying T. Parts added this way, and
+        /// the prefabs the fields hold, get theirs in turn, a few levels deep.
         /// </summary>
         static void Complete(SceneBuilder s, GameObject go)
         {
@@ -161,10 +162,11 @@ namespace TallaZa.Start
                     foreach (var need in Needs(c.GetType()))
                     {
                         var at = c.gameObject;
-                        if (!string.IsNullOrEmpty(need.Path))
-                            foreach (var name in need.Path.Split('/'))
-                                at = (at.transform.Find(name) ?? s.Child(at, name).transform).gameObject;
-                        else if (need.Path != null) { }
+                        if (need.InChildren)
+                        {
+                            if (c.GetComponentInChildren(need.Part, true) != null) continue;
+                            at = s.Child(at, need.Part.Name);
+                        }
                         else if (need.Field != null)
                         {
                             var held = need.Field.GetValue(c);
@@ -172,8 +174,9 @@ namespace TallaZa.Start
                             if (at == null || !at) continue;
                             if (!roots.Contains(at)) roots.Add(at);
                         }
-                        else if (c.GetComponentInChildren(need.Part, true) != null) continue;
-                        else at = s.Child(at, need.Part.Name);
+                        else
+                            foreach (var name in need.Path.Split('/').Where(n => n.Length > 0))
+                                at = (at.transform.Find(name) ?? s.Child(at, name).transform).gameObject;
                         if (need.Part != null && at.GetComponent(need.Part) == null) s.Fill(s.Add(at, need.Part.Name), 1);
                         // A button message is clicked through its collider.
                         if (need.Part == typeof(UIButtonMessage)) s.Add(at, "BoxCollider");
