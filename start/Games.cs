@@ -41,6 +41,36 @@ namespace TallaZa.Start
         }
 
         /// <summary>
+        /// The shop's premium gacha tab (once the shop's window is registered): the first tab in the Loft, whose page
+        /// (LSGachaMenuController) lists the series on offer and shows its waiting, error and no-series boxes.
+        /// </summary>
+        public static void GachaTab(SceneBuilder s, GameObject holder)
+        {
+            var shop = Resources.Load("UI/Panel/LSShopMenuMainPanel") as GameObject;
+            var script = shop == null ? null : shop.GetComponent(SceneBuilder.FindType("LSShopMenuMainPanel"));
+            if (script == null) return;
+            // The series list's point badge: its label sits on the badge, which is hidden without points.
+            var list = Resources.Load("UI/ListView/LSPremiumGachaSeriesListView") as GameObject;
+            var label = list.transform.Find("pointBadgeLabel");
+            label.parent = s.Child(list, "PointBadge").transform;
+            var page = s.Child(holder, "LSGachaMenu");
+            s.Fill(s.Add(page, "LSGachaMenuController"), 2);
+            SceneBuilder.Set(script, "gachaMenuPrefab", page);
+            foreach (var asset in new[] { "shopMenuDefineAsset", "shopMenuDefineAssetExceptForMarble" })
+            {
+                dynamic define = script.GetType().GetField(asset).GetValue(script);
+                foreach (dynamic area in define.tabDefineList)
+                {
+                    if ((int)area.scene != 1) continue; // the Loft
+                    dynamic tab = SceneBuilder.New("TabDefine");
+                    SceneBuilder.Set(tab, "name", "Gacha");
+                    SceneBuilder.Set(tab, "menuType", "Gacha");
+                    area.tabDefineList.Insert(0, tab);
+                }
+            }
+        }
+
+        /// <summary>
         /// The side panels a tap on the games' buildings opens (in the HUD, each registering itself with the panel
         /// controller): the shop's (with the fortune teller's door, shown to a player with the hearts), the lottery stand's,
         /// the keseran pasaran bottle's and the sugar cannon's. Their buttons take taps (a collider); the fortune teller's

@@ -268,6 +268,7 @@ namespace TallaZa.Start
                 Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
             // Every other window, list view and list item, by rule (and the buttons of those above).
             Windows.Register(s, holder);
+            Games.GachaTab(s, holder);
             ProgressBarSprites(holder);
         }
 
