@@ -53,6 +53,12 @@ public class LSInvisibleListViewItemsDisabler : MonoBehaviour
 	private float[] preVelocity;
 	private Vector3 lastCamPos;
 
+	// Set up as soon as it exists: its list view registers items in the frame it is made.
+	private void Awake()
+	{
+		Initialize();
+	}
+
 	public void Initialize()
 	{
 		if (Initialized) {

@@ -48,6 +48,7 @@ public class LSPremiumGachaItemListDialog : SE9UIDialog {
     listView.TopLeft = topLeft;
     listView.BottomRight = bottmRight;
     listView.ParentWindow = this;
+    listView.ParentDialog = this;
     // Stored as the relational list view so ShowRelational below shows it together with this
     // dialog.
     this.relationalListView = listView;
