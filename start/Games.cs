@@ -19,6 +19,7 @@ namespace TallaZa.Start
             SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
             Resources.Register("UI/ListViewItem/LSTakarakujiMyTicketListViewItem", MyTicketListViewItem(s, holder));
             Resources.Register("UI/Dialog/LSFortuneTellingGetPrizeDialog", FortuneTellingGetPrizeDialog(s, holder));
+            Resources.Register("UI/ListViewItem/LSGachaPrizesListViewItem", GachaPrizesListViewItem(s, holder));
             // The slot machine's prize: its picture is fitted by the sprite scaler beside it.
             var prize = s.Child(holder, "LSSlotMachinePrizeDialog");
             s.Add(prize, "UIPanel");
@@ -53,6 +54,10 @@ namespace TallaZa.Start
             var list = Resources.Load("UI/ListView/LSPremiumGachaSeriesListView") as GameObject;
             var label = list.transform.Find("pointBadgeLabel");
             label.parent = s.Child(list, "PointBadge").transform;
+            // The shop and a series' item list stay open under the gacha's dialogs (the gacha closes them when it is done).
+            SceneBuilder.Set(script, "forceClose", false);
+            var items = Resources.Load("UI/Dialog/LSPremiumGachaItemListDialog") as GameObject;
+            SceneBuilder.Set(items.GetComponent(SceneBuilder.FindType("LSPremiumGachaItemListDialog")), "forceClose", false);
             var page = s.Child(holder, "LSGachaMenu");
             s.Fill(s.Add(page, "LSGachaMenuController"), 2);
             SceneBuilder.Set(script, "gachaMenuPrefab", page);
@@ -118,6 +123,22 @@ namespace TallaZa.Start
             s.Fill(s.Add(label, "LSIconLabelController"), 2);
             s.Fill(s.Add(dialog, "LSFortuneTellingGetPrizeDialog"), 2);
             return dialog;
+        }
+
+        // The fortune teller's prize list: one icon a prize (its picture and its quantity), copied into the grid of its rarity.
+        static GameObject GachaPrizesListViewItem(SceneBuilder s, GameObject holder)
+        {
+            var item = s.Child(holder, "LSGachaPrizesListViewItem");
+            var script = s.Add(item, "LSGachaPrizesListViewItem");
+            foreach (var child in new[] { "bigChildListViewItem", "normalChildListViewItem", "specialChildListViewItem" })
+            {
+                var icon = s.Child(s.Assets, child);
+                s.Add(s.Child(icon, "quantity"), "LSUILabel");
+                s.Add(s.Child(icon, "itemSprite"), "UISprite");
+                SceneBuilder.Set(script, child, icon);
+            }
+            s.Fill(script, 2);
+            return item;
         }
 
         // A lottery ticket's row: its number drawn digit by digit, six sprites from the ten digits' images.

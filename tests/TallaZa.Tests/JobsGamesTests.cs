@@ -9,6 +9,50 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
+    /// The games as a new player plays them from the start (StartSession): the taps on the HUD, the town and the
+    /// screens, then what the start shows and the save.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class GamesFromTheStartTests : IDisposable
+    {
+        const string Menu = "UI Root (2D)/MainMenuController/";
+        const string Overlap = "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/";
+        readonly StartSession session = new StartSession();
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        static string Taps(params string[] paths)
+        {
+            return string.Concat(paths.Select(p => "tap " + p + "\nwait 2\n"));
+        }
+
+        [Fact]
+        public void ThePremiumGachaAsksForMarblesOrATicketThePlayerHasNot()
+        {
+            session.StartServer();
+            const string items = "UIRoot/Dialog/Anchor/LSPremiumGachaItemListDialog[UIWindow]/";
+            // The shop's gacha tab lists the series the server offers; a series' buildings and its two ways to pay.
+            var open = Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite",
+                "UIRoot/Draggable/LSPremiumGachaSeriesListView/grid/0000000/Click");
+
+            var output = session.Play(open + "screen\n" + Taps(items + "uiGachaByMarbleButton", Overlap + "Ok_Click") + "screen\n"
+                + Taps(Overlap + "Cancel_Click", items + "uiGachaByTicketButton") + "screen\nstate\nquit\n");
+
+            Assert.Contains("get_gacha_series", session.Calls());
+            Assert.Contains("label itemTitleNameLabel: Mushroom House", output);
+            // Paid with marbles: the billing stand-in has none for the player, so the wizard says so.
+            Assert.Contains("label 1: Error_MarbleMessage", output);
+            // Paid with a ticket: the player has none.
+            Assert.Contains("label 1: Common_GaKoTarinaiyo", output);
+            Assert.Contains("marbles 0, hearts 0, buildings 0", output);
+            Assert.Equal("0", session.Db("select count(*) from player_buildings"));
+        }
+    }
+
+    /// <summary>
     /// Games of chance and mini-games (jobs 18-24) through their own rules, on a game context built from
     /// entity lists and handed to LSGameManager (ManagersTests.NewGame).
     /// </summary>
