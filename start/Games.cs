@@ -83,6 +83,9 @@ namespace TallaZa.Start
         /// </summary>
         public static void SidePanels(SceneBuilder s, GameObject hud)
         {
+            // The status bar's carnival button sits in its carnival group, which shows only when the melody gauge is full.
+            var bar = hud.transform.Find("LSStatusBarController");
+            bar.Find("CarnivalButton_Click").parent = bar.Find("root_onpu/CarnivalGroupObject");
             var buttons = new[]
             {
                 new[] { "LSPanelShop", "fortuneTellingPanel:OnFortuneTellingPanelClick" },
