@@ -42,7 +42,7 @@ namespace TallaZa.Start
         }
 
         /// <summary>
-        /// The shop's premium gacha tab (once the shop's window is registered): the first tab in the Loft, whose page
+        /// The shop's premium gacha tab (once the shop's window is registered): a tab after the others in the Loft, whose page
         /// (LSGachaMenuController) lists the series on offer and shows its waiting, error and no-series boxes.
         /// </summary>
         public static void GachaTab(SceneBuilder s, GameObject holder)
@@ -70,7 +70,7 @@ namespace TallaZa.Start
                     dynamic tab = SceneBuilder.New("TabDefine");
                     SceneBuilder.Set(tab, "name", "Gacha");
                     SceneBuilder.Set(tab, "menuType", "Gacha");
-                    area.tabDefineList.Insert(0, tab);
+                    area.tabDefineList.Add(tab);
                 }
             }
         }
