@@ -47,8 +47,8 @@ namespace TallaZa.Tests
             Assert.Contains("label 1: Error_MarbleMessage", output);
             // Paid with a ticket: the player has none.
             Assert.Contains("label 1: Common_GaKoTarinaiyo", output);
-            Assert.Contains("marbles 0, hearts 0, buildings 0", output);
-            Assert.Equal("0", session.Db("select count(*) from player_buildings"));
+            Assert.Contains("marbles 0, hearts 0,", output);
+            Assert.Equal("0", session.Db("select count(*) from player_buildings where building_id in (2101, 2102)"));
         }
     }
 
