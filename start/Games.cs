@@ -76,16 +76,17 @@ namespace TallaZa.Start
         }
 
         /// <summary>
-        /// The side panels a tap on the games' buildings opens (in the HUD, each registering itself with the panel
-        /// controller): the shop's (with the fortune teller's door, shown to a player with the hearts), the lottery stand's,
-        /// the keseran pasaran bottle's and the sugar cannon's. Their buttons take taps (a collider); the fortune teller's
-        /// door sends its handler, as no code calls it.
+        /// The HUD's parts for the games. The status bar's carnival button sits in its carnival group (shown only when the
+        /// melody gauge is full). The side panels a tap on the games' buildings opens (below the panel controller, each
+        /// registering itself with it), where the town's rule has not made them: the shop's, the lottery stand's, the
+        /// keseran pasaran bottle's and the sugar cannon's; their buttons take taps. The shop panel's door to the fortune
+        /// teller (shown to a player with the hearts, in the fortune teller's shop) sends its handler, which no code calls.
         /// </summary>
         public static void SidePanels(SceneBuilder s, GameObject hud)
         {
-            // The status bar's carnival button sits in its carnival group, which shows only when the melody gauge is full.
             var bar = hud.transform.Find("LSStatusBarController");
             bar.Find("CarnivalButton_Click").parent = bar.Find("root_onpu/CarnivalGroupObject");
+            var controller = hud.transform.Find("LSPanelController").gameObject;
             var buttons = new[]
             {
                 new[] { "LSPanelShop", "fortuneTellingPanel:OnFortuneTellingPanelClick" },
@@ -95,15 +96,21 @@ namespace TallaZa.Start
             };
             foreach (var panel in buttons)
             {
-                var go = s.Child(hud, panel[0]);
-                s.Add(go, "UIPanel");
-                var script = s.Add(go, panel[0]);
-                s.Fill(script, 2);
+                var existing = controller.GetComponentInChildren(SceneBuilder.FindType(panel[0]), true);
+                var go = existing != null ? existing.gameObject : s.Child(controller, panel[0]);
+                if (existing == null)
+                {
+                    s.Add(go, "UIPanel");
+                    s.Fill(s.Add(go, panel[0]), 2);
+                }
                 foreach (var button in panel.Skip(1).Select(b => b.Split(':')))
                 {
                     var field = go.transform.Find(button[0]).gameObject;
-                    s.Add(field, "BoxCollider");
+                    if (field.GetComponent<Collider>() == null) s.Add(field, "BoxCollider");
                     if (button.Length == 1) continue;
+                    // A button the rule made for the handler would take a tap even with this one hidden.
+                    var ruleButton = go.transform.Find(button[1]);
+                    if (ruleButton != null) UnityEngine.Object.DestroyImmediate(ruleButton.gameObject);
                     var message = s.Add(field, "UIButtonMessage");
                     SceneBuilder.Set(message, "target", go);
                     SceneBuilder.Set(message, "functionName", button[1]);
