@@ -29,6 +29,85 @@ namespace TallaZa.Tests
             return string.Concat(paths.Select(p => "tap " + p + "\nwait 2\n"));
         }
 
+        // The town's buildings (their prefabs, side panels and the shop's buying) are issue 18's, not yet on main.
+        const string TownPending = "needs the town's buildings from the start (issue 18)";
+        const string Town = "UI Root (3D)/Panel/Buildings/";
+        const string Panels = "UI Root (2D)/LSPanelController/";
+        const string Dialog = "UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/";
+
+        /// <summary>
+        /// The new player's first coins (400, selling the Loft's workshop), and the shop list's building at `index` (the
+        /// games' buildings follow the first shop) bought with them and built.
+        /// </summary>
+        static string SellTheWorkshopAndBuy(int index)
+        {
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000") + "/";
+            return Taps(Town + "Loft Workshop", Panels + "LSPanelWorkShop/utilityButton", Panels + "LSPanelBuildingUtility/trashButton",
+                Dialog + "Ok_Click", Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite",
+                item + "Click", item + "Navigation/navigationObj", "UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick") + "wait 65\n";
+        }
+
+        [Fact(Skip = TownPending)]
+        public void LotteryTicketsBoughtWithCoinsAreNumberedFromTheServersEntryAndCheckedForWinning()
+        {
+            session.StartServer();
+            const string seller = Panels + "LSPanelTakarakujiSeller/";
+            const string purchase = "UIRoot/Panel/Anchor/LSTakarakujiPurchasePanel[UIWindow]/";
+            const string mine = "UIRoot/Panel/Anchor/LSTakarakujiMyTicketPanel[UIWindow]/";
+
+            var output = session.Play(SellTheWorkshopAndBuy(3) + Taps(Town + "Lottery Stand", seller + "uiPurchaseButton",
+                purchase + "ui10PurchaseButton", Overlap + "Ok_Click", Overlap + "Ok_Click") + "screen\n"
+                + Taps(purchase + "Close", Town + "Lottery Stand", seller + "uiMyTicketButton", mine + "uiCheckWinningTicketButton", Dialog + "Ok_Click",
+                    Dialog + "Ok_Click", mine + "uiCheckWinningNumberButton") + "screen\nstate\nquit\n");
+
+            Assert.Contains("make_takarakuji_event_entry", session.Calls());
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            // Ten tickets, the most a player may buy: the buttons take no more.
+            Assert.Contains("label uiRemainingPurchsableCount: 0", screens[1]);
+            Assert.Contains("label uiMyTicketCount: 10", screens[1]);
+            Assert.DoesNotContain("ui1PurchaseButton", screens[1]);
+            Assert.Contains("(LSTakarakujiWinningNumberDialog, Opened)", screens[2]);
+            Assert.Contains("coins 200, marbles 0, hearts 0, buildings 1: Lottery Stand 1", output);
+            // The server's entry numbers the tickets (each its own number); the winning check is done.
+            Assert.Equal("10", session.Db("select count(distinct set_number || number) from player_takarakuji_tickets"));
+            Assert.Equal("1", session.Db("select entry_id from player_takarakuji_events"));
+            Assert.Equal("1", session.Db("select done_winning_check from player_takarakuji_events"));
+        }
+
+        [Fact(Skip = TownPending)]
+        public void TheSlotMachineTakesItsBetAndPaysWhatItsReelsShow()
+        {
+            session.StartServer();
+            const string slot = "UIRoot/Panel/Anchor/LSSlotMachinePanel[UIWindow]/";
+
+            var output = session.Play(SellTheWorkshopAndBuy(2) + Taps("UI Root (2D) Icons/IconsContainer/slotMachineIconPrefab(Clone)", slot + "uiBetButton")
+                + "screen\n" + Taps(slot + "uiRollButton") + "wait 15\nscreen\nstate\nquit\n");
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            // Two bets of 10 coins.
+            Assert.Contains("label uiCurrentBetCoin: -20", screens[1]);
+            // What the won lines pay (the prize dialog shows it), or nothing.
+            var won = screens[2].Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("label uiQuantity: "));
+            int prize = won == null ? 0 : int.Parse(won.Substring("label uiQuantity: ".Length));
+            Assert.Contains("coins " + (300 - 20 + prize) + ", marbles 0", output);
+        }
+
+        [Fact(Skip = TownPending)]
+        public void TheFortuneTellersDoorStaysShutToAPlayerWithoutTheHearts()
+        {
+            session.StartServer();
+
+            var output = session.Play(SellTheWorkshopAndBuy(1) + Taps(Town + "Fortune Teller") + "screen\n"
+                + Taps(Panels + "LSPanelShop/fortuneTellingPanel") + "screen\nstate\nquit\n");
+
+            // A fortune costs 10 hearts; a new player has none, so the shop's panel hides the door and a tap opens nothing.
+            Assert.DoesNotContain("  tap " + Panels + "LSPanelShop/fortuneTellingPanel", output);
+            Assert.Contains("no object '" + Panels + "LSPanelShop/fortuneTellingPanel'", output);
+            Assert.DoesNotContain("LSFortuneTellingRoomPanel", output);
+            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 1: Fortune Teller 1", output);
+            Assert.Equal("0", session.Db("select count(*) from player_uranai_history"));
+        }
+
         [Fact]
         public void ThePremiumGachaAsksForMarblesOrATicketThePlayerHasNot()
         {
