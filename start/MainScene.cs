@@ -243,9 +243,8 @@ namespace TallaZa.Start
             var invite = Prefab(s, holder, "LSRankingListViewItem_Last", "LSRankingListViewItem_Last");
             invite.GetComponentInChildren<UITexture>(true).material = new Material((Shader)null);
             Resources.Register("UI/ListViewItem/LSRankingListViewItem_Last", invite);
-            // Each area's composition (floor, camera bounds, preset buildings): blank.
-            foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
-                Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
+            // The town: each area's composition, the buildings and the things in the streets.
+            Town.Register(s, holder);
             ProgressBarSprites(holder);
         }
 

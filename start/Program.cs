@@ -33,7 +33,9 @@ namespace TallaZa.Start
 
             Console.WriteLine("start: game state " + (GamePlayer.GameState ?? "(no game manager)") + " after " + Time.frameCount + " frames");
             if (playing) Console.WriteLine("start: " + GamePlayer.Summary);
-            return playing ? 0 : 1;
+            // The player's process ends with the game's threads (the asset bundle import worker's among them).
+            Environment.Exit(playing ? 0 : 1);
+            return 0;
         }
     }
 }

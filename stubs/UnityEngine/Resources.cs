@@ -94,9 +94,13 @@ namespace UnityEngine
         public AssetBundle assetBundle { get; internal set; }
     }
 
-    // A bundle here has no loadable contents (no engine to read its format): every asset in it is missing.
+    // A bundle here has no engine to read its format: its art is missing. A load asking for one of the game's own
+    // ScriptableObject types (an animation, a data asset) gets a blank one of that type, as from Resources; anything else
+    // in it is missing.
     public class AssetBundle : Object
     {
+        readonly Dictionary<string, Object> blanks = new Dictionary<string, Object>();
+
         public Object mainAsset { get { return null; } }
 
         public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null; }
@@ -105,9 +109,19 @@ namespace UnityEngine
 
         public bool Contains(string name) { return false; }
         public Object Load(string name) { return null; }
-        public Object Load(string name, Type type) { return null; }
-        public T LoadAsset<T>(string name) where T : Object { return null; }
-        public Object LoadAsset(string name, Type type) { return null; }
+        public Object Load(string name, Type type)
+        {
+            Object blank;
+            if (!typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(ScriptableObject) || type.IsAbstract || type.Assembly == typeof(AssetBundle).Assembly) return null;
+            if (!blanks.TryGetValue(name, out blank) || !type.IsInstanceOfType(blank))
+            {
+                blanks[name] = blank = ScriptableObject.CreateInstance(type);
+                blank.name = name;
+            }
+            return blank;
+        }
+        public T LoadAsset<T>(string name) where T : Object { return Load(name, typeof(T)) as T; }
+        public Object LoadAsset(string name, Type type) { return Load(name, type); }
         public Object[] LoadAll() { return new Object[0]; }
         public Object[] LoadAll(Type type) { return new Object[0]; }
 
