@@ -25,26 +25,27 @@ namespace TallaZa.Start
             new object[] { "WarehouseComposition", "Warehouse" },
         };
 
-        // The things of the town the code loads by path, and the script it takes from each (none: the object itself).
+        // The things of the town the code loads by path, and the components the code takes from each (a collider where a
+        // finger taps it).
         static readonly string[][] Things =
         {
-            new[] { "Prefab/Passerby/Passerby", "PasserbyController" },
-            new[] { "Prefab/Harapeko/HarapekoKun", "Harapeko" },
+            new[] { "Prefab/Passerby/Passerby", "BoxCollider", "PasserbyController" },
+            new[] { "Prefab/Harapeko/HarapekoKun", "BoxCollider", "Harapeko" },
             new[] { "Prefab/Ambulance/HarapekoAmbulance", "HarapekoAmbulance" },
-            new[] { "Prefab/Vehicle/Bus" },
-            new[] { "Prefab/Vehicle/Taxi" },
-            new[] { "Prefab/FlyingObjects/Honey", "Rigidbody" },
-            new[] { "Prefab/Pet/Pet", "Pet" },
-            new[] { "Prefab/Obake/Obake", "ObakeController" },
+            new[] { "Prefab/Vehicle/Bus", "BoxCollider" },
+            new[] { "Prefab/Vehicle/Taxi", "BoxCollider" },
+            new[] { "Prefab/FlyingObjects/Honey", "BoxCollider", "Rigidbody" },
+            new[] { "Prefab/Pet/Pet", "BoxCollider", "Pet" },
+            new[] { "Prefab/Obake/Obake", "BoxCollider", "ObakeController" },
             new[] { "Prefab/Firework/Firework", "FireworkController" },
             new[] { "Prefab/Replenish/CoinAnimation" },
             new[] { "Prefab/FlyingStatusEntity/FlyingStatusObject" },
             new[] { "Prefab/Combo/ComboBackgroundPrefabUISprite", "UISprite" },
             new[] { "Prefab/Combo/ComboBackgroundPrefabSsSprite", "SsSprite" },
-            new[] { "Prefab/Interior/FloatingClover" },
-            new[] { "Prefab/MainStreet/Floor/DecoFloorObject", "FloorController" },
-            new[] { "Prefab/MainStreet/Wallpaper/WallpaperObject", "WallpaperController" },
-            new[] { "Prefab/MainStreet/Pin/Pin", "PinController" },
+            new[] { "Prefab/Interior/FloatingClover", "BoxCollider" },
+            new[] { "Prefab/MainStreet/Floor/DecoFloorObject", "BoxCollider", "FloorController" },
+            new[] { "Prefab/MainStreet/Wallpaper/WallpaperObject", "BoxCollider", "WallpaperController" },
+            new[] { "Prefab/MainStreet/Pin/Pin", "BoxCollider", "LSPanelEvent", "PinController" },
             new[] { "Prefab/Buildings/Sprite/NormalBuildingSprite", "MeshRenderer", "BuildingSprite" },
             new[] { "Prefab/Buildings/Sprite/BuildingRideSprite", "MeshRenderer", "BuildingRideSprite" },
         };
@@ -78,11 +79,24 @@ namespace TallaZa.Start
             foreach (var thing in Things)
             {
                 var go = s.Child(holder, thing[0].Substring(thing[0].LastIndexOf('/') + 1));
-                s.Add(go, "BoxCollider");
                 foreach (var script in thing.Skip(1)) s.Fill(s.Add(go, script), 2);
                 Icons(s, go);
                 Resources.Register(thing[0], go);
             }
+        }
+
+        /// <summary>
+        /// The residents' prefab the character manager copies for each resident: the scripts the code takes from a
+        /// resident (its move, with the sprite, core and shopper it requires, its move events and icons) and a collider.
+        /// </summary>
+        public static void Residents(SceneBuilder s, Component characterManager)
+        {
+            var resident = s.Child(s.Assets, "Resident");
+            s.Add(resident, "BoxCollider");
+            foreach (var script in new[] { "ResidentMove", "ResidentMoveEvent", "ResidentIconController" }) s.Add(resident, script);
+            foreach (var c in resident.GetComponents<MonoBehaviour>()) s.Fill(c, 2);
+            Icons(s, resident);
+            SceneBuilder.Set(characterManager, "residentPrefab", resident);
         }
 
         // A building of one prefab type: the game's BuildingController, BuildingIconController and BuildingSpriteBase
