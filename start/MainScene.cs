@@ -127,7 +127,9 @@ namespace TallaZa.Start
         static void SetPrefabs(SceneBuilder s, GameObject holder, Component manager)
         {
             SceneBuilder.Set(manager, "backgroundManagerPrefab", Prefab(s, holder, "BackGroundManager", "LSBackGroundManager"));
-            SceneBuilder.Set(manager, "buildingManagerPrefab", Prefab(s, holder, "BuildingManager", "BuildingManager"));
+            var buildingManager = Prefab(s, holder, "BuildingManager", "BuildingManager");
+            Town.BuildingManagerPrefabs(s, buildingManager.GetComponent("BuildingManager"));
+            SceneBuilder.Set(manager, "buildingManagerPrefab", buildingManager);
             SceneBuilder.Set(manager, "sectionGeneratorPrefab", Prefab(s, holder, "SectionGenerator", "LSTileGenerator"));
             SceneBuilder.Set(manager, "sectionManagerPrefab", Prefab(s, holder, "SectionManager", "LSSectionManager"));
 
@@ -177,6 +179,7 @@ namespace TallaZa.Start
                 var go = s.Child(ui2d, hud);
                 if (hud == "LSStatusBarController") StatusBarParts(s, go);
                 if (hud == "MainMenuController") s.Fill(s.Add(go, "LSMainMenuBadgesContainer"), 1);
+                if (hud == "LSPanelController") Town.SidePanels(s, go);
                 var script = s.Add(go, hud);
                 s.Fill(script, 2);
                 var buttons = Windows.Handlers(script.GetType()).Select(handler => Windows.Button(s, go, handler)).ToArray();
@@ -188,7 +191,7 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
-            Camera(s, icons, "Camera", "2DIconCamera");
+            Orthographic(Camera(s, icons, "Camera", "2DIconCamera"));
             s.Child(icons, "IconsContainer", "IconsContainer");
             s.Child(icons, "NotifyIconLeft", "NotifyIconLeft");
             s.Child(icons, "NotifyIconRight", "NotifyIconRight");
@@ -200,6 +203,8 @@ namespace TallaZa.Start
             var panel = s.Child(ui3d, "Panel", "root3dPanel");
             s.Add(panel, "UIPanel");
             foreach (var name in new[] { "Floor", "DecoFloor", "Characters", "Buildings", "FlyingObject" }) s.Child(panel, name);
+            // The floor's masks (the sections a building may move to) are drawn by its own panel.
+            s.Add(panel.transform.Find("Floor").gameObject, "UIPanel");
             foreach (var tagged in new[] { "SceneLimitLeft", "SceneLimitRight", "FireworkParent", "ObakeParent" }) s.Child(panel, tagged, tagged);
             s.Add(s.Child(panel, "SunLight", "SweetsSunLight"), "SunLightController");
             s.Add(s.Child(s.Child(panel, "BackGround"), "Wallpaper"), "LSTexturePrefetcher");
@@ -265,6 +270,9 @@ namespace TallaZa.Start
             Town.Register(s, holder);
             // Every other window, list view and list item, by rule (and the buttons of those above).
             Windows.Register(s, holder);
+            Town.ShopListItem(s);
+            Town.MapButtons(s);
+            Town.IconLabels(s, holder);
             ProgressBarSprites(holder);
         }
 
@@ -383,6 +391,15 @@ namespace TallaZa.Start
             var go = s.Child(holder, name);
             foreach (var script in scripts) s.Fill(s.Add(go, script), 2);
             return go;
+        }
+
+        // NGUI's 2D camera, as the HUD's: orthographic, seeing from ten units before the root to ten behind.
+        static void Orthographic(GameObject go)
+        {
+            var camera = go.GetComponent<Camera>();
+            camera.orthographic = true;
+            camera.nearClipPlane = -10f;
+            camera.farClipPlane = 10f;
         }
 
         static GameObject Camera(SceneBuilder s, GameObject parent, string name, string tag, string layer = null)

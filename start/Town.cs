@@ -43,6 +43,8 @@ namespace TallaZa.Start
             new[] { "Prefab/Combo/ComboBackgroundPrefabUISprite", "UISprite" },
             new[] { "Prefab/Combo/ComboBackgroundPrefabSsSprite", "SsSprite" },
             new[] { "Prefab/Interior/FloatingClover", "BoxCollider" },
+            new[] { "Prefab/Carnival/Carnival", "Carnival" },
+            new[] { "Prefab/River/RiverPanelWithGame", "UIPanel", "BoxCollider" },
             new[] { "Prefab/MainStreet/Floor/DecoFloorObject", "BoxCollider", "FloorController" },
             new[] { "Prefab/MainStreet/Wallpaper/WallpaperObject", "BoxCollider", "WallpaperController" },
             new[] { "Prefab/MainStreet/Pin/Pin", "BoxCollider", "LSPanelEvent", "PinController" },
@@ -97,6 +99,120 @@ namespace TallaZa.Start
             foreach (var c in resident.GetComponents<MonoBehaviour>()) s.Fill(c, 2);
             Icons(s, resident);
             SceneBuilder.Set(characterManager, "residentPrefab", resident);
+        }
+
+        /// <summary>
+        /// The side panels a tap on a building opens, each registering itself with the HUD's panel controller when it
+        /// starts: a placeholder of each LSPanel class below the controller, drawn by its panel, by the screens' rule.
+        /// </summary>
+        public static void SidePanels(SceneBuilder s, GameObject panelController)
+        {
+            var basePanel = SceneBuilder.FindType("LSPanel");
+            foreach (var type in basePanel.Assembly.GetTypes().Where(t => t.IsSubclassOf(basePanel) && !t.IsAbstract).OrderBy(t => t.Name))
+            {
+                var panel = Windows.Placeholder(s, panelController, "SidePanels/" + type.Name, type);
+                s.Add(panel, "UIPanel");
+                // Its buttons are the panel's, not a building's: a tap on one opens no building panel.
+                foreach (var tapped in panel.GetComponentsInChildren(SceneBuilder.FindType("LSPanelEvent"), true)) UnityEngine.Object.DestroyImmediate(tapped);
+                // Its buttons (fields named *Button), which its code wires or shows and hides, take taps; the upgrade and level
+                // change buttons send its handlers (UpgradeClick, LevelChangeClick).
+                var script = panel.GetComponent(type);
+                foreach (var f in Fields(type).Where(f => f.Name.EndsWith("Button") || f.Name.EndsWith("ButtonObject")))
+                {
+                    var part = f.GetValue(script);
+                    var go = part as GameObject ?? (part is Component ? ((Component)part).gameObject : null);
+                    if (go != null) s.Add(go, "BoxCollider");
+                }
+                foreach (var button in new[] { "upgradeButton:UpgradeClick", "upgradeButtonObject:UpgradeClick", "levelChangeButton:LevelChangeClick" })
+                {
+                    var field = type.GetField(button.Split(':')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    var target = field == null ? null : field.GetValue(script) as GameObject;
+                    if (target == null) continue;
+                    s.Add(target, "BoxCollider");
+                    var message = s.Add(target, "UIButtonMessage");
+                    SceneBuilder.Set(message, "target", panel);
+                    SceneBuilder.Set(message, "functionName", button.Split(':')[1]);
+                }
+                // The parts a panel finds by a numbered name, as many as its loop counts: level stars and bonus bars.
+                var box = panel.transform.Find("LVBox") != null ? panel.transform.Find("LVBox").gameObject : s.Child(panel, "LVBox");
+                foreach (var numbered in new[] { "Star{0}:3", "Bar_Left_{0}:4", "Bar_Right_{0}:4" })
+                    for (int i = 1; i <= int.Parse(numbered.Split(':')[1]); i++)
+                        s.Add(s.Child(box, string.Format(numbered.Split(':')[0], i)), "UISprite");
+            }
+        }
+
+        /// <summary>
+        /// The shop list's item: its navigation button (buy) sits two levels below the item, as the shop's click handler
+        /// finds the item from it (sender.transform.parent.parent).
+        /// </summary>
+        public static void ShopListItem(SceneBuilder s)
+        {
+            var item = Resources.Load("UI/ListViewItem/LSShopScrollListViewItem") as GameObject;
+            var navigation = item == null ? null : item.transform.Find("navigationObj");
+            if (navigation == null) return;
+            navigation.parent = s.Child(item, "Navigation").transform;
+        }
+
+        /// <summary>
+        /// The prefabs the building manager copies (its fields named *Prefab): each carries the game's script named after
+        /// it (presentBox: PresentBoxController, progressBar: ProgressBar) and what that script reads, by the screens' rule.
+        /// </summary>
+        public static void BuildingManagerPrefabs(SceneBuilder s, Component manager)
+        {
+            foreach (var f in Fields(manager.GetType()).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Prefab")))
+            {
+                var prefab = f.GetValue(manager) as GameObject;
+                if (prefab == null) continue;
+                // The land a building may stand on is shown by a sprite below its background (found by that name).
+                if (f.Name.StartsWith("validSection") && f.Name.EndsWith("BackgroundPrefab")) s.Add(s.Child(prefab, "background"), "UISprite");
+                var name = char.ToUpperInvariant(f.Name[0]) + f.Name.Substring(1, f.Name.Length - "Prefab".Length - 1);
+                var script = SceneBuilder.FindType(name + "Controller") != null ? name + "Controller" : SceneBuilder.FindType(name) != null ? name : null;
+                if (script == null) continue;
+                s.Add(prefab, "UIPanel");
+                s.Fill(s.Add(prefab, script), 2);
+                Windows.Complete(s, prefab);
+            }
+        }
+
+        /// <summary>
+        /// The map's areas: each area's animation on the map is its button (LSMapButton), leading to that area once its
+        /// door stands (the map switches its collider on).
+        /// </summary>
+        public static void MapButtons(SceneBuilder s)
+        {
+            var map = Resources.Load("UI/Panel/LSPanelMapContent") as GameObject;
+            var content = map == null ? null : map.GetComponent("LSPanelMapContent");
+            if (content == null) return;
+            foreach (var area in new[] { "mainStreet:Loft", "forest:Forest", "craft:Craft", "sweets:Sweets", "warehouse:Warehouse" })
+            {
+                var sprite = (Component)content.GetType().GetField(area.Split(':')[0] + "Animation").GetValue(content);
+                ((Collider)s.Add(sprite.gameObject, "BoxCollider")).enabled = false;
+                var button = s.Add(sprite.gameObject, "LSMapButton");
+                SceneBuilder.Set(button, "id", area.Split(':')[1]);
+                SceneBuilder.Set(button, "downloadAssetBundle", true);
+            }
+        }
+
+        /// <summary>
+        /// Labels of text and icons (LSIconLabelController) in the screens: their text template is a label with its font,
+        /// their icon template a sprite, as the controller reads them when it wakes.
+        /// </summary>
+        public static void IconLabels(SceneBuilder s, GameObject holder)
+        {
+            Component font = null;
+            foreach (var label in holder.GetComponentsInChildren(SceneBuilder.FindType("LSIconLabelController"), true))
+            {
+                var icon = label.transform.Find("Icon_Base");
+                var text = label.transform.Find("Text_Base");
+                if (icon == null || text == null) continue;
+                s.Add(icon.gameObject, "UISprite");
+                // Each line is a copy of the line template, laid out by its table.
+                var line = label.transform.Find("Line_Base");
+                if (line != null) s.Add(line.gameObject, "UITable");
+                var uiLabel = text.GetComponent("UILabel") ?? s.Add(text.gameObject, "LSUILabel");
+                if (SceneBuilder.FindType("LSUILabel").IsInstanceOfType(uiLabel) && uiLabel.GetType().GetField("mLsFont", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(uiLabel) == null)
+                    SceneBuilder.Set(uiLabel, "mLsFont", font ?? (font = s.Add(s.Child(s.Assets, "IconLabelFont"), "LSUIFont")));
+            }
         }
 
         // A building of one prefab type: the game's BuildingController, BuildingIconController and BuildingSpriteBase
@@ -160,7 +276,7 @@ namespace TallaZa.Start
 
         static System.Collections.Generic.IEnumerable<FieldInfo> Fields(Type type)
         {
-            for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     yield return f;
         }

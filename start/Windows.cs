@@ -56,7 +56,7 @@ namespace TallaZa.Start
             return b != null && b.IsAssignableFrom(t);
         }
 
-        static GameObject Placeholder(SceneBuilder s, GameObject holder, string path, Type type)
+        internal static GameObject Placeholder(SceneBuilder s, GameObject holder, string path, Type type)
         {
             var go = Resources.Load(path) as GameObject;
             if (go == null)
@@ -142,7 +142,7 @@ namespace TallaZa.Start
         /// object the field holds; `GetComponentInChildren&lt;T&gt;()` finds a child carrying T. Parts added this way, and
         /// the prefabs the fields hold, get theirs in turn, a few levels deep.
         /// </summary>
-        static void Complete(SceneBuilder s, GameObject go)
+        internal static void Complete(SceneBuilder s, GameObject go)
         {
             var done = new HashSet<Component>();
             var roots = new List<GameObject> { go };

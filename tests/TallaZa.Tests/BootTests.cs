@@ -68,7 +68,7 @@ namespace TallaZa.Tests
             var output = session.Play("screen\nstate\ntap Nowhere/Button\ntap UI Root (3D)/Panel/Buildings/CanPopItem(Clone)\nstate\nquit\n");
 
             Assert.Contains("  tap UI Root (3D)/Panel/Buildings/CanPopItem(Clone)", output);
-            Assert.Contains("state: game Playing, scene Loft, level 1, coins 0, marbles 0, hearts 0, buildings 0", output);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 0, marbles 0, hearts 0, buildings 1: Loft Workshop 1", output);
             Assert.Contains("start: no object 'Nowhere/Button' on the screen", output);
             Assert.Contains("tapped object = CanPopItem(Clone)", output);
             Assert.True(output.IndexOf("OnApplicationPause", StringComparison.Ordinal) < output.IndexOf("OnApplicationQuit", StringComparison.Ordinal));
