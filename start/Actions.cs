@@ -60,7 +60,10 @@ namespace TallaZa.Start
         {
             var go = GameObject.Find(path);
             if (go == null) Console.WriteLine("start: no object '" + path + "' on the screen");
-            return go;
+            // A finger reaches an object only through its collider, while that is switched on.
+            var collider = go == null ? null : go.GetComponent<Collider>();
+            if (collider != null && !collider.enabled) Console.WriteLine("start: '" + path + "' takes no taps");
+            return collider != null && !collider.enabled ? null : go;
         }
 
         /// <summary>A finger put on the object and lifted.</summary>

@@ -224,9 +224,9 @@ namespace TallaZa.Tests
         }
 
         // Job 4: a building moves only onto free land, swaps places with another, is inserted pushing the others
-        // aside, moves with a selected range, and a sale pays its price.
+        // aside, and moves with a selected range.
         [Fact]
-        public void BuildingsAreMovedSwappedInsertedAndRangeMovedAndASalePaysThePrice()
+        public void BuildingsAreMovedSwappedInsertedAndRangeMoved()
         {
             var game = NewTown(1000, landX2: 6);
             game.Buildings.Get(ShopId).MaxBuildings = 0;
@@ -270,22 +270,7 @@ namespace TallaZa.Tests
             Assert.Equal(0, bench.LeftSection);
             Assert.Equal(1, shop.LeftSection);
 
-            // Selling, as the utility panel's OK does: the level's price, then the building leaves the town.
-            SetSellingPrice(game, ShopId, 1, 150);
-            var coins = game.Player.Coin;
-            Assert.True(shop.BuildingData.ShouldBeSoldByCoin);
-            game.Player.AddCoin(shop.SellingPrice, "SELL_BUILDING_" + shop.BuildingId);
-            Assert.True(street.PlayerBuildings.RemoveBuilding(shop.Id));
-            Assert.Equal(coins + 150, game.Player.Coin);
-            Assert.Equal(0, street.PlayerBuildings.CountByBuildingId(ShopId));
             game.SaveChanges(true);
-        }
-
-        static void SetSellingPrice(GameContext game, int buildingId, int level, int price)
-        {
-            var levelData = game.Buildings.Get(buildingId).GetLevelData(level);
-            typeof(LevelBuilding).GetField("_sellingPrice", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(levelData, (ProtectedInteger)price);
         }
 
         // Job 6: an upgrade is offered only when the next level can be paid and nothing is being built; shortening
@@ -387,32 +372,6 @@ namespace TallaZa.Tests
             bonus.LoggedInDatetime = bonus.LoggedInDatetime.AddDays(-1);
             street.PlayerLoginBonuses.MakeEntryLoginBonus();
             Assert.Equal(2, street.PlayerLoginBonuses.GetReceivableBonuses().Single().Day);
-        }
-        // Job 5: asked to need an entrance, LSGameManager.SwitchScene refuses an area whose door (the water wheel for the
-        // warehouse) the town lacks; each area's composition is loaded from its own asset. The switch itself builds the
-        // area in the main scene (LSSceneController, cameras, loading animation), which is not composed here yet.
-        [Fact]
-        public void AnAreaIsEnteredOnlyThroughItsDoorWithItsOwnComposition()
-        {
-            var game = NewTown(0);
-            const int doorId = (int)buildings_id.ForestDoor;
-            game.Buildings = new BuildingSet(game, new[] { new Building { Id = doorId, Name = "door", BuildingType = buildings_building_type.Gate, Width = 1 } });
-            game.LevelBuildings = new LevelBuildingSet(game, new[] { new LevelBuilding { Id = 1, BuildingId = doorId, Level = 1 } });
-            var manager = LSGameManager.Instance;
-
-            Assert.Null(manager.SwitchScene(scenes_id.Forest, false));
-            Assert.Null(manager.SwitchScene(scenes_id.Warehouse, false));
-            Assert.False(manager.IsSwitchingScene);
-            Assert.Equal(scenes_id.Loft, LSGameManager.CurrentScene);
-
-            Place(game, doorId);
-            Assert.NotNull(manager.SwitchScene(scenes_id.Forest, false));
-            Assert.Null(manager.SwitchScene(scenes_id.Warehouse, false));
-
-            var forest = ScriptableObject.CreateInstance<SceneCompositionData>();
-            Resources.Register("AssetFile/ForestSceneComposition", forest);
-            Assert.Same(forest, manager.GetSceneConfig(scenes_id.Forest));
-            Assert.NotSame(forest, manager.GetSceneConfig(scenes_id.Warehouse));
         }
     }
 }

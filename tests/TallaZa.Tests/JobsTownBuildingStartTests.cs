@@ -1,0 +1,133 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// The town-building jobs as a new player plays them from the start, with taps: the start panel, selling the Loft's
+    /// preset workshop (the new player's first coins) and buying a shop with them, changing area through the map and a
+    /// gate, and upgrading a building. Each also makes a mistake its code checks for, which changes nothing.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class JobsTownBuildingStartTests : IDisposable
+    {
+        const string Shop = "UI Root (2D)/MainMenuController/";
+        const string Panels = "UI Root (2D)/LSPanelController/";
+        const string Town = "UI Root (3D)/Panel/Buildings/";
+        const string Dialog = "UIRoot/Dialog/Anchor/";
+
+        readonly StartSession session = new StartSession();
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        string Play(params string[] actions)
+        {
+            session.StartServer();
+            return session.Play(string.Join("\n", actions) + "\nquit\n");
+        }
+
+        static string[] Menu(string button)
+        {
+            return new[] { "tap " + Shop + "MenuRoll_Tap", "wait 1", "tap " + Shop + button, "wait 2" };
+        }
+
+        // Selling the Loft's workshop: its side panel, the utility panel's trash and the confirm dialog's OK.
+        static readonly string[] SellWorkshop =
+        {
+            "tap " + Town + "Loft Workshop", "wait 1", "tap " + Panels + "LSPanelWorkShop/utilityButton", "wait 1",
+            "tap " + Panels + "LSPanelBuildingUtility/trashButton", "wait 1", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+        };
+
+        // Buying the shop list's item at `index` on the first tab, and placing it where the shop puts it.
+        static string[] Buy(int index)
+        {
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000");
+            return Menu("ShopMenu_Click").Concat(new[] {
+                "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite", "wait 2",
+                "tap " + item + "/Click", "wait 1", "tap " + item + "/Navigation/navigationObj", "wait 3",
+                "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 2",
+            }).ToArray();
+        }
+
+        static string[] States(string output)
+        {
+            return output.Split('\n').Where(l => l.StartsWith("state: ")).ToArray();
+        }
+
+        [Fact]
+        public void TheStartPanelOpensFromTheMenuAndItsStartButtonClosesIt()
+        {
+            var output = Play(Menu("OtherMenu_Click").Concat(new[] {
+                "screen", "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "screen",
+            }).ToArray());
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSStartingPanel, Opened)", screens[1]);
+            Assert.Contains("label residentLabel", screens[1]);
+            Assert.DoesNotContain("LSStartingPanel", screens[2]);
+        }
+
+        [Fact]
+        public void SellingThePresetWorkshopPaysItsPriceAndBuysAShopThatIsBuiltInTime()
+        {
+            // Without coins the shop shows what is short, and nothing is bought.
+            var tooPoor = Buy(0).Take(8).Concat(new[] { "screen", "state", "tap " + Dialog + "LSShortOfMaterialsDialog[UIWindow]/Close", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/Close", "wait 1" });
+            var output = Play(tooPoor.Concat(SellWorkshop).Concat(new[] { "state" }).Concat(Buy(0)).Concat(new[] { "state", "wait 65", "state" }).ToArray());
+
+            var shortage = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
+            Assert.Contains("(LSShortOfMaterialsDialog, Opened)", shortage);
+            Assert.Contains("label uiRequiredQuantity: 200", shortage);
+            var states = States(output);
+            Assert.Contains("coins 0, marbles 0, hearts 0, buildings 1: Loft Workshop 1", states[0]);
+            Assert.Contains("coins 400, marbles 0, hearts 0, buildings 0", states[1]);
+            Assert.Contains("coins 200,", states[2]);
+            Assert.Contains("Bellies Shop 1", states[2]);
+            Assert.Equal("2", session.Db("select status from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
+        public void TheForestOpensOnTheMapOnceItsDoorStandsAndItsGateLeadsBack()
+        {
+            var forest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "state" });
+            var output = Play(forest.Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/Close", "wait 1" })
+                .Concat(SellWorkshop).Concat(Buy(1)).Concat(new[] { "wait 65" }).Concat(forest)
+                .Concat(new[] { "tap " + Town + "Loft Door in Forest", "wait 1", "tap " + Panels + "LSGatePanel/funcButton", "wait 5", "state" }).ToArray());
+
+            Assert.Contains("forestAnimation' takes no taps", output);
+            var states = States(output);
+            Assert.Contains("scene Loft,", states[0]);
+            Assert.Contains("scene Forest,", states[1]);
+            Assert.Contains("coins 100,", states[1]);
+            Assert.Contains("Loft Door in Forest 1, Forest Workshop 1", states[1]);
+            Assert.Contains("scene Loft,", states[2]);
+        }
+
+        [Fact]
+        public void AWorkshopIsUpgradedWhenItsPriceIsPaidAndNotBefore()
+        {
+            var upgrade = new[] { "wait 1", "tap " + Panels + "LSPanelWorkShop/upgradeButton", "wait 1", "screen",
+                "tap " + Dialog + "LSBuildingUpgradeDialog[UIWindow]/OnTapUpgradeButton", "wait 3", "state" };
+            var output = Play(new[] { "tap " + Town + "Loft Workshop" }.Concat(upgrade).Concat(SellWorkshop).Concat(Buy(1))
+                .Concat(new[] { "wait 65" }).Concat(Menu("MapMenu_Click"))
+                .Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "tap " + Town + "Forest Workshop" })
+                .Concat(upgrade).Concat(new[] { "wait 65", "state" }).ToArray());
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            // The Loft's workshop asks 1600 coins for its second level; with none the upgrade changes nothing.
+            Assert.Contains("label uiRequiredQuantity: 1600", screens[1]);
+            var states = States(output);
+            Assert.Contains("coins 0,", states[0]);
+            Assert.Contains("Loft Workshop 1", states[0]);
+            Assert.Contains("label uiRequiredQuantity: 100", screens[2]);
+            Assert.Contains("coins 0,", states[1]);
+            Assert.Contains("Forest Workshop 2", states[2]);
+            Assert.Equal("2", session.Db("select level from player_buildings where building_id = 57"));
+        }
+    }
+}
