@@ -117,12 +117,7 @@ namespace TallaZa.Start
                 // Its buttons (fields named *Button), which its code wires or shows and hides, take taps; the upgrade and level
                 // change buttons send its handlers (UpgradeClick, LevelChangeClick).
                 var script = panel.GetComponent(type);
-                foreach (var f in Fields(type).Where(f => f.Name.EndsWith("Button") || f.Name.EndsWith("ButtonObject")))
-                {
-                    var part = f.GetValue(script);
-                    var go = part as GameObject ?? (part is Component ? ((Component)part).gameObject : null);
-                    if (go != null) s.Add(go, "BoxCollider");
-                }
+                Buttons(s, script);
                 foreach (var button in new[] { "upgradeButton:UpgradeClick", "upgradeButtonObject:UpgradeClick", "levelChangeButton:LevelChangeClick" })
                 {
                     var field = type.GetField(button.Split(':')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -164,7 +159,12 @@ namespace TallaZa.Start
                 var prefab = f.GetValue(manager) as GameObject;
                 if (prefab == null) continue;
                 // The land a building may stand on is shown by a sprite below its background (found by that name).
-                if (f.Name.StartsWith("validSection") && f.Name.EndsWith("BackgroundPrefab")) s.Add(s.Child(prefab, "background"), "UISprite");
+                if (f.Name.StartsWith("validSection") && f.Name.EndsWith("BackgroundPrefab"))
+                {
+                    var atlas = s.Add(s.Child(s.Assets, f.Name + "Atlas"), "UIAtlas");
+                    SceneBuilder.Set(atlas, "spriteMaterial", new Material((Shader)null));
+                    SceneBuilder.Set(s.Add(s.Child(prefab, "background"), "UISprite"), "mAtlas", atlas);
+                }
                 var name = char.ToUpperInvariant(f.Name[0]) + f.Name.Substring(1, f.Name.Length - "Prefab".Length - 1);
                 var script = SceneBuilder.FindType(name + "Controller") != null ? name + "Controller" : SceneBuilder.FindType(name) != null ? name : null;
                 if (script == null) continue;
@@ -193,12 +193,26 @@ namespace TallaZa.Start
             }
         }
 
+        /// <summary>The buttons a script names (its fields named *Button or *ButtonObject): each takes taps.</summary>
+        static void Buttons(SceneBuilder s, Component script)
+        {
+            foreach (var f in Fields(script.GetType()).Where(f => f.Name.EndsWith("Button") || f.Name.EndsWith("ButtonObject")))
+            {
+                var part = f.GetValue(script);
+                var go = part as GameObject ?? (part is Component ? ((Component)part).gameObject : null);
+                if (go != null && go != script.gameObject && go.GetComponent<Collider>() == null) s.Add(go, "BoxCollider");
+            }
+        }
+
         /// <summary>
         /// Labels of text and icons (LSIconLabelController) in the screens: their text template is a label with its font,
         /// their icon template a sprite, as the controller reads them when it wakes.
         /// </summary>
         public static void IconLabels(SceneBuilder s, GameObject holder)
         {
+            // The screens' buttons that their code wires itself (UIEventListener) take taps too.
+            foreach (var script in holder.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly != typeof(GameObject).Assembly).ToList())
+                Buttons(s, script);
             Component font = null;
             foreach (var label in holder.GetComponentsInChildren(SceneBuilder.FindType("LSIconLabelController"), true))
             {

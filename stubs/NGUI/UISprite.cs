@@ -6,8 +6,9 @@ public class UISprite : UIWidget
 	public enum Type { Simple, Sliced, Tiled, Filled }
 	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
-	UIAtlas mAtlas;
-	string mSpriteName;
+	// Serialized, as NGUI's: a prefab's sprite keeps its atlas and sprite in its copies.
+	[SerializeField] UIAtlas mAtlas;
+	[SerializeField] string mSpriteName;
 	Type mType = Type.Simple;
 	FillDirection mFillDirection = FillDirection.Radial360;
 	float mFillAmount = 1f;

@@ -6,7 +6,7 @@ namespace TallaZa.Tests
 {
     /// <summary>
     /// The town-building jobs as a new player plays them from the start, with taps: the start panel, selling the Loft's
-    /// preset workshop (the new player's first coins) and buying a shop with them, changing area through the map and a
+    /// preset workshop (the new player's first coins) and buying a shop with them, decorating, changing area through the map and a
     /// gate, and upgrading a building. Each also makes a mistake its code checks for, which changes nothing.
     /// </summary>
     [Collection("Boot")]
@@ -89,6 +89,30 @@ namespace TallaZa.Tests
             Assert.Contains("coins 200,", states[2]);
             Assert.Contains("Bellies Shop 1", states[2]);
             Assert.Equal("2", session.Db("select status from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
+        public void DecosFloorsWallpapersAndPinsArePlacedFromTheShopsDecoTab()
+        {
+            const string construction = "UIRoot/Panel/Anchor/LSConstructionDecoPanel[UIWindow]/";
+            var actions = SellWorkshop.ToList();
+            // The deco tab's floor, flower bed, wallpaper and lamp post; floors and wallpapers are laid until the panel closes.
+            foreach (var deco in new[] { 0, 1, 2, 3 })
+            {
+                var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + deco.ToString("000");
+                actions.AddRange(Menu("ShopMenu_Click"));
+                actions.AddRange(new[] { "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0002/tabSprite", "wait 2",
+                    "tap " + item + "/Click", "wait 1", "tap " + item + "/Navigation/navigationObj", "wait 3" });
+                actions.AddRange(deco % 2 == 0 ? new[] { "tap " + construction + "uiOkButton", "wait 3", "tap " + construction + "Close", "wait 1" }
+                    : new[] { "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 3" });
+            }
+            var output = Play(actions.Concat(new[] { "state", "screen" }).ToArray());
+
+            Assert.Contains("coins 280, marbles 0, hearts 0, buildings 4: Loft Floor 1, Flower Bed 1, Blue Wallpaper 1, Lamp Post 1", States(output).Last());
+            var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None).Last();
+            Assert.Contains("tap UI Root (3D)/Panel/DecoFloor/Loft Floor", screen);
+            Assert.Contains("tap UI Root (3D)/Panel/BackGround/Wallpaper/Blue Wallpaper", screen);
+            Assert.Contains("tap " + Town + "Lamp Post", screen);
         }
 
         [Fact]
