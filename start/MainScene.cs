@@ -273,6 +273,7 @@ namespace TallaZa.Start
             Town.ShopListItem(s);
             Town.MapButtons(s);
             Town.IconLabels(s, holder);
+            Town.LevelChangeButtons(s);
             ProgressBarSprites(holder);
         }
 

@@ -193,6 +193,22 @@ namespace TallaZa.Start
             }
         }
 
+        /// <summary>The level change dialog lists its three level buttons (its handlers' buttons, level 1 to 3) to show and enable.</summary>
+        public static void LevelChangeButtons(SceneBuilder s)
+        {
+            var dialog = Resources.Load("UI/Dialog/LSBuildingLevelChangeDialog") as GameObject;
+            var script = dialog == null ? null : dialog.GetComponent("LSBuildingLevelChangeDialog");
+            if (script == null) return;
+            var buttons = new System.Collections.Generic.List<GameObject>();
+            for (int level = 1; level <= 3; level++)
+            {
+                var button = Windows.Button(s, dialog, "OnLevel" + level + "ButtonClicked");
+                s.Add(button, "UIImageButton");
+                buttons.Add(button);
+            }
+            SceneBuilder.Set(script, "LevelChangeButtons", buttons);
+        }
+
         /// <summary>The buttons a script names (its fields named *Button or *ButtonObject): each takes taps.</summary>
         static void Buttons(SceneBuilder s, Component script)
         {

@@ -133,14 +133,16 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void AWorkshopIsUpgradedWhenItsPriceIsPaidAndNotBefore()
+        public void AWorkshopIsUpgradedWhenItsPriceIsPaidAndNotBeforeAndThenLooksLikeALowerLevel()
         {
             var upgrade = new[] { "wait 1", "tap " + Panels + "LSPanelWorkShop/upgradeButton", "wait 1", "screen",
                 "tap " + Dialog + "LSBuildingUpgradeDialog[UIWindow]/OnTapUpgradeButton", "wait 3", "state" };
             var output = Play(new[] { "tap " + Town + "Loft Workshop" }.Concat(upgrade).Concat(SellWorkshop).Concat(Buy(1))
                 .Concat(new[] { "wait 65" }).Concat(Menu("MapMenu_Click"))
                 .Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "tap " + Town + "Forest Workshop" })
-                .Concat(upgrade).Concat(new[] { "wait 65", "state" }).ToArray());
+                .Concat(upgrade).Concat(new[] { "wait 65", "state", "tap " + Town + "Forest Workshop", "wait 1",
+                    "tap " + Panels + "LSPanelWorkShop/levelChangeButton", "wait 1", "screen",
+                    "tap " + Dialog + "LSBuildingLevelChangeDialog[UIWindow]/OnLevel1ButtonClicked", "wait 5" }).ToArray());
 
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             // The Loft's workshop asks 1600 coins for its second level; with none the upgrade changes nothing.
@@ -151,7 +153,11 @@ namespace TallaZa.Tests
             Assert.Contains("label uiRequiredQuantity: 100", screens[2]);
             Assert.Contains("coins 0,", states[1]);
             Assert.Contains("Forest Workshop 2", states[2]);
+            // At its top level it may look like a lower one: only the first level's button takes taps.
+            Assert.Contains("LSBuildingLevelChangeDialog[UIWindow]/OnLevel1ButtonClicked", screens[3]);
+            Assert.DoesNotContain("OnLevel2ButtonClicked", screens[3]);
             Assert.Equal("2", session.Db("select level from player_buildings where building_id = 57"));
+            Assert.Equal("1", session.Db("select appearance_level from player_buildings where building_id = 57"));
         }
     }
 }
