@@ -274,6 +274,7 @@ namespace TallaZa.Start
             Town.MapButtons(s);
             Town.IconLabels(s, holder);
             Town.LevelChangeButtons(s);
+            Town.ModePanels();
             ProgressBarSprites(holder);
         }
 

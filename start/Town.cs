@@ -193,6 +193,20 @@ namespace TallaZa.Start
             }
         }
 
+        /// <summary>
+        /// The panels shown while a building or a deco is placed, moved, swapped, inserted or range-selected keep the
+        /// town's gestures on (the player taps and drags in the town behind them).
+        /// </summary>
+        public static void ModePanels()
+        {
+            foreach (var name in new[] { "LSMovingBuildingPanel", "LSReplaceBuildingPanel", "LSInsertBuildingPanel", "LSRangeSelectionBuildingPanel",
+                "LSConstructionDecoPanel", "LSMovingDecoPanel", "LSInsertDecoPanel", "LSRangeSelectionDecoPanel" })
+            {
+                var panel = Resources.Load("UI/Panel/" + name) as GameObject;
+                if (panel != null) SceneBuilder.Set(panel.GetComponent(name), "keepFingerGesturesState", true);
+            }
+        }
+
         /// <summary>The level change dialog lists its three level buttons (its handlers' buttons, level 1 to 3) to show and enable.</summary>
         public static void LevelChangeButtons(SceneBuilder s)
         {

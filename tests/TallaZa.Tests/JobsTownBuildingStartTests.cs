@@ -116,6 +116,25 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void AShopAndAFlowerBedSwapPlacesThroughTheUtilityPanel()
+        {
+            const string bed = "UIRoot/Draggable/LSShopScrollListView/grid/001";
+            var output = Play(SellWorkshop.Concat(Buy(0)).Concat(Menu("ShopMenu_Click")).Concat(new[] {
+                "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0002/tabSprite", "wait 2", "tap " + bed + "/Click", "wait 1",
+                "tap " + bed + "/Navigation/navigationObj", "wait 3", "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 65",
+                "tap " + Town + "Bellies Shop", "wait 1", "tap " + Panels + "LSPanelShop/utilityButton", "wait 1",
+                "tap " + Panels + "LSPanelBuildingUtility/flipButton", "wait 2", "screen", "tap " + Town + "Flower Bed", "wait 2", "screen",
+            }).ToArray());
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSReplaceBuildingPanel, Opened)", screens[1]);
+            Assert.DoesNotContain("LSReplaceBuildingPanel", screens[2]);
+            // The shop stood left of the flower bed's section; now the bed stands first and the shop right of it.
+            Assert.Equal("-1", session.Db("select land_x1 from player_buildings where building_id = 100"));
+            Assert.Equal("0", session.Db("select land_x1 from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
         public void TheForestOpensOnTheMapOnceItsDoorStandsAndItsGateLeadsBack()
         {
             var forest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "state" });
