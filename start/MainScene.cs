@@ -275,6 +275,7 @@ namespace TallaZa.Start
             Town.IconLabels(s, holder);
             Town.LevelChangeButtons(s);
             Town.ModePanels();
+            Town.AreaPanels(s, holder);
             ProgressBarSprites(holder);
         }
 

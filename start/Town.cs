@@ -194,6 +194,21 @@ namespace TallaZa.Start
         }
 
         /// <summary>
+        /// The panels the town puts on the HUD in an area of its own (UI/Etc/&lt;class&gt;): the warehouse's, whose back button
+        /// (its field backButton) sends OnBackClick, and a friend's town's.
+        /// </summary>
+        public static void AreaPanels(SceneBuilder s, GameObject holder)
+        {
+            foreach (var name in new[] { "LSWarehousePanel", "LSHomePanel" })
+            {
+                var panel = Windows.Placeholder(s, holder, "UI/Etc/" + name, SceneBuilder.FindType(name));
+                Resources.Register("UI/Etc/" + name, panel);
+                if (name == "LSWarehousePanel")
+                    SceneBuilder.Set(panel.GetComponent(name), "backButton", Windows.Button(s, panel, "OnBackClick").GetComponent("UIButtonMessage"));
+            }
+        }
+
+        /// <summary>
         /// The panels shown while a building or a deco is placed, moved, swapped, inserted or range-selected keep the
         /// town's gestures on (the player taps and drags in the town behind them).
         /// </summary>

@@ -135,6 +135,22 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void AShopIsStoredInTheWarehouseWhoseBackButtonLeadsToTheLoft()
+        {
+            var output = Play(SellWorkshop.Concat(Buy(2)).Concat(Buy(0)).Concat(new[] { "wait 65",
+                "tap " + Town + "Bellies Shop", "wait 1", "tap " + Panels + "LSPanelShop/utilityButton", "wait 1",
+                "tap " + Panels + "LSPanelBuildingUtility/warehouseButton", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 2",
+            }).Concat(Menu("MapMenu_Click")).Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/warehouseAnimation", "wait 5", "state",
+                "tap UI Root (2D)/LSWarehousePanel(Clone)/OnBackClick", "wait 5", "state" }).ToArray());
+
+            var states = States(output);
+            Assert.Contains("scene Warehouse, level 1, coins 0, marbles 0, hearts 0, buildings 2: Warehouse Door 1, Bellies Shop 1", states[0]);
+            Assert.Contains("scene Loft,", states[1]);
+            Assert.Equal("8", session.Db("select status from player_buildings where building_id = 20"));
+            Assert.Equal("5", session.Db("select scene_id from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
         public void TheForestOpensOnTheMapOnceItsDoorStandsAndItsGateLeadsBack()
         {
             var forest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "state" });
