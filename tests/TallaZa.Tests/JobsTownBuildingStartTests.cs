@@ -151,6 +151,16 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void TheWaterWheelWithoutABucketSaysSoAndTakesNothing()
+        {
+            var output = Play(SellWorkshop.Concat(Buy(3)).Concat(new[] { "wait 65", "tap " + Town + "Water Wheel", "wait 1",
+                "tap " + Panels + "LSPanelWaterWheel/FillBucket", "wait 2", "screen", "state" }).ToArray());
+
+            Assert.Contains("label 1: Forest_BaketuNai", output.Split(new[] { "> screen" }, StringSplitOptions.None)[1]);
+            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Water Wheel 1", States(output).Last());
+        }
+
+        [Fact]
         public void TheForestOpensOnTheMapOnceItsDoorStandsAndItsGateLeadsBack()
         {
             var forest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "state" });
