@@ -29,15 +29,13 @@ namespace TallaZa.Tests
             return string.Concat(paths.Select(p => "tap " + p + "\nwait 2\n"));
         }
 
-        // The town's buildings (their prefabs, side panels and the shop's buying) are issue 18's, not yet on main.
-        const string TownPending = "needs the town's buildings from the start (issue 18)";
         const string Town = "UI Root (3D)/Panel/Buildings/";
         const string Panels = "UI Root (2D)/LSPanelController/";
         const string Dialog = "UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/";
 
         /// <summary>
         /// The new player's first coins (400, selling the Loft's workshop), and the shop list's building at `index` (the
-        /// games' buildings follow the first shop) bought with them and built.
+        /// games' buildings follow the town's) bought with them and built.
         /// </summary>
         static string SellTheWorkshopAndBuy(int index)
         {
@@ -47,7 +45,7 @@ namespace TallaZa.Tests
                 item + "Click", item + "Navigation/navigationObj", "UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick") + "wait 65\n";
         }
 
-        [Fact(Skip = TownPending)]
+        [Fact]
         public void LotteryTicketsBoughtWithCoinsAreNumberedFromTheServersEntryAndCheckedForWinning()
         {
             session.StartServer();
@@ -55,7 +53,7 @@ namespace TallaZa.Tests
             const string purchase = "UIRoot/Panel/Anchor/LSTakarakujiPurchasePanel[UIWindow]/";
             const string mine = "UIRoot/Panel/Anchor/LSTakarakujiMyTicketPanel[UIWindow]/";
 
-            var output = session.Play(SellTheWorkshopAndBuy(3) + Taps(Town + "Lottery Stand", seller + "uiPurchaseButton",
+            var output = session.Play(SellTheWorkshopAndBuy(6) + Taps(Town + "Lottery Stand", seller + "uiPurchaseButton",
                 purchase + "ui10PurchaseButton", Overlap + "Ok_Click", Overlap + "Ok_Click") + "screen\n"
                 + Taps(purchase + "Close", Town + "Lottery Stand", seller + "uiMyTicketButton", mine + "uiCheckWinningTicketButton", Dialog + "Ok_Click",
                     Dialog + "Ok_Click", mine + "uiCheckWinningNumberButton") + "screen\nstate\nquit\n");
@@ -74,13 +72,13 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select done_winning_check from player_takarakuji_events"));
         }
 
-        [Fact(Skip = TownPending)]
+        [Fact]
         public void TheSlotMachineTakesItsBetAndPaysWhatItsReelsShow()
         {
             session.StartServer();
             const string slot = "UIRoot/Panel/Anchor/LSSlotMachinePanel[UIWindow]/";
 
-            var output = session.Play(SellTheWorkshopAndBuy(2) + Taps("UI Root (2D) Icons/IconsContainer/slotMachineIconPrefab(Clone)", slot + "uiBetButton")
+            var output = session.Play(SellTheWorkshopAndBuy(5) + Taps("UI Root (2D) Icons/IconsContainer/slotMachineIconPrefab(Clone)", slot + "uiBetButton")
                 + "screen\n" + Taps(slot + "uiRollButton") + "wait 15\nscreen\nstate\nquit\n");
 
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
@@ -92,12 +90,12 @@ namespace TallaZa.Tests
             Assert.Contains("coins " + (300 - 20 + prize) + ", marbles 0", output);
         }
 
-        [Fact(Skip = TownPending)]
+        [Fact]
         public void TheFortuneTellersDoorStaysShutToAPlayerWithoutTheHearts()
         {
             session.StartServer();
 
-            var output = session.Play(SellTheWorkshopAndBuy(1) + Taps(Town + "Fortune Teller") + "screen\n"
+            var output = session.Play(SellTheWorkshopAndBuy(4) + Taps(Town + "Fortune Teller") + "screen\n"
                 + Taps(Panels + "LSPanelShop/fortuneTellingPanel") + "screen\nstate\nquit\n");
 
             // A fortune costs 10 hearts; a new player has none, so the shop's panel hides the door and a tap opens nothing.
@@ -231,38 +229,6 @@ namespace TallaZa.Tests
             var child = new GameObject(name);
             child.transform.parent = parent.transform;
             return type == typeof(Transform) ? child.transform : child.AddComponent(type);
-        }
-
-        [Fact]
-        public void TakarakujiTicketsBoughtWithCoinsGetNumbersOfTheEntry()
-        {
-            var game = ManagersTests.NewGame();
-            var street = game.Street;
-            var lottery = new TakarakujiEvent {
-                Id = 4, TicketPrice = 300, MaxPurchasableCount = 10,
-                SaleStartDatetime = DateTime.Now.AddDays(-1), SaleEndDatetime = DateTime.Now.AddDays(1),
-            };
-            game.TakarakujiEvents = new TakarakujiEventSet(game, new[] { lottery });
-            street.PlayerTakarakujiEvents = new PlayerTakarakujiEventSet(street);
-            // The entry the server gave (MakeTakarakujiEventEntryAPI).
-            street.PlayerTakarakujiEvents.Get(lottery, createIfNotExists: true).EntryId = 12;
-            street.PlayerTakarakujiTickets = new PlayerTakarakujiTicketSet(street);
-            Activities(street);
-            game.Player.AddCoin(1000, "TEST");
-
-            PlayerTakarakujiTicket[] tickets;
-            PlayerTakarakujiTicketSet.CauseCantPurchase cause;
-            Assert.True(street.PlayerTakarakujiTickets.Purchase(lottery, 3, out tickets, out cause));
-            foreach (var ticket in tickets) ticket.GenerateNumber();
-
-            Assert.Equal(100, game.Player.Coin);
-            Assert.Equal(3, street.PlayerTakarakujiTickets.CountPurchasedOfEvent(4));
-            Assert.All(tickets, t => Assert.True(t.IsNumberGenerated));
-            Assert.Equal(3, tickets.Select(t => t.SetNumber + t.Number).Distinct().Count());
-
-            Assert.False(street.PlayerTakarakujiTickets.Purchase(lottery, 1, out tickets, out cause));
-            Assert.Equal(PlayerTakarakujiTicketSet.CauseCantPurchase.ShortOfCoin, cause);
-            Assert.Equal(100, game.Player.Coin);
         }
 
         [Fact]
