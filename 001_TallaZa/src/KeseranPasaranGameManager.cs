@@ -47,6 +47,9 @@ public class KeseranPasaranGameManager : SE9Singleton<KeseranPasaranGameManager>
 	/// </summary>
 	public void Initialize()
 	{
+		// A bottle bought later begins its games as one found here would.
+		BuildingManager.Instance.OnBuildingBought -= OnBuildingBought;
+		BuildingManager.Instance.OnBuildingBought += OnBuildingBought;
 		CancelInvoke();
 		if (FindBottle() == null) {
 			return;
@@ -96,6 +99,13 @@ public class KeseranPasaranGameManager : SE9Singleton<KeseranPasaranGameManager>
 		}
 		Invoke("BeginGame", (float)wait.TotalSeconds);
 		OnStatusChanged();
+	}
+
+	void OnBuildingBought(PlayerBuilding building)
+	{
+		if (building.BuildingId == (int)buildings_id.KeseranPasaranBottle) {
+			Initialize();
+		}
 	}
 
 	PlayerBuilding FindBottle()

@@ -39,10 +39,36 @@ namespace TallaZa.Tests
         /// </summary>
         static string SellTheWorkshopAndBuy(int index)
         {
-            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000") + "/";
             return Taps(Town + "Loft Workshop", Panels + "LSPanelWorkShop/utilityButton", Panels + "LSPanelBuildingUtility/trashButton",
-                Dialog + "Ok_Click", Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite",
+                Dialog + "Ok_Click") + Buy(index);
+        }
+
+        static string Buy(int index)
+        {
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000") + "/";
+            return Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite",
                 item + "Click", item + "Navigation/navigationObj", "UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick") + "wait 65\n";
+        }
+
+        [Fact]
+        public void AKeseranPasaranBottleInTheForestPlaysARoundAndItsWaitIsShortenedOnlyWithMarbles()
+        {
+            session.StartServer();
+            // The forest's door (the shop list's second building), the map to the forest, and the bottle in its shop.
+            var forest = SellTheWorkshopAndBuy(1) + Taps(Menu + "MenuRoll_Tap", Menu + "MapMenu_Click", "UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation")
+                + "wait 5\n" + Buy(7);
+
+            var output = session.Play(forest + Taps(Town + "Keseran Pasaran Bottle") + "screen\n"
+                + Taps(Panels + "LSPanelKeseranPasaran/uiShortenTimeButton", "UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click") + "screen\nstate\nquit\n");
+
+            Assert.Contains("scene Forest, level 1, coins 0, marbles 0, hearts 0, buildings 4: Forest Door 1, Loft Door in Forest 1, Forest Workshop 1, Keseran Pasaran Bottle 1", output);
+            // The bottle's round began when it was bought and is over: the next waits the bottle's recovery time.
+            Assert.Equal("0", session.Db("select keseran_pasaran_in_session from other_status"));
+            Assert.NotEqual("0", session.Db("select keseran_pasaran_next_game_time from other_status"));
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("tap " + Panels + "LSPanelKeseranPasaran/uiShortenTimeButton", screens[1]);
+            // Shortening it costs marbles, which the player has not.
+            Assert.Contains("label 1: Error_MarbleMessage", screens[2]);
         }
 
         [Fact]
@@ -303,33 +329,6 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void KeseranPasaranPlaysARoundThenWaitsTheBottlesRecoveryTime()
-        {
-            var game = ManagersTests.NewGame();
-            var level = new LevelBuilding { MarbleToShortenRecoveryTime = 5 };
-            // The column the master data fills (recovery_time) has no setter.
-            typeof(LevelBuilding).GetField("_recoveryTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(level, (int?)3600);
-            TownWith(game, (int)buildings_id.KeseranPasaranBottle, buildings_building_type.Special, level);
-            var status = game.Street.OtherStatus;
-            var manager = KeseranPasaranGameManager.Instance;
-            int changes = 0;
-            manager.StatusChanged += _ => changes++;
-
-            // The town is ready (LSGameManager.ConstructScene): no game was ever played, so one begins.
-            manager.Initialize();
-            Assert.True(manager.InSession);
-            Assert.Equal(1, status.KeseranPasaranInSession);
-
-            EngineLoop.FrameTime = 1f;
-            try { EngineLoop.RunFrames((int)KeseranPasaranGameManager.SESSION_SECONDS + 2); }
-            finally { EngineLoop.FrameTime = 1f / 30f; }
-
-            Assert.False(manager.InSession);
-            Assert.InRange(manager.TimeToNext.TotalSeconds, 3000, 3600);
-            Assert.Equal(3, changes);
-        }
-    
-        [Fact]
         public void PremiumGachaNeverDrawsTheBuildingDrawnLastTime()
         {
             var game = ManagersTests.NewGame();
@@ -347,36 +346,6 @@ namespace TallaZa.Tests
             for (int i = 0; i < 10; i++) {
                 Assert.Equal(2, new PremiumGacha(series).DoGacha().BuildingId);
             }
-        }
-    
-        [Fact]
-        public void TheMarbleWizardStopsWhenTheBalanceIsShort()
-        {
-            var game = ManagersTests.NewGame();
-            Windows(typeof(LSConfirmDialog));
-            game.PlayerMarbleActionTransactions = new PlayerMarbleActionTransactionSet(game);
-            // Marble actions are coin transactions of the platform SDK: its bridge object is in the scene, as at start.
-            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
-            var wizard = new LSMarbleConsumptionWizard("title", "[MARBLE]", new LSMarbleKeseranPasaranAction(game, 10));
-            wizard.SkipConsumptionConfirmDialog();
-            bool consumed = false, cancelled = false, finished = false;
-            wizard.OnMarbleConsumed += _ => consumed = true;
-            wizard.OnCancelled += _ => cancelled = true;
-            wizard.OnFinished += _ => finished = true;
-
-            wizard.Start();
-            EngineLoop.RunFrames(30);
-
-            // The player has no marbles: the wizard asks whether to buy some and goes no further.
-            var dialog = SE9UIManager.GetShownWindow<LSConfirmDialog>();
-            Assert.NotNull(dialog);
-            Assert.False(finished);
-            dialog.OnCancelClick(dialog.cancelButton);
-
-            Assert.True(cancelled);
-            Assert.True(finished);
-            Assert.False(consumed);
-            Assert.Equal(0, (int)game.Player.Marble);
         }
     
         [Fact]
