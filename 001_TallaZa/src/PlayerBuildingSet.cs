@@ -502,6 +502,10 @@ public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBu
 		pb.SceneId = sceneId;
 		pb.Level = 1;
 		pb.AppearanceLevel = appearanceLevel;
+		// A house takes one of the colours its building may have.
+		var house = pb as PlayerHouseBuilding;
+		if (house != null)
+			house.ChooseColor();
 
 		if (leftSection == null) {
 			var sections = GetValidVacantSections(building.LaneType, sceneId, building.Width);

@@ -92,6 +92,19 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void AHouseBoughtFromTheHouseTabIsBuiltWithItsColourAndItsResident()
+        {
+            var house = Buy(0).Select(a => a.Replace("tabMenuArea/0000", "tabMenuArea/0001"));
+            var output = Play(SellWorkshop.Concat(house).Concat(new[] { "wait 125", "state" }).ToArray());
+
+            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Alice's House 1", States(output).Last());
+            Assert.Equal("2", session.Db("select status from player_buildings where building_id = 1"));
+            Assert.Equal("1", session.Db("select count(*) from player_characters"));
+            // Its colour is chosen when it is built (none of this house's in the master data), so its end runs through.
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
         public void DecosFloorsWallpapersAndPinsArePlacedFromTheShopsDecoTab()
         {
             const string construction = "UIRoot/Panel/Anchor/LSConstructionDecoPanel[UIWindow]/";
