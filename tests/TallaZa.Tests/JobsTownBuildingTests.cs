@@ -10,9 +10,10 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// The player's town-building jobs (start panel, shop, decorating, moving and selling, changing area, upgrading,
-    /// expanding the land) through their core rules. The town is a fresh save database, migrated as at start, with the
-    /// master tables given as entity lists; the context is handed to LSGameManager as in ManagersTests.
+    /// The rules beneath the town-building jobs (the login bonus the start panel enters, the shop's refusals, where decos
+    /// go, moving, swapping and inserting, upgrade offers and level changes, expanding the land), which the jobs played
+    /// from the start (JobsTownBuildingStartTests) don't reach. The town is a fresh save database, migrated as at start,
+    /// with the master tables given as entity lists; the context is handed to LSGameManager as in ManagersTests.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsTownBuildingTests : IDisposable
