@@ -58,7 +58,11 @@ namespace TallaZa.Start
 
         static GameObject Target(string path)
         {
-            var go = GameObject.Find(path);
+            // Objects that share a path are told apart by their number: `<path>#2` is the second (as `screen` lists them).
+            int hash = path.LastIndexOf('#'), n;
+            if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out n) || n < 1) { hash = path.Length; n = 1; }
+            List<GameObject> named;
+            var go = Shown().TryGetValue(path.Substring(0, hash), out named) && n <= named.Count ? named[n - 1] : null;
             if (go == null) Console.WriteLine("start: no object '" + path + "' on the screen");
             // A finger reaches an object only through its collider, while that is switched on.
             var collider = go == null ? null : go.GetComponent<Collider>();
@@ -181,6 +185,7 @@ namespace TallaZa.Start
         {
             var text = new StringBuilder();
             var listed = new HashSet<GameObject>();
+            var paths = Shown();
             var manager = SE9UIManager.Instance;
             if (manager != null && manager.Layers != null)
                 foreach (var layer in manager.Layers.Where(l => l != null))
@@ -193,11 +198,11 @@ namespace TallaZa.Start
                         foreach (var label in shown.GetComponentsInChildren<UILabel>(false))
                             if (label.enabled && !string.IsNullOrEmpty(label.text)) text.Append("  label ").Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
                         foreach (var c in shown.GetComponentsInChildren<Collider>(false))
-                            if (c.enabled && listed.Add(c.gameObject)) text.Append("  tap ").AppendLine(Path(c.gameObject));
+                            if (c.enabled && listed.Add(c.gameObject)) text.Append("  tap ").AppendLine(Tappable(c.gameObject, paths));
                     }
             var others = UnityEngine.Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
                 .Where(c => c.enabled && c.gameObject.activeInHierarchy && !listed.Contains(c.gameObject))
-                .Select(c => Path(c.gameObject)).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();
+                .Select(c => Tappable(c.gameObject, paths)).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();
             if (others.Count > 0) text.AppendLine("elsewhere:");
             foreach (var path in others) text.Append("  tap ").AppendLine(path);
             return text.ToString();
@@ -219,6 +224,28 @@ namespace TallaZa.Start
             text.Append(", buildings ").Append(buildings.Count);
             if (buildings.Count > 0) text.Append(": ").Append(string.Join(", ", buildings));
             return text.ToString();
+        }
+
+        /// <summary>The objects shown (active in the hierarchy) by path, each path's in the order they came into being.</summary>
+        static Dictionary<string, List<GameObject>> Shown()
+        {
+            var shown = new Dictionary<string, List<GameObject>>();
+            foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+            {
+                List<GameObject> named;
+                var path = Path(t.gameObject);
+                if (!shown.TryGetValue(path, out named)) shown[path] = named = new List<GameObject>();
+                named.Add(t.gameObject);
+            }
+            return shown;
+        }
+
+        /// <summary>The path a tap takes to reach the object: its path, with its number where others share it.</summary>
+        static string Tappable(GameObject go, Dictionary<string, List<GameObject>> shown)
+        {
+            var path = Path(go);
+            int n = shown[path].IndexOf(go) + 1;
+            return n > 1 ? path + "#" + n : path;
         }
 
         /// <summary>The object's path from the root, as GameObject.Find takes it.</summary>
