@@ -33,6 +33,8 @@ namespace TallaZa.Start
 
             Console.WriteLine("start: game state " + (GamePlayer.GameState ?? "(no game manager)") + " after " + Time.frameCount + " frames");
             if (playing) Console.WriteLine("start: " + GamePlayer.Summary);
+            // The player's process ends here with the game's threads in it (the bundle import worker never returns).
+            Environment.Exit(playing ? 0 : 1);
             return playing ? 0 : 1;
         }
     }
