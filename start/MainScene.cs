@@ -173,6 +173,7 @@ namespace TallaZa.Start
                 s.Fill(s.Add(go, hud), 2);
             }
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
+            Earning.Hud(s, ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
             Camera(s, icons, "Camera", "2DIconCamera");

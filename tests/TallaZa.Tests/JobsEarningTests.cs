@@ -8,6 +8,39 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
+    /// The earning jobs as a new player plays them from the start (StartSession): the taps on the street and on the
+    /// screens, then the save and what the start prints.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class EarningFromTheStartTests : IDisposable
+    {
+        const string FirstStone = "UI Root (3D)/Panel/Buildings/CanPopItem(Clone)";
+        readonly StartSession session = new StartSession();
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        string Quantity(int itemId)
+        {
+            return session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = " + itemId);
+        }
+
+        [Fact]
+        public void TappingTheFirstBigStoneGathersAStoneATapUntilItIsUsedUp()
+        {
+            session.StartServer();
+            var tap = "tap " + FirstStone + "\nwait 1\n";
+
+            session.Play(tap + tap + tap + tap);
+
+            // Three taps' worth; the fourth finds it used up (it never comes back).
+            Assert.Equal("3", Quantity(22));
+        }
+    }
+
+    /// <summary>
     /// The earning loop in town (jobs 8-15): collecting shop sales, harvesting and crafting items, the item bag,
     /// vehicles, taps in town and the carnival. The town is built from entity lists (TownTests) and handed to
     /// LSGameManager (ManagersTests).
