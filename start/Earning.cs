@@ -3,8 +3,11 @@ using UnityEngine;
 namespace TallaZa.Start
 {
     /// <summary>
-    /// The HUD's part for gathering items in town, a blank placeholder: the pop-item collection panel (LSPopItemCollectionPanel,
-    /// which every item on the street reads when tapped) with its mode title, hidden until its mode is on.
+    /// What the earning jobs need of the screens beyond the rule's blank placeholders: the HUD's pop-item collection
+    /// panel (LSPopItemCollectionPanel, which every item on the street reads when tapped) with its mode title, and the
+    /// items bag (LSPanelItems), which carries its own close overlay (LSCloseOverlap: a close button and the mask
+    /// that blocks it while a dialog of the bag is open) and takes it over when it shows; its dialogs open over it. The
+    /// dialog that sells a lot greys out the batches larger than the quantity held.
     /// </summary>
     public static class Earning
     {
@@ -12,6 +15,44 @@ namespace TallaZa.Start
         {
             var panel = s.Child(ui2d, "LSPopItemCollectionPanel");
             s.Fill(s.Add(panel, "LSPopItemCollectionPanel"), 1);
+        }
+
+        /// <summary>Registers the screens above (before the rule's placeholders, which then add only their buttons).</summary>
+        public static void Register(SceneBuilder s, GameObject holder)
+        {
+            var bag = s.Child(holder, "LSPanelItems");
+            s.Add(bag, "UIPanel");
+            var items = s.Add(bag, "LSPanelItems");
+            s.Fill(items, 3);
+            // Its dialogs (selling, selling a lot) open over it: it stays open below them.
+            SceneBuilder.Set(items, "forceClose", false);
+            var overlap = s.Add(bag, "LSCloseOverlap");
+            SceneBuilder.Set(overlap, "closeButton", Button(s, bag, "CloseButton_Tap"));
+            SceneBuilder.Set(overlap, "buttonMask", s.Child(bag, "buttonMask"));
+            Resources.Register("UI/Panel/LSPanelItems", bag);
+
+            // Selling a lot: its batch buttons, greyed out (their sprite) and untappable (their collider) past the quantity held.
+            var sellALot = s.Child(holder, "LSSellALotItemDialog");
+            s.Add(sellALot, "UIPanel");
+            var dialog = s.Add(sellALot, "LSSellALotItemDialog");
+            var batches = new[] { "Sell5ButtonOnClicked", "Sell10ButtonOnClicked", "Sell50ButtonOnClicked", "Sell100ButtonOnClicked" };
+            var buttons = System.Array.ConvertAll(batches, handler => Button(s, sellALot, handler));
+            SceneBuilder.Set(dialog, "sellButtons", System.Array.ConvertAll(buttons, b => (object)b.GetComponent("UISprite")));
+            SceneBuilder.Set(dialog, "sellButtonColiders", System.Array.ConvertAll(buttons, b => (object)b.GetComponent<BoxCollider>()));
+            s.Fill(dialog, 2);
+            Resources.Register("UI/Dialog/LSSellALotItemDialog", sellALot);
+        }
+
+        /// <summary>A button: a child named after the handler, whose click sends it to `target`.</summary>
+        static GameObject Button(SceneBuilder s, GameObject target, string handler)
+        {
+            var button = s.Child(target, handler);
+            s.Add(button, "BoxCollider");
+            s.Add(button, "UISprite");
+            var message = s.Add(button, "UIButtonMessage");
+            SceneBuilder.Set(message, "target", target);
+            SceneBuilder.Set(message, "functionName", handler);
+            return button;
         }
     }
 }

@@ -56,7 +56,10 @@ namespace TallaZa.Start
                 var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 // List views on the draggable layers scroll with its camera.
                 if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }
-                layers.Add(s.Add(layer, "SE9UILayer"));
+                var uiLayer = s.Add(layer, "SE9UILayer");
+                // A window on a layer further to the front opens over those behind it (SE9UIManager.CanShowWindow).
+                SceneBuilder.Set(uiLayer, "order", layers.Count);
+                layers.Add(uiLayer);
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
 
@@ -226,6 +229,7 @@ namespace TallaZa.Start
             // The confirm/error dialogs the start and the game show (window prefabs under UI/<layer>/<class>).
             Resources.Register("UI/Dialog/LSConfirmDialog", Dialog(s, holder, "LSConfirmDialog"));
             Resources.Register("UI/Overlap/LSConfirmDialogOverlap", Dialog(s, holder, "LSConfirmDialogOverlap"));
+            Earning.Register(s, holder);
             // The panel a returning player sees first (news, login bonus), and the items that pop up on the street.
             Resources.Register("UI/Panel/LSStartingPanel", StartingPanel(s, holder));
             var canPop = Prefab(s, holder, "CanPopItem", "CanPopItemController");
