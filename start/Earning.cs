@@ -17,6 +17,14 @@ namespace TallaZa.Start
             s.Fill(s.Add(panel, "LSPopItemCollectionPanel"), 1);
         }
 
+        /// <summary>The progress bar a building shows while it works (a workshop crafting): the building manager's pooled bar.</summary>
+        public static void ProgressBar(SceneBuilder s, Component gameManager)
+        {
+            var buildingManager = ((GameObject)gameManager.GetType().GetField("buildingManagerPrefab").GetValue(gameManager)).GetComponent("BuildingManager");
+            var field = buildingManager.GetType().GetField("progressBarPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            s.Fill(s.Add((GameObject)field.GetValue(buildingManager), "ProgressBar"), 1);
+        }
+
         /// <summary>Registers the screens above (before the rule's placeholders, which then add only their buttons).</summary>
         public static void Register(SceneBuilder s, GameObject holder)
         {
@@ -41,6 +49,47 @@ namespace TallaZa.Start
             SceneBuilder.Set(dialog, "sellButtonColiders", System.Array.ConvertAll(buttons, b => (object)b.GetComponent<BoxCollider>()));
             s.Fill(dialog, 2);
             Resources.Register("UI/Dialog/LSSellALotItemDialog", sellALot);
+
+            Resources.Register("UI/ListViewItem/LSWorkShopListViewItem", WorkShopItem(s, holder));
+        }
+
+        /// <summary>
+        /// A workshop's recipe in its list: the craft button (hidden while the materials are short or the workshop is busy)
+        /// with its label, the marble exchange button with its count, and three material slots (name, count, image and
+        /// its frame, a button to ask friends), a slot hidden past the recipe's materials.
+        /// </summary>
+        static GameObject WorkShopItem(SceneBuilder s, GameObject holder)
+        {
+            var item = s.Child(holder, "LSWorkShopListViewItem");
+            var script = s.Add(item, "LSWorkShopListViewItem");
+            var craft = Button(s, item, "GenerateItem");
+            var label = s.Child(craft, "Label");
+            s.Add(label, "LSUILabel");
+            s.Add(label, "LSUILocalize");
+            SceneBuilder.Set(script, "craftButton", craft);
+            SceneBuilder.Set(script, "marbleCountLabel", s.Add(s.Child(Button(s, item, "MarbleButton_Tap"), "marbleCountLabel"), "LSUILabel"));
+            var slots = new[] { "itemCountLabelList", "materialImageList", "imageBackgroundList", "materialNameLabelList", "requestButtonList" };
+            var lists = System.Array.ConvertAll(slots, _ => new System.Collections.Generic.List<object>());
+            for (int i = 1; i <= 3; i++)
+            {
+                var slot = s.Child(item, "Material" + i);
+                lists[0].Add(s.Add(s.Child(slot, "Count"), "LSUILabel"));
+                lists[1].Add(s.Add(s.Child(slot, "Image"), "UISprite"));
+                lists[2].Add(s.Add(s.Child(slot, "Background"), "UISprite"));
+                lists[3].Add(s.Add(s.Child(slot, "Name"), "LSUILabel"));
+                var request = Button(s, slot, "RequestButton_Tap");
+                request.GetComponent<UIButtonMessage>().target = item;
+                lists[4].Add(request);
+            }
+            for (int i = 0; i < slots.Length; i++)
+            {
+                // A serialized list of the field's own element type.
+                var list = (System.Collections.IList)System.Activator.CreateInstance(script.GetType().GetField(slots[i]).FieldType);
+                foreach (var part in lists[i]) list.Add(part);
+                SceneBuilder.Set(script, slots[i], list);
+            }
+            s.Fill(script, 2);
+            return item;
         }
 
         /// <summary>A button: a child named after the handler, whose click sends it to `target`.</summary>

@@ -130,6 +130,7 @@ namespace TallaZa.Start
         {
             SceneBuilder.Set(manager, "backgroundManagerPrefab", Prefab(s, holder, "BackGroundManager", "LSBackGroundManager"));
             SceneBuilder.Set(manager, "buildingManagerPrefab", Prefab(s, holder, "BuildingManager", "BuildingManager"));
+            Earning.ProgressBar(s, manager);
             SceneBuilder.Set(manager, "sectionGeneratorPrefab", Prefab(s, holder, "SectionGenerator", "LSTileGenerator"));
             SceneBuilder.Set(manager, "sectionManagerPrefab", Prefab(s, holder, "SectionManager", "LSSectionManager"));
 
