@@ -7,14 +7,17 @@ namespace TallaZa.Start
     /// panel (LSPopItemCollectionPanel, which every item on the street reads when tapped) with its mode title, and the
     /// items bag (LSPanelItems), which carries its own close overlay (LSCloseOverlap: a close button and the mask
     /// that blocks it while a dialog of the bag is open) and takes it over when it shows; its dialogs open over it. The
-    /// dialog that sells a lot greys out the batches larger than the quantity held.
+    /// dialog that sells a lot greys out the batches larger than the quantity held. Also a workshop's recipe row, the
+    /// building manager's progress bar and the bus stop's speech-bubble atlas.
     /// </summary>
     public static class Earning
     {
+        /// <summary>The HUD's part, and the buildings' (the resources are registered by now).</summary>
         public static void Hud(SceneBuilder s, GameObject ui2d)
         {
             var panel = s.Child(ui2d, "LSPopItemCollectionPanel");
             s.Fill(s.Add(panel, "LSPopItemCollectionPanel"), 1);
+            Buildings(s);
         }
 
         /// <summary>The progress bar a building shows while it works (a workshop crafting): the building manager's pooled bar.</summary>
@@ -23,6 +26,31 @@ namespace TallaZa.Start
             var buildingManager = ((GameObject)gameManager.GetType().GetField("buildingManagerPrefab").GetValue(gameManager)).GetComponent("BuildingManager");
             var field = buildingManager.GetType().GetField("progressBarPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             s.Fill(s.Add((GameObject)field.GetValue(buildingManager), "ProgressBar"), 1);
+        }
+
+        /// <summary>
+        /// The item auto-collector's icons over it (waiting, collecting, done, recovering), each a sprite a finger taps,
+        /// on the collector's building prefab once the town's prefabs are registered.
+        /// </summary>
+        static void Buildings(SceneBuilder s)
+        {
+            var collector = Resources.Load("Prefab/Buildings/ItemAutoCollector") as GameObject;
+            if (collector == null) return;
+            var icons = collector.GetComponent("ItemAutoCollectorIconController");
+            var field = icons.GetType().GetField("itemAutoCollectorIconPrefabs");
+            var prefabs = field.GetValue(icons);
+            var states = new[] { "waiting", "collecting", "collectionDone", "recovering" };
+            foreach (var state in states)
+            {
+                var icon = s.Child(s.Assets, "ItemAutoCollectorIcon_" + state);
+                s.Add(icon, "BoxCollider");
+                var script = s.Add(icon, state == "collecting" ? "ItemAutoCollectorIcon_Collecting" : "ItemAutoCollectorIcon");
+                SceneBuilder.Set(script, "uiSprite", s.Add(icon, "UISprite"));
+                SceneBuilder.Set(script, "iconType", System.Array.IndexOf(states, state));
+                s.Fill(script, 2);
+                prefabs.GetType().GetField(state).SetValue(prefabs, script);
+            }
+            field.SetValue(icons, prefabs);
         }
 
         /// <summary>Registers the screens above (before the rule's placeholders, which then add only their buttons).</summary>
@@ -51,6 +79,11 @@ namespace TallaZa.Start
             Resources.Register("UI/Dialog/LSSellALotItemDialog", sellALot);
 
             Resources.Register("UI/ListViewItem/LSWorkShopListViewItem", WorkShopItem(s, holder));
+
+            // The speech-bubble atlas the bus and taxi stops draw their call icon from: blank.
+            var bubbles = s.Child(holder, "FukidashiAtlas");
+            s.Add(bubbles, "UIAtlas");
+            Resources.Register("Common/Fukidashi/FukidashiAtlas", bubbles);
         }
 
         /// <summary>
