@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using TallaZa.Data;
 using UnityEngine;
 using Xunit;
@@ -37,6 +36,28 @@ namespace TallaZa.Tests
 
             // Three taps' worth; the fourth finds it used up (it never comes back).
             Assert.Equal("3", Quantity(22));
+        }
+
+        [Fact]
+        public void TheBagSellsAStoneForItsPriceKeepsAFavouriteAndOffersNoBatchLargerThanItHolds()
+        {
+            session.StartServer();
+            const string bag = "UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/";
+            var tap = "tap " + FirstStone + "\nwait 1\n";
+
+            var output = session.Play(tap + tap + tap
+                + "tap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/ItemMenu_Click\nwait 1\n"
+                + "tap " + bag + "OnFavoriteButtonClicked\ntap " + bag + "OnSellButtonClick\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click\nwait 1\nstate\n"
+                + "tap " + bag + "OnSellALotButtonClick\nwait 1\nscreen\n");
+
+            Assert.Contains("coins 70,", output);
+            Assert.Equal("2", Quantity(22));
+            Assert.Equal("1", session.Db("select is_favorite from player_items where item_id = 22"));
+            // Two stones left: selling a lot offers them all, and no batch of five.
+            var sellALot = output.Substring(output.IndexOf("> screen"));
+            Assert.Contains("LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked", sellALot);
+            Assert.DoesNotContain("Sell5ButtonOnClicked", sellALot);
         }
     }
 
@@ -263,42 +284,6 @@ namespace TallaZa.Tests
             Assert.Equal(2, won.Id);
             Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
             Assert.False(jheon.HelpRequested);
-        }
-
-        [Fact]
-        public void SellingFromTheBagPaysTheItemsPriceOnceConfirmed()
-        {
-            var game = NewTown(0);
-            JobsGamesTests.Windows(typeof(LSConfirmDialogOverlap));
-            game.AssetBundleData = new AssetBundleDataSet(game);
-            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1, Name = "plank" } });
-            var plank = new Item { Id = 2, Name = "plank", ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) };
-            // The price as read from the master table (no setter).
-            typeof(Item).GetField("_sellingPrice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(plank, (ProtectedInteger)30);
-            game.Items = new ItemSet(game, new[] { plank });
-            var street = game.Street;
-            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
-            street.PlayerItems.IncrementItem(2, 3);
-            // The bag panel, with the overlay it masks while the dialog is open (found when the panel shows).
-            var overlap = new GameObject("overlap").AddComponent<LSCloseOverlap>();
-            overlap.buttonMask = new GameObject("mask");
-            overlap.closeButton = new GameObject("close");
-            overlap.closeButton.AddComponent<BoxCollider>();
-            var holder = new GameObject("items");
-            holder.SetActive(false);
-            var bag = holder.AddComponent<LSPanelItems>();
-            typeof(LSPanelItems).GetField("lsCloseOverlap", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bag, overlap);
-
-            bag.ConfirmAndSell(street.PlayerItems.FindByItemId(2, true), 2);
-            EngineLoop.RunFrames(30);
-            var dialog = SE9UIManager.GetShownWindow<LSConfirmDialogOverlap>();
-            Assert.NotNull(dialog);
-            Assert.Equal(0, game.Player.Coin);
-            dialog.OnOkClick(dialog.okButton);
-
-            Assert.Equal(60, game.Player.Coin);
-            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
-            Assert.Equal(2, street.PlayerHadItems.FindByItemId(2).NumberOfSales);
         }
 
         [Fact]
