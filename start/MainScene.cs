@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace TallaZa.Start
@@ -160,9 +161,14 @@ namespace TallaZa.Start
 
             var ui2d = Prefab(s, holder, "UI Root (2D)", "UIRoot");
             ui2d.tag = "Root2d";
-            Camera(s, ui2d, "MainMenuCamera", "MainMenuCamera2D");
-            Camera(s, ui2d, "StaticCamera", "StaticCamera2D");
-            Camera(s, ui2d, "StatusBarCamera", "StatusBarCamera2D");
+            // The 2D UI's cameras look at it orthographically from in front, as NGUI's 2D cameras do (near -10, far 10).
+            foreach (var hudCamera in new[] { Camera(s, ui2d, "MainMenuCamera", "MainMenuCamera2D"), Camera(s, ui2d, "StaticCamera", "StaticCamera2D"),
+                Camera(s, ui2d, "StatusBarCamera", "StatusBarCamera2D") }.Select(go => go.GetComponent<Camera>()))
+            {
+                hudCamera.orthographic = true;
+                hudCamera.nearClipPlane = -10f;
+                hudCamera.farClipPlane = 10f;
+            }
             s.Child(ui2d, "DropMenu", "DropMenu");
             s.Child(ui2d, "System");
             var leftIcons = s.Child(ui2d, "LeftIconPanel");
@@ -174,7 +180,13 @@ namespace TallaZa.Start
                 var go = s.Child(ui2d, hud);
                 if (hud == "LSStatusBarController") StatusBarParts(s, go);
                 if (hud == "MainMenuController") s.Fill(s.Add(go, "LSMainMenuBadgesContainer"), 1);
-                s.Fill(s.Add(go, hud), 2);
+                var script = s.Add(go, hud);
+                s.Fill(script, 2);
+                var buttons = Windows.Handlers(script.GetType()).Select(handler => Windows.Button(s, go, handler)).ToArray();
+                // The menu's buttons (all but the roll that opens and closes it) fade in, and take taps once it is open.
+                var menu = buttons.Where(b => b.name != "MenuRoll_Tap").ToArray();
+                if (hud == "MainMenuController") SceneBuilder.Set(script, "menuButtons", menu);
+                if (hud == "MainMenuController") SceneBuilder.Set(script, "menuColliders", menu.Select(b => b.GetComponent<BoxCollider>()).ToList());
             }
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
             Earning.Hud(s, ui2d);
@@ -244,6 +256,10 @@ namespace TallaZa.Start
                 SceneBuilder.Set(canPop.GetComponent("CanPopItemController"), "prefabSpriteFor" + parts[0], drawn);
             }
             Resources.Register("Prefab/Items/CanPopItem", canPop);
+            // A mission's icon in the left panel: a tap on it (OnTap) opens the mission's dialog.
+            var leftIcon = Prefab(s, holder, "LeftIcon", "LeftIcon", "BoxCollider", "UISprite", "UIButtonMessage");
+            SceneBuilder.Set(leftIcon.GetComponent("UIButtonMessage"), "functionName", "OnTap");
+            Resources.Register("Prefab/LeftPanel/LeftIcon", leftIcon);
             // Its friends' ranking list.
             Resources.Register("UI/ListView/LSRankingListView", Prefab(s, holder, "LSRankingListView", "UIPanel", "LSRankingListView"));
             Resources.Register("UI/ListViewItem/LSRankingListViewItem", RankingListViewItem(s, holder));
@@ -253,6 +269,8 @@ namespace TallaZa.Start
             // Each area's composition (floor, camera bounds, preset buildings): blank.
             foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
                 Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
+            // Every other window, list view and list item, by rule (and the buttons of those above).
+            Windows.Register(s, holder);
             ProgressBarSprites(holder);
         }
 
