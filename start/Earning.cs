@@ -63,7 +63,7 @@ namespace TallaZa.Start
             // Its dialogs (selling, selling a lot) open over it: it stays open below them.
             SceneBuilder.Set(items, "forceClose", false);
             var overlap = s.Add(bag, "LSCloseOverlap");
-            SceneBuilder.Set(overlap, "closeButton", Button(s, bag, "CloseButton_Tap"));
+            SceneBuilder.Set(overlap, "closeButton", Windows.Button(s, bag, "CloseButton_Tap"));
             SceneBuilder.Set(overlap, "buttonMask", s.Child(bag, "buttonMask"));
             Resources.Register("UI/Panel/LSPanelItems", bag);
 
@@ -72,7 +72,7 @@ namespace TallaZa.Start
             s.Add(sellALot, "UIPanel");
             var dialog = s.Add(sellALot, "LSSellALotItemDialog");
             var batches = new[] { "Sell5ButtonOnClicked", "Sell10ButtonOnClicked", "Sell50ButtonOnClicked", "Sell100ButtonOnClicked" };
-            var buttons = System.Array.ConvertAll(batches, handler => Button(s, sellALot, handler));
+            var buttons = System.Array.ConvertAll(batches, handler => Windows.Button(s, sellALot, handler));
             SceneBuilder.Set(dialog, "sellButtons", System.Array.ConvertAll(buttons, b => (object)b.GetComponent("UISprite")));
             SceneBuilder.Set(dialog, "sellButtonColiders", System.Array.ConvertAll(buttons, b => (object)b.GetComponent<BoxCollider>()));
             s.Fill(dialog, 2);
@@ -95,12 +95,12 @@ namespace TallaZa.Start
         {
             var item = s.Child(holder, "LSWorkShopListViewItem");
             var script = s.Add(item, "LSWorkShopListViewItem");
-            var craft = Button(s, item, "GenerateItem");
+            var craft = Windows.Button(s, item, "GenerateItem");
             var label = s.Child(craft, "Label");
             s.Add(label, "LSUILabel");
             s.Add(label, "LSUILocalize");
             SceneBuilder.Set(script, "craftButton", craft);
-            SceneBuilder.Set(script, "marbleCountLabel", s.Add(s.Child(Button(s, item, "MarbleButton_Tap"), "marbleCountLabel"), "LSUILabel"));
+            SceneBuilder.Set(script, "marbleCountLabel", s.Add(s.Child(Windows.Button(s, item, "MarbleButton_Tap"), "marbleCountLabel"), "LSUILabel"));
             var slots = new[] { "itemCountLabelList", "materialImageList", "imageBackgroundList", "materialNameLabelList", "requestButtonList" };
             var lists = System.Array.ConvertAll(slots, _ => new System.Collections.Generic.List<object>());
             for (int i = 1; i <= 3; i++)
@@ -110,7 +110,7 @@ namespace TallaZa.Start
                 lists[1].Add(s.Add(s.Child(slot, "Image"), "UISprite"));
                 lists[2].Add(s.Add(s.Child(slot, "Background"), "UISprite"));
                 lists[3].Add(s.Add(s.Child(slot, "Name"), "LSUILabel"));
-                var request = Button(s, slot, "RequestButton_Tap");
+                var request = Windows.Button(s, slot, "RequestButton_Tap");
                 request.GetComponent<UIButtonMessage>().target = item;
                 lists[4].Add(request);
             }
@@ -123,18 +123,6 @@ namespace TallaZa.Start
             }
             s.Fill(script, 2);
             return item;
-        }
-
-        /// <summary>A button: a child named after the handler, whose click sends it to `target`.</summary>
-        static GameObject Button(SceneBuilder s, GameObject target, string handler)
-        {
-            var button = s.Child(target, handler);
-            s.Add(button, "BoxCollider");
-            s.Add(button, "UISprite");
-            var message = s.Add(button, "UIButtonMessage");
-            SceneBuilder.Set(message, "target", target);
-            SceneBuilder.Set(message, "functionName", handler);
-            return button;
         }
     }
 }
