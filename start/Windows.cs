@@ -84,7 +84,7 @@ namespace TallaZa.Start
                 if (scene == 0) continue;
                 dynamic area = SceneBuilder.New("SceneShopMenuTabDefine");
                 SceneBuilder.Set(area, "scene", scene);
-                foreach (var buildingClass in new[] { "Shop", "House", "Deco" })
+                foreach (var buildingClass in new[] { "Shop", "House", "Deco", "Special" })
                 {
                     dynamic tab = SceneBuilder.New("TabDefine");
                     SceneBuilder.Set(tab, "name", buildingClass);
