@@ -29,11 +29,19 @@ namespace TallaZa.Start
         }
 
         /// <summary>
-        /// The item auto-collector's icons over it (waiting, collecting, done, recovering), each a sprite a finger taps,
+        /// The bus and the taxi, and the item auto-collector's icons over it (waiting, collecting, done, recovering), each a sprite a finger taps,
         /// on the collector's building prefab once the town's prefabs are registered.
         /// </summary>
         static void Buildings(SceneBuilder s)
         {
+            // The vehicles a bus or taxi stop calls: the vehicle's class, and its passenger generator (with no seats).
+            foreach (var vehicle in new[] { "Bus", "Taxi" })
+            {
+                var prefab = Resources.Load("Prefab/Vehicle/" + vehicle) as GameObject;
+                if (prefab == null) continue;
+                s.Fill(s.Add(prefab, vehicle), 1);
+                s.Fill(s.Add(prefab, "VehiclePassengerGenerator"), 1);
+            }
             var collector = Resources.Load("Prefab/Buildings/ItemAutoCollector") as GameObject;
             if (collector == null) return;
             var icons = collector.GetComponent("ItemAutoCollectorIconController");

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Pool of instances of one prefab (a GameObject or a component on one), shared through GetPool.
 /// Each instance carries an SE9PrefabObjectPoolGeneratee, so it can be put back with
-/// SaveToPool without knowing its pool. Saved instances are kept inactive.
+/// SaveToPool without knowing its pool. Saved instances are kept inactive. An instance hears OnGetFromPool when it is
+/// handed out and OnSaveToPool when it is put back.
 /// </summary>
 public class SE9PrefabObjectPool
 {
@@ -64,6 +65,7 @@ public class SE9PrefabObjectPool
 		var generatee = GameObjectOf(obj).GetComponent<SE9PrefabObjectPoolGeneratee>();
 		generatee.IsSaved = false;
 		GameObjectOf(obj).SetActive(true);
+		GameObjectOf(obj).SendMessage("OnGetFromPool", SendMessageOptions.DontRequireReceiver);
 		return obj;
 	}
 
@@ -91,6 +93,7 @@ public class SE9PrefabObjectPool
 			}
 			generatee.IsSaved = true;
 		}
+		GameObjectOf(obj).SendMessage("OnSaveToPool", SendMessageOptions.DontRequireReceiver);
 		if (deactivate)
 		{
 			GameObjectOf(obj).SetActive(false);
