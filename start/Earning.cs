@@ -29,7 +29,7 @@ namespace TallaZa.Start
         }
 
         /// <summary>
-        /// The bus and the taxi, and the item auto-collector's icons over it (waiting, collecting, done, recovering), each a sprite a finger taps,
+        /// The bus and the taxi, the passer-by's vehicle and body, and the item auto-collector's icons over it (waiting, collecting, done, recovering), each a sprite a finger taps,
         /// on the collector's building prefab once the town's prefabs are registered.
         /// </summary>
         static void Buildings(SceneBuilder s)
@@ -42,6 +42,16 @@ namespace TallaZa.Start
                 s.Fill(s.Add(prefab, vehicle), 1);
                 s.Fill(s.Add(prefab, "VehiclePassengerGenerator"), 1);
             }
+            // A passer-by: its vehicle and, beside it, the body that gets off to shop (found by path by its controller).
+            var passerby = Resources.Load("Prefab/Passerby/Passerby") as GameObject;
+            if (passerby != null)
+            {
+                var rotation = s.Child(passerby, "NormalRotation");
+                s.Add(s.Child(rotation, "vehicle"), "SsSprite");
+                var body = s.Child(rotation, "BodyParent");
+                foreach (var script in new[] { "SsSprite", "CharacterSprite", "PasserbyVisitor", "VisitorShopper" }) s.Fill(s.Add(body, script), 2);
+            }
+
             var collector = Resources.Load("Prefab/Buildings/ItemAutoCollector") as GameObject;
             if (collector == null) return;
             var icons = collector.GetComponent("ItemAutoCollectorIconController");
