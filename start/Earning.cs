@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace TallaZa.Start
@@ -9,8 +8,8 @@ namespace TallaZa.Start
     /// <summary>
     /// What the earning jobs need of the screens and the town beyond the rules' blank placeholders (start/Windows.cs,
     /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
-    /// recipe row, the HUD's pop-item collection panel, the building manager's progress bar, the bus stop's speech-bubble
-    /// atlas, the bus and the taxi, the passer-by's vehicle and body, and the item auto-collector's icons.
+    /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
+    /// passer-by's vehicle and body, and the item auto-collector's icons.
     /// </summary>
     public static class Earning
     {
@@ -83,15 +82,6 @@ namespace TallaZa.Start
             for (int i = 0; i < slots.Length; i++) SceneBuilder.Set(script, slots[i], lists[i]);
             s.Fill(script, 2);
             return item;
-        }
-
-        /// <summary>The pooled progress bar a building shows while it works (a workshop making an item).</summary>
-        public static void ProgressBar(SceneBuilder s, Component gameManager)
-        {
-            var prefab = (GameObject)gameManager.GetType().GetField("buildingManagerPrefab").GetValue(gameManager);
-            var buildingManager = prefab.GetComponent("BuildingManager");
-            var bar = buildingManager.GetType().GetField("progressBarPrefab", BindingFlags.Instance | BindingFlags.NonPublic);
-            s.Fill(s.Add((GameObject)bar.GetValue(buildingManager), "ProgressBar"), 1);
         }
 
         /// <summary>The HUD's pop-item collection panel, which every item on the street reads when tapped; then the town's.</summary>

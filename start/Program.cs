@@ -42,9 +42,9 @@ namespace TallaZa.Start
 
             Console.WriteLine("start: game state " + (GamePlayer.GameState ?? "(no game manager)") + " after " + Time.frameCount + " frames");
             if (playing) Console.WriteLine("start: " + GamePlayer.Summary);
-            // The player's process ends here with the game's threads in it (the bundle import worker never returns).
+            // The player's process ends with the game's threads (the asset bundle import worker's among them).
             Environment.Exit(playing ? 0 : 1);
-            return playing ? 0 : 1;
+            return 0;
         }
 
         /// <summary>The player's actions, read as they come while the frames run; then the app leaves the screen and quits.</summary>
