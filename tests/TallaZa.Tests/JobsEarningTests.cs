@@ -14,6 +14,8 @@ namespace TallaZa.Tests
     public sealed class EarningFromTheStartTests : IDisposable
     {
         const string FirstStone = "UI Root (3D)/Panel/Buildings/CanPopItem(Clone)";
+        const string Town = "UI Root (3D)/Panel/Buildings/";
+        const string Panels = "UI Root (2D)/LSPanelController/";
         readonly StartSession session = new StartSession();
 
         public void Dispose()
@@ -58,6 +60,112 @@ namespace TallaZa.Tests
             var sellALot = output.Substring(output.IndexOf("> screen"));
             Assert.Contains("LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked", sellALot);
             Assert.DoesNotContain("Sell5ButtonOnClicked", sellALot);
+        }
+
+        [Fact]
+        public void TheWorkshopMakesABowlOfTwoStonesAndOffersNoSecondWhileBusyAndShort()
+        {
+            session.StartServer();
+            const string workshop = "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 2\n";
+            const string recipe = "UIRoot/Draggable/LSWorkShopListView/grid/0000000/";
+            var tap = "tap " + FirstStone + "\nwait 1\n";
+
+            var output = session.Play(tap + tap + tap
+                + workshop + "tap UI Root (2D)/LSPanelController/LSPanelWorkShop/OnGenerate_Tap\nwait 2\ntap " + recipe + "GenerateItem\nwait 2\n"
+                + workshop + "tap UI Root (2D)/LSPanelController/LSPanelGenerateItemTime/LookMenu_Tap\nwait 2\nscreen\n");
+
+            // Two stones went into the bowl, which is being made (player_items_status.GeneratingItem).
+            Assert.Equal("1", Quantity(22));
+            Assert.Equal("1", session.Db("select status from player_items where item_id = 190"));
+            // Busy, and a stone short: the recipe shows 1/2 and no button to make it.
+            var again = output.Substring(output.LastIndexOf("> screen"));
+            Assert.Contains("label Count: 1/2", again);
+            Assert.DoesNotContain(recipe + "GenerateItem", again);
+        }
+
+        /// <summary>The first coins: the stones sold from the bag (210), and the Loft's workshop sold (400).</summary>
+        string FirstCoins()
+        {
+            var tap = "tap " + FirstStone + "\nwait 1\n";
+            return tap + tap + tap + Menu("ItemMenu_Click")
+                + "tap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/OnSellALotButtonClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/Close\nwait 1\n"
+                + "tap " + Town + "Loft Workshop\nwait 1\ntap " + Panels + "LSPanelWorkShop/utilityButton\nwait 1\ntap " + Panels + "LSPanelBuildingUtility/trashButton\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n";
+        }
+
+        static string Menu(string button)
+        {
+            return "tap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/" + button + "\nwait 2\n";
+        }
+
+        /// <summary>Buys the shop's item at `index` on tab `tab` (0 shops, 3 special buildings), places it where the shop puts it and waits it built.</summary>
+        static string Buy(int tab, int index)
+        {
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000");
+            return Menu("ShopMenu_Click") + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/" + tab.ToString("0000") + "/tabSprite\nwait 2\n"
+                + "tap " + item + "/Click\nwait 1\ntap " + item + "/Navigation/navigationObj\nwait 3\n"
+                + "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick\nwait 2\nwait 65\n";
+        }
+
+        [Fact]
+        public void SellingOutANewShopAsksForMarblesThePlayerHasNotAndChangesNothing()
+        {
+            session.StartServer();
+
+            var output = session.Play(FirstCoins() + Buy(0, 0) + "tap " + Town + "Bellies Shop\nwait 2\ntap " + Panels + "LSPanelShop/OnTapUrikiri\nwait 2\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 3\nscreen\nstate\n");
+
+            Assert.Contains("label 1: Error_MarbleMessage", output.Substring(output.LastIndexOf("> screen")));
+            Assert.Contains("coins 410, marbles 0, hearts 0, buildings 1: Bellies Shop 1", output.Substring(output.LastIndexOf("> state")));
+            Assert.Equal("0", session.Db("select coalesce(income, 0) + coalesce(stock_collection_count, 0) from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
+        public void ACalledBusComesToItsStopAndItsCallWaitsForTheStopsRecovery()
+        {
+            session.StartServer();
+            const string call = "UI Root (2D) Icons/IconsContainer/callVehicleIconPrefab(Clone)";
+
+            var output = session.Play(FirstCoins() + Buy(3, 0) + "state\nscreen\ntap " + call + "\nwait 2\nscreen\n");
+
+            Assert.Contains("coins 110, marbles 0, hearts 0, buildings 1: Bus Stop 1", output);
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("tap " + call, screens[1]);
+            // The bus is in the street, and the stop can't call again before it recovers (300 s).
+            Assert.Contains("ForegroundCharacters/Bus", screens[2]);
+            Assert.DoesNotContain("tap " + call, screens[2]);
+            Assert.Equal("1", session.Db("select count(*) from player_buildings where building_id = 52 and next_recovered_time > created"));
+        }
+
+        [Fact]
+        public void AnAppleTreeGivesItsApplesOnceThenWaitsToRecover()
+        {
+            session.StartServer();
+            const string apples = "UI Root (2D) Icons/IconsContainer/itemIconPrefab(Clone)";
+
+            var output = session.Play(FirstCoins() + Buy(3, 3) + "state\ntap " + apples + "\nwait 2\nscreen\n");
+
+            Assert.Contains("coins 510, marbles 0, hearts 0, buildings 1: Apple Tree 1", output);
+            Assert.Equal("2", Quantity(1));
+            // Its apples are taken: no icon until it recovers.
+            Assert.DoesNotContain("tap " + apples, output.Substring(output.LastIndexOf("> screen")));
+        }
+
+        [Fact]
+        public void TheItemAutoCollectorStartsCollectingAroundItOnceConfirmed()
+        {
+            session.StartServer();
+            const string icons = "UI Root (2D) Icons/IconsContainer/ItemAutoCollectorIcon_";
+
+            var output = session.Play(FirstCoins() + Buy(3, 2) + "state\ntap " + icons + "waiting(Clone)\nwait 2\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 2\nscreen\n");
+
+            Assert.Contains("coins 310, marbles 0, hearts 0, buildings 1: Item Auto Collector 1", output);
+            // Collecting (player_item_auto_collections_status.Collecting), with the field items of the Loft to gather.
+            Assert.Equal("1", session.Db("select status from player_item_auto_collections"));
+            Assert.Equal("1", session.Db("select count(*) from player_item_auto_collection_entries where item_id = 192"));
+            Assert.Contains("tap " + icons + "collecting(Clone)", output.Substring(output.LastIndexOf("> screen")));
         }
     }
 
