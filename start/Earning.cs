@@ -9,7 +9,7 @@ namespace TallaZa.Start
     /// What the earning jobs need of the screens and the town beyond the rules' blank placeholders (start/Windows.cs,
     /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
     /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
-    /// passer-by's vehicle and body, and the item auto-collector's icons.
+    /// passer-by's vehicle and body, the made item's icon over a workshop, and the item auto-collector's icons.
     /// </summary>
     public static class Earning
     {
@@ -112,6 +112,15 @@ namespace TallaZa.Start
                 s.Add(s.Child(rotation, "vehicle"), "SsSprite");
                 var body = s.Child(rotation, "BodyParent");
                 foreach (var script in new[] { "SsSprite", "CharacterSprite", "PasserbyVisitor", "VisitorShopper" }) s.Fill(s.Add(body, script), 2);
+            }
+
+            // The icon over a workshop whose item is made, showing that item (each building prefab's).
+            foreach (var prefabType in Enum.GetNames(SceneBuilder.FindType("BuildingManager+PrefabType")))
+            {
+                var building = Resources.Load("Prefab/Buildings/" + prefabType) as GameObject;
+                var iconController = building == null ? null : building.GetComponent("BuildingIconController");
+                var made = iconController == null ? null : iconController.GetType().GetField("generatedItemIconPrefab").GetValue(iconController) as GameObject;
+                if (made != null) s.Fill(s.Add(made, "ItemIcon"), 1);
             }
 
             // The item auto-collector's icons (waiting, collecting, done, recovering), each a sprite a finger taps.
