@@ -29,15 +29,17 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void TappingTheFirstBigStoneGathersAStoneATapUntilItIsUsedUp()
+        public void TappingTheFirstStonesGathersAStoneATapUntilEachIsUsedUp()
         {
             session.StartServer();
-            var tap = "tap " + FirstStone + "\nwait 1\n";
+            Func<string, string> tap = stone => "tap " + stone + "\nwait 1\n";
 
-            session.Play(tap + tap + tap + tap);
+            session.Play(tap(FirstStone) + tap(FirstStone) + tap(FirstStone) + tap(FirstStone)
+                + tap(FirstStone + "#2") + tap(FirstStone + "#2") + tap(FirstStone + "#3") + tap(FirstStone + "#3"));
 
-            // Three taps' worth; the fourth finds it used up (it never comes back).
-            Assert.Equal("3", Quantity(22));
+            // The big stone gives three, the small ones two each; the big stone's fourth tap finds it used up (it never
+            // comes back).
+            Assert.Equal("7", Quantity(22));
         }
 
         [Fact]
