@@ -138,7 +138,7 @@ namespace TallaZa.Tests
             session.StartServer();
             const string items = "UIRoot/Dialog/Anchor/LSPremiumGachaItemListDialog[UIWindow]/";
             // The shop's gacha tab lists the series the server offers; a series' buildings and its two ways to pay.
-            var open = Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0003/tabSprite",
+            var open = Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0004/tabSprite",
                 "UIRoot/Draggable/LSPremiumGachaSeriesListView/grid/0000000/Click");
 
             var output = session.Play(open + "screen\n" + Taps(items + "uiGachaByMarbleButton", Overlap + "Ok_Click") + "screen\n"
