@@ -76,6 +76,9 @@ namespace TallaZa.Start
             var go = Target(path);
             if (go == null) return;
             var camera = TownCamera(go);
+            var uncovered = new List<Collider>();
+            var position = camera == null ? ScreenPoint(go) : FingerOn(go, camera, uncovered);
+            Put(position, TouchPhase.Began);
             if (camera == null)
             {
                 go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
@@ -84,13 +87,11 @@ namespace TallaZa.Start
             }
             else
             {
-                var uncovered = new List<Collider>();
-                var position = FingerOn(go, camera, uncovered);
                 var gesture = new TapGesture { Position = position, StartPosition = position, Selection = go, StartSelection = go };
                 foreach (TapRecognizer r in UnityEngine.Object.FindObjectsOfType(typeof(TapRecognizer))) r.Raise(gesture);
-                Cover(uncovered);
             }
             GamePlayer.Frame();
+            Lift(position, uncovered);
         }
 
         /// <summary>A finger put on the object, moved by (dx, dy) screen pixels over a few frames, and lifted.</summary>
@@ -100,33 +101,55 @@ namespace TallaZa.Start
             if (go == null) return;
             var step = new Vector2(dx, dy) / DragFrames;
             var camera = TownCamera(go);
-            if (camera == null)
-            {
-                go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-                for (int i = 0; i < DragFrames; i++)
-                {
-                    go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
-                    GamePlayer.Frame();
-                }
-                go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-                GamePlayer.Frame();
-                return;
-            }
             var uncovered = new List<Collider>();
-            var start = FingerOn(go, camera, uncovered);
-            for (int i = 0; i <= DragFrames + 1; i++)
+            var start = camera == null ? ScreenPoint(go) : FingerOn(go, camera, uncovered);
+            if (camera == null) go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            for (int i = 0; i <= DragFrames; i++)
             {
-                var phase = i == 0 ? ContinuousGesturePhase.Started : i <= DragFrames ? ContinuousGesturePhase.Updated : ContinuousGesturePhase.Ended;
-                var move = i == 0 || i > DragFrames ? Vector2.zero : step;
-                var gesture = new DragGesture
+                var position = start + step * i;
+                Put(position, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+                if (camera == null && i > 0) go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
+                if (camera != null)
                 {
-                    Phase = phase, DeltaMove = move, StartPosition = start, Position = start + step * Math.Min(i, DragFrames),
-                    StartSelection = go, Selection = go, ElapsedTime = i * EngineLoop.FrameTime,
-                };
-                foreach (DragRecognizer r in UnityEngine.Object.FindObjectsOfType(typeof(DragRecognizer))) r.Raise(gesture);
+                    var gesture = new DragGesture
+                    {
+                        Phase = i == 0 ? ContinuousGesturePhase.Started : ContinuousGesturePhase.Updated, DeltaMove = i == 0 ? Vector2.zero : step,
+                        StartPosition = start, Position = position, StartSelection = go, Selection = go, ElapsedTime = i * EngineLoop.FrameTime,
+                    };
+                    foreach (DragRecognizer r in UnityEngine.Object.FindObjectsOfType(typeof(DragRecognizer))) r.Raise(gesture);
+                }
                 GamePlayer.Frame();
             }
+            var end = start + step * DragFrames;
+            if (camera == null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            else
+            {
+                var ended = new DragGesture { Phase = ContinuousGesturePhase.Ended, StartPosition = start, Position = end, StartSelection = go, Selection = go };
+                foreach (DragRecognizer r in UnityEngine.Object.FindObjectsOfType(typeof(DragRecognizer))) r.Raise(ended);
+            }
+            Lift(end, uncovered);
+        }
+
+        /// <summary>The finger as the engine's input shows it this frame (the first touch, the mouse's left button).</summary>
+        static void Put(Vector2 position, TouchPhase phase)
+        {
+            Input.Finger = new Touch { position = position, phase = phase, tapCount = 1, deltaTime = EngineLoop.FrameTime };
+        }
+
+        /// <summary>The finger lifted: its last frame on the screen, then none; what was set aside for it comes back.</summary>
+        static void Lift(Vector2 position, List<Collider> uncovered)
+        {
+            Put(position, TouchPhase.Ended);
+            GamePlayer.Frame();
+            Input.Finger = null;
             Cover(uncovered);
+        }
+
+        /// <summary>Where the object is on the screen, as the camera of its UI root sees it.</summary>
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            var camera = OwnCamera(go);
+            return camera == null ? Vector2.zero : (Vector2)camera.WorldToScreenPoint(go.transform.position);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: input. There is no touch screen or keyboard: no touches, no keys, no mouse buttons.
+// Stand-in for the Unity engine: input. There is no touch screen or keyboard: the one finger is the one the start puts
+// down (Input.Finger), seen as the first touch and as the mouse's left button; there are no keys.
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -22,10 +23,13 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool GetMouseButtonDown(int button) { return false; }
+        /// <summary>The finger on the screen this frame (its phase Began on the frame it is put down), or null.</summary>
+        public static Touch? Finger { get; set; }
+
+        public static Touch[] touches { get { return Finger.HasValue ? new[] { Finger.Value } : new Touch[0]; } }
+        public static int touchCount { get { return Finger.HasValue ? 1 : 0; } }
+        public static Vector3 mousePosition { get { return Finger.HasValue ? (Vector3)Finger.Value.position : Vector3.zero; } }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Finger.HasValue && Finger.Value.phase == TouchPhase.Began; }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKey(string name) { return false; }
     }
