@@ -110,10 +110,12 @@ namespace TallaZa.Tests
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             // Two bets of 10 coins.
             Assert.Contains("label uiCurrentBetCoin: -20", screens[1]);
-            // What the won lines pay (the prize dialog shows it), or nothing.
-            var won = screens[2].Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("label uiQuantity: "));
-            int prize = won == null ? 0 : int.Parse(won.Substring("label uiQuantity: ".Length));
-            Assert.Contains("coins " + (300 - 20 + prize) + ", marbles 0", output);
+            // Without a won line the bet is lost; a won line pays its symbol's prize (coins, hearts or an item, the
+            // prize dialog shows how many), which leaves the bet paid.
+            bool won = screens[2].Contains("LSSlotMachinePrizeDialog");
+            var coins = int.Parse(output.Split(new[] { "state: game Playing, scene Loft, level 1, coins " }, StringSplitOptions.None)[1].Split(',')[0]);
+            if (won) Assert.True(coins >= 280, "coins " + coins);
+            else Assert.Equal(280, coins);
         }
 
         [Fact]
