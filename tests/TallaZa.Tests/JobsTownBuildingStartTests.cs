@@ -147,6 +147,47 @@ namespace TallaZa.Tests
             Assert.Equal("0", session.Db("select land_x1 from player_buildings where building_id = 20"));
         }
 
+        // The deco tab's item at `index`: its construction panel's OK `lays` times (floors lay tile after tile), or the move panel's OK.
+        static string[] Deco(int index, int lays = 0)
+        {
+            const string construction = "UIRoot/Panel/Anchor/LSConstructionDecoPanel[UIWindow]/";
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000");
+            return Menu("ShopMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0002/tabSprite", "wait 2",
+                "tap " + item + "/Click", "wait 1", "tap " + item + "/Navigation/navigationObj", "wait 3" })
+                .Concat(lays == 0 ? new[] { "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 3" }
+                    : Enumerable.Repeat(new[] { "tap " + construction + "uiOkButton", "wait 3" }, lays).SelectMany(a => a).Concat(new[] { "tap " + construction + "Close", "wait 1" }))
+                .ToArray();
+        }
+
+        [Fact]
+        public void AShopIsMovedWhereTheFingerTapsThenRangeSelectedAndInsertedWithAFlowerBed()
+        {
+            const string floor = "UI Root (3D)/Panel/DecoFloor/Loft Floor", moving = "UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/";
+            const string insertOk = "tap UIRoot/Panel/Anchor/LSInsertBuildingPanel[UIWindow]/uiOkButton";
+            var bedUtility = new[] { "tap " + Town + "Flower Bed", "wait 1", "tap " + Panels + "LSBonusPanel/utilityButton", "wait 1" };
+            // The shop (sections -1 to 1), three floor tiles from section 0, the flower bed at 3.
+            var output = Play(SellWorkshop.Concat(Buy(0)).Concat(Deco(0, 3)).Concat(Deco(1)).Concat(new[] { "wait 65",
+                "tap " + Town + "Bellies Shop", "wait 1", "tap " + Panels + "LSPanelShop/utilityButton", "wait 1",
+                "tap " + Panels + "LSPanelBuildingUtility/moveButton", "wait 2",
+                // Onto the flower bed it does not fit: its OK leaves it where it stood, the panel open.
+                "tap " + Town + "Flower Bed", "wait 1", "tap " + moving + "OkClick", "wait 2", "screen",
+                "tap " + floor + "#3", "wait 1", "tap " + moving + "OkClick", "wait 2", "screen" })
+                // The shop and the bed (1 to 4) selected, inserted at the first floor tile's section.
+                .Concat(bedUtility).Concat(new[] { "tap " + Panels + "LSPanelBuildingUtility/rangeSelectionButton", "wait 2",
+                    "tap " + Town + "Bellies Shop", "wait 1", "tap UIRoot/Panel/Anchor/LSRangeSelectionBuildingPanel[UIWindow]/uiOkButton", "wait 2",
+                    "tap " + floor, "wait 1", insertOk, "wait 2" })
+                // The bed inserted left of the shop, which makes room.
+                .Concat(bedUtility).Concat(new[] { "tap " + Panels + "LSPanelBuildingUtility/insertButton", "wait 2",
+                    "tap " + Town + "Bellies Shop", "wait 1", insertOk, "wait 2", "state" }).ToArray());
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSMovingBuildingPanel, Opened)", screens[1]);
+            Assert.DoesNotContain("LSMovingBuildingPanel", screens[2]);
+            Assert.Contains("coins 150, marbles 0, hearts 0, buildings 5", States(output).Last());
+            Assert.Equal("0", session.Db("select land_x1 from player_buildings where building_id = 100"));
+            Assert.Equal("1", session.Db("select land_x1 from player_buildings where building_id = 20"));
+        }
+
         [Fact]
         public void AShopIsStoredInTheWarehouseWhoseBackButtonLeadsToTheLoft()
         {
