@@ -209,8 +209,13 @@ namespace TallaZa.Start
             s.Add(s.Child(panel, "SunLight", "SweetsSunLight"), "SunLightController");
             s.Add(s.Child(s.Child(panel, "BackGround"), "Wallpaper"), "LSTexturePrefetcher");
             var scroll = s.Child(panel, "ScrollObject");
-            s.Child(scroll, "LeftScrollObject", "LeftScrollObject");
-            s.Child(scroll, "RightScrollObject", "RightScrollObject");
+            foreach (var side in new[] { "LEFT", "RIGHT" })
+            {
+                // Each end of the street is a scroll: its button (ClickScroll) offers to expand the land on that side.
+                var end = s.Child(scroll, side == "LEFT" ? "LeftScrollObject" : "RightScrollObject", side == "LEFT" ? "LeftScrollObject" : "RightScrollObject");
+                SceneBuilder.Set(s.Add(end, "LSSectionExtensionButton"), "direction", Enum.Parse(SceneBuilder.FindType("SectionListDirection"), side));
+                Windows.Button(s, end, "ClickScroll");
+            }
             SceneBuilder.Set(manager, "uiroot3DPrefab", ui3d);
 
             var fg3d = Prefab(s, holder, "UI Root (Foreground 3D)", "UIRoot");

@@ -189,6 +189,22 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void TheLandIsExpandedByItsLeftScrollForCoinsAndNotWithout()
+        {
+            var expand = new[] { "tap UI Root (3D)/Panel/ScrollObject/LeftScrollObject/ClickScroll", "wait 2",
+                "tap " + Dialog + "LSExpandLandDialog[UIWindow]/uiUseCoinButton", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 2", "screen" };
+            var output = Play(expand.Concat(new[] { "tap " + Dialog + "LSConfirmDialog[UIWindow]/Cancel_Click", "wait 1", "state" })
+                .Concat(SellWorkshop).Concat(expand).Concat(new[] { "wait 3", "state" }).ToArray());
+
+            // Without coins the code says so and the land stays; with the workshop's 400 it takes 100 and grows by five sections.
+            Assert.Contains("label 1: Error_CoinMessage", output.Split(new[] { "> screen" }, StringSplitOptions.None)[1]);
+            var states = States(output);
+            Assert.Contains("coins 0,", states[0]);
+            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 0", states[1]);
+            Assert.Equal("-10", session.Db("select land_x1 from player_scenes where scene_id = 1"));
+        }
+
+        [Fact]
         public void AShopIsStoredInTheWarehouseWhoseBackButtonLeadsToTheLoft()
         {
             var output = Play(SellWorkshop.Concat(Buy(2)).Concat(Buy(0)).Concat(new[] { "wait 65",
