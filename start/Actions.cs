@@ -195,17 +195,29 @@ namespace TallaZa.Start
                         text.Append("window ").Append(layer.name).Append(": ").Append(Path(shown.gameObject)).Append(" (").Append(shown.GetType().Name);
                         if (window != null) text.Append(", ").Append(window.State);
                         text.AppendLine(")");
-                        foreach (var label in shown.GetComponentsInChildren<UILabel>(false))
-                            if (label.enabled && !string.IsNullOrEmpty(label.text)) text.Append("  label ").Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
+                        Labels(text, shown);
                         foreach (var c in shown.GetComponentsInChildren<Collider>(false))
                             if (c.enabled && listed.Add(c.gameObject)) text.Append("  tap ").AppendLine(Tappable(c.gameObject, paths));
                     }
+            // The side panel a tap on the town opens (a building's, a resident's), with its labels' texts.
+            foreach (LSPanel panel in UnityEngine.Object.FindObjectsOfType(typeof(LSPanel)))
+                if (panel.IsShown)
+                {
+                    text.Append("side panel: ").Append(Path(panel.gameObject)).Append(" (").Append(panel.GetType().Name).AppendLine(")");
+                    Labels(text, panel);
+                }
             var others = UnityEngine.Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
                 .Where(c => c.enabled && c.gameObject.activeInHierarchy && !listed.Contains(c.gameObject))
                 .Select(c => Tappable(c.gameObject, paths)).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();
             if (others.Count > 0) text.AppendLine("elsewhere:");
             foreach (var path in others) text.Append("  tap ").AppendLine(path);
             return text.ToString();
+        }
+
+        static void Labels(StringBuilder text, Component shown)
+        {
+            foreach (var label in shown.GetComponentsInChildren<UILabel>(false))
+                if (label.enabled && !string.IsNullOrEmpty(label.text)) text.Append("  label ").Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
         }
 
         /// <summary>The game state, the area, and the player's level, coins, marbles, hearts and buildings (name and level).</summary>

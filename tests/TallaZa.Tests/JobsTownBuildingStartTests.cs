@@ -189,6 +189,19 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void AShopBesideTwoFlowerBedsMakesACombo()
+        {
+            var shop = new[] { "tap " + Town + "Bellies Shop", "wait 1", "screen" };
+            var output = Play(SellWorkshop.Concat(Buy(0)).Concat(new[] { "wait 65" }).Concat(Deco(1)).Concat(shop).Concat(Deco(1)).Concat(shop).ToArray());
+
+            // The combo (the shop and two beds side by side, master row) adds its bonus to the shop's.
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("side panel: " + Panels + "LSPanelShop (LSPanelShop)", screens[1]);
+            Assert.Contains("label bonusLabel: +0%", screens[1]);
+            Assert.Contains("label bonusLabel: +10%", screens[2]);
+        }
+
+        [Fact]
         public void TheLandIsExpandedByItsLeftScrollForCoinsAndNotWithout()
         {
             var expand = new[] { "tap UI Root (3D)/Panel/ScrollObject/LeftScrollObject/ClickScroll", "wait 2",
