@@ -105,6 +105,23 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void ANewResidentIsWelcomedIntoARabbitHouseOnceThePlayerPushedStart()
+        {
+            var house = Buy(1).Select(a => a.Replace("tabMenuArea/0000", "tabMenuArea/0001"));
+            var output = Play(SellWorkshop.Concat(Menu("OtherMenu_Click")).Concat(new[] {
+                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+            }).Concat(house).Concat(new[] { "wait 125", "screen", "state" }).ToArray());
+
+            // The house's resident is drawn from the master data's resident names and welcomed by name.
+            var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
+            Assert.Contains("(WelcomePanel, Opened)", screen);
+            Assert.Contains("BuildingLevelUp_Yattekitayo", screen);
+            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Rabbit House 1", States(output).Last());
+            Assert.Equal("1", session.Db("select count(*) from player_characters where name_id > 100"));
+        }
+
+        [Fact]
         public void DecosFloorsWallpapersAndPinsArePlacedFromTheShopsDecoTab()
         {
             const string construction = "UIRoot/Panel/Anchor/LSConstructionDecoPanel[UIWindow]/";
