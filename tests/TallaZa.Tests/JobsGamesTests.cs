@@ -9,6 +9,153 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
+    /// The games as a new player plays them from the start (StartSession): the taps on the HUD, the town and the
+    /// screens, then what the start shows and the save.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class GamesFromTheStartTests : IDisposable
+    {
+        const string Menu = "UI Root (2D)/MainMenuController/";
+        const string Overlap = "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/";
+        readonly StartSession session = new StartSession();
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        static string Taps(params string[] paths)
+        {
+            return string.Concat(paths.Select(p => "tap " + p + "\nwait 2\n"));
+        }
+
+        const string Town = "UI Root (3D)/Panel/Buildings/";
+        const string Panels = "UI Root (2D)/LSPanelController/";
+        const string Dialog = "UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/";
+
+        /// <summary>
+        /// The new player's first coins (400, selling the Loft's workshop), and the shop list's building at `index` (the
+        /// games' buildings follow the town's) bought with them and built.
+        /// </summary>
+        static string SellTheWorkshopAndBuy(int index)
+        {
+            return Taps(Town + "Loft Workshop", Panels + "LSPanelWorkShop/utilityButton", Panels + "LSPanelBuildingUtility/trashButton",
+                Dialog + "Ok_Click") + Buy(index);
+        }
+
+        static string Buy(int index)
+        {
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000") + "/";
+            return Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite",
+                item + "Click", item + "Navigation/navigationObj", "UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick") + "wait 65\n";
+        }
+
+        [Fact]
+        public void AKeseranPasaranBottleInTheForestPlaysARoundAndItsWaitIsShortenedOnlyWithMarbles()
+        {
+            session.StartServer();
+            // The forest's door (the shop list's second building), the map to the forest, and the bottle in its shop.
+            var forest = SellTheWorkshopAndBuy(1) + Taps(Menu + "MenuRoll_Tap", Menu + "MapMenu_Click", "UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation")
+                + "wait 5\n" + Buy(7);
+
+            var output = session.Play(forest + Taps(Town + "Keseran Pasaran Bottle") + "screen\n"
+                + Taps(Panels + "LSPanelKeseranPasaran/uiShortenTimeButton", "UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click") + "screen\nstate\nquit\n");
+
+            Assert.Contains("scene Forest, level 1, coins 0, marbles 0, hearts 0, buildings 4: Forest Door 1, Loft Door in Forest 1, Forest Workshop 1, Keseran Pasaran Bottle 1", output);
+            // The bottle's round began when it was bought and is over: the next waits the bottle's recovery time.
+            Assert.Equal("0", session.Db("select keseran_pasaran_in_session from other_status"));
+            Assert.NotEqual("0", session.Db("select keseran_pasaran_next_game_time from other_status"));
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("tap " + Panels + "LSPanelKeseranPasaran/uiShortenTimeButton", screens[1]);
+            // Shortening it costs marbles, which the player has not.
+            Assert.Contains("label 1: Error_MarbleMessage", screens[2]);
+        }
+
+        [Fact]
+        public void LotteryTicketsBoughtWithCoinsAreNumberedFromTheServersEntryAndCheckedForWinning()
+        {
+            session.StartServer();
+            const string seller = Panels + "LSPanelTakarakujiSeller/";
+            const string purchase = "UIRoot/Panel/Anchor/LSTakarakujiPurchasePanel[UIWindow]/";
+            const string mine = "UIRoot/Panel/Anchor/LSTakarakujiMyTicketPanel[UIWindow]/";
+
+            var output = session.Play(SellTheWorkshopAndBuy(6) + Taps(Town + "Lottery Stand", seller + "uiPurchaseButton",
+                purchase + "ui10PurchaseButton", Overlap + "Ok_Click", Overlap + "Ok_Click") + "screen\n"
+                + Taps(purchase + "Close", Town + "Lottery Stand", seller + "uiMyTicketButton", mine + "uiCheckWinningTicketButton", Dialog + "Ok_Click",
+                    Dialog + "Ok_Click", mine + "uiCheckWinningNumberButton") + "screen\nstate\nquit\n");
+
+            Assert.Contains("make_takarakuji_event_entry", session.Calls());
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            // Ten tickets, the most a player may buy: the buttons take no more.
+            Assert.Contains("label uiRemainingPurchsableCount: 0", screens[1]);
+            Assert.Contains("label uiMyTicketCount: 10", screens[1]);
+            Assert.DoesNotContain("ui1PurchaseButton", screens[1]);
+            Assert.Contains("(LSTakarakujiWinningNumberDialog, Opened)", screens[2]);
+            Assert.Contains("coins 200, marbles 0, hearts 0, buildings 1: Lottery Stand 1", output);
+            // The server's entry numbers the tickets (each its own number); the winning check is done.
+            Assert.Equal("10", session.Db("select count(distinct set_number || number) from player_takarakuji_tickets"));
+            Assert.Equal("1", session.Db("select entry_id from player_takarakuji_events"));
+            Assert.Equal("1", session.Db("select done_winning_check from player_takarakuji_events"));
+        }
+
+        [Fact]
+        public void TheSlotMachineTakesItsBetAndPaysWhatItsReelsShow()
+        {
+            session.StartServer();
+            const string slot = "UIRoot/Panel/Anchor/LSSlotMachinePanel[UIWindow]/";
+
+            var output = session.Play(SellTheWorkshopAndBuy(5) + Taps("UI Root (2D) Icons/IconsContainer/slotMachineIconPrefab(Clone)", slot + "uiBetButton")
+                + "screen\n" + Taps(slot + "uiRollButton") + "wait 15\nscreen\nstate\nquit\n");
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            // Two bets of 10 coins.
+            Assert.Contains("label uiCurrentBetCoin: -20", screens[1]);
+            // What the won lines pay (the prize dialog shows it), or nothing.
+            var won = screens[2].Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("label uiQuantity: "));
+            int prize = won == null ? 0 : int.Parse(won.Substring("label uiQuantity: ".Length));
+            Assert.Contains("coins " + (300 - 20 + prize) + ", marbles 0", output);
+        }
+
+        [Fact]
+        public void TheFortuneTellersDoorStaysShutToAPlayerWithoutTheHearts()
+        {
+            session.StartServer();
+
+            var output = session.Play(SellTheWorkshopAndBuy(4) + Taps(Town + "Fortune Teller") + "screen\n"
+                + Taps(Panels + "LSPanelShop/fortuneTellingPanel") + "screen\nstate\nquit\n");
+
+            // A fortune costs 10 hearts; a new player has none, so the shop's panel hides the door and a tap opens nothing.
+            Assert.DoesNotContain("  tap " + Panels + "LSPanelShop/fortuneTellingPanel", output);
+            Assert.Contains("no object '" + Panels + "LSPanelShop/fortuneTellingPanel'", output);
+            Assert.DoesNotContain("LSFortuneTellingRoomPanel", output);
+            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 1: Fortune Teller 1", output);
+            Assert.Equal("0", session.Db("select count(*) from player_uranai_history"));
+        }
+
+        [Fact]
+        public void ThePremiumGachaAsksForMarblesOrATicketThePlayerHasNot()
+        {
+            session.StartServer();
+            const string items = "UIRoot/Dialog/Anchor/LSPremiumGachaItemListDialog[UIWindow]/";
+            // The shop's gacha tab lists the series the server offers; a series' buildings and its two ways to pay.
+            var open = Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0004/tabSprite",
+                "UIRoot/Draggable/LSPremiumGachaSeriesListView/grid/0000000/Click");
+
+            var output = session.Play(open + "screen\n" + Taps(items + "uiGachaByMarbleButton", Overlap + "Ok_Click") + "screen\n"
+                + Taps(Overlap + "Cancel_Click", items + "uiGachaByTicketButton") + "screen\nstate\nquit\n");
+
+            Assert.Contains("get_gacha_series", session.Calls());
+            Assert.Contains("label itemTitleNameLabel: Mushroom House", output);
+            // Paid with marbles: the billing stand-in has none for the player, so the wizard says so.
+            Assert.Contains("label 1: Error_MarbleMessage", output);
+            // Paid with a ticket: the player has none.
+            Assert.Contains("label 1: Common_GaKoTarinaiyo", output);
+            Assert.Contains("marbles 0, hearts 0,", output);
+            Assert.Equal("0", session.Db("select count(*) from player_buildings where building_id in (2101, 2102)"));
+        }
+    }
+
+    /// <summary>
     /// Games of chance and mini-games (jobs 18-24) through their own rules, on a game context built from
     /// entity lists and handed to LSGameManager (ManagersTests.NewGame).
     /// </summary>
@@ -111,38 +258,6 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void TakarakujiTicketsBoughtWithCoinsGetNumbersOfTheEntry()
-        {
-            var game = ManagersTests.NewGame();
-            var street = game.Street;
-            var lottery = new TakarakujiEvent {
-                Id = 4, TicketPrice = 300, MaxPurchasableCount = 10,
-                SaleStartDatetime = DateTime.Now.AddDays(-1), SaleEndDatetime = DateTime.Now.AddDays(1),
-            };
-            game.TakarakujiEvents = new TakarakujiEventSet(game, new[] { lottery });
-            street.PlayerTakarakujiEvents = new PlayerTakarakujiEventSet(street);
-            // The entry the server gave (MakeTakarakujiEventEntryAPI).
-            street.PlayerTakarakujiEvents.Get(lottery, createIfNotExists: true).EntryId = 12;
-            street.PlayerTakarakujiTickets = new PlayerTakarakujiTicketSet(street);
-            Activities(street);
-            game.Player.AddCoin(1000, "TEST");
-
-            PlayerTakarakujiTicket[] tickets;
-            PlayerTakarakujiTicketSet.CauseCantPurchase cause;
-            Assert.True(street.PlayerTakarakujiTickets.Purchase(lottery, 3, out tickets, out cause));
-            foreach (var ticket in tickets) ticket.GenerateNumber();
-
-            Assert.Equal(100, game.Player.Coin);
-            Assert.Equal(3, street.PlayerTakarakujiTickets.CountPurchasedOfEvent(4));
-            Assert.All(tickets, t => Assert.True(t.IsNumberGenerated));
-            Assert.Equal(3, tickets.Select(t => t.SetNumber + t.Number).Distinct().Count());
-
-            Assert.False(street.PlayerTakarakujiTickets.Purchase(lottery, 1, out tickets, out cause));
-            Assert.Equal(PlayerTakarakujiTicketSet.CauseCantPurchase.ShortOfCoin, cause);
-            Assert.Equal(100, game.Player.Coin);
-        }
-
-        [Fact]
         public void ASlotMachineLineOfOneSymbolPaysItsPrizeTimesTheBet()
         {
             var game = ManagersTests.NewGame();
@@ -214,33 +329,6 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void KeseranPasaranPlaysARoundThenWaitsTheBottlesRecoveryTime()
-        {
-            var game = ManagersTests.NewGame();
-            var level = new LevelBuilding { MarbleToShortenRecoveryTime = 5 };
-            // The column the master data fills (recovery_time) has no setter.
-            typeof(LevelBuilding).GetField("_recoveryTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(level, (int?)3600);
-            TownWith(game, (int)buildings_id.KeseranPasaranBottle, buildings_building_type.Special, level);
-            var status = game.Street.OtherStatus;
-            var manager = KeseranPasaranGameManager.Instance;
-            int changes = 0;
-            manager.StatusChanged += _ => changes++;
-
-            // The town is ready (LSGameManager.ConstructScene): no game was ever played, so one begins.
-            manager.Initialize();
-            Assert.True(manager.InSession);
-            Assert.Equal(1, status.KeseranPasaranInSession);
-
-            EngineLoop.FrameTime = 1f;
-            try { EngineLoop.RunFrames((int)KeseranPasaranGameManager.SESSION_SECONDS + 2); }
-            finally { EngineLoop.FrameTime = 1f / 30f; }
-
-            Assert.False(manager.InSession);
-            Assert.InRange(manager.TimeToNext.TotalSeconds, 3000, 3600);
-            Assert.Equal(3, changes);
-        }
-    
-        [Fact]
         public void PremiumGachaNeverDrawsTheBuildingDrawnLastTime()
         {
             var game = ManagersTests.NewGame();
@@ -258,36 +346,6 @@ namespace TallaZa.Tests
             for (int i = 0; i < 10; i++) {
                 Assert.Equal(2, new PremiumGacha(series).DoGacha().BuildingId);
             }
-        }
-    
-        [Fact]
-        public void TheMarbleWizardStopsWhenTheBalanceIsShort()
-        {
-            var game = ManagersTests.NewGame();
-            Windows(typeof(LSConfirmDialog));
-            game.PlayerMarbleActionTransactions = new PlayerMarbleActionTransactionSet(game);
-            // Marble actions are coin transactions of the platform SDK: its bridge object is in the scene, as at start.
-            new GameObject("HSPUnityPluginController").AddComponent<HSPUnityPluginController>();
-            var wizard = new LSMarbleConsumptionWizard("title", "[MARBLE]", new LSMarbleKeseranPasaranAction(game, 10));
-            wizard.SkipConsumptionConfirmDialog();
-            bool consumed = false, cancelled = false, finished = false;
-            wizard.OnMarbleConsumed += _ => consumed = true;
-            wizard.OnCancelled += _ => cancelled = true;
-            wizard.OnFinished += _ => finished = true;
-
-            wizard.Start();
-            EngineLoop.RunFrames(30);
-
-            // The player has no marbles: the wizard asks whether to buy some and goes no further.
-            var dialog = SE9UIManager.GetShownWindow<LSConfirmDialog>();
-            Assert.NotNull(dialog);
-            Assert.False(finished);
-            dialog.OnCancelClick(dialog.cancelButton);
-
-            Assert.True(cancelled);
-            Assert.True(finished);
-            Assert.False(consumed);
-            Assert.Equal(0, (int)game.Player.Marble);
         }
     
         [Fact]
