@@ -63,13 +63,18 @@ namespace TallaZa.Tests
         {
             var output = Play(Menu("OtherMenu_Click").Concat(new[] {
                 "screen", "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
+                // A guest's messages button asks for a LINE login and opens nothing.
+                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonMessage_Tap", "wait 2", "screen",
+                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
                 "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "screen",
             }).ToArray());
 
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("(LSStartingPanel, Opened)", screens[1]);
             Assert.Contains("label residentLabel", screens[1]);
-            Assert.DoesNotContain("LSStartingPanel", screens[2]);
+            Assert.Contains("label 1: LineNotice_LoginGaHituyouDesu", screens[2]);
+            Assert.DoesNotContain("LSMessageDialog", screens[2]);
+            Assert.DoesNotContain("LSStartingPanel", screens[3]);
         }
 
         [Fact]
