@@ -6,8 +6,9 @@ namespace TallaZa.Tests
 {
     /// <summary>
     /// The town-building jobs as a new player plays them from the start, with taps: the start panel, selling the Loft's
-    /// preset workshop (the new player's first coins) and buying a shop with them, decorating, changing area through the map and a
-    /// gate, and upgrading a building. Each also makes a mistake its code checks for, which changes nothing.
+    /// preset workshop (the new player's first coins) and buying a shop with them, a new resident's welcome, decorating and a combo,
+    /// moving, range-selecting and inserting, storing, changing area through the map and a gate, upgrading a building and
+    /// expanding the land. Each also makes a mistake its code checks for, which changes nothing.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsTownBuildingStartTests : IDisposable
@@ -211,16 +212,24 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void AShopBesideTwoFlowerBedsMakesACombo()
+        public void AShopBesideTwoFlowerBedsMakesAComboAndWallpapersAreLaidWhileTheCoinsLast()
         {
             var shop = new[] { "tap " + Town + "Bellies Shop", "wait 1", "screen" };
-            var output = Play(SellWorkshop.Concat(Buy(0)).Concat(new[] { "wait 65" }).Concat(Deco(1)).Concat(shop).Concat(Deco(1)).Concat(shop).ToArray());
+            // Then a lamp post (40 coins), and wallpapers (30 each) are laid until the coins fall short.
+            var laying = Deco(2, 3).Take(Deco(2, 3).Length - 2);
+            var wallpapers = Deco(3).Concat(laying).Concat(new[] { "screen", "tap " + Dialog + "LSShortOfMaterialsDialog[UIWindow]/Close", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSConstructionDecoPanel[UIWindow]/Close", "wait 1", "state" });
+            var output = Play(SellWorkshop.Concat(Buy(0)).Concat(new[] { "wait 65" }).Concat(Deco(1)).Concat(shop).Concat(Deco(1)).Concat(shop)
+                .Concat(wallpapers).ToArray());
 
             // The combo (the shop and two beds side by side, master row) adds its bonus to the shop's.
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("side panel: " + Panels + "LSPanelShop (LSPanelShop)", screens[1]);
             Assert.Contains("label bonusLabel: +0%", screens[1]);
             Assert.Contains("label bonusLabel: +10%", screens[2]);
+            Assert.Contains("(LSShortOfMaterialsDialog, Opened)", screens[3]);
+            Assert.Contains("label uiRequiredQuantity: 30", screens[3]);
+            Assert.Contains("coins 0, marbles 0, hearts 0, buildings 6: Bellies Shop 1, Flower Bed 1, Flower Bed 1, Lamp Post 1, Blue Wallpaper 1, Blue Wallpaper 1", States(output).Last());
         }
 
         [Fact]
