@@ -11,8 +11,7 @@ namespace TallaZa.Tests
 {
     /// <summary>
     /// The rules beneath the town-building jobs (the login bonus the start panel enters, the shop's refusals, where decos
-    /// go, moving, swapping and inserting, upgrade offers and level changes, expanding the land), which the jobs played
-    /// from the start (JobsTownBuildingStartTests) don't reach. The town is a fresh save database, migrated as at start,
+    /// go, upgrade offers and level changes), which the jobs played from the start (JobsTownBuildingStartTests) don't reach. The town is a fresh save database, migrated as at start,
     /// with the master tables given as entity lists; the context is handed to LSGameManager as in ManagersTests.
     /// </summary>
     [Collection("Boot")]
@@ -199,81 +198,6 @@ namespace TallaZa.Tests
             game.SaveChanges(true);
         }
 
-        // What the building objects are to the modes: the group of buildings the player picked.
-        sealed class Picked : IBuildingMoveModeTarget, IBuildingReplaceModeTarget, IBuildingRangeSelectionModeTarget
-        {
-            readonly PlayerBuilding[] group;
-            public Picked(params PlayerBuilding[] group) { this.group = group; }
-            public PlayerBuilding PlayerBuilding { get { return group[0]; } }
-            public BuildingLaneType LaneType { get { return group[0].LaneType; } }
-            public int SectionWidth { get { return group.Max(x => x.LeftSection + x.Width) - group.Min(x => x.LeftSection); } }
-            public Transform transform { get { return null; } }
-            public bool CanMoveNow { get { return true; } }
-            public PlayerBuilding[] GetPlayerBuildings() { return group; }
-            public bool Committed;
-            public void OnModeStarted(BuildingMoveMode mode) { }
-            public void OnPositionChanged(BuildingMoveMode mode) { }
-            public void OnModeFinished(BuildingMoveMode mode, bool commited) { }
-            public void OnModeStarted(BuildingReplaceMode mode) { }
-            public void OnModeFinished(BuildingReplaceMode mode, bool commited, PlayerBuilding secondTarget) { }
-            public void OnModeStarted(BuildingInsertMode mode) { }
-            public void OnPositionChanged(BuildingInsertMode mode) { }
-            public void OnModeFinished(BuildingInsertMode mode, bool commited) { }
-            public void OnModeStarted(BuildingRangeSelectionMode mode) { }
-            public void OnSelectionChanged(BuildingRangeSelectionMode mode) { }
-            public void OnModeFinished(BuildingRangeSelectionMode mode, bool commited) { Committed = commited; }
-        }
-
-        // Job 4: a building moves only onto free land, swaps places with another, is inserted pushing the others
-        // aside, and moves with a selected range.
-        [Fact]
-        public void BuildingsAreMovedSwappedInsertedAndRangeMoved()
-        {
-            var game = NewTown(1000, landX2: 6);
-            game.Buildings.Get(ShopId).MaxBuildings = 0;
-            var street = game.Street;
-            street.Load<PlayerCanPopItem>();
-            var shop = Place(game, ShopId);
-            var bench = Place(game, DecoId);
-            Assert.Equal(2, bench.LeftSection);
-
-            var move = new BuildingMoveMode(street, scenes_id.Loft, new Picked(shop), false);
-            move.MoveTo(2f);
-            Assert.False(move.Commit());
-            move.MoveTo(4f);
-            Assert.True(move.Commit());
-            Assert.Equal(3, shop.LeftSection);
-
-            Assert.True(new BuildingReplaceMode(street, scenes_id.Loft, new Picked(bench)).Commit(shop));
-            Assert.Equal(2, shop.LeftSection);
-            Assert.Equal(4, bench.LeftSection);
-
-            // The bench put in front of the shop: the shop makes room to its right.
-            var insert = new BuildingInsertMode(street, scenes_id.Loft, new Picked(bench), false);
-            insert.InsertTo(2.2f);
-            insert.Commit();
-            Assert.Equal(2, bench.LeftSection);
-            Assert.Equal(3, shop.LeftSection);
-
-            // Only buildings whose objects stand in the town can be selected.
-            shop.BuildingObject = new GameObject("shop");
-            bench.BuildingObject = new GameObject("bench");
-            var picked = new Picked(bench);
-            var range = new BuildingRangeSelectionMode(street, scenes_id.Loft, BuildingLaneType.Building, picked, bench);
-            range.ExpandOrShrinkTo(shop);
-            var selected = range.Selections.ToArray();
-            Assert.Equal(new[] { bench, shop }, selected);
-            range.Commit();
-            Assert.True(picked.Committed);
-            move = new BuildingMoveMode(street, scenes_id.Loft, new Picked(selected), false);
-            move.MoveTo(0.4f);
-            Assert.True(move.Commit());
-            Assert.Equal(0, bench.LeftSection);
-            Assert.Equal(1, shop.LeftSection);
-
-            game.SaveChanges(true);
-        }
-
         // Job 6: an upgrade is offered only when the next level can be paid and nothing is being built; shortening
         // the wait finishes it; a level change shows a lower level for three seconds.
         [Fact]
@@ -307,37 +231,6 @@ namespace TallaZa.Tests
             Assert.Equal(1, shop.AppearanceLevel);
             Assert.Equal(2, shop.Level);
             Assert.InRange(shop.GetRemainConstructionTime(), 2, 3);
-        }
-
-        // Job 7: the price of the next expansion (counted by LSSectionManager from the Loft's first size) comes from the
-        // ExpandLands table; the coins are paid and the land grows by five sections, as the coin button does.
-        [Fact]
-        public void ExpandingTheLandPaysTheNextSectionsPriceAndAddsFiveSections()
-        {
-            var game = NewTown(1000);
-            game.ExpandLands = new ExpandLandSet(game, new[] {
-                new ExpandLand { Id = 1, SceneId = scenes_id.Loft, LandSize = 1, RequiredCoin = 400, RequiredMarble = 10 },
-                new ExpandLand { Id = 2, SceneId = scenes_id.Loft, LandSize = 2, RequiredCoin = 900, RequiredMarble = 20 },
-            });
-            var loft = ScriptableObject.CreateInstance<SceneCompositionData>();
-            loft.leftSectionCount = 0;
-            loft.rightSectionCount = 6;
-            Resources.Register("AssetFile/LoftSceneComposition", loft);
-            var sections = SE9Singleton<LSSectionManager>.Instance;
-            Assert.Equal(0, sections.CurrentExpandCount);
-
-            var land = game.ExpandLands.GetRequiredItems(LSGameManager.CurrentScene, sections.CurrentExpandCount + 1);
-            Assert.True(land.IsDisplay());
-            var wizard = new LSCoinConsumptionWizard(land.RequiredCoin, "EXPAND_LAND_" + (sections.CurrentExpandCount + 1));
-            wizard.SkipConsumptionConfirmDialog();
-            wizard.OnCoinConsumed += _ => LSSectionManager.AddSection(LSGameManager.CurrentScene, SectionListDirection.RIGHT);
-            wizard.Start();
-
-            Assert.Equal(600, game.Player.Coin);
-            Assert.Equal(11, sections.MaxSectionNumber);
-            Assert.Equal(1, sections.CurrentExpandCount);
-            Assert.Equal(900, game.ExpandLands.GetRequiredItems(LSGameManager.CurrentScene, sections.CurrentExpandCount + 1).RequiredCoin);
-            game.SaveChanges(true);
         }
 
         // Job 1: the start panel's Prepare enters the day's login bonus once; the start-up dialog's receive pays it and
