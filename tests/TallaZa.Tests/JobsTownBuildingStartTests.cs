@@ -233,15 +233,20 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void TheLandIsExpandedByItsLeftScrollForCoinsAndNotWithout()
+        public void TheLandIsExpandedByItsLeftScrollForCoinsAndNotWithoutCoinsOrMarbles()
         {
             var expand = new[] { "tap UI Root (3D)/Panel/ScrollObject/LeftScrollObject/ClickScroll", "wait 2",
                 "tap " + Dialog + "LSExpandLandDialog[UIWindow]/uiUseCoinButton", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 2", "screen" };
-            var output = Play(expand.Concat(new[] { "tap " + Dialog + "LSConfirmDialog[UIWindow]/Cancel_Click", "wait 1", "state" })
+            var cancel = new[] { "tap " + Dialog + "LSConfirmDialog[UIWindow]/Cancel_Click", "wait 1" };
+            var withMarbles = expand.Select(a => a.Replace("uiUseCoinButton", "uiUseMarbleButton"));
+            var output = Play(withMarbles.Concat(cancel).Concat(expand).Concat(cancel).Concat(new[] { "state" })
                 .Concat(SellWorkshop).Concat(expand).Concat(new[] { "wait 3", "state" }).ToArray());
 
-            // Without coins the code says so and the land stays; with the workshop's 400 it takes 100 and grows by five sections.
-            Assert.Contains("label 1: Error_CoinMessage", output.Split(new[] { "> screen" }, StringSplitOptions.None)[1]);
+            // Without marbles or coins the code says so and the land stays; with the workshop's 400 coins it takes 100 and
+            // grows by five sections.
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("label 1: Error_MarbleMessage", screens[1]);
+            Assert.Contains("label 1: Error_CoinMessage", screens[2]);
             var states = States(output);
             Assert.Contains("coins 0,", states[0]);
             Assert.Contains("coins 300, marbles 0, hearts 0, buildings 0", states[1]);
