@@ -1,7 +1,8 @@
 // Stand-in for the game server: answers the client's API calls on 127.0.0.1 (port from the
 // TALLAZA_SERVER_PORT setting, default 18080). Player data lives in the TALLAZA_SERVER_DATA folder
 // (default ./server-data); master data for `sync` comes from masterdata.json beside the program;
-// files under assets/ beside it are served to plain GETs (asset bundles, the initial resource zip).
+// files under assets/ beside it are served to plain GETs (asset bundles, the initial resource zip); check_words
+// finds the words of ng_words.txt beside it.
 using System.Net;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -167,9 +168,13 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 return CreateHarapeko(Known(playerId), input);
             case "feed_harapeko":
                 return FeedHarapeko(Known(playerId), input);
+            case "receive_harapeko_reward":
+                return ReceiveHarapekoReward(Known(playerId), input);
+            case "check_words":
+                Known(playerId);
+                return CheckWords(input["words"]?.ToString() ?? "");
             default:
-                // receive_harapeko_reward, the log_* calls, send_error_reports and any other call:
-                // a plain success.
+                // The log_* calls, send_error_reports and any other call: a plain success.
                 return new JsonObject();
         }
     }
@@ -253,7 +258,11 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         return HarapekoAnswer(owner);
     }
 
-    /// <summary>Keeps what was fed (once a guid) in the visitor's feed history.</summary>
+    /// <summary>
+    /// Keeps what was fed (once a guid) in the visitor's feed history; exchange items (feed_type 2) count as the wanted
+    /// item at its master exchange rate. Once every wanted item is eaten the visitor is full, and the owner and each
+    /// feeder are owed its reward: the series' exchange reward item, as many as the whole meal is worth in it.
+    /// </summary>
     JsonNode FeedHarapeko(PlayerRecord feeder, JsonObject input)
     {
         var owner = store.Find(input["player_id"]?.ToString()) ?? throw new ApiFailure("unknown player");
@@ -264,18 +273,80 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         string guid = input["guid"]?.ToString();
         if (feeds.Any(f => (string)f["guid"] == guid))
             throw new ApiFailure("duplicate request", 233);
+        var wants = Wants((int)row["harapeko_id"]);
         feeds.Add(new JsonObject
         {
             ["guid"] = guid,
             ["was_item_fed_player_id"] = int.Parse(feeder.PlayerId),
             ["kind"] = feeder.PlayerId == owner.PlayerId ? 1 : 3, // by the owner / by a friend unasked
             ["created"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss"), // Japan time
-            ["player_harapeko_feed_items"] = new JsonArray((input["feed_items"] as JsonArray ?? new JsonArray())
-                .Select(i => (JsonNode)new JsonObject { ["item_id"] = i["item_id"]?.DeepClone(), ["quantity"] = i["quantity"]?.DeepClone() }).ToArray()),
+            ["player_harapeko_feed_items"] = new JsonArray((input["feed_items"] as JsonArray ?? new JsonArray()).Select(i =>
+            {
+                int quantity = (int?)i["quantity"] ?? 0;
+                var want = wants.FirstOrDefault(w => w.Item == (int?)i["item_id"]);
+                if ((int?)i["feed_type"] == 2 && want.Exchange > 0)
+                    quantity = Math.Min(want.Quantity - Eaten(feeds, want.Item), quantity * want.Quantity / want.Exchange);
+                return (JsonNode)new JsonObject { ["item_id"] = i["item_id"]?.DeepClone(), ["quantity"] = quantity };
+            }).ToArray()),
         });
+        if ((int)row["status"] == 1 && wants.Count > 0 && wants.All(w => Eaten(feeds, w.Item) >= w.Quantity))
+        {
+            row["status"] = 2; // fully fed
+            var harapeko = master.Rows("harapekos").First(h => (int)h["id"] == (int)row["harapeko_id"]);
+            var series = master.Rows("harapeko_series").FirstOrDefault(h => (int)h["id"] == (int)harapeko["harapeko_series_id"]);
+            if (series != null)
+                owner.Harapeko["reward_items"] = new JsonArray(new JsonObject
+                {
+                    ["kind"] = 5, // an item
+                    ["item_id"] = series["exchange_reward_item_id"]?.DeepClone(),
+                    ["quantity"] = wants.Sum(w => w.Exchange),
+                });
+            owner.Harapeko["history_player_harapeko_rewards"] = new JsonArray(feeds.Select(f => (int)f["was_item_fed_player_id"])
+                .Prepend(int.Parse(owner.PlayerId)).Distinct()
+                .Select(id => (JsonNode)new JsonObject { ["received_player_id"] = id, ["is_received"] = false }).ToArray());
+        }
         store.SaveHarapeko(owner, owner.Harapeko);
         return HarapekoAnswer(owner);
     }
+
+    /// <summary>The items a visitor of the master harapekos table wants: (item, quantity, quantity in exchange items).</summary>
+    List<(int Item, int Quantity, int Exchange)> Wants(int harapekoId)
+    {
+        var row = master.Rows("harapekos").FirstOrDefault(h => (int)h["id"] == harapekoId) ?? throw new ApiFailure("unknown harapeko " + harapekoId);
+        return Enumerable.Range(1, 4).Where(n => (int?)row["feed_item_id" + n] > 0)
+            .Select(n => ((int)row["feed_item_id" + n], (int?)row["feed_item_quantity" + n] ?? 0, (int?)row["feed_exchange_item_quantity" + n] ?? 0))
+            .ToList();
+    }
+
+    static int Eaten(JsonArray feeds, int itemId) =>
+        feeds.SelectMany(f => f["player_harapeko_feed_items"].AsArray()).Where(i => (int?)i["item_id"] == itemId).Sum(i => (int?)i["quantity"] ?? 0);
+
+    /// <summary>Marks the full visitor's reward as received by the caller; refused when it is not owed to them.</summary>
+    JsonNode ReceiveHarapekoReward(PlayerRecord receiver, JsonObject input)
+    {
+        var owner = store.Find(input["player_id"]?.ToString()) ?? throw new ApiFailure("unknown player");
+        var row = owner.Harapeko?["player_harapekos"];
+        if (row == null || (int)row["id"] != (int?)input["player_harapeko_id"] || (int)row["status"] != 2)
+            throw new ApiFailure("the harapeko is not full");
+        var entry = (owner.Harapeko["history_player_harapeko_rewards"] as JsonArray ?? new JsonArray())
+            .FirstOrDefault(r => (int)r["received_player_id"] == int.Parse(receiver.PlayerId));
+        if (entry == null || (bool)entry["is_received"])
+            throw new ApiFailure("no reward to receive");
+        entry["is_received"] = true;
+        store.SaveHarapeko(owner, owner.Harapeko);
+        return new JsonObject();
+    }
+
+    /// <summary>The words' NG words (ng_words.txt beside the program, one a line, matched without case), joined by
+    /// commas; no error_words when there are none.</summary>
+    JsonNode CheckWords(string words)
+    {
+        var found = ngWords.Where(w => words.Contains(w, StringComparison.OrdinalIgnoreCase)).ToList();
+        return found.Count == 0 ? new JsonObject() : new JsonObject { ["error_words"] = string.Join(",", found) };
+    }
+
+    readonly string[] ngWords = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ng_words.txt"))
+        .Select(l => l.Trim()).Where(l => l != "").ToArray();
 
     PlayerRecord Known(string playerId) =>
         (playerId == null ? null : store.Find(playerId)) ?? throw new ApiFailure("unknown player " + playerId);

@@ -69,7 +69,7 @@ namespace TallaZa.Tests
             LoadAll(game);
             var rice = new Item { Id = 2, Name = "rice", LanguageMask = new LSLanguageMask(0xff) };
             game.Items = new ItemSet(game, new[] { rice });
-            var master = new HarapekoData { Id = 7, FeedItemId1 = 2, FeedItemQuantity1 = 5, FeedExchangeItemQuantity1 = 1 };
+            var master = new HarapekoData { Id = 1, FeedItemId1 = 2, FeedItemQuantity1 = 5, FeedExchangeItemQuantity1 = 1 };
             game.HarapekoData = new HarapekoDataSet(game, new[] { master });
             game.Street.PlayerItems.IncrementItem(rice, 3);
             game.SaveChanges(true);

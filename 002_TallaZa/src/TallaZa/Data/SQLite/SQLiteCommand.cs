@@ -81,8 +81,9 @@ namespace TallaZa.Data.SQLite
 
 				// Fetch a next row.
 				while (SQLite3.Step (stmt) == SQLite3.Result.Row) {
-					// The mapped type needs a parameterless constructor.
-					var obj = Activator.CreateInstance (map.MappedType);
+					// The mapped type (or the row's single-table-inheritance type) needs a
+					// parameterless constructor.
+					var obj = Activator.CreateInstance (InstanceType (map, stmt, cols));
 					for (int i = 0; i < cols.Length; i++) {
 						if (cols [i] == null) {
 							continue;
@@ -204,6 +205,23 @@ namespace TallaZa.Data.SQLite
 				// ticks.
 				BindParameter (stmt, index, value, dateTimeStoreMode == DateTimeStoreMode.Ticks);
 			}
+		}
+
+		/// <summary>
+		/// The class of the row: the one its single-table-inheritance column's value names, else the mapping's default
+		/// one, else the mapped type.
+		/// </summary>
+		Type InstanceType (TableMapping map, IntPtr stmt, TableMapping.Column[] cols)
+		{
+			if (map.STIColumn == null) {
+				return map.MappedType;
+			}
+			int index = Array.IndexOf (cols, map.STIColumn);
+			Type type;
+			if (index >= 0 && map.STITypeMapping.TryGetValue (ReadCol (stmt, index, SQLite3.ColumnType (stmt, index), map.STIColumn.ColumnType) ?? DBNull.Value, out type)) {
+				return type;
+			}
+			return map.DefaultSTIMapping ?? map.MappedType;
 		}
 
 		/// <summary>
