@@ -180,7 +180,7 @@ public class Harapeko : MonoBehaviour {
 		Debug.Log("come into street");
 		
 		var player = LSGameManager.GameContext.Player;
-		PlayerHarapekoData = new PlayerHarapekoModelData(LSGameManager.GameContext, player.Id, masterHarapekoData);
+		PlayerHarapekoData = new PlayerHarapekoModelData(LSGameManager.GameContext, player.Id, masterHarapekoData, false);
 		
 		SwitchAnimation(HarapekoData.AnimationType.Walk, false);
 		
