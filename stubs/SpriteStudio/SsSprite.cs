@@ -1,6 +1,7 @@
 // Stand-in for SpriteStudio's SsSprite player component: plays an SsAnimation by advancing its frame
 // over time (the animation's FPS times Speed, in PlayDirection, from StartFrame to EndFrame), counts
-// plays against PlayCount (0 = loop for ever) and raises AnimationFinished when the count is reached.
+// plays against PlayCount (0 = loop for ever) and raises AnimationFinished when the count is reached; played with no
+// animation (art missing here), it plays a blank one, whose plays end at once.
 // Nothing is drawn; parts are made from the animation's PartList.
 using System;
 using UnityEngine;
@@ -187,8 +188,15 @@ public class SsSprite : MonoBehaviour
 
     void Step(float deltaTime)
     {
-        if (!_isPlaying || _animation == null)
+        if (!_isPlaying)
             return;
+        // Played without an animation (its art missing here), the sprite plays a blank one: each play ends at once.
+        if (_animation == null)
+        {
+            if (EndOfPlay() && AnimationFinished != null)
+                AnimationFinished(this);
+            return;
+        }
         float step = deltaTime * _animation.FPS * Speed;
         int start = _startAnimeFrame;
         int end = Math.Max(_startAnimeFrame, _endAnimeFrame);
