@@ -244,6 +244,8 @@ namespace TallaZa.Start
             var invite = Prefab(s, holder, "LSRankingListViewItem_Last", "LSRankingListViewItem_Last");
             invite.GetComponentInChildren<UITexture>(true).material = new Material((Shader)null);
             Resources.Register("UI/ListViewItem/LSRankingListViewItem_Last", invite);
+            // The rows and argument buttons of the residents', pets' and Harapeko's windows.
+            WindowParts.Register(s, holder);
             // Each area's composition (floor, camera bounds, preset buildings): blank.
             foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
                 Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));

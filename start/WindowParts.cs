@@ -1,0 +1,124 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace TallaZa.Start
+{
+    /// <summary>
+    /// The parts of the residents', pets' and Harapeko's windows that the placeholders' rule (Windows) can't give: the rows
+    /// a window lays its entries in (a serialized array or list, as many as its prefab holds) and the buttons that send an
+    /// argument with their message (SE9ButtonMessage: the clock's numbers, a row's plus, minus, full and exchange buttons,
+    /// whose argument is the row's number from 1). Registered before the rule, which then completes each window.
+    /// </summary>
+    public static class WindowParts
+    {
+        public static void Register(SceneBuilder s, GameObject holder)
+        {
+            // Lewis's clock: its twelve numbers, each asking for its dial's hint.
+            var clock = Window(s, holder, "Panel", "LSClockPanel");
+            int number = 0;
+            foreach (Component dial in Rows(s, clock, "clockItem", "ClockItemParameter", 12))
+                ArgumentButton(s, s.Child(dial.gameObject, "Number"), clock, "OnClockNumber", (++number).ToString());
+
+            // The Harapeko's dialogs: a row for each of the (at most four) items it wants, and its thanks for each reward.
+            Rows(s, Window(s, holder, "Dialog", "LSHarapekoDialog"), "dialogItems", "HarapekoDialogItem", 4);
+            var eat = Window(s, holder, "Dialog", "LSHarapekoEatDialog");
+            SceneBuilder.Set(eat, "eatenCounts", new int[4]);
+            number = 0;
+            foreach (dynamic row in Rows(s, eat, "dialogItems", "HarapekoEatDialogItem", 4))
+            {
+                string argument = (++number).ToString();
+                ArgumentButton(s, row.plusButton.gameObject, eat, "OnPlusClick", argument);
+                ArgumentButton(s, row.minusButton.gameObject, eat, "OnMinusClick", argument);
+                ArgumentButton(s, row.fullButton.gameObject, eat, "OnFullClick", argument);
+                ArgumentButton(s, row.exchangeButton, eat, "ExchangeButton", argument);
+            }
+            var confirm = Window(s, holder, "Dialog", "LSHarapekoConfirmDialog");
+            SceneBuilder.Set(confirm, "eatenCount", new int[4]);
+            Rows(s, confirm, "dialogItems", "HarapekoConfirmItem", 4);
+            Rows(s, Window(s, holder, "Dialog", "LSHarapekoHistoryDialog"), "dialogItems", "HarapekoHistoryItem", 4);
+            Rows(s, Window(s, holder, "Dialog", "LSHarapekoThanksDialog"), "thanksItems", "HarapekoThanksItem", 4);
+
+            // The pet's flask: a label, value and gauge for each of its four parameters, a label and icon for its three actions.
+            var renkin = Window(s, holder, "Panel", "LSPetRenkinPanel");
+            Rows(s, renkin, "petParameterLabel", "UILabel", 4);
+            Rows(s, renkin, "petParameterValue", "UILabel", 4);
+            Rows(s, renkin, "petParameterProgress", "ProgressBar", 4);
+            Rows(s, renkin, "petActionLabel", "UILabel", 3);
+            Rows(s, renkin, "petActionSprite", "UISprite", 3);
+            // The hotel's rooms (six a page, on two floors) and the picture book's four entries a page.
+            var hotel = Window(s, holder, "Panel", "LSPetHotelPanel");
+            Rows(s, hotel, "petHotelRooms", "LSPetHotelRoom", 3);
+            Rows(s, hotel, "petSecondHotelRooms", "LSPetHotelRoom", 3);
+            Rows(s, Window(s, holder, "Dialog", "LSPetPictureBookDialog"), "petPicturBookElement", "LSPetPicturBookElement", 4);
+
+            // A cloth's price, in coins or marbles: one for each currency.
+            PriceComponents(s, Window(s, holder, "Panel", "LSClothChangePanel"));
+            PriceComponents(s, Window(s, holder, "Dialog", "LSClothChangeBuyConfirmDialog"));
+        }
+
+        static Component Window(SceneBuilder s, GameObject holder, string layer, string type)
+        {
+            var go = s.Child(holder, type);
+            s.Add(go, "UIPanel");
+            var script = s.Add(go, type);
+            s.Fill(script, 3);
+            Resources.Register("UI/" + layer + "/" + type, go);
+            return script;
+        }
+
+        /// <summary>`count` children of the script's object named after the field, each with a filled `type`, set as the field's array or list.</summary>
+        static IList Rows(SceneBuilder s, Component script, string field, string type, int count)
+        {
+            var elementType = SceneBuilder.FindType(type);
+            var rows = Array.CreateInstance(elementType, count);
+            for (int i = 0; i < count; i++)
+            {
+                var row = s.Add(s.Child(script.gameObject, field + (i + 1)), type);
+                s.Fill(row, 2);
+                rows.SetValue(row, i);
+            }
+            var fieldType = Field(script, field).FieldType;
+            SceneBuilder.Set(script, field, fieldType.IsArray ? (object)rows : Activator.CreateInstance(fieldType, rows));
+            return rows;
+        }
+
+        static System.Reflection.FieldInfo Field(object target, string name)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null) return f;
+            }
+            return null;
+        }
+
+        /// <summary>A button whose click sends `method` with `argument` to the window.</summary>
+        static void ArgumentButton(SceneBuilder s, GameObject button, Component window, string method, string argument)
+        {
+            s.Add(button, "BoxCollider");
+            if (button.GetComponent("UIWidget") == null) s.Add(button, "UISprite");
+            var message = s.Add(button, "SE9ButtonMessage");
+            SceneBuilder.Set(message, "target", window.gameObject);
+            SceneBuilder.Set(message, "methodName", method);
+            SceneBuilder.Set(message, "argument", argument);
+        }
+
+        /// <summary>The window's price components: a container with an icon and a label, for coins and for marbles.</summary>
+        static void PriceComponents(SceneBuilder s, Component script)
+        {
+            var field = Field(script, "uiPriceComponents");
+            var prices = Array.CreateInstance(field.FieldType.GetElementType(), 2);
+            for (int i = 0; i < prices.Length; i++)
+            {
+                var container = s.Child(script.gameObject, "Price" + (i + 1));
+                object price = Activator.CreateInstance(field.FieldType.GetElementType());
+                SceneBuilder.Set(price, "container", container);
+                SceneBuilder.Set(price, "uiIconSprite", s.Add(s.Child(container, "Icon"), "UISprite"));
+                SceneBuilder.Set(price, "uiLabel", s.Add(s.Child(container, "Label"), "UILabel"));
+                prices.SetValue(price, i);
+            }
+            field.SetValue(script, prices);
+        }
+    }
+}
