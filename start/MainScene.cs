@@ -57,7 +57,10 @@ namespace TallaZa.Start
                 var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 // List views on the draggable layers scroll with its camera.
                 if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }
-                layers.Add(s.Add(layer, "SE9UILayer"));
+                var uiLayer = s.Add(layer, "SE9UILayer");
+                // A window opens over those of the layers below (a dialog over an open panel).
+                SceneBuilder.Set(uiLayer, "order", layers.Count);
+                layers.Add(uiLayer);
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
 
@@ -184,6 +187,8 @@ namespace TallaZa.Start
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuButtons", menu);
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuColliders", menu.Select(b => b.GetComponent<BoxCollider>()).ToList());
             }
+            // The residents' and the pet house's side panels.
+            WindowParts.Hud(s, ui2d);
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");

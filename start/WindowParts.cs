@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 namespace TallaZa.Start
@@ -52,9 +53,63 @@ namespace TallaZa.Start
             Rows(s, hotel, "petSecondHotelRooms", "LSPetHotelRoom", 3);
             Rows(s, Window(s, holder, "Dialog", "LSPetPictureBookDialog"), "petPicturBookElement", "LSPetPicturBookElement", 4);
 
-            // A cloth's price, in coins or marbles: one for each currency.
-            PriceComponents(s, Window(s, holder, "Panel", "LSClothChangePanel"));
+            // A cloth's price, in coins or marbles: one for each currency. The panel stays open under its dialogs (its
+            // payment runs on it once the purchase is confirmed).
+            var clothes = Window(s, holder, "Panel", "LSClothChangePanel");
+            SceneBuilder.Set(clothes, "forceClose", false);
+            PriceComponents(s, clothes);
+            // A clothes row's clothes are its item prefab's copies, each selected by a tap on it.
+            var clothesRow = s.Child(holder, "LSClothChangeClothClassListViewItem");
+            dynamic rowScript = s.Add(clothesRow, "LSClothChangeClothClassListViewItem");
+            s.Fill(rowScript, 3);
+            s.Add(((Component)rowScript.uiClothItemPrefab).gameObject, "BoxCollider");
+            Resources.Register("UI/ListViewItem/LSClothChangeClothClassListViewItem", clothesRow);
             PriceComponents(s, Window(s, holder, "Dialog", "LSClothChangeBuyConfirmDialog"));
+        }
+
+        /// <summary>
+        /// The side panels of these jobs in the HUD (each registers itself with the panel controller when it starts): the
+        /// resident's, whose clock and cloth-change buttons are the objects the panel shows and hides and whose camera
+        /// takes the resident's photo, and the pet house's, whose buttons are its button objects. Their other handlers get
+        /// buttons by the windows' rule.
+        /// </summary>
+        public static void Hud(SceneBuilder s, GameObject ui2d)
+        {
+            var resident = SidePanel(s, ui2d, "LSPanelResident", "clockPrefab:OnClockClick", "uiClothChangeButton_NonLewis:OnClothChangeClick",
+                "uiClothChangeButton_Lewis:OnClothChangeClick");
+            // The camera reads the resident from its parent, the panel.
+            var camera = s.Child(resident.gameObject, "PolaroidCamera");
+            Windows.Button(s, s.Add(camera, "PolaroidCameraController").gameObject, "TakePhoto");
+            var polaroid = s.Child(s.Assets, "PolaroidCamera");
+            s.Fill(s.Add(polaroid, "LSPolaroidCamera"), 2);
+            Resources.Register("Prefab/PolaroidCamera", polaroid);
+
+            SidePanel(s, ui2d, "LSPanelPetHouse", "getEggButton:GetEggButtonOnClicked", "showDetailButton:ShowDetailButtonOnClicked",
+                "openHotelButton:ShowHotelButtonOnClicked", "openDiaryButton:ShowDiaryButtonOnClicked", "buyEggButton:OnBuyEggWithMarble",
+                "focusButton:OnPetSeekButtonOnClicked");
+        }
+
+        /// <summary>A side panel (faded by its UIPanelAlpha) whose "field:handler" objects are buttons sending the handler to it.</summary>
+        static Component SidePanel(SceneBuilder s, GameObject ui2d, string type, params string[] buttons)
+        {
+            var go = s.Child(ui2d, type);
+            s.Add(go, "UIPanel");
+            s.Add(go, "UIPanelAlpha");
+            var script = s.Add(go, type);
+            s.Fill(script, 2);
+            foreach (var button in buttons)
+            {
+                var parts = button.Split(':');
+                var part = (GameObject)Field(script, parts[0]).GetValue(script);
+                s.Add(part, "BoxCollider");
+                if (part.GetComponent("UIWidget") == null) s.Add(part, "UISprite");
+                var message = s.Add(part, "UIButtonMessage");
+                SceneBuilder.Set(message, "target", go);
+                SceneBuilder.Set(message, "functionName", parts[1]);
+            }
+            foreach (var handler in Windows.Handlers(script.GetType()).Where(h => !buttons.Any(b => b.EndsWith(":" + h))))
+                Windows.Button(s, go, handler);
+            return script;
         }
 
         static Component Window(SceneBuilder s, GameObject holder, string layer, string type)

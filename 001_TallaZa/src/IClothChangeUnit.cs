@@ -1,7 +1,7 @@
 /// <summary>
-/// 着せ替えで選べる服 (Cloth、NPC の衣装一式 NpcClothChange)。
+/// 着せ替えで選べる服 (Cloth、NPC の衣装一式 NpcClothChange)。並べ替えられる (LSClothChangePanel が OrderBy(x => x) で並べる)。
 /// </summary>
-public interface IClothChangeUnit
+public interface IClothChangeUnit : System.IComparable<IClothChangeUnit>
 {
 	/// <summary>値段の通貨</summary>
 	clothes_price_type PriceType { get; }
