@@ -150,7 +150,12 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "characterManagerPrefab", characters);
 
             SceneBuilder.Set(manager, "keseranPasaranGameManagerPrefab", Prefab(s, holder, "KeseranPasaranGameManager", "KeseranPasaranGameManager"));
-            SceneBuilder.Set(manager, "harapekoManagerPrefab", Prefab(s, holder, "HarapekoManager", "HarapekoManager"));
+            var harapekos = Prefab(s, holder, "HarapekoManager", "HarapekoManager");
+            // The Harapeko's icon (over a friend's town) is anchored to the screen and takes taps.
+            var harapekoIcon = ((Component)((dynamic)harapekos.GetComponent("HarapekoManager")).harapekoIconPrefab).gameObject;
+            s.Add(harapekoIcon, "UIAnchor");
+            s.Add(harapekoIcon, "BoxCollider");
+            SceneBuilder.Set(manager, "harapekoManagerPrefab", harapekos);
             var celestial = Prefab(s, holder, "CelestialObject", "CelestialObjectController");
             var moon = s.Child(celestial, "MoonObject");
             s.Add(s.Child(moon, "Moon"), "UISprite");

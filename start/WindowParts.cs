@@ -22,7 +22,10 @@ namespace TallaZa.Start
                 ArgumentButton(s, s.Child(dial.gameObject, "Number"), clock, "OnClockNumber", (++number).ToString());
 
             // The Harapeko's dialogs: a row for each of the (at most four) items it wants, and its thanks for each reward.
-            Rows(s, Window(s, holder, "Dialog", "LSHarapekoDialog"), "dialogItems", "HarapekoDialogItem", 4);
+            var harapeko = Window(s, holder, "Dialog", "LSHarapekoDialog");
+            Rows(s, harapeko, "dialogItems", "HarapekoDialogItem", 4);
+            // Its eat button (its handler's name is in a log line, so the rule takes it for a name the code sends).
+            Windows.Button(s, harapeko.gameObject, "EatButtonClick");
             var eat = Window(s, holder, "Dialog", "LSHarapekoEatDialog");
             SceneBuilder.Set(eat, "eatenCounts", new int[4]);
             number = 0;

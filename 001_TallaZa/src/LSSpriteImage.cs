@@ -9,6 +9,11 @@ public class LSSpriteImage : ISpriteImage
 	public UIAtlas atlas;
 	public string name;
 
+	/// <summary>As a serialized field of a script holds it (the scene or prefab sets its atlas and name).</summary>
+	public LSSpriteImage()
+	{
+	}
+
 	public LSSpriteImage(UIAtlas atlas, string name)
 	{
 		this.atlas = atlas;

@@ -2,11 +2,13 @@
 // over time (the animation's FPS times Speed, in PlayDirection, from StartFrame to EndFrame), counts
 // plays against PlayCount (0 = loop for ever) and raises AnimationFinished when the count is reached; played with no
 // animation (art missing here), it plays a blank one, whose plays end at once.
-// Nothing is drawn; parts are made from the animation's PartList. It carries the MeshRenderer it would draw with.
+// Nothing is drawn; parts are made from the animation's PartList. It carries the MeshRenderer it would draw with and,
+// on its MeshFilter, its mesh (blank).
 using System;
 using UnityEngine;
 
 [RequireComponent(typeof(MeshRenderer))]
+[RequireComponent(typeof(MeshFilter))]
 public class SsSprite : MonoBehaviour
 {
     public delegate void AnimationCallback(SsSprite sprite);
@@ -27,7 +29,7 @@ public class SsSprite : MonoBehaviour
     public bool DrawBoundingParts;
     public bool RequireRecalculate;
 
-    /// <summary>The mesh the player would draw; nothing is drawn here, so it stays null.</summary>
+    /// <summary>The mesh the player would draw, on the sprite's MeshFilter; nothing is drawn here, so it stays blank.</summary>
     public Mesh _mesh;
 
     public float _animeFrame;
@@ -166,6 +168,9 @@ public class SsSprite : MonoBehaviour
     void Awake()
     {
         MakeParts();
+        var filter = GetComponent<MeshFilter>();
+        if (filter.sharedMesh == null)
+            filter.sharedMesh = _mesh = new Mesh();
     }
 
     void MakeParts()
