@@ -12,7 +12,8 @@ namespace TallaZa.Tests
     /// <summary>
     /// The save data at start, as LSGameManager._Start does it: the save database opened from a data folder with no
     /// save file and migrated; the player's street saved through GameContext.SaveChanges and read back after the
-    /// database is reopened; a master table replaced by SyncDataWriter from a sync reply and loaded through its set.
+    /// database is reopened; a master table replaced by SyncDataWriter from a sync reply and loaded through its set, its
+    /// rows as the classes their single-table-inheritance column names.
     /// (In the Boot collection: the save connection is one per process.)
     /// </summary>
     [Collection("Boot")]
@@ -125,6 +126,22 @@ namespace TallaZa.Tests
             Assert.Equal(10, two.ExperienceOrFillCount);
             Assert.Null(two.RewardsCoin);
             Assert.Equal(new DateTime(2015, 3, 1, 12, 0, 5), two.Created);
+        }
+
+        [Fact]
+        public void RowsOfATableOfSeveralClassesLoadAsTheClassTheirColumnNames()
+        {
+            var game = new GameContext(Start());
+            var fields = new List<string> { "id", "name", "clothes_type", "clothes_class", "status", "deleted", "price", "sort_no", "price_type", "language_mask", "created", "modified",
+                "is_available_with_character_creation", "is_available_with_random_cloth_change", "is_available_with_normal_cloth_change" };
+            SyncDataWriter.Write(new[] { new SyncDataWriter.Entry("clothes", typeof(Cloth), fields, new List<IList<object>> {
+                new List<object> { 1L, "cap", 3L, 1L, 1L, 0L, 50L, 1L, 2L, -1L, "2015-01-01 00:00:00", "2015-01-01 00:00:00", 0L, 0L, 1L },
+                new List<object> { 2L, "dress", 3L, 2L, 1L, 0L, 100L, 2L, 2L, -1L, "2015-01-01 00:00:00", "2015-01-01 00:00:00", 0L, 0L, 1L },
+            }) });
+
+            game.Load<Cloth>();
+            Assert.IsType<HatClothTableItem>(game.Clothes.Get(1));
+            Assert.IsType<BodyClothTableItem>(game.Clothes.Get(2));
         }
     }
 }
