@@ -173,6 +173,12 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "check_words":
                 Known(playerId);
                 return CheckWords(input["words"]?.ToString() ?? "");
+            case "get_gacha_series":
+                // The premium gacha's series on offer, each with its prize buildings and stamp count weights.
+                Known(playerId);
+                return new JsonArray(master.Rows("gacha_series").Select(series => series.DeepClone()).ToArray());
+            case "make_takarakuji_event_entry":
+                return TakarakujiEntry(Known(playerId), input);
             default:
                 // The log_* calls, send_error_reports and any other call: a plain success.
                 return new JsonObject();
@@ -347,6 +353,15 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
 
     readonly string[] ngWords = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ng_words.txt"))
         .Select(l => l.Trim()).Where(l => l != "").ToArray();
+
+    /// <summary>The player's entry in a lottery: entries of one event are numbered 1, 2, ... across all players, and a
+    /// player asking again gets the same entry.</summary>
+    JsonNode TakarakujiEntry(PlayerRecord player, JsonObject input)
+    {
+        string eventId = input["takarakuji_event_id"]?.ToString() ?? throw new ApiFailure("no takarakuji_event_id");
+        int entryId = store.MakeTakarakujiEntry(player, eventId);
+        return new JsonObject { ["takarakuji_event_entry_id"] = entryId };
+    }
 
     PlayerRecord Known(string playerId) =>
         (playerId == null ? null : store.Find(playerId)) ?? throw new ApiFailure("unknown player " + playerId);
