@@ -138,6 +138,7 @@ namespace TallaZa.Start
 
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
             Town.Residents(s, characters.GetComponent("CharacterObjectManager"));
+            WindowParts.ResidentPanelEvent(s, characters.GetComponent("CharacterObjectManager"));
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.
             var worker = s.Child(characters, "ConstructionWorker");
             s.Add(worker, "ConstructionWorkerMover");
@@ -196,7 +197,7 @@ namespace TallaZa.Start
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuButtons", menu);
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuColliders", menu.Select(b => b.GetComponent<BoxCollider>()).ToList());
             }
-            // The residents' and the pet house's side panels.
+            // The resident's side panel's camera.
             WindowParts.Hud(s, ui2d);
             Games.SidePanels(s, ui2d);
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 
 namespace TallaZa.Start
@@ -71,48 +70,27 @@ namespace TallaZa.Start
         }
 
         /// <summary>
-        /// The side panels of these jobs in the HUD (each registers itself with the panel controller when it starts): the
-        /// resident's, whose clock and cloth-change buttons are the objects the panel shows and hides and whose camera
-        /// takes the resident's photo, and the pet house's, whose buttons are its button objects. Their other handlers get
-        /// buttons by the windows' rule.
+        /// The resident's side panel (made with the others below the HUD's panel controller) holds the camera that takes
+        /// the resident's photo (PolaroidCameraController reads the panel as its parent), with its shutter button; the
+        /// camera's own prefab shoots it.
         /// </summary>
         public static void Hud(SceneBuilder s, GameObject ui2d)
         {
-            var resident = SidePanel(s, ui2d, "LSPanelResident", "clockPrefab:OnClockClick", "uiClothChangeButton_NonLewis:OnClothChangeClick",
-                "uiClothChangeButton_Lewis:OnClothChangeClick");
-            // The camera reads the resident from its parent, the panel.
-            var camera = s.Child(resident.gameObject, "PolaroidCamera");
+            var resident = ui2d.transform.Find("LSPanelController/LSPanelResident").gameObject;
+            var camera = s.Child(resident, "PolaroidCamera");
             Windows.Button(s, s.Add(camera, "PolaroidCameraController").gameObject, "TakePhoto");
             var polaroid = s.Child(s.Assets, "PolaroidCamera");
             s.Fill(s.Add(polaroid, "LSPolaroidCamera"), 2);
             Resources.Register("Prefab/PolaroidCamera", polaroid);
-
-            SidePanel(s, ui2d, "LSPanelPetHouse", "getEggButton:GetEggButtonOnClicked", "showDetailButton:ShowDetailButtonOnClicked",
-                "openHotelButton:ShowHotelButtonOnClicked", "openDiaryButton:ShowDiaryButtonOnClicked", "buyEggButton:OnBuyEggWithMarble",
-                "focusButton:OnPetSeekButtonOnClicked");
         }
 
-        /// <summary>A side panel (faded by its UIPanelAlpha) whose "field:handler" objects are buttons sending the handler to it.</summary>
-        static Component SidePanel(SceneBuilder s, GameObject ui2d, string type, params string[] buttons)
+        /// <summary>A tap on a resident opens the resident's side panel (its panel event, as the resident's prefab carries it).</summary>
+        public static void ResidentPanelEvent(SceneBuilder s, Component characterManager)
         {
-            var go = s.Child(ui2d, type);
-            s.Add(go, "UIPanel");
-            s.Add(go, "UIPanelAlpha");
-            var script = s.Add(go, type);
-            s.Fill(script, 2);
-            foreach (var button in buttons)
-            {
-                var parts = button.Split(':');
-                var part = (GameObject)Field(script, parts[0]).GetValue(script);
-                s.Add(part, "BoxCollider");
-                if (part.GetComponent("UIWidget") == null) s.Add(part, "UISprite");
-                var message = s.Add(part, "UIButtonMessage");
-                SceneBuilder.Set(message, "target", go);
-                SceneBuilder.Set(message, "functionName", parts[1]);
-            }
-            foreach (var handler in Windows.Handlers(script.GetType()).Where(h => !buttons.Any(b => b.EndsWith(":" + h))))
-                Windows.Button(s, go, handler);
-            return script;
+            var resident = (GameObject)Field(characterManager, "residentPrefab").GetValue(characterManager);
+            var tapped = s.Add(resident, "LSPanelEvent");
+            SceneBuilder.Set(tapped, "panelType", "ResidentPanel");
+            SceneBuilder.Set(tapped, "useWithinNGUI", true);
         }
 
         static Component Window(SceneBuilder s, GameObject holder, string layer, string type)
