@@ -138,6 +138,7 @@ namespace TallaZa.Start
 
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
             Town.Residents(s, characters.GetComponent("CharacterObjectManager"));
+            WindowParts.ResidentPanelEvent(s, characters.GetComponent("CharacterObjectManager"));
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.
             var worker = s.Child(characters, "ConstructionWorker");
             s.Add(worker, "ConstructionWorkerMover");
@@ -153,7 +154,12 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "characterManagerPrefab", characters);
 
             SceneBuilder.Set(manager, "keseranPasaranGameManagerPrefab", Prefab(s, holder, "KeseranPasaranGameManager", "KeseranPasaranGameManager"));
-            SceneBuilder.Set(manager, "harapekoManagerPrefab", Prefab(s, holder, "HarapekoManager", "HarapekoManager"));
+            var harapekos = Prefab(s, holder, "HarapekoManager", "HarapekoManager");
+            // The Harapeko's icon (over a friend's town) is anchored to the screen and takes taps.
+            var harapekoIcon = ((Component)((dynamic)harapekos.GetComponent("HarapekoManager")).harapekoIconPrefab).gameObject;
+            s.Add(harapekoIcon, "UIAnchor");
+            s.Add(harapekoIcon, "BoxCollider");
+            SceneBuilder.Set(manager, "harapekoManagerPrefab", harapekos);
             var celestial = Prefab(s, holder, "CelestialObject", "CelestialObjectController");
             var moon = s.Child(celestial, "MoonObject");
             s.Add(s.Child(moon, "Moon"), "UISprite");
@@ -191,6 +197,8 @@ namespace TallaZa.Start
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuButtons", menu);
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuColliders", menu.Select(b => b.GetComponent<BoxCollider>()).ToList());
             }
+            // The resident's side panel's camera.
+            WindowParts.Hud(s, ui2d);
             Games.SidePanels(s, ui2d);
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
             Earning.Hud(s, ui2d);
@@ -277,6 +285,8 @@ namespace TallaZa.Start
             var invite = Prefab(s, holder, "LSRankingListViewItem_Last", "LSRankingListViewItem_Last");
             invite.GetComponentInChildren<UITexture>(true).material = new Material((Shader)null);
             Resources.Register("UI/ListViewItem/LSRankingListViewItem_Last", invite);
+            // The rows and argument buttons of the residents', pets' and Harapeko's windows.
+            WindowParts.Register(s, holder);
             // The town: each area's composition, the buildings and the things in the streets.
             Town.Register(s, holder);
             // The games' own parts.

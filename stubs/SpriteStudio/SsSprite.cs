@@ -1,11 +1,14 @@
 // Stand-in for SpriteStudio's SsSprite player component: plays an SsAnimation by advancing its frame
 // over time (the animation's FPS times Speed, in PlayDirection, from StartFrame to EndFrame), counts
-// plays against PlayCount (0 = loop for ever) and raises AnimationFinished when the count is reached.
-// Nothing is drawn; parts are made from the animation's PartList. It carries the MeshRenderer it would draw with.
+// plays against PlayCount (0 = loop for ever) and raises AnimationFinished when the count is reached; played with no
+// animation (art missing here), it plays a blank one, whose plays end at once.
+// Nothing is drawn; parts are made from the animation's PartList. It carries the MeshRenderer it would draw with and,
+// on its MeshFilter, its mesh (blank).
 using System;
 using UnityEngine;
 
 [RequireComponent(typeof(MeshRenderer))]
+[RequireComponent(typeof(MeshFilter))]
 public class SsSprite : MonoBehaviour
 {
     public delegate void AnimationCallback(SsSprite sprite);
@@ -26,7 +29,7 @@ public class SsSprite : MonoBehaviour
     public bool DrawBoundingParts;
     public bool RequireRecalculate;
 
-    /// <summary>The mesh the player would draw; nothing is drawn here, so it stays null.</summary>
+    /// <summary>The mesh the player would draw, on the sprite's MeshFilter; nothing is drawn here, so it stays blank.</summary>
     public Mesh _mesh;
 
     public float _animeFrame;
@@ -165,6 +168,9 @@ public class SsSprite : MonoBehaviour
     void Awake()
     {
         MakeParts();
+        var filter = GetComponent<MeshFilter>();
+        if (filter.sharedMesh == null)
+            filter.sharedMesh = _mesh = new Mesh();
     }
 
     void MakeParts()
@@ -188,8 +194,15 @@ public class SsSprite : MonoBehaviour
 
     void Step(float deltaTime)
     {
-        if (!_isPlaying || _animation == null)
+        if (!_isPlaying)
             return;
+        // Played without an animation (its art missing here), the sprite plays a blank one: each play ends at once.
+        if (_animation == null)
+        {
+            if (EndOfPlay() && AnimationFinished != null)
+                AnimationFinished(this);
+            return;
+        }
         float step = deltaTime * _animation.FPS * Speed;
         int start = _startAnimeFrame;
         int end = Math.Max(_startAnimeFrame, _endAnimeFrame);
