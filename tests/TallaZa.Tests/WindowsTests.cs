@@ -115,11 +115,11 @@ namespace TallaZa.Tests
         };
 
         /// <summary>
-        /// Windows that show what other jobs' master data and prefab rows hold (character bodies, workshop and slot
-        /// machine settings, the pets' parameter and picture book rows): only created here until those land.
+        /// Windows that show what other jobs' master data and prefab rows hold (character bodies, slot machine settings,
+        /// the pets' parameter and picture book rows): only created here until those land.
         /// </summary>
         static readonly string[] ShowingOtherJobsData = {
-            "LSAppSettingsDialog", "LSReservationDescriptionPanel", "LSSlotMachinePanel", "LSPetRenkinPanel", "LSPetPictureBookDialog",
+            "LSAppSettingsDialog", "LSSlotMachinePanel", "LSPetRenkinPanel", "LSPetPictureBookDialog",
         };
 
         [Fact]
