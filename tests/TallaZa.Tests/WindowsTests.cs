@@ -58,8 +58,7 @@ namespace TallaZa.Tests
                 }
                 Assert.Contains("  tap " + menu + "MenuRoll_Tap", screens[1]);
                 Assert.DoesNotContain("instantiate is null", output);
-                // The shop lists the buildings on sale with their menu images, whose master rows are the shop's job.
-                Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("> tap " + menu + windows[1][0], StringComparison.Ordinal)));
+                Assert.DoesNotContain("Exception", output);
             }
         }
 
