@@ -57,7 +57,10 @@ namespace TallaZa.Start
                 var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 // List views on the draggable layers scroll with its camera.
                 if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }
-                layers.Add(s.Add(layer, "SE9UILayer"));
+                // Listed from the back: a window on a later layer opens over the current one (SE9UILayer.order).
+                var layerScript = s.Add(layer, "SE9UILayer");
+                SceneBuilder.Set(layerScript, "order", layers.Count);
+                layers.Add(layerScript);
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
 
@@ -188,7 +191,9 @@ namespace TallaZa.Start
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuButtons", menu);
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuColliders", menu.Select(b => b.GetComponent<BoxCollider>()).ToList());
             }
+            Games.SidePanels(s, ui2d);
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
+            Earning.Hud(s, ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
             Orthographic(Camera(s, icons, "Camera", "2DIconCamera"));
@@ -243,6 +248,7 @@ namespace TallaZa.Start
             // The confirm/error dialogs the start and the game show (window prefabs under UI/<layer>/<class>).
             Resources.Register("UI/Dialog/LSConfirmDialog", Dialog(s, holder, "LSConfirmDialog"));
             Resources.Register("UI/Overlap/LSConfirmDialogOverlap", Dialog(s, holder, "LSConfirmDialogOverlap"));
+            Earning.Register(s, holder);
             // The panel a returning player sees first (news, login bonus), and the items that pop up on the street.
             Resources.Register("UI/Panel/LSStartingPanel", StartingPanel(s, holder));
             var canPop = Prefab(s, holder, "CanPopItem", "CanPopItemController");
@@ -268,8 +274,11 @@ namespace TallaZa.Start
             Resources.Register("UI/ListViewItem/LSRankingListViewItem_Last", invite);
             // The town: each area's composition, the buildings and the things in the streets.
             Town.Register(s, holder);
+            // The games' own parts.
+            Games.Register(s, holder);
             // Every other window, list view and list item, by rule (and the buttons of those above).
             Windows.Register(s, holder);
+            Games.GachaTab(s, holder);
             Town.ShopListItem(s);
             Town.MapButtons(s);
             Town.IconLabels(s, holder);
