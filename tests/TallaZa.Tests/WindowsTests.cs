@@ -114,12 +114,10 @@ namespace TallaZa.Tests
         };
 
         /// <summary>
-        /// Windows that show what other jobs' master data and prefab rows hold (character bodies, slot machine settings,
-        /// the pets' parameter and picture book rows): only created here until those land.
+        /// Windows that show what other jobs' master data and prefab rows hold (character bodies, the pets' parameter
+        /// and picture book rows): only created here until those land.
         /// </summary>
-        static readonly string[] ShowingOtherJobsData = {
-            "LSAppSettingsDialog", "LSSlotMachinePanel", "LSPetRenkinPanel", "LSPetPictureBookDialog",
-        };
+        static readonly string[] ShowingOtherJobsData = { "LSAppSettingsDialog", "LSPetRenkinPanel", "LSPetPictureBookDialog" };
 
         [Fact]
         public void EachWindowClassIsCreatedAndShownWithoutAnException()
