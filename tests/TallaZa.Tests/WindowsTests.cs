@@ -58,8 +58,7 @@ namespace TallaZa.Tests
                 }
                 Assert.Contains("  tap " + menu + "MenuRoll_Tap", screens[1]);
                 Assert.DoesNotContain("instantiate is null", output);
-                // The shop lists the buildings on sale with their menu images, whose master rows are the shop's job.
-                Assert.DoesNotContain("Exception", output.Substring(output.IndexOf("> tap " + menu + windows[1][0], StringComparison.Ordinal)));
+                Assert.DoesNotContain("Exception", output);
             }
         }
 
@@ -115,12 +114,10 @@ namespace TallaZa.Tests
         };
 
         /// <summary>
-        /// Windows that show what other jobs' master data and prefab rows hold (character bodies, workshop and slot
-        /// machine settings, the pets' parameter and picture book rows): only created here until those land.
+        /// Windows that show what other jobs' master data and prefab rows hold (character bodies, the pets' parameter
+        /// and picture book rows): only created here until those land.
         /// </summary>
-        static readonly string[] ShowingOtherJobsData = {
-            "LSAppSettingsDialog", "LSReservationDescriptionPanel", "LSSlotMachinePanel", "LSPetRenkinPanel", "LSPetPictureBookDialog",
-        };
+        static readonly string[] ShowingOtherJobsData = { "LSAppSettingsDialog", "LSPetRenkinPanel", "LSPetPictureBookDialog" };
 
         [Fact]
         public void EachWindowClassIsCreatedAndShownWithoutAnException()
