@@ -189,7 +189,7 @@ namespace TallaZa.Start
             {
                 var hits = Physics.RaycastAll(camera.ScreenPointToRay(point), Mathf.Infinity, camera.cullingMask).OrderBy(h => h.distance).Select(h => h.collider).ToList();
                 int reached = hits.FindIndex(c => c.gameObject == go);
-                foreach (var c in reached < 0 ? hits : hits.Take(reached)) { c.enabled = false; uncovered.Add(c); }
+                foreach (var c in reached < 0 ? hits : hits.Take(reached)) { Physics.PassedThrough.Add(c); uncovered.Add(c); }
                 if (reached >= 0) break;
             }
             return point;
@@ -197,7 +197,7 @@ namespace TallaZa.Start
 
         static void Cover(List<Collider> uncovered)
         {
-            foreach (var c in uncovered) if (c != null) c.enabled = true;
+            foreach (var c in uncovered) Physics.PassedThrough.Remove(c);
         }
 
         /// <summary>

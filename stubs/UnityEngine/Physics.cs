@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: physics types. There is no simulation: colliders and bodies hold their values, and
-// Physics.Raycast hits enabled BoxColliders/SphereColliders of active objects (world-axis boxes; rotation ignored).
+// Physics.Raycast hits enabled BoxColliders/SphereColliders of active objects (world-axis boxes; rotation ignored). Rays pass through the colliders in Physics.PassedThrough.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -179,13 +179,16 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray.origin, ray.direction, distance, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return RaycastAll(ray.origin, ray.direction, distance, layerMask); }
 
+        /// <summary>Colliders that rays pass through for now: the start's finger sets aside what would cover the object it touches.</summary>
+        public static readonly HashSet<Collider> PassedThrough = new HashSet<Collider>();
+
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
         {
             var ray = new Ray(origin, direction);
             var hits = new List<RaycastHit>();
             foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
             {
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (!c.enabled || PassedThrough.Contains(c) || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float d;
                 if (c.Intersect(ray, out d) && d <= distance)
                     hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction });
