@@ -17,6 +17,7 @@ namespace TallaZa.Start
             Resources.Register("UI/Panel/LSSlotMachinePanel", SlotMachinePanel(s, holder));
             Resources.Register("UI/Panel/LSFortuneTellingRoomPanel", FortuneTellingRoomPanel(s, holder));
             SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
+            River(s, Resources.Load("Prefab/River/RiverPanelWithGame") as GameObject);
             Resources.Register("UI/ListViewItem/LSTakarakujiMyTicketListViewItem", MyTicketListViewItem(s, holder));
             Resources.Register("UI/Dialog/LSFortuneTellingGetPrizeDialog", FortuneTellingGetPrizeDialog(s, holder));
             Resources.Register("UI/ListViewItem/LSGachaPrizesListViewItem", GachaPrizesListViewItem(s, holder));
@@ -188,6 +189,49 @@ namespace TallaZa.Start
             SceneBuilder.Set(shooterScript, "sprite", sprite);
             SceneBuilder.Set(shooterScript, "startPoint", shooter.transform);
             SceneBuilder.Set(shooterScript, "heartSpriteImage", Activator.CreateInstance(SceneBuilder.FindType("LSSpriteImage"), null, "heart"));
+        }
+
+        // The forest's river (once the town's prefab of it is registered) with its fishing game: the water (a box on the
+        // water layer the taps are cast on), the fish that comes up in it, and the rod the tap places, whose hook is the
+        // fish's detector (a trigger) and whose one link bends in the water.
+        static void River(SceneBuilder s, GameObject river)
+        {
+            if (river == null) return;
+            var water = s.Child(river, "Water", "Water", "Water");
+            var box = (BoxCollider)s.Add(water, "BoxCollider");
+            box.center = new Vector3(0f, -422f, -99f);
+            box.size = new Vector3(4000f, 400f, 1f);
+            var manager = s.Add(river, "FishGameManager");
+            var rod = s.Child(river, "FishRod");
+            var rodManager = s.Add(rod, "FishRodManager");
+            var fishRod = s.Add(rod, "FishRod");
+            var link = s.Child(rod, "Chain1");
+            s.Add(link, "HingeJoint");
+            s.Add(link, "FishRodEventListener");
+            SceneBuilder.Set(fishRod, "chainArr", new[] { link });
+            SceneBuilder.Set(fishRod, "fishRodPivot", rod.transform);
+            SceneBuilder.Set(rodManager, "fishGameManager", manager);
+            SceneBuilder.Set(rodManager, "fishRod", fishRod);
+            var hook = s.Child(rod, "Hook");
+            ((SphereCollider)s.Add(hook, "SphereCollider")).isTrigger = true;
+            ((Rigidbody)s.Add(hook, "Rigidbody")).isKinematic = true;
+            var detector = s.Add(hook, "FishDetector");
+            SceneBuilder.Set(detector, "fishRodManager", rodManager);
+            SceneBuilder.Set(detector, "manager", manager);
+            var fish = s.Child(river, "Fish", "Fish");
+            ((SphereCollider)s.Add(fish, "SphereCollider")).radius = 30f;
+            ((Rigidbody)s.Add(fish, "Rigidbody")).useGravity = false;
+            var fishScript = s.Add(fish, "Fish");
+            SceneBuilder.Set(fishScript, "manager", manager);
+            SceneBuilder.Set(fishScript, "detector", detector);
+            SceneBuilder.Set(fishScript, "offsetRespawnRelativeCamera", new[] { 0f });
+            var values = new object[] { rodManager, fish, fishScript, detector, 1f, 2f };
+            var names = new[] { "fishRodManager", "fish", "fishScript", "fishDetector", "timeApparitionMin", "timeApparationMax" };
+            for (int i = 0; i < names.Length; i++) SceneBuilder.Set(manager, names[i], values[i]);
+            var cast = s.Add(river, "FGRaycast");
+            SceneBuilder.Set(cast, "layer", (LayerMask)(1 << water.layer));
+            SceneBuilder.Set(cast, "targetTransform", rod.transform);
+            SceneBuilder.Set(cast, "manager", manager);
         }
 
         // The fortune teller's room: its draw button (the consecutive draw's button calls its handler too, so the rule

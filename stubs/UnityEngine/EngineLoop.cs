@@ -58,6 +58,7 @@ namespace UnityEngine
                 try { foreach (var s in Snapshot()) if (s.enabledCalled && s.started) Lifecycle.Call(s, "FixedUpdate"); }
                 finally { Time.inFixedStep = false; }
             }
+            Physics.Triggers();
             foreach (var s in Snapshot()) if (s.enabledCalled && s.started) Lifecycle.Call(s, "Update");
 
             foreach (var c in routines.ToArray()) if (!c.finished && c.IsReady(false)) c.Advance();

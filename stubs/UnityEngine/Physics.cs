@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: physics types. There is no simulation: colliders and bodies hold their values, and
 // Physics.Raycast hits enabled BoxColliders/SphereColliders of active objects (world-axis boxes; rotation ignored).
+// Each frame, a trigger collider that comes to overlap another collider (one of the two with a rigidbody) sends both
+// objects OnTriggerEnter, and OnTriggerExit once they part (their bounds, as world-axis boxes).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,6 +75,16 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                var s = transform.lossyScale;
+                float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
+            }
+        }
 
         internal override bool Intersect(Ray ray, out float distance)
         {
@@ -174,6 +186,38 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        internal static void Triggers()
+        {
+            var colliders = Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).ToArray();
+            var now = new HashSet<KeyValuePair<Collider, Collider>>();
+            foreach (var t in colliders.Where(c => c.isTrigger))
+                foreach (var c in colliders)
+                {
+                    var pair = new KeyValuePair<Collider, Collider>(t, c);
+                    if (c == t || (c.isTrigger && now.Contains(new KeyValuePair<Collider, Collider>(c, t)))) continue;
+                    if ((t.attachedRigidbody == null && c.attachedRigidbody == null) || !Overlap(t.bounds, c.bounds)) continue;
+                    now.Add(pair);
+                    if (touching.Contains(pair) || touching.Contains(new KeyValuePair<Collider, Collider>(c, t))) continue;
+                    t.gameObject.SendMessage("OnTriggerEnter", c, SendMessageOptions.DontRequireReceiver);
+                    c.gameObject.SendMessage("OnTriggerEnter", t, SendMessageOptions.DontRequireReceiver);
+                }
+            foreach (var pair in touching.Where(p => !now.Contains(p)).ToArray())
+                foreach (var c in new[] { pair.Key, pair.Value })
+                    if (c != null && c.gameObject != null && c.gameObject.activeInHierarchy)
+                        c.gameObject.SendMessage("OnTriggerExit", c == pair.Key ? pair.Value : pair.Key, SendMessageOptions.DontRequireReceiver);
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            for (int i = 0; i < 3; i++)
+                if (a.max[i] < b.min[i] || b.max[i] < a.min[i]) return false;
+            return true;
+        }
 
         public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray.origin, ray.direction, distance, DefaultRaycastLayers); }
