@@ -276,13 +276,28 @@ namespace TallaZa.Start
             return button;
         }
 
-        // The carnival: its music player beside it, and one melody note to throw about the town.
+        // The carnival: its music player beside it, one melody note to throw about the town (rising on its own), and
+        // its sky, cross-fading one blank picture.
         static GameObject Carnival(SceneBuilder s, GameObject holder)
         {
             var carnival = s.Child(holder, "Carnival");
             s.Add(carnival, "LSResourceBGMPlayer");
             var script = s.Add(carnival, "Carnival");
-            SceneBuilder.Set(script, "melodyAnimations", new object[] { s.Add(s.Child(carnival, "melody"), "SsSprite") });
+            var melody = s.Child(carnival, "melody");
+            var note = s.Add(melody, "SsSprite");
+            // Its blank animation lasts two seconds (the note's rise takes twice that at 30 frames a second).
+            var animation = ScriptableObject.CreateInstance(SceneBuilder.FindType("SsAnimation"));
+            SceneBuilder.Set(animation, "EndFrame", 60);
+            note.GetType().GetProperty("Animation").SetValue(note, animation);
+            SceneBuilder.Set(script, "melodyAnimations", new object[] { note });
+            s.Add(melody, "MoveMelody");
+            var sky = s.Child(carnival, "startCarnivalBackground");
+            s.Add(sky, "MeshRenderer");
+            s.Add(sky, "MeshFilter");
+            var changer = s.Add(sky, "CarnivalSkyChanger");
+            SceneBuilder.Set(changer, "material", new Material((Shader)null));
+            SceneBuilder.Set(changer, "texturePaths", new[] { "Textures/Carnival/Sky" });
+            SceneBuilder.Set(script, "startCarnivalBackground", changer);
             s.Fill(script, 2);
             return carnival;
         }

@@ -89,6 +89,25 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void PassersByTappedFillTheMelodyGaugeWhoseCarnivalButtonOpensTheCarnival()
+        {
+            session.StartServer();
+            const string button = "UI Root (2D)/LSStatusBarController/root_onpu/CarnivalGroupObject/CarnivalButton_Click";
+            // A passer-by comes now and then; each tapped on its way in gives a melody note, ten fill the gauge at level 1.
+            // The status bar sees the full gauge when the Loft is opened again from the map.
+            var passersBy = string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400));
+            var output = session.Play(passersBy + "wait 10\n" + Taps(Menu + "MenuRoll_Tap", Menu + "MapMenu_Click", "UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/mainStreetAnimation")
+                + "wait 3\nscreen\n" + Taps(button) + "screen\nquit\n");
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("tap " + button, screens[1]);
+            // The carnival took the gauge's notes.
+            Assert.DoesNotContain("tap " + button, screens[2]);
+            Assert.Equal("0", session.Db("select melody from players"));
+            Assert.Contains("tapped object = CarnivalButton_Click", output);
+        }
+
+        [Fact]
         public void LotteryTicketsBoughtWithCoinsAreNumberedFromTheServersEntryAndCheckedForWinning()
         {
             session.StartServer();
