@@ -9,7 +9,8 @@ namespace TallaZa.Start
     /// What the earning jobs need of the screens and the town beyond the rules' blank placeholders (start/Windows.cs,
     /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
     /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
-    /// passer-by's vehicle and body, the made item's icon over a workshop, and the item auto-collector's icons.
+    /// passer-by's vehicle and body, the made item's icon over a workshop, the item auto-collector's icons, the coin of a
+    /// shop's collected sales and a ghost's sprite.
     /// </summary>
     public static class Earning
     {
@@ -122,6 +123,18 @@ namespace TallaZa.Start
                 var made = iconController == null ? null : iconController.GetType().GetField("generatedItemIconPrefab").GetValue(iconController) as GameObject;
                 if (made != null) s.Fill(s.Add(made, "ItemIcon"), 1);
             }
+
+            // A coin a shop's collected sales throw out (its sprite, its pop, the force that throws it), paid on arrival.
+            var coin = Resources.Load("Prefab/Replenish/CoinAnimation") as GameObject;
+            foreach (var script in new[] { "UISprite", "TweenScale", "Rigidbody", "LSStockCoinController" }) s.Fill(s.Add(coin, script), 1);
+
+            // A ghost's sprite, whose mesh (blank, of a tappable size) its collider takes the size of.
+            var obake = Resources.Load("Prefab/Obake/Obake") as GameObject;
+            var ghost = s.Child(obake, "ssSpriteObject");
+            s.Add(ghost, "MeshRenderer");
+            s.Add(ghost, "SsSprite");
+            s.Add(ghost, "MeshFilter").GetComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100, 100, 0)) };
+            SceneBuilder.Set(obake.GetComponent("ObakeController"), "ssSpriteObject", ghost);
 
             // The item auto-collector's icons (waiting, collecting, done, recovering), each a sprite a finger taps.
             var collector = Resources.Load("Prefab/Buildings/ItemAutoCollector") as GameObject;

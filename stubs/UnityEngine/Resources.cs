@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -96,7 +97,7 @@ namespace UnityEngine
 
     // A bundle here has no engine to read its format: its art is missing. A load asking for one of the game's own
     // ScriptableObject types (an animation, a data asset) gets a blank one of that type, as from Resources; anything else
-    // in it is missing.
+    // in it is missing (a blank data asset holds blank ones of the game's types it names).
     public class AssetBundle : Object
     {
         readonly Dictionary<string, Object> blanks = new Dictionary<string, Object>();
@@ -117,6 +118,9 @@ namespace UnityEngine
             {
                 blanks[name] = blank = ScriptableObject.CreateInstance(type);
                 blank.name = name;
+                // The animations and data assets it holds are blank ones too.
+                foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                    if (field.GetValue(blank) == null) field.SetValue(blank, Load(name + "/" + field.Name, field.FieldType));
             }
             return blank;
         }

@@ -169,6 +169,37 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select count(*) from player_item_auto_collection_entries where item_id = 192"));
             Assert.Contains("tap " + icons + "collecting(Clone)", output.Substring(output.LastIndexOf("> screen")));
         }
+        [Fact]
+        public void AShopsStockGrownWhileThePlayerWasAwayIsCollectedAtTheNextStartOnce()
+        {
+            session.StartServer();
+            const string stock = "UI Root (2D) Icons/IconsContainer/stockIconPrefab(Clone)";
+            session.Play(FirstCoins() + Buy(0, 0));
+            // An hour away (the shop fills a stock a minute, ten at most): its stock time is an hour older on the phone.
+            session.Db("update player_buildings set current_stock_time = current_stock_time - 3600 where building_id = 20");
+
+            var output = session.Play("screen\ntap " + stock + "\nwait 5\ntap " + stock + "\n");
+
+            Assert.Contains("tap " + stock, output.Substring(output.IndexOf("> screen")));
+            // Ten stocks collected, five stars each (a new shop has had no shoppers, so its sales are no coins); the
+            // icon is gone.
+            Assert.Equal("10", session.Db("select fill_count from player_buildings where building_id = 20"));
+            Assert.Equal("0", session.Db("select stock_collection_count from player_buildings where building_id = 20"));
+            Assert.Equal("51", session.Db("select experience from players"));
+            Assert.Contains("start: no object '" + stock + "'", output.Substring(output.IndexOf("> wait 5")));
+        }
+
+        [Fact]
+        public void AGhostInTheLoftTappedGivesItsItem()
+        {
+            session.StartServer();
+
+            var output = session.Play("wait 3\nscreen\ntap UI Root (3D)/Panel/ObakeParent/Obake\nwait 1\n");
+
+            // The ghost set of the Loft (obake_sets, obakes) floats one ghost, whose item is a candy.
+            Assert.Contains("tap UI Root (3D)/Panel/ObakeParent/Obake", output);
+            Assert.Equal("1", Quantity(2101));
+        }
     }
 
     /// <summary>

@@ -79,10 +79,19 @@ namespace TallaZa.Data.SQLite
 					columnNames [i] = colName;
 				}
 
+				// The single-table-inheritance column, when the result has it, picks each row's type.
+				int sti = map.STIColumn == null ? -1 : Array.IndexOf (cols, map.STIColumn);
+
 				// Fetch a next row.
 				while (SQLite3.Step (stmt) == SQLite3.Result.Row) {
+					var type = map.MappedType;
+					if (sti >= 0) {
+						var key = ReadCol (stmt, sti, SQLite3.ColumnType (stmt, sti), cols [sti].ColumnType);
+						if (key == null || !map.STITypeMapping.TryGetValue (key, out type))
+							type = map.DefaultSTIMapping ?? map.MappedType;
+					}
 					// The mapped type needs a parameterless constructor.
-					var obj = Activator.CreateInstance (map.MappedType);
+					var obj = Activator.CreateInstance (type);
 					for (int i = 0; i < cols.Length; i++) {
 						if (cols [i] == null) {
 							continue;
