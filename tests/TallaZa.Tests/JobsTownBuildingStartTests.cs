@@ -6,8 +6,9 @@ namespace TallaZa.Tests
 {
     /// <summary>
     /// The town-building jobs as a new player plays them from the start, with taps: the start panel, selling the Loft's
-    /// preset workshop (the new player's first coins) and buying a shop with them, decorating, changing area through the map and a
-    /// gate, and upgrading a building. Each also makes a mistake its code checks for, which changes nothing.
+    /// preset workshop (the new player's first coins) and buying a shop with them, a new resident's welcome, decorating and a combo,
+    /// moving, range-selecting and inserting, storing, changing area through the map and a gate, upgrading a building and
+    /// expanding the land. Each also makes a mistake its code checks for, which changes nothing.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsTownBuildingStartTests : IDisposable
@@ -63,13 +64,18 @@ namespace TallaZa.Tests
         {
             var output = Play(Menu("OtherMenu_Click").Concat(new[] {
                 "screen", "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
+                // A guest's messages button asks for a LINE login and opens nothing.
+                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonMessage_Tap", "wait 2", "screen",
+                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
                 "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "screen",
             }).ToArray());
 
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("(LSStartingPanel, Opened)", screens[1]);
             Assert.Contains("label residentLabel", screens[1]);
-            Assert.DoesNotContain("LSStartingPanel", screens[2]);
+            Assert.Contains("label 1: LineNotice_LoginGaHituyouDesu", screens[2]);
+            Assert.DoesNotContain("LSMessageDialog", screens[2]);
+            Assert.DoesNotContain("LSStartingPanel", screens[3]);
         }
 
         [Fact]
@@ -102,6 +108,23 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select count(*) from player_characters"));
             // Its colour is chosen when it is built (none of this house's in the master data), so its end runs through.
             Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void ANewResidentIsWelcomedIntoARabbitHouseOnceThePlayerPushedStart()
+        {
+            var house = Buy(1).Select(a => a.Replace("tabMenuArea/0000", "tabMenuArea/0001"));
+            var output = Play(SellWorkshop.Concat(Menu("OtherMenu_Click")).Concat(new[] {
+                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+            }).Concat(house).Concat(new[] { "wait 125", "screen", "state" }).ToArray());
+
+            // The house's resident is drawn from the master data's resident names and welcomed by name.
+            var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
+            Assert.Contains("(WelcomePanel, Opened)", screen);
+            Assert.Contains("BuildingLevelUp_Yattekitayo", screen);
+            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Rabbit House 1", States(output).Last());
+            Assert.Equal("1", session.Db("select count(*) from player_characters where name_id > 100"));
         }
 
         [Fact]
@@ -145,6 +168,89 @@ namespace TallaZa.Tests
             // The shop stood left of the flower bed's section; now the bed stands first and the shop right of it.
             Assert.Equal("-1", session.Db("select land_x1 from player_buildings where building_id = 100"));
             Assert.Equal("0", session.Db("select land_x1 from player_buildings where building_id = 20"));
+        }
+
+        // The deco tab's item at `index`: its construction panel's OK `lays` times (floors lay tile after tile), or the move panel's OK.
+        static string[] Deco(int index, int lays = 0)
+        {
+            const string construction = "UIRoot/Panel/Anchor/LSConstructionDecoPanel[UIWindow]/";
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000");
+            return Menu("ShopMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0002/tabSprite", "wait 2",
+                "tap " + item + "/Click", "wait 1", "tap " + item + "/Navigation/navigationObj", "wait 3" })
+                .Concat(lays == 0 ? new[] { "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 3" }
+                    : Enumerable.Repeat(new[] { "tap " + construction + "uiOkButton", "wait 3" }, lays).SelectMany(a => a).Concat(new[] { "tap " + construction + "Close", "wait 1" }))
+                .ToArray();
+        }
+
+        [Fact]
+        public void AShopIsMovedWhereTheFingerTapsThenRangeSelectedAndInsertedWithAFlowerBed()
+        {
+            const string floor = "UI Root (3D)/Panel/DecoFloor/Loft Floor", moving = "UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/";
+            const string insertOk = "tap UIRoot/Panel/Anchor/LSInsertBuildingPanel[UIWindow]/uiOkButton";
+            var bedUtility = new[] { "tap " + Town + "Flower Bed", "wait 1", "tap " + Panels + "LSBonusPanel/utilityButton", "wait 1" };
+            // The shop (sections -1 to 1), three floor tiles from section 0, the flower bed at 3.
+            var output = Play(SellWorkshop.Concat(Buy(0)).Concat(Deco(0, 3)).Concat(Deco(1)).Concat(new[] { "wait 65",
+                "tap " + Town + "Bellies Shop", "wait 1", "tap " + Panels + "LSPanelShop/utilityButton", "wait 1",
+                "tap " + Panels + "LSPanelBuildingUtility/moveButton", "wait 2",
+                // Onto the flower bed it does not fit: its OK leaves it where it stood, the panel open.
+                "tap " + Town + "Flower Bed", "wait 1", "tap " + moving + "OkClick", "wait 2", "screen",
+                "tap " + floor + "#3", "wait 1", "tap " + moving + "OkClick", "wait 2", "screen" })
+                // The shop and the bed (1 to 4) selected, inserted at the first floor tile's section.
+                .Concat(bedUtility).Concat(new[] { "tap " + Panels + "LSPanelBuildingUtility/rangeSelectionButton", "wait 2",
+                    "tap " + Town + "Bellies Shop", "wait 1", "tap UIRoot/Panel/Anchor/LSRangeSelectionBuildingPanel[UIWindow]/uiOkButton", "wait 2",
+                    "tap " + floor, "wait 1", insertOk, "wait 2" })
+                // The bed inserted left of the shop, which makes room.
+                .Concat(bedUtility).Concat(new[] { "tap " + Panels + "LSPanelBuildingUtility/insertButton", "wait 2",
+                    "tap " + Town + "Bellies Shop", "wait 1", insertOk, "wait 2", "state" }).ToArray());
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSMovingBuildingPanel, Opened)", screens[1]);
+            Assert.DoesNotContain("LSMovingBuildingPanel", screens[2]);
+            Assert.Contains("coins 150, marbles 0, hearts 0, buildings 5", States(output).Last());
+            Assert.Equal("0", session.Db("select land_x1 from player_buildings where building_id = 100"));
+            Assert.Equal("1", session.Db("select land_x1 from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
+        public void AShopBesideTwoFlowerBedsMakesAComboAndWallpapersAreLaidWhileTheCoinsLast()
+        {
+            var shop = new[] { "tap " + Town + "Bellies Shop", "wait 1", "screen" };
+            // Then a lamp post (40 coins), and wallpapers (30 each) are laid until the coins fall short.
+            var laying = Deco(2, 3).Take(Deco(2, 3).Length - 2);
+            var wallpapers = Deco(3).Concat(laying).Concat(new[] { "screen", "tap " + Dialog + "LSShortOfMaterialsDialog[UIWindow]/Close", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSConstructionDecoPanel[UIWindow]/Close", "wait 1", "state" });
+            var output = Play(SellWorkshop.Concat(Buy(0)).Concat(new[] { "wait 65" }).Concat(Deco(1)).Concat(shop).Concat(Deco(1)).Concat(shop)
+                .Concat(wallpapers).ToArray());
+
+            // The combo (the shop and two beds side by side, master row) adds its bonus to the shop's.
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("side panel: " + Panels + "LSPanelShop (LSPanelShop)", screens[1]);
+            Assert.Contains("label bonusLabel: +0%", screens[1]);
+            Assert.Contains("label bonusLabel: +10%", screens[2]);
+            Assert.Contains("(LSShortOfMaterialsDialog, Opened)", screens[3]);
+            Assert.Contains("label uiRequiredQuantity: 30", screens[3]);
+            Assert.Contains("coins 0, marbles 0, hearts 0, buildings 6: Bellies Shop 1, Flower Bed 1, Flower Bed 1, Lamp Post 1, Blue Wallpaper 1, Blue Wallpaper 1", States(output).Last());
+        }
+
+        [Fact]
+        public void TheLandIsExpandedByItsLeftScrollForCoinsAndNotWithoutCoinsOrMarbles()
+        {
+            var expand = new[] { "tap UI Root (3D)/Panel/ScrollObject/LeftScrollObject/ClickScroll", "wait 2",
+                "tap " + Dialog + "LSExpandLandDialog[UIWindow]/uiUseCoinButton", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 2", "screen" };
+            var cancel = new[] { "tap " + Dialog + "LSConfirmDialog[UIWindow]/Cancel_Click", "wait 1" };
+            var withMarbles = expand.Select(a => a.Replace("uiUseCoinButton", "uiUseMarbleButton"));
+            var output = Play(withMarbles.Concat(cancel).Concat(expand).Concat(cancel).Concat(new[] { "state" })
+                .Concat(SellWorkshop).Concat(expand).Concat(new[] { "wait 3", "state" }).ToArray());
+
+            // Without marbles or coins the code says so and the land stays; with the workshop's 400 coins it takes 100 and
+            // grows by five sections.
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("label 1: Error_MarbleMessage", screens[1]);
+            Assert.Contains("label 1: Error_CoinMessage", screens[2]);
+            var states = States(output);
+            Assert.Contains("coins 0,", states[0]);
+            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 0", states[1]);
+            Assert.Equal("-10", session.Db("select land_x1 from player_scenes where scene_id = 1"));
         }
 
         [Fact]
