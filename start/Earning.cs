@@ -85,6 +85,14 @@ namespace TallaZa.Start
             return item;
         }
 
+        /// <summary>The coin that floats over a shopper as it pays, and the clover over a shopper that leaves happy.</summary>
+        public static void Characters(SceneBuilder s, Component characterManager)
+        {
+            var coin = (GameObject)characterManager.GetType().GetField("floatingCoinPrefab").GetValue(characterManager);
+            foreach (var floating in new[] { coin, Resources.Load("Prefab/Interior/FloatingClover") as GameObject })
+                if (floating != null && floating.GetComponent("FloatItemMotion") == null) s.Fill(s.Add(floating, "FloatItemMotion"), 1);
+        }
+
         /// <summary>The HUD's pop-item collection panel, which every item on the street reads when tapped; then the town's.</summary>
         public static void Hud(SceneBuilder s, GameObject ui2d)
         {

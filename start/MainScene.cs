@@ -138,6 +138,7 @@ namespace TallaZa.Start
 
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
             Town.Residents(s, characters.GetComponent("CharacterObjectManager"));
+            Earning.Characters(s, characters.GetComponent("CharacterObjectManager"));
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.
             var worker = s.Child(characters, "ConstructionWorker");
             s.Add(worker, "ConstructionWorkerMover");

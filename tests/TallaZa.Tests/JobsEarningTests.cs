@@ -190,6 +190,20 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void APasserbyTappedOnTheWayInGivesAMelodyAndShopsAtTheNewShop()
+        {
+            session.StartServer();
+            // A passer-by may come every 20 s (30 in a hundred): five minutes of taps on the street's passer-by.
+            var taps = string.Concat(Enumerable.Repeat("wait 2\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 150));
+
+            session.Play(FirstCoins() + Buy(0, 0) + taps + "wait 20\n");
+
+            // It paid the shop its whole level's income (20) and gave a melody a tap.
+            Assert.Equal("20", session.Db("select income from player_buildings where building_id = 20"));
+            Assert.Equal("1", session.Db("select melody > 0 from players"));
+        }
+
+        [Fact]
         public void AGhostInTheLoftTappedGivesItsItem()
         {
             session.StartServer();
