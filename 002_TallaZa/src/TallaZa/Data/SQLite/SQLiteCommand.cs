@@ -79,19 +79,11 @@ namespace TallaZa.Data.SQLite
 					columnNames [i] = colName;
 				}
 
-				// The single-table-inheritance column, when the result has it, picks each row's type.
-				int sti = map.STIColumn == null ? -1 : Array.IndexOf (cols, map.STIColumn);
-
 				// Fetch a next row.
 				while (SQLite3.Step (stmt) == SQLite3.Result.Row) {
-					var type = map.MappedType;
-					if (sti >= 0) {
-						var key = ReadCol (stmt, sti, SQLite3.ColumnType (stmt, sti), cols [sti].ColumnType);
-						if (key == null || !map.STITypeMapping.TryGetValue (key, out type))
-							type = map.DefaultSTIMapping ?? map.MappedType;
-					}
-					// The mapped type needs a parameterless constructor.
-					var obj = Activator.CreateInstance (type);
+					// The mapped type (or the row's single-table-inheritance type) needs a
+					// parameterless constructor.
+					var obj = Activator.CreateInstance (InstanceType (map, stmt, cols));
 					for (int i = 0; i < cols.Length; i++) {
 						if (cols [i] == null) {
 							continue;
@@ -213,6 +205,23 @@ namespace TallaZa.Data.SQLite
 				// ticks.
 				BindParameter (stmt, index, value, dateTimeStoreMode == DateTimeStoreMode.Ticks);
 			}
+		}
+
+		/// <summary>
+		/// The class of the row: the one its single-table-inheritance column's value names, else the mapping's default
+		/// one, else the mapped type.
+		/// </summary>
+		Type InstanceType (TableMapping map, IntPtr stmt, TableMapping.Column[] cols)
+		{
+			if (map.STIColumn == null) {
+				return map.MappedType;
+			}
+			int index = Array.IndexOf (cols, map.STIColumn);
+			Type type;
+			if (index >= 0 && map.STITypeMapping.TryGetValue (ReadCol (stmt, index, SQLite3.ColumnType (stmt, index), map.STIColumn.ColumnType) ?? DBNull.Value, out type)) {
+				return type;
+			}
+			return map.DefaultSTIMapping ?? map.MappedType;
 		}
 
 		/// <summary>
