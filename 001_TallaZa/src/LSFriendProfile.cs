@@ -47,7 +47,7 @@ public class LSFriendProfile
             // recomputed while it is non-empty.
             if (this.profile != null && string.IsNullOrEmpty(this.encryptedMid))
             {
-                this.encryptedMid = SE9Security.GetMd5Hash("MID_HASH_SALT_PLACEHOLDER" + this.profile.GetMid(), null, null);
+                this.encryptedMid = LSHSPUtil.HashMid(this.profile.GetMid());
             }
             return this.encryptedMid;
         }

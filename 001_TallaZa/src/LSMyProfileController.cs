@@ -13,8 +13,14 @@ public class LSMyProfileController : SE9Singleton<LSMyProfileController>
 	/// <summary>自分の LINE プロフィール</summary>
 	public LSFriendProfile MyGeneratedLineFriendContainer { get; private set; }
 
-	/// <summary>友だちの一覧に並べる自分</summary>
-	public LSFriend MyGeneratedFriendData { get; private set; }
+	/// <summary>友だちの一覧に並べる自分 (プレイヤーができてから読む。起動時の読み込みはプレイヤーを作る前)</summary>
+	public LSFriend MyGeneratedFriendData
+	{
+		get {
+			return MyGeneratedLineFriendContainer == null ? null
+				: new LSFriend(MyGeneratedLineFriendContainer.EncryptedMid, LSGameManager.GameContext.Player.Id);
+		}
+	}
 
 	/// <summary>
 	/// 読み込みを試したがまだ読み込めていない (読み込み中か、失敗した)。
@@ -77,7 +83,6 @@ public class LSMyProfileController : SE9Singleton<LSMyProfileController>
 			loaded.GetProfileImageURL(true), loaded.GetProfileImageURL(false), memberNo);
 		MyGeneratedLineFriendContainer = new LSFriendProfile(lineProfile);
 		IsLoadTried = false;
-		MyGeneratedFriendData = new LSFriend(MyGeneratedLineFriendContainer.EncryptedMid, LSGameManager.GameContext.Player.Id);
 	}
 
 	/// <summary>

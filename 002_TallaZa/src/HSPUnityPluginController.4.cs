@@ -766,7 +766,7 @@ public partial class HSPUnityPluginController : MonoBehaviour {
                 long memberNo = 0;
                 HSPUnityPlugin.GetLongValue( ref res, ref memberNo);
 
-                HSPLine.HSPLineProfile profile = new HSPLine.HSPLineProfile( displayName, pictureUrl, statusMessage, mid, memberNo );
+                HSPLine.HSPLineProfile profile = new HSPLine.HSPLineProfile( displayName, mid, pictureUrl, pictureUrl, memberNo );
                 lineFriends.Add( profile ); 
             }
             

@@ -5,6 +5,8 @@
 // It plays a guest account: launching state OK, guest login with a member number (setting TALLAZA_HSP_MEMBER_NO, else one
 // drawn on the first login and kept in <data folder>/hsp/member_no, as the SDK keeps its account outside the game's files),
 // no LINE account, coin balance 0. Payments answer unpaid; spending coins fails unless a test has set a balance.
+// With the setting TALLAZA_LINE_FRIENDS (the friends' member numbers, comma-separated) the member is linked to LINE: each
+// member's mid is "u" + its member number, the friend list is those members, and the messages sent are written to the log.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -104,16 +106,56 @@ namespace JavaSide
             return (int)HSPServiceProperties.HSPLaunchingState.SUCCESS;
         }
 
-        // ---- LINE: a guest has no LINE account, so no member has a mid ----
+        // ---- LINE: a guest has no LINE account; a member linked by the setting has the friends it names ----
 
-        public static bool hsp_line_isAccountAuthorized() { return false; }
+        /// <summary>The friends' member numbers when the member is linked to LINE (setting TALLAZA_LINE_FRIENDS), else null.</summary>
+        static long[] LineFriends()
+        {
+            var setting = Environment.GetEnvironmentVariable("TALLAZA_LINE_FRIENDS");
+            if (setting == null) return null;
+            return setting.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(long.Parse).ToArray();
+        }
+
+        static string MidOf(long no) { return "u" + no.ToString(CultureInfo.InvariantCulture); }
+
+        public static bool hsp_line_isAccountAuthorized() { return loggedIn && LineFriends() != null; }
 
         /// <summary>The LINE app is not installed on this device.</summary>
         public static bool hsp_line_isInstalled() { return false; }
 
         public static void hsp_line_queryMids(long[] memberNos, int handlerNum)
         {
-            Reply("hsp_line_queryMids_onMidsReceive", handlerNum, Int(0), Success());
+            if (!hsp_line_isAccountAuthorized())
+            {
+                Reply("hsp_line_queryMids_onMidsReceive", handlerNum, Int(0), Success());
+                return;
+            }
+            Reply("hsp_line_queryMids_onMidsReceive", handlerNum, Int(memberNos.Length),
+                string.Concat(memberNos.Select(no => Long(no) + Str(MidOf(no)))), Success());
+        }
+
+        /// <summary>The friends named by the setting, a page from offset; each one's name is "LINE friend" and its member number.</summary>
+        public static void hsp_line_queryLineFriends(int offset, int count, int handlerNum)
+        {
+            var friends = LineFriends() ?? new long[0];
+            var page = friends.Skip(offset).Take(count).ToArray();
+            Reply("hsp_line_queryLineFriends_onFriendsReceive", handlerNum, Int(page.Length),
+                string.Concat(page.Select(no => Str("LINE friend " + no) + Str("") + Str("") + Str(MidOf(no)) + Long(no))),
+                Int(friends.Length), Success());
+        }
+
+        public static void hsp_line_sendAppLinkMessageWithMid(string[] receiverMids, string text, string previewUrl, string subText,
+            string altText, string linkText, string iLinkUri, string aLinkUri, int handlerNum)
+        {
+            Debug.Log("LINE app-link message to " + string.Join(",", receiverMids) + ": " + text + " / " + subText + " [" + linkText + "]");
+            Reply("hsp_line_sendAppLinkMessageWithMid_onMessageSend", handlerNum, Success());
+        }
+
+        public static bool hsp_line_sendImageMessage(string imagePath)
+        {
+            if (!hsp_line_isAccountAuthorized()) return false;
+            Debug.Log("LINE image message: " + imagePath);
+            return true;
         }
 
         // ---- profiles: the guest's own, with no nickname or image until the player sets them ----
@@ -134,6 +176,15 @@ namespace JavaSide
             }
             Reply("hsp_myProfile_loadMyProfile_onMyProfileLoad", handlerNum, Int(Store(new Profile { memberNo = memberNo })), Success());
         }
+
+        /// <summary>The member's detailed profile: age and gender not given.</summary>
+        public static void hsp_profile_loadDetailedProfile(int profileNum, int handlerNum)
+        {
+            Reply("hsp_profile_loadDetailedProfile_onDetailedProfileLoad", handlerNum, Int(Store(new Profile { memberNo = memberNo })), Success());
+        }
+
+        public static int hsp_detailedProfile_getAge(int detailedProfileNum) { return 0; }
+        public static int hsp_detailedProfile_getGender(int detailedProfileNum) { return (int)HSPDetailedProfile.HSPGender.HSP_GENDER_UNKNOWN; }
 
         public static long hsp_profile_getMemberNo(int profileNum) { var p = GetProfile(profileNum); return p == null ? 0 : p.memberNo; }
         public static string hsp_profile_getNickname(int profileNum) { var p = GetProfile(profileNum); return p == null ? null : p.nickname; }

@@ -22,6 +22,9 @@ public class MasterData
         return data;
     }
 
+    /// <summary>A table's rows (none when the file has no such table).</summary>
+    public JsonArray Rows(string table) => tables.TryGetValue(table, out var rows) ? rows : new JsonArray();
+
     public JsonObject Sync(JsonObject digests)
     {
         var result = new JsonObject();

@@ -1,5 +1,5 @@
 // Stand-in for the game server: the registered players and their saved data, one JSON file a player
-// in <data folder>/players.
+// in <data folder>/players; what the players send one another, one JSON file a table in <data folder>/tables.
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 
@@ -44,12 +44,29 @@ public class PlayerRecord
 public class PlayerStore
 {
     readonly string dir;
+    readonly string tablesDir;
     readonly object gate = new();
 
     public PlayerStore(string dataDir)
     {
         dir = Path.Combine(dataDir, "players");
         Directory.CreateDirectory(dir);
+        tablesDir = Path.Combine(dataDir, "tables");
+        Directory.CreateDirectory(tablesDir);
+    }
+
+    /// <summary>Reads the rows of a table kept for all players, lets change read or change them, and writes them back.</summary>
+    public T Update<T>(string table, Func<JsonArray, T> change)
+    {
+        lock (gate)
+        {
+            string file = Path.Combine(tablesDir, table + ".json");
+            var rows = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsArray() : new JsonArray();
+            var result = change(rows);
+            File.WriteAllText(file + ".tmp", rows.ToJsonString());
+            File.Move(file + ".tmp", file, true);
+            return result;
+        }
     }
 
     string PathOf(string playerId) => Path.Combine(dir, playerId + ".json");
@@ -81,6 +98,8 @@ public class PlayerStore
             int next = Directory.GetFiles(dir, "*.json")
                 .Select(f => int.TryParse(Path.GetFileNameWithoutExtension(f), out var n) ? n : 0)
                 .DefaultIfEmpty(0).Max() + 1;
+            if (next == Friends.NpcPlayerId)
+                next++; // the game's own visitor town
             var record = new PlayerRecord
             {
                 PlayerId = next.ToString(),

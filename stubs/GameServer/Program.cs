@@ -39,6 +39,8 @@ public class ApiFailure(string message, int code = 0) : Exception(message)
 
 public class Server(PlayerStore store, MasterData master, string assetDir)
 {
+    readonly Friends friends = new(store, master);
+
     public void Handle(HttpListenerContext context)
     {
         var response = context.Response;
@@ -69,7 +71,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             try
             {
                 answer["result"] = true;
-                answer["data"] = Answer(api, input, playerId, did);
+                answer["data"] = friends.Answer(api, request[api], playerId) ?? Answer(api, input, playerId, did);
             }
             catch (ApiFailure failure)
             {
@@ -158,7 +160,9 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 return new JsonObject();
             case "get_player":
                 Known(playerId);
-                return PlayerTown(input["player_id"]?.ToString());
+                var town = PlayerTown(input["player_id"]?.ToString());
+                friends.AddToTown(town, (int)input["player_id"], playerId, input);
+                return town;
             case "get_harapeko_info":
                 Known(playerId);
                 // Without one, no player_harapekos node: no hungry visitor is on the way.
@@ -176,10 +180,11 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
 
     /// <summary>Another player's town as that player last saved it: its players row under "player", every other table
     /// as its rows.</summary>
-    JsonNode PlayerTown(string targetId)
+    JsonObject PlayerTown(string targetId)
     {
-        var saved = (targetId == null ? null : store.Find(targetId))?.Saved ?? throw new ApiFailure("no saved town for player " + targetId);
-        // No lucky-friend reward is drawn here.
+        var saved = targetId == Friends.NpcPlayerId.ToString() ? Friends.NpcTown
+            : (targetId == null ? null : store.Find(targetId))?.Saved ?? throw new ApiFailure("no saved town for player " + targetId);
+        // The lucky-friend reward is drawn for the viewer (Friends.AddToTown).
         var data = new JsonObject { ["lucky_friend_reward_id"] = null };
         foreach (var table in saved)
         {
@@ -192,8 +197,9 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             else if (table.Value is JsonObject row)
                 data[table.Key] = new JsonArray(row.DeepClone());
         }
-        foreach (var node in HarapekoAnswer(store.Find(targetId)))
-            data[node.Key] = node.Value?.DeepClone();
+        if (store.Find(targetId) is PlayerRecord owner)
+            foreach (var node in HarapekoAnswer(owner))
+                data[node.Key] = node.Value?.DeepClone();
         return data;
     }
 
@@ -245,7 +251,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 ["harapeko_id"] = input["harapeko_id"]?.DeepClone(),
                 ["position_x"] = input["position_x"]?.DeepClone(),
                 ["status"] = 1, // hungry
-                ["remaining_number_of_help_friend"] = 0,
+                ["remaining_number_of_help_friend"] = Friends.HarapekoHelpFriends,
                 ["limit"] = DateTime.UtcNow.Add(HarapekoStay).ToString("o"),
             },
             ["player_harapeko_feeds"] = new JsonArray(),
@@ -303,6 +309,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             return data;
         }
         var created = store.Create(did, memberNo);
+        friends.Registered(memberNo);
         return new JsonObject
         {
             ["player_id"] = created.PlayerId,
