@@ -160,15 +160,21 @@ public class Friends(PlayerStore store, MasterData master)
         return given ? null : lucky;
     }
 
-    /// <summary>What another player's town adds for the viewer: the lucky friend's reward (the day's row of the
-    /// lucky_friend_rewards master table) and the pets visiting the town or out from it.</summary>
+    /// <summary>What another player's town adds for the viewer: the lucky friend's reward and the pets visiting the town or
+    /// out from it.</summary>
     public void AddToTown(JsonObject town, int targetId, string viewerId, JsonNode input)
     {
         var viewer = Known(viewerId);
-        var rewards = master.Rows("lucky_friend_rewards");
-        if (rewards.Count > 0 && LuckyFriend(viewer, Hashes(input).Select(store.FindByMemberNo)) == targetId)
-            town["lucky_friend_reward_id"] = rewards[(JapanNow.Date - DateTime.MinValue).Days % rewards.Count]["id"]?.DeepClone();
+        if (LuckyFriend(viewer, Hashes(input).Select(store.FindByMemberNo)) == targetId)
+            town["lucky_friend_reward_id"] = LuckyReward();
         town["player_pet_visits"] = PetVisitsOf(targetId);
+    }
+
+    /// <summary>The day's lucky-friend reward: in turn, a row of the lucky_friend_rewards master table a day (none without rows).</summary>
+    int? LuckyReward()
+    {
+        var rewards = master.Rows("lucky_friend_rewards");
+        return rewards.Count == 0 ? null : (int?)rewards[(JapanNow.Date - DateTime.MinValue).Days % rewards.Count]["id"];
     }
 
     // ---- invitations ----
@@ -219,8 +225,10 @@ public class Friends(PlayerStore store, MasterData master)
                 foreach (var item in target["items"] as JsonArray ?? new JsonArray())
                 {
                     var row = (JsonObject)item.DeepClone();
-                    // An item id of "null" (a present of no item, such as help) stays null.
-                    row["item_id"] = int.TryParse(item["item_id"]?.ToString(), out var itemId) ? itemId : null;
+                    // An item id of "null" (a present of no item, such as help) stays null; the lucky friend's present is
+                    // the day's lucky-friend reward, which the friend receives too.
+                    row["item_id"] = int.TryParse(item["item_id"]?.ToString(), out var itemId) ? itemId
+                        : (int?)item["action_type"] == LuckyFriendPresent ? LuckyReward() : null;
                     row["id"] = NextId(rows);
                     row["player_id"] = Id(me);
                     row["target_player_id"] = Id(friend);
@@ -368,7 +376,7 @@ public class Friends(PlayerStore store, MasterData master)
     // ---- pets going out ----
 
     /// <summary>The pets out now from the player's town or visiting it (or lost to it).</summary>
-    JsonArray PetVisitsOf(int playerId) =>
+    public JsonArray PetVisitsOf(int playerId) =>
         new JsonArray(store.Update("pet_visits", rows => rows.Where(r => (int)r["status"] == 1 && ((int)r["player_id"] == playerId
             || (int)r["visit_destination_player_id"] == playerId || (int?)r["lost_destination_player_id"] == playerId)).Select(r => r.DeepClone()).ToArray()));
 

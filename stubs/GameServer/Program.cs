@@ -129,14 +129,15 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "create_player":
                 return CreatePlayer(input, did);
             case "auth":
-                // No data fixes, confiscations or pet visits are pending; the buildings gifted to the player are.
+                // No data fixes or confiscations are pending; the pets out from or visiting the player's town and the
+                // buildings gifted to the player are.
                 return new JsonObject
                 {
                     ["mst_player_data_fixes"] = new JsonArray(),
                     ["mst_player_data_fix_queries"] = new JsonArray(),
                     ["mst_player_data_fix_filter_queries"] = new JsonArray(),
                     ["mst_confiscations"] = new JsonArray(),
-                    ["player_pet_visits"] = new JsonArray(),
+                    ["player_pet_visits"] = friends.PetVisitsOf(int.Parse(Known(playerId).PlayerId)),
                     ["player_gift_buildings"] = Known(playerId).GiftBuildings.DeepClone(),
                 };
             case "gift_building_for_friend":

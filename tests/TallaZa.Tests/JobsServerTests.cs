@@ -53,6 +53,7 @@ namespace TallaZa.Tests
             EngineLoop.Reset();
             SaveDataConnectionProvider.Close();
             Environment.SetEnvironmentVariable("TALLAZA_HSP_MEMBER_NO", null);
+            Environment.SetEnvironmentVariable("TALLAZA_LINE_FRIENDS", null);
             // Settings read from this data folder are not kept for the next test.
             typeof(LSApplicationSettingsManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             try { Directory.Delete(root, true); } catch (IOException) { }

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EVVEVEX.Promise;
+using TallaZa.Data;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>Jobs 27-33 and the friend parts of 11, 12 and 28: players linked to LINE whose friends play on the same server stand-in.</summary>
+    public sealed partial class JobsServerTests
+    {
+        /// <summary>A device signed in as the LINE member with these LINE friends; the player is created (with the master data
+        /// synced) and saved to the server.</summary>
+        GameContext SignIn(string memberNo, string lineFriends)
+        {
+            Environment.SetEnvironmentVariable("TALLAZA_HSP_MEMBER_NO", memberNo);
+            Environment.SetEnvironmentVariable("TALLAZA_LINE_FRIENDS", lineFriends);
+            var lineProfile = SE9IOHelper.GetUserDataPath("line_profile.xml");
+            if (System.IO.File.Exists(lineProfile)) System.IO.File.Delete(lineProfile);
+            var game = StartOnNewDevice();
+            LSHSPManager.Instance.ClearMidCache(); // as the starting sequence does
+            Wait(CreatePlayer(game).Sync()); // the master data, as at boot
+            LoadAll(game);
+            game.SaveChanges(true);
+            Wait(game.SaveToServer(true));
+            return game;
+        }
+
+        static T Get<T>(IPromise<T> promise)
+        {
+            T result = default(T);
+            Wait(promise.Then(r => { result = r; }));
+            return result;
+        }
+
+        static LSAPIResponse Call(Action<APICallback> call)
+        {
+            LSAPIResponse response = null;
+            call(r => response = r);
+            WaitFor(() => response != null);
+            return response;
+        }
+
+        static List<LSFriend> Friends() =>
+            Get(SE9Singleton<LSFriendManager>.Instance.LoadAllFromCacheOrServer(false, LSFriendManager.CacheRefreshOptions.RefreshFriendLineProfile)).ToList();
+
+        [Fact]
+        public void LineFriendsWhoPlayHereAreFoundAndAnInvitedFriendWhoJoinsBringsAnInviteSuccessOnce()
+        {
+            int friendId = SignIn("4343", "4242").Player.Id;
+            var game = SignIn("4242", "4343,4444");
+
+            var friends = Friends();
+            var playing = Assert.Single(friends, f => f.IsRegistered);
+            Assert.Equal(friendId, playing.playerId);
+            Assert.Equal("LINE friend 4343", playing.LineProfile.GetDisplayName(16));
+            var newcomer = Assert.Single(friends, f => !f.IsRegistered);
+            Assert.True(newcomer.isCanInvite);
+
+            int hearts = (int)game.Player.Heart;
+            var invitation = new LSCompleteSaveInvitationMessageAction(newcomer.HashedMid);
+            game.RetriableRequestActions.Add(invitation);
+            var invited = Get(invitation.Execute());
+            Assert.True(invited.Succeeded);
+            Assert.Equal(hearts + (int)game.BalanceSettings.HeartOfInvited, (int)game.Player.Heart);
+            Assert.False(Assert.Single(Friends(), f => !f.IsRegistered).isCanInvite);
+            Assert.Equal(238, Call(c => SaveInvitationMessageAPI.Instance.SendSaveInvitationMesssage(new List<string> { newcomer.HashedMid }, r => c(r))).ApiErrorCode);
+            game.SaveChanges(true);
+            Wait(game.SaveToServer(true));
+
+            // The invited friend starts the game; the inviter's inbox has the success, whose reward is received once.
+            SignIn("4444", "4242");
+            SignIn("4242", "4343,4444");
+            var success = Assert.Single(Inbox().InviteSuccesses);
+            Assert.Equal(newcomer.HashedMid, success.HspMemberNo);
+            Assert.Equal(1, LSGameManager.GameContext.Player.NumberOfInvitation);
+            Assert.True(Call(c => ReceiveInviteSuccessRewardsAPI.Instance.CallReceiveInviteSuccessRewards(success.InviteId, c)).IsSucceeded);
+            Assert.Equal(237, Call(c => ReceiveInviteSuccessRewardsAPI.Instance.CallReceiveInviteSuccessRewards(success.InviteId, c)).ApiErrorCode);
+        }
+
+        static GetMessagesAPI.Response Inbox()
+        {
+            GetMessagesAPI.Response messages = null;
+            GetMessagesAPI.Instance.Call(r => messages = r);
+            WaitFor(() => messages != null);
+            Assert.True(messages.Succeeded);
+            return messages;
+        }
+
+        [Fact]
+        public void AnItemAskedOfAFriendComesBackAsAPresentThatTheAskerReceivesOnce()
+        {
+            const int apple = 1;
+            SignIn("4343", "4242");
+            var game = SignIn("4242", "4343");
+            var friend = Assert.Single(Friends());
+            Assert.True(Call(c => RequestItemAPI.Instance.RequestItemsToFriends(friend.playerId, apple, 1, c)).IsSucceeded);
+
+            // The friend answers the request in its inbox with the item (as LSMessageController does).
+            SignIn("4343", "4242");
+            var request = Assert.Single(Inbox().RequestItems).requestItemData;
+            Assert.Equal(game.Player.Id, request.PlayerId);
+            request.Accepted = 1;
+            Assert.True(Call(c => RequestItemAPI.Instance.RespondRequestedItemsFromFriends(request, c)).IsSucceeded);
+            Assert.True(Call(c => PresentItemAPI.Instance.PresentItemsToFriends(new PlayerItemPresent
+                { TargetPlayerId = request.PlayerId, ItemId = apple, Quantity = 1, ActionType = player_item_presents_action_type.RequestRes }, c)).IsSucceeded);
+            Assert.Empty(Inbox().RequestItems);
+
+            // The asker receives it from its inbox, once.
+            game = SignIn("4242", "4343");
+            var present = Assert.Single(Inbox().PresentItems).presentItemData;
+            Assert.Equal(player_item_presents_action_type.RequestRes, present.ActionType);
+            var receive = new LSReceivePresentAction(new[] { present });
+            game.RetriableRequestActions.Add(receive);
+            Wait(receive.Execute(true));
+            Assert.Equal(1, game.Street.PlayerItems.GetQuantityOfPlayerItems(apple));
+            Assert.Empty(Inbox().PresentItems);
+        }
+
+        [Fact]
+        public void APetSentToAFriendVisitsTheirTownAndTheirCareIsWrittenInItsDiaryUntilItComesHome()
+        {
+            int friendId = SignIn("4343", "4242").Player.Id;
+            var game = SignIn("4242", "4343");
+            var pet = game.Street.PlayerPets.Create(new PetData { Id = 10, PetState = pet_status.Egg }, new PetEvent { Id = 1 }, 1);
+            pet.Name = "Pochi";
+            pet.PetId = 10; // grown
+            Wait(game.SaveToServer(true));
+            Get(GoOutPetAPI.Instance.Call(pet.Id, friendId));
+            var visit = Assert.Single(game.Street.PlayerPetVisits);
+            Assert.Equal(friendId, visit.VisitDestinationPlayerId);
+            Assert.False(visit.ToReturnHome);
+            Assert.Equal(visit.EndDatetime, game.Player.LastPetReturnedDatetime);
+            // A pet that is out can't go out again.
+            Assert.True(Call(c => GoOutPetAPI.Instance.Call(pet.Id, friendId, r => c(r))).IsFailedByAPIError);
+
+            // The friend's town has the visitor, which the friend feeds.
+            SignIn("4343", "4242");
+            var visitor = Assert.Single(Get(GetPetInfo.Instance.Call(friendId)));
+            Assert.Equal("Pochi", visitor.PetName);
+            bool? fed = null;
+            FeedOtherPetAPI.Instance.Call(visitor, new PetMeal { Id = 1 }, ok => fed = ok);
+            WaitFor(() => fed != null);
+            Assert.True(fed);
+
+            // At home the diary tells of it; the pet comes home and is out no more.
+            game = SignIn("4242", "4343");
+            List<PlayerPetDiary> diaries = null;
+            GetPetDiariesAPI.Instance.Call(true, 1, (r, d, hasNext) => diaries = d);
+            WaitFor(() => diaries != null);
+            Assert.Equal(friendId, Assert.Single(diaries).FriendPlayerId);
+            Assert.Equal(visit.Id, Assert.Single(Get(GetPetInfo.Instance.Call(game.Player.Id))).Id); // (this device's copy)
+            Assert.True(Call(c => GoHomePetAPI.Instance.Call(visit.Id, r => c(r))).IsSucceeded);
+            Assert.Empty(Get(GetPetInfo.Instance.Call(game.Player.Id)));
+        }
+
+        [Fact]
+        public void AHungryVisitorCallsUpToThreeFriendsWhoSeeTheCallInTheirInbox()
+        {
+            var friends = new[] { "4343", "4444", "4545", "4646" };
+            var ids = friends.Select(no => SignIn(no, "4242").Player.Id).ToList();
+            var game = SignIn("4242", string.Join(",", friends));
+            var master = new HarapekoData { Id = 7 };
+            game.HarapekoData = new HarapekoDataSet(game, new[] { master });
+            var harapeko = new PlayerHarapekoModelData(game, game.Player.Id, master, false);
+            bool? created = null;
+            harapeko.CreateOnServer(false, ok => created = ok);
+            WaitFor(() => created != null);
+            Assert.True(created, "" + harapeko.LastUpdateError);
+
+            var called = Friends().OrderBy(f => f.playerId).ToList();
+            for (int i = 0; i < 3; i++)
+            {
+                AskForHelpHarapekoAPI.Response asked = null;
+                harapeko.AskForHelp(called[i], r => asked = r);
+                WaitFor(() => asked != null);
+                Assert.True(asked.Succeeded);
+                Assert.Equal(2 - i, harapeko.FriendHelpRemainCount);
+            }
+            AskForHelpHarapekoAPI.Response refused = null;
+            harapeko.AskForHelp(called[3], r => refused = r);
+            WaitFor(() => refused != null);
+            Assert.False(refused.Succeeded);
+
+            SignIn("4343", "4242");
+            var call = Assert.Single(Inbox().HarapekoAskForHelps);
+            Assert.Equal(harapeko.Id, call.PlayerHarapekoId);
+            var asker = Assert.Single(Friends());
+            Assert.True(asker.askedForHarapekoHelpToMe && asker.existsHarapeko);
+            SignIn("4646", "4242");
+            Assert.Empty(Inbox().HarapekoAskForHelps);
+        }
+    }
+}
