@@ -18,6 +18,7 @@ public class Friends(PlayerStore store, MasterData master)
     /// <summary>How many friends a player may call to one hungry visitor.</summary>
     public const int HarapekoHelpFriends = 3;
 
+    const int FriendHelpPresent = 2; // player_item_presents_action_type.FriendHelp
     const int LuckyFriendPresent = 8; // player_item_presents_action_type.LuckyFriend
     const int DiaryPageSize = 10;
 
@@ -114,7 +115,7 @@ public class Friends(PlayerStore store, MasterData master)
                 row["asked_for_harapeko_help_to_me"] = harapeko != null && asks.Any(a => (int)a["player_id"] == Id(friend) && (int)a["player_harapeko_id"] == (int)harapeko["id"]);
                 row["exists_harapeko"] = harapeko != null;
                 row["harapeko_remaining_seconds"] = harapeko == null ? 0 : (int)(ParseLimit(harapeko) - DateTime.UtcNow).TotalSeconds;
-                var helped = presents.Where(p => (int)p["target_player_id"] == Id(friend)).Select(p => ParseTime(p["request_datetime"])).DefaultIfEmpty().Max();
+                var helped = presents.Where(p => (int)p["target_player_id"] == Id(friend) && (int)p["action_type"] == FriendHelpPresent).Select(p => ParseTime(p["request_datetime"])).DefaultIfEmpty().Max();
                 row["last_helped_datetime"] = helped == default ? null : Time(helped);
                 row["is_lucky_friend"] = lucky == Id(friend);
             }
