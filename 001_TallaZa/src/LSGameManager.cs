@@ -786,8 +786,10 @@ public class LSGameManager : SE9MonoBehaviour
 			// ロビー以外では街に必要なAssetBundleを全て読み込んでおく
 			loadingAnim.Message = Localization.instance.Get("Loading_DowjLoadSiteimasu"); // ダウンロード中です
 			// The bar animates to 40 percent first, and the download fills the remaining 60, so a
-			// download progress of 0.5 shows 40 + 60 * 0.5 = 70 percent.
-			loadingAnim.ProgressBar.ExecuteUpdateWithAnimation(0, 40f, 0.5f); // 事前にダウンロードしているので、割合は半分とする
+			// download progress of 0.5 shows 40 + 60 * 0.5 = 70 percent. An animation queued behind
+			// another (a friend's town loading) has no bar yet.
+			if (loadingAnim.ProgressBar != null)
+				loadingAnim.ProgressBar.ExecuteUpdateWithAnimation(0, 40f, 0.5f); // 事前にダウンロードしているので、割合は半分とする
 			
 			var abList = GameContext.AssetBundleData.GetAssetBundleDataForScene(scene);
 			var downloader = new LSAssetBundleDownloader();
@@ -795,7 +797,8 @@ public class LSGameManager : SE9MonoBehaviour
 			// coroutine, which TryCoroutine passes to the handler given to SwitchScene; the
 			// finally block still dismisses the loading animation.
 			var download = downloader.Download(abList.Select(x => new LSAssetBundleDownloaderBase.AssetBundleDownloadEntry(0, x)), delegate(float percent) {
-				loadingAnim.ProgressBar.progressPercentage = 40f + 60f * percent;
+				if (loadingAnim.ProgressBar != null)
+					loadingAnim.ProgressBar.progressPercentage = 40f + 60f * percent;
 			});
 			yield return download.Wait();
 			if (download.State == PromiseState.Rejected)
