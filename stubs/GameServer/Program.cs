@@ -204,11 +204,13 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         return data;
     }
 
-    /// <summary>Keeps the gift for the friend until they receive it at their next start.</summary>
+    /// <summary>Keeps the gift for the friend until they receive it at their next start (one from each giver).</summary>
     JsonNode GiftBuilding(PlayerRecord giver, JsonObject input)
     {
         var friend = store.Find(input["player_id"]?.ToString()) ?? throw new ApiFailure("unknown player");
         var gifts = friend.GiftBuildings;
+        if (gifts.Any(g => (int)g["from_player_id"] == int.Parse(giver.PlayerId)))
+            throw new ApiFailure("already gifted", 239);
         gifts.Add(new JsonObject
         {
             ["id"] = gifts.Select(g => (int)g["id"]).DefaultIfEmpty(0).Max() + 1,
