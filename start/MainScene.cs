@@ -56,7 +56,10 @@ namespace TallaZa.Start
                 var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 // List views on the draggable layers scroll with its camera.
                 if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }
-                layers.Add(s.Add(layer, "SE9UILayer"));
+                // Each layer opens over those before it (SE9UILayer.order: an overlap over a dialog over a panel).
+                var uiLayer = s.Add(layer, "SE9UILayer");
+                SceneBuilder.Set(uiLayer, "order", layers.Count);
+                layers.Add(uiLayer);
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
 
