@@ -268,6 +268,9 @@ namespace TallaZa.Start
                 Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
             // Every other window, list view and list item, by rule (and the buttons of those above).
             Windows.Register(s, holder);
+            // The details button a message can carry (a dialog's custom button), and the carnival every area's change finalizes.
+            Resources.Register("Prefab/Button/DetailButton", Prefab(s, holder, "DetailButton", "BoxCollider", "UISprite"));
+            Resources.Register("Prefab/Carnival/Carnival", Prefab(s, holder, "Carnival", "Carnival"));
             ProgressBarSprites(holder);
         }
 

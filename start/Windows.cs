@@ -42,6 +42,8 @@ namespace TallaZa.Start
                 Resources.Register("UI/ListView/" + t.Name, Placeholder(s, holder, "UI/ListView/" + t.Name, t));
             foreach (var t in types.Where(t => Is(t, "SE9UIWindow")))
                 Resources.Register("UI/" + Layer(t) + "/" + t.Name, Placeholder(s, holder, "UI/" + Layer(t) + "/" + t.Name, t));
+            // The panel over a friend's town, which LSHomePanel loads by its own path.
+            Resources.Register("UI/Etc/LSHomePanel", Placeholder(s, holder, "UI/Etc/LSHomePanel", SceneBuilder.FindType("LSHomePanel")));
         }
 
         /// <summary>The layer folder CreateWindow loads a window class from.</summary>

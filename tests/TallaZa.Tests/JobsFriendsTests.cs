@@ -7,7 +7,8 @@ using Xunit;
 
 namespace TallaZa.Tests
 {
-    /// <summary>Jobs 27-33 and the friend parts of 11, 12 and 28: players linked to LINE whose friends play on the same server stand-in.</summary>
+    /// <summary>The friend parts the start's player can't reach yet (11 and 31: asking a friend for an item; 27: pets going out;
+    /// 28: calling friends to a hungry visitor): players linked to LINE whose friends play on the same server stand-in.</summary>
     public sealed partial class JobsServerTests
     {
         /// <summary>A device signed in as the LINE member with these LINE friends; the player is created (with the master data
@@ -44,40 +45,6 @@ namespace TallaZa.Tests
 
         static List<LSFriend> Friends() =>
             Get(SE9Singleton<LSFriendManager>.Instance.LoadAllFromCacheOrServer(false, LSFriendManager.CacheRefreshOptions.RefreshFriendLineProfile)).ToList();
-
-        [Fact]
-        public void LineFriendsWhoPlayHereAreFoundAndAnInvitedFriendWhoJoinsBringsAnInviteSuccessOnce()
-        {
-            int friendId = SignIn("4343", "4242").Player.Id;
-            var game = SignIn("4242", "4343,4444");
-
-            var friends = Friends();
-            var playing = Assert.Single(friends, f => f.IsRegistered);
-            Assert.Equal(friendId, playing.playerId);
-            Assert.Equal("LINE friend 4343", playing.LineProfile.GetDisplayName(16));
-            var newcomer = Assert.Single(friends, f => !f.IsRegistered);
-            Assert.True(newcomer.isCanInvite);
-
-            int hearts = (int)game.Player.Heart;
-            var invitation = new LSCompleteSaveInvitationMessageAction(newcomer.HashedMid);
-            game.RetriableRequestActions.Add(invitation);
-            var invited = Get(invitation.Execute());
-            Assert.True(invited.Succeeded);
-            Assert.Equal(hearts + (int)game.BalanceSettings.HeartOfInvited, (int)game.Player.Heart);
-            Assert.False(Assert.Single(Friends(), f => !f.IsRegistered).isCanInvite);
-            Assert.Equal(238, Call(c => SaveInvitationMessageAPI.Instance.SendSaveInvitationMesssage(new List<string> { newcomer.HashedMid }, r => c(r))).ApiErrorCode);
-            game.SaveChanges(true);
-            Wait(game.SaveToServer(true));
-
-            // The invited friend starts the game; the inviter's inbox has the success, whose reward is received once.
-            SignIn("4444", "4242");
-            SignIn("4242", "4343,4444");
-            var success = Assert.Single(Inbox().InviteSuccesses);
-            Assert.Equal(newcomer.HashedMid, success.HspMemberNo);
-            Assert.Equal(1, LSGameManager.GameContext.Player.NumberOfInvitation);
-            Assert.True(Call(c => ReceiveInviteSuccessRewardsAPI.Instance.CallReceiveInviteSuccessRewards(success.InviteId, c)).IsSucceeded);
-            Assert.Equal(237, Call(c => ReceiveInviteSuccessRewardsAPI.Instance.CallReceiveInviteSuccessRewards(success.InviteId, c)).ApiErrorCode);
-        }
 
         static GetMessagesAPI.Response Inbox()
         {

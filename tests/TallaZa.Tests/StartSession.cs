@@ -83,12 +83,15 @@ namespace TallaZa.Tests
             lock (calls) calls.Clear();
         }
 
+        /// <summary>The server stand-in's data folder (TALLAZA_SERVER_DATA).</summary>
+        public string ServerData { get { return Path.Combine(root, "server"); } }
+
         public void StartServer()
         {
             var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
             info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
-            info.Environment["TALLAZA_SERVER_DATA"] = Path.Combine(root, "server");
+            info.Environment["TALLAZA_SERVER_DATA"] = ServerData;
             server = Process.Start(info);
             server.OutputDataReceived += (s, e) =>
             {

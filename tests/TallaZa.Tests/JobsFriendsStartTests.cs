@@ -1,0 +1,94 @@
+using System;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// Jobs 29-33 from the start: two phones on one server stand-in, each signed in as a LINE member whose friend is the
+    /// other (TALLAZA_LINE_FRIENDS), one player's run after the other's.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class JobsFriendsStartTests : IDisposable
+    {
+        const string StartingPanel = "UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/";
+        const string Ranking = "UIRoot/Draggable/LSRankingListView/grid/";
+        const string Overlap = "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/";
+        /// <summary>The notice, at the first starting panel of a LINE member, that friends see its LINE name.</summary>
+        const string NicknameNoticeOk = "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\n";
+
+        readonly StartSession session = new StartSession();
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        /// <summary>A launch on the phone of the LINE member with this friend.</summary>
+        string Play(string member, string friend, string actions)
+        {
+            session.Phone = "phone" + member;
+            session.Environment["TALLAZA_HSP_MEMBER_NO"] = member;
+            session.Environment["TALLAZA_LINE_FRIENDS"] = friend;
+            return session.Play(actions);
+        }
+
+        [Fact]
+        public void AFriendInvitedFromTheRankingWhoStartsPlayingIsASuccessInTheInbox()
+        {
+            session.StartServer();
+            Play("1001", "1002", "");
+            // The ranking's last row (after the player's and the visitor town's) invites the LINE friend who doesn't play.
+            var output = Play("1001", "1002", NicknameNoticeOk + "tap " + Ranking + "0000002/Click\nwait 3\ntap " + Overlap + "Ok_Click\n"
+                + "tap UIRoot/DialogDraggable/LSFriendInviteListView/grid/0000000/FriendInviteButton_Tap\ntap " + Overlap + "Ok_Click\nwait 3\nscreen\nstate\nquit\n");
+            Assert.Contains("LINE app-link message to u1002: LINE_InvitationMessage", output);
+            Assert.Contains("label 1: FriendInvitation_SyoutaiKanryou", output);
+            Assert.Contains("hearts 5", output);
+            Assert.Contains("save_invitation_message", session.Calls());
+            // Invited once, the friend is no longer among those to invite.
+            output = Play("1001", "1002", "tap " + Ranking + "0000002/Click\nwait 3\nscreen\nquit\n");
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSFriendInviteDialog", output);
+            Assert.DoesNotContain("FriendInviteButton_Tap", output);
+
+            // The friend starts playing: the inviter's inbox has the success, whose reward is received.
+            Play("1002", "1001", "");
+            session.ClearCalls();
+            output = Play("1001", "1002", "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\n"
+                + "tap UIRoot/DialogDraggable/LSMessageListView/grid/0000000/Button_Tap\nwait 1\ntap " + Overlap + "Ok_Click\nwait 2\nquit\n");
+            Assert.Contains("label 1: FriendInvitation_GameStart", output);
+            Assert.Contains("receive_invite_success_rewards", session.Calls());
+        }
+
+        [Fact]
+        public void AFriendWhoPlaysIsInTheRankingAndTheirTownIsVisitedAndGivenABuilding()
+        {
+            session.StartServer();
+            Play("1002", "1001", "");
+            Play("1001", "1002", "");
+            // The ranking: the friend, the player, the visitor town and the invitation. The friend's town is visited.
+            var output = Play("1001", "1002", NicknameNoticeOk + "screen\ntap " + Ranking + "0000000/ButtonVisit_Tap\nwait 5\nscreen\nstate\nquit\n");
+            Assert.Contains(Ranking + "0000003/Click", output);
+            Assert.Contains("get_player", session.Calls());
+            Assert.Contains("UI Root (2D)/LSHomePanel(Clone)/OnSkip", output);
+        }
+
+        [Fact]
+        public void ACompensationInTheInboxIsReceivedOnce()
+        {
+            session.StartServer();
+            Play("1001", "1002", "");
+            // The operators give the player two of item 1 for a maintenance.
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(session.ServerData, "tables"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(session.ServerData, "tables", "compensations.json"),
+                "[{\"id\":1,\"player_id\":1,\"title\":\"Sorry\",\"content\":\"For the maintenance\",\"image_path\":\"\",\"item_id\":1,\"quantity\":2,\"receipt_page_url\":\"\"}]");
+            var output = Play("1001", "1002", NicknameNoticeOk + "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\n"
+                + "tap UIRoot/DialogDraggable/LSMessageListView/grid/0000000/Button_Tap\nwait 1\nscreen\ntap " + Overlap + "Ok_Click\nwait 2\nquit\n");
+            Assert.Contains("label 1: Sorry", output);
+            Assert.Contains("label 1: For the maintenance", output);
+            Assert.Contains("compensation_result", session.Calls());
+            Assert.Equal("2", session.Db("select quantity from player_items where item_id = 1"));
+            // Received, it is no longer in the inbox.
+            output = Play("1001", "1002", "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\nquit\n");
+            Assert.DoesNotContain("label 1: Sorry", output);
+        }
+    }
+}
