@@ -130,7 +130,10 @@ namespace TallaZa.Start
         static void SetPrefabs(SceneBuilder s, GameObject holder, Component manager)
         {
             SceneBuilder.Set(manager, "backgroundManagerPrefab", Prefab(s, holder, "BackGroundManager", "LSBackGroundManager"));
-            SceneBuilder.Set(manager, "buildingManagerPrefab", Prefab(s, holder, "BuildingManager", "BuildingManager"));
+            var buildingManager = Prefab(s, holder, "BuildingManager", "BuildingManager");
+            // The present box over a building under construction (a friend's gift), an animated sprite.
+            SceneBuilder.Set(buildingManager.GetComponent("BuildingManager"), "presentBoxPrefab", Prefab(s, holder, "PresentBox", "SsSprite", "PresentBoxController"));
+            SceneBuilder.Set(manager, "buildingManagerPrefab", buildingManager);
             SceneBuilder.Set(manager, "sectionGeneratorPrefab", Prefab(s, holder, "SectionGenerator", "LSTileGenerator"));
             SceneBuilder.Set(manager, "sectionManagerPrefab", Prefab(s, holder, "SectionManager", "LSSectionManager"));
 
@@ -271,6 +274,9 @@ namespace TallaZa.Start
             // The details button a message can carry (a dialog's custom button), and the carnival every area's change finalizes.
             Resources.Register("Prefab/Button/DetailButton", Prefab(s, holder, "DetailButton", "BoxCollider", "UISprite"));
             Resources.Register("Prefab/Carnival/Carnival", Prefab(s, holder, "Carnival", "Carnival"));
+            // The friend lists that show the visitor town's row (useNpcUser): the ranking and the friends' towns to visit.
+            foreach (var item in new[] { "LSRankingListViewItem", "LSGoFriendTownListViewItem" })
+                SceneBuilder.Set(((GameObject)Resources.Load("UI/ListViewItem/" + item)).GetComponent(item), "useNpcUser", true);
             ProgressBarSprites(holder);
         }
 
