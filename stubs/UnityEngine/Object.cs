@@ -155,7 +155,10 @@ namespace UnityEngine
                 if (go != null && !go.activeInHierarchy) continue;
                 found.Add(o);
             }
-            return found.ToArray();
+            // As in Unity, the array is of the type asked for (the code casts it: `as BuildingController[]`).
+            var result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
+            found.CopyTo(result);
+            return result;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
