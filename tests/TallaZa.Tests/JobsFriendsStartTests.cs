@@ -13,6 +13,7 @@ namespace TallaZa.Tests
         const string StartingPanel = "UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/";
         const string Ranking = "UIRoot/Draggable/LSRankingListView/grid/";
         const string Overlap = "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/";
+        const string HomePanel = "UI Root (2D)/LSHomePanel(Clone)/";
         /// <summary>The notice, at the first starting panel of a LINE member, that friends see its LINE name.</summary>
         const string NicknameNoticeOk = "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\n";
 
@@ -59,16 +60,29 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void AFriendWhoPlaysIsInTheRankingAndTheirTownIsVisitedAndGivenABuilding()
+        public void AFriendWhoPlaysIsInTheRankingAndTheFriendsMenuVisitsTheVisitorTownAndBack()
         {
             session.StartServer();
             Play("1002", "1001", "");
             Play("1001", "1002", "");
             // The ranking: the friend, the player, the visitor town and the invitation. The friend's town is visited.
-            var output = Play("1001", "1002", NicknameNoticeOk + "screen\ntap " + Ranking + "0000000/ButtonVisit_Tap\nwait 5\nscreen\nstate\nquit\n");
+            var output = Play("1001", "1002", NicknameNoticeOk + "screen\ntap " + Ranking + "0000000/ButtonVisit_Tap\nwait 5\nscreen\nquit\n");
             Assert.Contains(Ranking + "0000003/Click", output);
             Assert.Contains("get_player", session.Calls());
-            Assert.Contains("UI Root (2D)/LSHomePanel(Clone)/OnSkip", output);
+            Assert.Contains(HomePanel + "OnSkip", output);
+
+            // The friends' towns to visit (the friend, then the visitor town; the LINE name notice first): the visitor town,
+            // and home again.
+            session.ClearCalls();
+            output = Play("1001", "1002", "tap " + StartingPanel + "ButtonStart_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 2\n"
+                + "tap UI Root (2D)/MainMenuController/FriendsMenu_Click\nwait 3\nscreen\ntap " + Overlap + "Ok_Click\n"
+                + "tap UIRoot/DialogDraggable/LSGoFriendAndInviteListView/grid/0000001/ButtonSend_Tap\n"
+                + "tap " + Overlap + "Ok_Click\nwait 5\nscreen\ntap " + HomePanel + "OnSkip\nwait 5\nscreen\nquit\n");
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSGoFriendAndInviteListDialog", output);
+            Assert.Contains("get_player", session.Calls());
+            int home = output.LastIndexOf("> screen", StringComparison.Ordinal);
+            Assert.Contains(HomePanel + "OnSkip", output.Substring(0, home));
+            Assert.DoesNotContain(HomePanel, output.Substring(home));
         }
 
         [Fact]
