@@ -274,6 +274,16 @@ namespace TallaZa.Start
             // The details button a message can carry (a dialog's custom button), and the carnival every area's change finalizes.
             Resources.Register("Prefab/Button/DetailButton", Prefab(s, holder, "DetailButton", "BoxCollider", "UISprite"));
             Resources.Register("Prefab/Carnival/Carnival", Prefab(s, holder, "Carnival", "Carnival"));
+            // The items panel: it stays open under the dialog of friends to give an item to (forceClose off), and takes over
+            // the close overlay it sits in (LSCloseOverlap, on its own object here: its button mask, its close button's collider).
+            var itemsPanel = (GameObject)Resources.Load("UI/Panel/LSPanelItems");
+            SceneBuilder.Set(itemsPanel.GetComponent("LSPanelItems"), "forceClose", false);
+            var closeOverlay = itemsPanel.GetComponent<LSCloseOverlap>() ?? itemsPanel.AddComponent<LSCloseOverlap>();
+            s.Fill(closeOverlay, 1);
+            if (closeOverlay.closeButton.GetComponent<Collider>() == null) s.Add(closeOverlay.closeButton, "BoxCollider");
+            // A row of the friends to give an item to: its execute button is the one that sends ExecuteButton_Tap.
+            var miniRow = (GameObject)Resources.Load("UI/ListViewItem/LSFriendListMiniListViewItem");
+            SceneBuilder.Set(miniRow.GetComponent("LSFriendListMiniListViewItem"), "executeButton", miniRow.transform.Find("ExecuteButton_Tap").gameObject);
             // The friend lists that show the visitor town's row (useNpcUser): the ranking and the friends' towns to visit.
             foreach (var item in new[] { "LSRankingListViewItem", "LSGoFriendTownListViewItem" })
                 SceneBuilder.Set(((GameObject)Resources.Load("UI/ListViewItem/" + item)).GetComponent(item), "useNpcUser", true);

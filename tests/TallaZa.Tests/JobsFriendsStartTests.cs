@@ -90,10 +90,7 @@ namespace TallaZa.Tests
         {
             session.StartServer();
             Play("1001", "1002", "");
-            // The operators give the player two of item 1 for a maintenance.
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(session.ServerData, "tables"));
-            System.IO.File.WriteAllText(System.IO.Path.Combine(session.ServerData, "tables", "compensations.json"),
-                "[{\"id\":1,\"player_id\":1,\"title\":\"Sorry\",\"content\":\"For the maintenance\",\"image_path\":\"\",\"item_id\":1,\"quantity\":2,\"receipt_page_url\":\"\"}]");
+            CompensateTwoApples();
             var output = Play("1001", "1002", NicknameNoticeOk + "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\n"
                 + "tap UIRoot/DialogDraggable/LSMessageListView/grid/0000000/Button_Tap\nwait 1\nscreen\ntap " + Overlap + "Ok_Click\nwait 2\nquit\n");
             Assert.Contains("label 1: Sorry", output);
@@ -103,6 +100,43 @@ namespace TallaZa.Tests
             // Received, it is no longer in the inbox.
             output = Play("1001", "1002", "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\nquit\n");
             Assert.DoesNotContain("label 1: Sorry", output);
+        }
+
+        /// <summary>The operators give the player (player 1) two of item 1, received from the inbox at its next start.</summary>
+        void CompensateTwoApples()
+        {
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(session.ServerData, "tables"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(session.ServerData, "tables", "compensations.json"),
+                "[{\"id\":1,\"player_id\":1,\"title\":\"Sorry\",\"content\":\"For the maintenance\",\"image_path\":\"\",\"item_id\":1,\"quantity\":2,\"receipt_page_url\":\"\"}]");
+        }
+
+        [Fact]
+        public void AnItemGivenFromTheBagReachesTheFriendsInboxOnceAnHour()
+        {
+            session.StartServer();
+            Play("1001", "1002", "");
+            Play("1002", "1001", "");
+            CompensateTwoApples();
+            Play("1001", "1002", NicknameNoticeOk + "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\n"
+                + "tap UIRoot/DialogDraggable/LSMessageListView/grid/0000000/Button_Tap\nwait 1\ntap " + Overlap + "Ok_Click\nwait 2\nquit\n");
+            // The bag's apple goes to the friend (the LINE name notice first); then the friend can't be given another for an hour.
+            const string gift = "tap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/OnGiftButtonClick\nwait 3\n";
+            var output = Play("1001", "1002", "tap " + StartingPanel + "ButtonStart_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 2\n"
+                + "tap UI Root (2D)/MainMenuController/ItemMenu_Click\nwait 3\ntap UIRoot/Draggable/LSItemsListView/grid/0000000/Click\n" + gift
+                + "tap " + Overlap + "Ok_Click\ntap UIRoot/DialogDraggable/LSFriendListMiniListView/grid/0000000/ExecuteButton_Tap\nwait 1\n"
+                + "tap " + Overlap + "Ok_Click\nwait 3\ntap " + Overlap + "Ok_Click\ntap UIRoot/Dialog/Anchor/LSFriendListMiniDialog[UIWindow]/Close\nwait 1\n"
+                + gift + "screen\nquit\n");
+            Assert.Contains("present_items_to_friends", session.Calls());
+            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 1"));
+            int again = output.LastIndexOf("> screen", StringComparison.Ordinal);
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSFriendListMiniDialog", output.Substring(again));
+            Assert.DoesNotContain("ExecuteButton_Tap", output.Substring(again));
+
+            // The friend receives it from the inbox.
+            output = Play("1002", "1001", NicknameNoticeOk + "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\n"
+                + "tap UIRoot/DialogDraggable/LSMessageListView/grid/0000000/Button_Tap\nwait 1\ntap " + Overlap + "Ok_Click\nwait 2\nquit\n");
+            Assert.Contains("label 1: Message_PresentItem", output);
+            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 1"));
         }
     }
 }
