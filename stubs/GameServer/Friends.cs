@@ -174,7 +174,7 @@ public class Friends(PlayerStore store, MasterData master)
     /// <summary>The day's lucky-friend reward: in turn, a row of the lucky_friend_rewards master table a day (none without rows).</summary>
     int? LuckyReward()
     {
-        var rewards = master.Rows("lucky_friend_rewards");
+        var rewards = master.Rows("lucky_friend_rewards").ToList();
         return rewards.Count == 0 ? null : (int?)rewards[(JapanNow.Date - DateTime.MinValue).Days % rewards.Count]["id"];
     }
 

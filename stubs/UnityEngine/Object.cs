@@ -155,10 +155,10 @@ namespace UnityEngine
                 if (go != null && !go.activeInHierarchy) continue;
                 found.Add(o);
             }
-            // As in Unity, the array is of the type asked for (the code casts it: `as BuildingController[]`).
-            var result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
-            found.CopyTo(result);
-            return result;
+            // As in Unity, the array is of the type asked for (callers cast it: `as Honey[]`).
+            var typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
