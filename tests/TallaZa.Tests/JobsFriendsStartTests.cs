@@ -4,8 +4,8 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// Jobs 29-33 from the start: two phones on one server stand-in, each signed in as a LINE member whose friend is the
-    /// other (TALLAZA_LINE_FRIENDS), one player's run after the other's.
+    /// Jobs 29, 31, 32 and 33 and the gift of job 12 from the start: two phones on one server stand-in, each signed in as a
+    /// LINE member whose friend is the other (TALLAZA_LINE_FRIENDS), one player's run after the other's.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsFriendsStartTests : IDisposable
