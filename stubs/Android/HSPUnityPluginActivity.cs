@@ -6,7 +6,8 @@
 // drawn on the first login and kept in <data folder>/hsp/member_no, as the SDK keeps its account outside the game's files),
 // no LINE account, coin balance 0. Payments answer unpaid; spending coins fails unless a test has set a balance.
 // With the setting TALLAZA_LINE_FRIENDS (the friends' member numbers, comma-separated) the member is linked to LINE: each
-// member's mid is "u" + its member number, the friend list is those members, and the messages sent are written to the log.
+// member's mid is "u" + its member number and its LINE name "LINE member " + it, the friend list is those members, and the
+// messages sent are written to the log.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -118,6 +119,9 @@ namespace JavaSide
 
         static string MidOf(long no) { return "u" + no.ToString(CultureInfo.InvariantCulture); }
 
+        /// <summary>A linked member's LINE name: "LINE member" and its member number.</summary>
+        static string LineName(long no) { return "LINE member " + no.ToString(CultureInfo.InvariantCulture); }
+
         public static bool hsp_line_isAccountAuthorized() { return loggedIn && LineFriends() != null; }
 
         /// <summary>The LINE app is not installed on this device.</summary>
@@ -134,13 +138,13 @@ namespace JavaSide
                 string.Concat(memberNos.Select(no => Long(no) + Str(MidOf(no)))), Success());
         }
 
-        /// <summary>The friends named by the setting, a page from offset; each one's name is "LINE friend" and its member number.</summary>
+        /// <summary>The friends named by the setting, a page from offset, each with its LINE name.</summary>
         public static void hsp_line_queryLineFriends(int offset, int count, int handlerNum)
         {
             var friends = LineFriends() ?? new long[0];
             var page = friends.Skip(offset).Take(count).ToArray();
             Reply("hsp_line_queryLineFriends_onFriendsReceive", handlerNum, Int(page.Length),
-                string.Concat(page.Select(no => Str("LINE friend " + no) + Str("") + Str("") + Str(MidOf(no)) + Long(no))),
+                string.Concat(page.Select(no => Str(LineName(no)) + Str("") + Str("") + Str(MidOf(no)) + Long(no))),
                 Int(friends.Length), Success());
         }
 
@@ -158,7 +162,7 @@ namespace JavaSide
             return true;
         }
 
-        // ---- profiles: the guest's own, with no nickname or image until the player sets them ----
+        // ---- profiles: the player's own, with no image; a guest has no nickname until the player sets one, a linked member its LINE name ----
 
         sealed class Profile
         {
@@ -174,7 +178,8 @@ namespace JavaSide
                     NewResult(HSPResult.HSPResultCode.HSP_RESULT_CODE_NOT_INITIALIZED, HSPResult.HSPResultDomain.HSP_RESULT_DOMAIN_HSPSERVICE, "not logged in"));
                 return;
             }
-            Reply("hsp_myProfile_loadMyProfile_onMyProfileLoad", handlerNum, Int(Store(new Profile { memberNo = memberNo })), Success());
+            var profile = new Profile { memberNo = memberNo, nickname = hsp_line_isAccountAuthorized() ? LineName(memberNo) : "" };
+            Reply("hsp_myProfile_loadMyProfile_onMyProfileLoad", handlerNum, Int(Store(profile)), Success());
         }
 
         /// <summary>The member's detailed profile: age and gender not given.</summary>
