@@ -8,7 +8,8 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>The friend parts the start's player can't reach yet (11 and 31: asking a friend for an item; 27: pets going out;
-    /// 28: calling friends to a hungry visitor): players linked to LINE whose friends play on the same server stand-in.</summary>
+    /// 28: calling friends to a hungry visitor; 30: the lucky friend): players linked to LINE whose friends play on the same
+    /// server stand-in.</summary>
     public sealed partial class JobsServerTests
     {
         /// <summary>A device signed in as the LINE member with these LINE friends; the player is created (with the master data
@@ -157,6 +158,37 @@ namespace TallaZa.Tests
             Assert.True(asker.askedForHarapekoHelpToMe && asker.existsHarapeko);
             SignIn("4646", "4242");
             Assert.Empty(Inbox().HarapekoAskForHelps);
+        }
+
+        [Fact]
+        public void TheDaysLuckyFriendGivesItsRewardOnceAndItsPresentCarriesTheReward()
+        {
+            var friendTown = SignIn("4343", "4242");
+            int friendId = friendTown.Player.Id;
+            friendTown.Street.PlayerScenes.AddScene(scenes_id.Loft, -5, 5); // as its first start has it in the Loft
+            friendTown.SaveChanges(true);
+            Wait(friendTown.SaveToServer(true));
+            SignIn("4242", "4343");
+            var friend = Assert.Single(Friends());
+            Assert.True(friend.isLuckyFriend);
+            // Their town comes with the day's reward (the lucky_friend_rewards master row: a heart).
+            var town = Get(PlayerInfoAPI.Instance.GetPlayerInfo(friendId, new List<string> { friend.HashedMid }));
+            Assert.Equal(1, town.luckyFriendReward.Id);
+            Assert.True(Call(c => PresentItemAPI.Instance.PresentItemsToFriends(new PlayerItemPresent
+                { TargetPlayerId = friendId, ActionType = player_item_presents_action_type.LuckyFriend }, c)).IsSucceeded);
+            // Given once, the friend is no longer lucky today.
+            Assert.False(Assert.Single(Friends()).isLuckyFriend);
+            Assert.Null(Get(PlayerInfoAPI.Instance.GetPlayerInfo(friendId, new List<string> { friend.HashedMid })).luckyFriendReward);
+
+            // The friend's present carries the reward, received from its inbox.
+            var friendGame = SignIn("4343", "4242");
+            int hearts = (int)friendGame.Player.Heart;
+            var present = Assert.Single(Inbox().PresentItems).presentItemData;
+            Assert.Equal(1, present.ItemId);
+            var receive = new LSReceivePresentAction(new[] { present });
+            friendGame.RetriableRequestActions.Add(receive);
+            Wait(receive.Execute(true));
+            Assert.Equal(hearts + 1, (int)friendGame.Player.Heart);
         }
     }
 }
