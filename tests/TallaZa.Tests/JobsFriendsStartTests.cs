@@ -60,16 +60,19 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void AFriendWhoPlaysIsInTheRankingAndTheFriendsMenuVisitsTheVisitorTownAndBack()
+        public void AFriendWhoPlaysIsInTheRankingAndTheirTownAndTheVisitorTownAreVisited()
         {
             session.StartServer();
             Play("1002", "1001", "");
             Play("1001", "1002", "");
-            // The ranking: the friend, the player, the visitor town and the invitation. The friend's town is visited.
-            var output = Play("1001", "1002", NicknameNoticeOk + "screen\ntap " + Ranking + "0000000/ButtonVisit_Tap\nwait 5\nscreen\nquit\n");
+            // The ranking: the friend, the player, the visitor town and the invitation. The friend's town is visited, and home.
+            var output = Play("1001", "1002", NicknameNoticeOk + "screen\ntap " + Ranking + "0000000/ButtonVisit_Tap\nwait 5\nscreen\n"
+                + "tap " + HomePanel + "OnSkip\nwait 5\nscreen\nquit\n");
             Assert.Contains(Ranking + "0000003/Click", output);
             Assert.Contains("get_player", session.Calls());
-            Assert.Contains(HomePanel + "OnSkip", output);
+            int home = output.LastIndexOf("> screen", StringComparison.Ordinal);
+            Assert.Contains(HomePanel + "OnSkip", output.Substring(0, home));
+            Assert.DoesNotContain(HomePanel, output.Substring(home));
 
             // The friends' towns to visit (the friend, then the visitor town; the LINE name notice first): the visitor town,
             // and home again.
@@ -80,7 +83,7 @@ namespace TallaZa.Tests
                 + "tap " + Overlap + "Ok_Click\nwait 5\nscreen\ntap " + HomePanel + "OnSkip\nwait 5\nscreen\nquit\n");
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSGoFriendAndInviteListDialog", output);
             Assert.Contains("get_player", session.Calls());
-            int home = output.LastIndexOf("> screen", StringComparison.Ordinal);
+            home = output.LastIndexOf("> screen", StringComparison.Ordinal);
             Assert.Contains(HomePanel + "OnSkip", output.Substring(0, home));
             Assert.DoesNotContain(HomePanel, output.Substring(home));
         }
