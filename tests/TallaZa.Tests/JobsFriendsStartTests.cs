@@ -4,7 +4,7 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// Jobs 29, 31, 32 and 33 and the gift of job 12 from the start: two phones on one server stand-in, each signed in as a
+    /// Jobs 29-33 (30: the gift of a building) and the gift of job 12 from the start: two phones on one server stand-in, each signed in as a
     /// LINE member whose friend is the other (TALLAZA_LINE_FRIENDS), one player's run after the other's.
     /// </summary>
     [Collection("Boot")]
@@ -86,6 +86,33 @@ namespace TallaZa.Tests
             home = output.LastIndexOf("> screen", StringComparison.Ordinal);
             Assert.Contains(HomePanel + "OnSkip", output.Substring(0, home));
             Assert.DoesNotContain(HomePanel, output.Substring(home));
+        }
+
+        [Fact]
+        public void AFriendWhoSoldTheirWorkshopIsGivenABuildingOnceAndFindsItAtTheirNextStart()
+        {
+            session.StartServer();
+            // The friend sells the Loft's workshop (its side panel, the utility panel's trash, OK); its next start saves that.
+            Play("1002", "1001", "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 1\ntap UI Root (2D)/LSPanelController/LSPanelWorkShop/utilityButton\n"
+                + "wait 1\ntap UI Root (2D)/LSPanelController/LSPanelBuildingUtility/trashButton\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\nquit\n");
+            Play("1002", "1001", "");
+            Play("1001", "1002", "");
+            // Visiting the empty town, the player gives it a building, and is thanked with a heart.
+            const string visit = "tap " + Ranking + "0000000/ButtonVisit_Tap\nwait 5\nscreen\n";
+            var output = Play("1001", "1002", NicknameNoticeOk + visit + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 5\nstate\nquit\n");
+            Assert.Contains("label 1: GiftBuildingDialog_Title", output);
+            Assert.Contains("gift_building_for_friend", session.Calls());
+            Assert.Contains("hearts 1", output);
+            // Given once, it is not offered again.
+            output = Play("1001", "1002", visit + "quit\n");
+            Assert.Contains(HomePanel + "OnSkip", output);
+            Assert.DoesNotContain("GiftBuildingDialog_Title", output);
+
+            // The friend's next start builds it.
+            output = Play("1002", "1001", "state\nquit\n");
+            Assert.Contains("receive_gift_building", session.Calls());
+            Assert.Contains("buildings 1: Flower Bed 1", output);
         }
 
         [Fact]
