@@ -57,10 +57,10 @@ namespace TallaZa.Start
                 var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 // List views on the draggable layers scroll with its camera.
                 if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }
-                // Each layer opens over those before it (SE9UILayer.order: an overlap over a dialog over a panel).
-                var uiLayer = s.Add(layer, "SE9UILayer");
-                SceneBuilder.Set(uiLayer, "order", layers.Count);
-                layers.Add(uiLayer);
+                // Listed from the back: a window on a later layer opens over the current one (SE9UILayer.order).
+                var layerScript = s.Add(layer, "SE9UILayer");
+                SceneBuilder.Set(layerScript, "order", layers.Count);
+                layers.Add(layerScript);
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
 
@@ -191,6 +191,7 @@ namespace TallaZa.Start
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuButtons", menu);
                 if (hud == "MainMenuController") SceneBuilder.Set(script, "menuColliders", menu.Select(b => b.GetComponent<BoxCollider>()).ToList());
             }
+            Games.SidePanels(s, ui2d);
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
@@ -271,8 +272,11 @@ namespace TallaZa.Start
             Resources.Register("UI/ListViewItem/LSRankingListViewItem_Last", invite);
             // The town: each area's composition, the buildings and the things in the streets.
             Town.Register(s, holder);
+            // The games' own parts.
+            Games.Register(s, holder);
             // Every other window, list view and list item, by rule (and the buttons of those above).
             Windows.Register(s, holder);
+            Games.GachaTab(s, holder);
             Town.ShopListItem(s);
             Town.MapButtons(s);
             Town.IconLabels(s, holder);
