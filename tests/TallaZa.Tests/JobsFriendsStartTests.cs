@@ -4,7 +4,7 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// Jobs 29-33 (30: the gift of a building) and the gift of job 12 from the start: two phones on one server stand-in, each signed in as a
+    /// Jobs 29-33 and the gift of job 12 from the start: two phones on one server stand-in, each signed in as a
     /// LINE member whose friend is the other (TALLAZA_LINE_FRIENDS), one player's run after the other's.
     /// </summary>
     [Collection("Boot")]
@@ -14,6 +14,9 @@ namespace TallaZa.Tests
         const string Ranking = "UIRoot/Draggable/LSRankingListView/grid/";
         const string Overlap = "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/";
         const string HomePanel = "UI Root (2D)/LSHomePanel(Clone)/";
+        /// <summary>Selling the Loft's workshop: its side panel, the utility panel's trash, OK.</summary>
+        const string SellWorkshop = "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 1\ntap UI Root (2D)/LSPanelController/LSPanelWorkShop/utilityButton\n"
+            + "wait 1\ntap UI Root (2D)/LSPanelController/LSPanelBuildingUtility/trashButton\nwait 1\ntap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n";
         /// <summary>The notice, at the first starting panel of a LINE member, that friends see its LINE name.</summary>
         const string NicknameNoticeOk = "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\n";
 
@@ -66,7 +69,7 @@ namespace TallaZa.Tests
             Play("1002", "1001", "");
             Play("1001", "1002", "");
             // The ranking: the friend, the player, the visitor town and the invitation. The friend's town is visited, and home.
-            var output = Play("1001", "1002", NicknameNoticeOk + "screen\ntap " + Ranking + "0000000/ButtonVisit_Tap\nwait 5\nscreen\n"
+            var output = Play("1001", "1002", NicknameNoticeOk + "screen\ntap " + Ranking + "0000000/ButtonVisit_Tap\nwait 10\nscreen\n"
                 + "tap " + HomePanel + "OnSkip\nwait 5\nscreen\nquit\n");
             Assert.Contains(Ranking + "0000003/Click", output);
             Assert.Contains("get_player", session.Calls());
@@ -80,7 +83,7 @@ namespace TallaZa.Tests
             output = Play("1001", "1002", "tap " + StartingPanel + "ButtonStart_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 2\n"
                 + "tap UI Root (2D)/MainMenuController/FriendsMenu_Click\nwait 3\nscreen\ntap " + Overlap + "Ok_Click\n"
                 + "tap UIRoot/DialogDraggable/LSGoFriendAndInviteListView/grid/0000001/ButtonSend_Tap\n"
-                + "tap " + Overlap + "Ok_Click\nwait 5\nscreen\ntap " + HomePanel + "OnSkip\nwait 5\nscreen\nquit\n");
+                + "tap " + Overlap + "Ok_Click\nwait 10\nscreen\ntap " + HomePanel + "OnSkip\nwait 5\nscreen\nquit\n");
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSGoFriendAndInviteListDialog", output);
             Assert.Contains("get_player", session.Calls());
             home = output.LastIndexOf("> screen", StringComparison.Ordinal);
@@ -92,15 +95,13 @@ namespace TallaZa.Tests
         public void AFriendWhoSoldTheirWorkshopIsGivenABuildingOnceAndFindsItAtTheirNextStart()
         {
             session.StartServer();
-            // The friend sells the Loft's workshop (its side panel, the utility panel's trash, OK); its next start saves that.
-            Play("1002", "1001", "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 1\ntap UI Root (2D)/LSPanelController/LSPanelWorkShop/utilityButton\n"
-                + "wait 1\ntap UI Root (2D)/LSPanelController/LSPanelBuildingUtility/trashButton\nwait 1\n"
-                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\nquit\n");
+            // The friend sells the Loft's workshop; its next start saves that.
+            Play("1002", "1001", SellWorkshop + "quit\n");
             Play("1002", "1001", "");
             Play("1001", "1002", "");
             // Visiting the empty town, the player gives it a building, and is thanked with a heart.
-            const string visit = "tap " + Ranking + "0000000/ButtonVisit_Tap\nwait 5\nscreen\n";
-            var output = Play("1001", "1002", NicknameNoticeOk + visit + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 5\nstate\nquit\n");
+            const string visit = "tap " + Ranking + "0000000/ButtonVisit_Tap\nwait 10\nscreen\n";
+            var output = Play("1001", "1002", NicknameNoticeOk + visit + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 10\nstate\nquit\n");
             Assert.Contains("label 1: GiftBuildingDialog_Title", output);
             Assert.Contains("gift_building_for_friend", session.Calls());
             Assert.Contains("hearts 1", output);
@@ -113,6 +114,35 @@ namespace TallaZa.Tests
             output = Play("1002", "1001", "state\nquit\n");
             Assert.Contains("receive_gift_building", session.Calls());
             Assert.Contains("buildings 1: Flower Bed 1", output);
+        }
+
+        [Fact]
+        public void AFriendsShopIsHelpedThreeTimesAndTheNextVisitBringsTheLuckyFriendsReward()
+        {
+            session.StartServer();
+            // The friend sells the Loft's workshop and buys a shop with the coins (as issue 18's test does); its next start saves that.
+            const string menu = "UI Root (2D)/MainMenuController/", item = "UIRoot/Draggable/LSShopScrollListView/grid/000";
+            Play("1002", "1001", SellWorkshop + "tap " + menu + "MenuRoll_Tap\nwait 1\ntap " + menu + "ShopMenu_Click\nwait 2\n"
+                + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite\nwait 2\ntap " + item + "/Click\nwait 1\n"
+                + "tap " + item + "/Navigation/navigationObj\nwait 3\ntap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick\nwait 2\nquit\n");
+            Play("1002", "1001", "");
+            Play("1001", "1002", "");
+            // In the friend's town the shop's help icon takes the day's three helps, for a heart.
+            const string visit = "tap " + Ranking + "0000000/ButtonVisit_Tap\nwait 10\n", help = "tap UI Root (2D) Icons/IconsContainer/friendHelpIconPrefab(Clone)\nwait 1\n";
+            var output = Play("1001", "1002", NicknameNoticeOk + visit + help + help + help + "wait 2\nscreen\nstate\nquit\n");
+            Assert.Contains("present_items_to_friends", session.Calls());
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSDialogHelpFriendReward", output);
+            Assert.Contains("hearts 1", output);
+            // Helped today, the friend (today's lucky friend) gives the lucky friend's reward at the next visit: a heart.
+            output = Play("1001", "1002", visit + "screen\ntap UIRoot/Panel/Anchor/LSLuckyFriendRewardAnimationPanel[UIWindow]/Close\nwait 3\nscreen\nstate\nquit\n");
+            Assert.Contains("window Panel: UIRoot/Panel/Anchor/LSLuckyFriendRewardAnimationPanel", output);
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSLuckyFriendRewardDialog", output);
+            Assert.Contains("hearts 2", output);
+            // Once a day: neither the help nor the lucky friend's reward again.
+            output = Play("1001", "1002", visit + "screen\nquit\n");
+            Assert.Contains(HomePanel + "OnSkip", output);
+            Assert.DoesNotContain("friendHelpIconPrefab", output);
+            Assert.DoesNotContain("LSLuckyFriendRewardAnimationPanel", output);
         }
 
         [Fact]
