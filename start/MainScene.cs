@@ -193,6 +193,7 @@ namespace TallaZa.Start
             }
             Games.SidePanels(s, ui2d);
             SceneBuilder.Set(manager, "uiroot2DPrefab", ui2d);
+            Earning.Hud(s, ui2d);
 
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
             Orthographic(Camera(s, icons, "Camera", "2DIconCamera"));
@@ -247,6 +248,7 @@ namespace TallaZa.Start
             // The confirm/error dialogs the start and the game show (window prefabs under UI/<layer>/<class>).
             Resources.Register("UI/Dialog/LSConfirmDialog", Dialog(s, holder, "LSConfirmDialog"));
             Resources.Register("UI/Overlap/LSConfirmDialogOverlap", Dialog(s, holder, "LSConfirmDialogOverlap"));
+            Earning.Register(s, holder);
             // The panel a returning player sees first (news, login bonus), and the items that pop up on the street.
             Resources.Register("UI/Panel/LSStartingPanel", StartingPanel(s, holder));
             var canPop = Prefab(s, holder, "CanPopItem", "CanPopItemController");

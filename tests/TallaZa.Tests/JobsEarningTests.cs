@@ -1,12 +1,176 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using TallaZa.Data;
 using UnityEngine;
 using Xunit;
 
 namespace TallaZa.Tests
 {
+    /// <summary>
+    /// The earning jobs as a new player plays them from the start (StartSession): the taps on the street and on the
+    /// screens, then the save and what the start prints.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class EarningFromTheStartTests : IDisposable
+    {
+        const string FirstStone = "UI Root (3D)/Panel/Buildings/CanPopItem(Clone)";
+        const string Town = "UI Root (3D)/Panel/Buildings/";
+        const string Panels = "UI Root (2D)/LSPanelController/";
+        readonly StartSession session = new StartSession();
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        string Quantity(int itemId)
+        {
+            return session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = " + itemId);
+        }
+
+        [Fact]
+        public void TappingTheFirstStonesGathersAStoneATapUntilEachIsUsedUp()
+        {
+            session.StartServer();
+            Func<string, string> tap = stone => "tap " + stone + "\nwait 1\n";
+
+            session.Play(tap(FirstStone) + tap(FirstStone) + tap(FirstStone) + tap(FirstStone)
+                + tap(FirstStone + "#2") + tap(FirstStone + "#2") + tap(FirstStone + "#3") + tap(FirstStone + "#3"));
+
+            // The big stone gives three, the small ones two each; the big stone's fourth tap finds it used up (it never
+            // comes back).
+            Assert.Equal("7", Quantity(22));
+        }
+
+        [Fact]
+        public void TheBagSellsAStoneForItsPriceKeepsAFavouriteAndOffersNoBatchLargerThanItHolds()
+        {
+            session.StartServer();
+            const string bag = "UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/";
+            var tap = "tap " + FirstStone + "\nwait 1\n";
+
+            var output = session.Play(tap + tap + tap
+                + "tap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/ItemMenu_Click\nwait 1\n"
+                + "tap " + bag + "OnFavoriteButtonClicked\ntap " + bag + "OnSellButtonClick\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click\nwait 1\nstate\n"
+                + "tap " + bag + "OnSellALotButtonClick\nwait 1\nscreen\n");
+
+            Assert.Contains("coins 70,", output);
+            Assert.Equal("2", Quantity(22));
+            Assert.Equal("1", session.Db("select is_favorite from player_items where item_id = 22"));
+            // Two stones left: selling a lot offers them all, and no batch of five.
+            var sellALot = output.Substring(output.IndexOf("> screen"));
+            Assert.Contains("LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked", sellALot);
+            Assert.DoesNotContain("Sell5ButtonOnClicked", sellALot);
+        }
+
+        [Fact]
+        public void TheWorkshopMakesABowlOfTwoStonesAndOffersNoSecondWhileBusyAndShort()
+        {
+            session.StartServer();
+            const string workshop = "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 2\n";
+            const string recipe = "UIRoot/Draggable/LSWorkShopListView/grid/0000000/";
+            var tap = "tap " + FirstStone + "\nwait 1\n";
+
+            var output = session.Play(tap + tap + tap
+                + workshop + "tap UI Root (2D)/LSPanelController/LSPanelWorkShop/OnGenerate_Tap\nwait 2\ntap " + recipe + "GenerateItem\nwait 2\n"
+                + workshop + "tap UI Root (2D)/LSPanelController/LSPanelGenerateItemTime/LookMenu_Tap\nwait 2\nscreen\n");
+
+            // Two stones went into the bowl, which is being made (player_items_status.GeneratingItem).
+            Assert.Equal("1", Quantity(22));
+            Assert.Equal("1", session.Db("select status from player_items where item_id = 190"));
+            // Busy, and a stone short: the recipe shows 1/2 and no button to make it.
+            var again = output.Substring(output.LastIndexOf("> screen"));
+            Assert.Contains("label Count: 1/2", again);
+            Assert.DoesNotContain(recipe + "GenerateItem", again);
+        }
+
+        /// <summary>The first coins: the stones sold from the bag (210), and the Loft's workshop sold (400).</summary>
+        string FirstCoins()
+        {
+            var tap = "tap " + FirstStone + "\nwait 1\n";
+            return tap + tap + tap + Menu("ItemMenu_Click")
+                + "tap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/OnSellALotButtonClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/Close\nwait 1\n"
+                + "tap " + Town + "Loft Workshop\nwait 1\ntap " + Panels + "LSPanelWorkShop/utilityButton\nwait 1\ntap " + Panels + "LSPanelBuildingUtility/trashButton\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n";
+        }
+
+        static string Menu(string button)
+        {
+            return "tap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/" + button + "\nwait 2\n";
+        }
+
+        /// <summary>Buys the shop's item at `index` on tab `tab` (0 shops, 3 special buildings), places it where the shop puts it and waits it built.</summary>
+        static string Buy(int tab, int index)
+        {
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000");
+            return Menu("ShopMenu_Click") + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/" + tab.ToString("0000") + "/tabSprite\nwait 2\n"
+                + "tap " + item + "/Click\nwait 1\ntap " + item + "/Navigation/navigationObj\nwait 3\n"
+                + "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick\nwait 2\nwait 65\n";
+        }
+
+        [Fact]
+        public void SellingOutANewShopAsksForMarblesThePlayerHasNotAndChangesNothing()
+        {
+            session.StartServer();
+
+            var output = session.Play(FirstCoins() + Buy(0, 0) + "tap " + Town + "Bellies Shop\nwait 2\ntap " + Panels + "LSPanelShop/OnTapUrikiri\nwait 2\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 3\nscreen\nstate\n");
+
+            Assert.Contains("label 1: Error_MarbleMessage", output.Substring(output.LastIndexOf("> screen")));
+            Assert.Contains("coins 410, marbles 0, hearts 0, buildings 1: Bellies Shop 1", output.Substring(output.LastIndexOf("> state")));
+            Assert.Equal("0", session.Db("select coalesce(income, 0) + coalesce(stock_collection_count, 0) from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
+        public void ACalledBusComesToItsStopAndItsCallWaitsForTheStopsRecovery()
+        {
+            session.StartServer();
+            const string call = "UI Root (2D) Icons/IconsContainer/callVehicleIconPrefab(Clone)";
+
+            var output = session.Play(FirstCoins() + Buy(3, 0) + "state\nscreen\ntap " + call + "\nwait 2\nscreen\n");
+
+            Assert.Contains("coins 110, marbles 0, hearts 0, buildings 1: Bus Stop 1", output);
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("tap " + call, screens[1]);
+            // The bus is in the street, and the stop can't call again before it recovers (300 s).
+            Assert.Contains("ForegroundCharacters/Bus", screens[2]);
+            Assert.DoesNotContain("tap " + call, screens[2]);
+            Assert.Equal("1", session.Db("select count(*) from player_buildings where building_id = 52 and next_recovered_time > created"));
+        }
+
+        [Fact]
+        public void AnAppleTreeGivesItsApplesOnceThenWaitsToRecover()
+        {
+            session.StartServer();
+            const string apples = "UI Root (2D) Icons/IconsContainer/itemIconPrefab(Clone)";
+
+            var output = session.Play(FirstCoins() + Buy(3, 3) + "state\ntap " + apples + "\nwait 2\nscreen\n");
+
+            Assert.Contains("coins 510, marbles 0, hearts 0, buildings 1: Apple Tree 1", output);
+            Assert.Equal("2", Quantity(1));
+            // Its apples are taken: no icon until it recovers.
+            Assert.DoesNotContain("tap " + apples, output.Substring(output.LastIndexOf("> screen")));
+        }
+
+        [Fact]
+        public void TheItemAutoCollectorStartsCollectingAroundItOnceConfirmed()
+        {
+            session.StartServer();
+            const string icons = "UI Root (2D) Icons/IconsContainer/ItemAutoCollectorIcon_";
+
+            var output = session.Play(FirstCoins() + Buy(3, 2) + "state\ntap " + icons + "waiting(Clone)\nwait 2\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 2\nscreen\n");
+
+            Assert.Contains("coins 310, marbles 0, hearts 0, buildings 1: Item Auto Collector 1", output);
+            // Collecting (player_item_auto_collections_status.Collecting), with the field items of the Loft to gather.
+            Assert.Equal("1", session.Db("select status from player_item_auto_collections"));
+            Assert.Equal("1", session.Db("select count(*) from player_item_auto_collection_entries where item_id = 192"));
+            Assert.Contains("tap " + icons + "collecting(Clone)", output.Substring(output.LastIndexOf("> screen")));
+        }
+    }
+
     /// <summary>
     /// The earning loop in town (jobs 8-15): collecting shop sales, harvesting and crafting items, the item bag,
     /// vehicles, taps in town and the carnival. The town is built from entity lists (TownTests) and handed to
@@ -230,42 +394,6 @@ namespace TallaZa.Tests
             Assert.Equal(2, won.Id);
             Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
             Assert.False(jheon.HelpRequested);
-        }
-
-        [Fact]
-        public void SellingFromTheBagPaysTheItemsPriceOnceConfirmed()
-        {
-            var game = NewTown(0);
-            JobsGamesTests.Windows(typeof(LSConfirmDialogOverlap));
-            game.AssetBundleData = new AssetBundleDataSet(game);
-            game.Sprites = new SpriteSet(game, new[] { new Sprite { Id = 1, Name = "plank" } });
-            var plank = new Item { Id = 2, Name = "plank", ImageSpriteId = 1, LanguageMask = new LSLanguageMask(0xff) };
-            // The price as read from the master table (no setter).
-            typeof(Item).GetField("_sellingPrice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(plank, (ProtectedInteger)30);
-            game.Items = new ItemSet(game, new[] { plank });
-            var street = game.Street;
-            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
-            street.PlayerItems.IncrementItem(2, 3);
-            // The bag panel, with the overlay it masks while the dialog is open (found when the panel shows).
-            var overlap = new GameObject("overlap").AddComponent<LSCloseOverlap>();
-            overlap.buttonMask = new GameObject("mask");
-            overlap.closeButton = new GameObject("close");
-            overlap.closeButton.AddComponent<BoxCollider>();
-            var holder = new GameObject("items");
-            holder.SetActive(false);
-            var bag = holder.AddComponent<LSPanelItems>();
-            typeof(LSPanelItems).GetField("lsCloseOverlap", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bag, overlap);
-
-            bag.ConfirmAndSell(street.PlayerItems.FindByItemId(2, true), 2);
-            EngineLoop.RunFrames(30);
-            var dialog = SE9UIManager.GetShownWindow<LSConfirmDialogOverlap>();
-            Assert.NotNull(dialog);
-            Assert.Equal(0, game.Player.Coin);
-            dialog.OnOkClick(dialog.okButton);
-
-            Assert.Equal(60, game.Player.Coin);
-            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
-            Assert.Equal(2, street.PlayerHadItems.FindByItemId(2).NumberOfSales);
         }
 
         [Fact]

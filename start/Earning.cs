@@ -1,0 +1,146 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TallaZa.Start
+{
+    /// <summary>
+    /// What the earning jobs need of the screens and the town beyond the rules' blank placeholders (start/Windows.cs,
+    /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
+    /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
+    /// passer-by's vehicle and body, the made item's icon over a workshop, and the item auto-collector's icons.
+    /// </summary>
+    public static class Earning
+    {
+        /// <summary>
+        /// Registers the screens (before the rule's placeholders, which then add only their buttons): the items bag
+        /// (LSPanelItems) carries its close overlay (LSCloseOverlap: a close button and the mask that blocks it while a
+        /// dialog of the bag is open), which it takes over when it shows, and its dialogs open over it; selling a lot
+        /// greys out the batches larger than the quantity held.
+        /// </summary>
+        public static void Register(SceneBuilder s, GameObject holder)
+        {
+            var bag = s.Child(holder, "LSPanelItems");
+            s.Add(bag, "UIPanel");
+            var items = s.Add(bag, "LSPanelItems");
+            s.Fill(items, 3);
+            SceneBuilder.Set(items, "forceClose", false);
+            var overlap = s.Add(bag, "LSCloseOverlap");
+            SceneBuilder.Set(overlap, "closeButton", Windows.Button(s, bag, "CloseButton_Tap"));
+            SceneBuilder.Set(overlap, "buttonMask", s.Child(bag, "buttonMask"));
+            Resources.Register("UI/Panel/LSPanelItems", bag);
+
+            // A batch is greyed out by its sprite and untappable by its collider.
+            var sellALot = s.Child(holder, "LSSellALotItemDialog");
+            s.Add(sellALot, "UIPanel");
+            var dialog = s.Add(sellALot, "LSSellALotItemDialog");
+            var batches = new[] { "Sell5ButtonOnClicked", "Sell10ButtonOnClicked", "Sell50ButtonOnClicked", "Sell100ButtonOnClicked" };
+            var buttons = Array.ConvertAll(batches, handler => Windows.Button(s, sellALot, handler));
+            SceneBuilder.Set(dialog, "sellButtons", Array.ConvertAll(buttons, b => (object)b.GetComponent("UISprite")));
+            SceneBuilder.Set(dialog, "sellButtonColiders", Array.ConvertAll(buttons, b => (object)b.GetComponent<BoxCollider>()));
+            s.Fill(dialog, 2);
+            Resources.Register("UI/Dialog/LSSellALotItemDialog", sellALot);
+
+            Resources.Register("UI/ListViewItem/LSWorkShopListViewItem", WorkShopItem(s, holder));
+
+            // The speech-bubble atlas the bus and taxi stops draw their call icon from: blank.
+            var bubbles = s.Child(holder, "FukidashiAtlas");
+            s.Add(bubbles, "UIAtlas");
+            Resources.Register("Common/Fukidashi/FukidashiAtlas", bubbles);
+        }
+
+        /// <summary>
+        /// A workshop's recipe in its list: the craft button (hidden while the materials are short or the workshop is
+        /// busy) with its label, the marble exchange button with its count, and three material slots (name, count, image
+        /// and its frame, a button to ask friends), a slot hidden past the recipe's materials.
+        /// </summary>
+        static GameObject WorkShopItem(SceneBuilder s, GameObject holder)
+        {
+            var item = s.Child(holder, "LSWorkShopListViewItem");
+            var script = s.Add(item, "LSWorkShopListViewItem");
+            var craft = Windows.Button(s, item, "GenerateItem");
+            var label = s.Child(craft, "Label");
+            s.Add(label, "LSUILabel");
+            s.Add(label, "LSUILocalize");
+            SceneBuilder.Set(script, "craftButton", craft);
+            var marbles = Windows.Button(s, item, "MarbleButton_Tap");
+            SceneBuilder.Set(script, "marbleCountLabel", s.Add(s.Child(marbles, "marbleCountLabel"), "LSUILabel"));
+            var slots = new[] { "itemCountLabelList", "materialImageList", "imageBackgroundList", "materialNameLabelList", "requestButtonList" };
+            var lists = Array.ConvertAll(slots, slot => (IList)Activator.CreateInstance(script.GetType().GetField(slot).FieldType));
+            for (int i = 1; i <= 3; i++)
+            {
+                var slot = s.Child(item, "Material" + i);
+                lists[0].Add(s.Add(s.Child(slot, "Count"), "LSUILabel"));
+                lists[1].Add(s.Add(s.Child(slot, "Image"), "UISprite"));
+                lists[2].Add(s.Add(s.Child(slot, "Background"), "UISprite"));
+                lists[3].Add(s.Add(s.Child(slot, "Name"), "LSUILabel"));
+                var request = Windows.Button(s, slot, "RequestButton_Tap");
+                request.GetComponent<UIButtonMessage>().target = item;
+                lists[4].Add(request);
+            }
+            for (int i = 0; i < slots.Length; i++) SceneBuilder.Set(script, slots[i], lists[i]);
+            s.Fill(script, 2);
+            return item;
+        }
+
+        /// <summary>The HUD's pop-item collection panel, which every item on the street reads when tapped; then the town's.</summary>
+        public static void Hud(SceneBuilder s, GameObject ui2d)
+        {
+            var panel = s.Child(ui2d, "LSPopItemCollectionPanel");
+            s.Fill(s.Add(panel, "LSPopItemCollectionPanel"), 1);
+            Town(s);
+        }
+
+        /// <summary>The town's prefabs (registered by now) where the earning jobs need more of them.</summary>
+        static void Town(SceneBuilder s)
+        {
+            // The vehicles a bus or taxi stop calls: the vehicle's class, and its passenger generator (with no seats).
+            foreach (var vehicle in new[] { "Bus", "Taxi" })
+            {
+                var prefab = Resources.Load("Prefab/Vehicle/" + vehicle) as GameObject;
+                if (prefab == null) continue;
+                s.Fill(s.Add(prefab, vehicle), 1);
+                s.Fill(s.Add(prefab, "VehiclePassengerGenerator"), 1);
+            }
+
+            // A passer-by: its vehicle and, beside it, the body that gets off to shop (its controller finds them by path).
+            var passerby = Resources.Load("Prefab/Passerby/Passerby") as GameObject;
+            if (passerby != null)
+            {
+                var rotation = s.Child(passerby, "NormalRotation");
+                s.Add(s.Child(rotation, "vehicle"), "SsSprite");
+                var body = s.Child(rotation, "BodyParent");
+                foreach (var script in new[] { "SsSprite", "CharacterSprite", "PasserbyVisitor", "VisitorShopper" }) s.Fill(s.Add(body, script), 2);
+            }
+
+            // The icon over a workshop whose item is made, showing that item (each building prefab's).
+            foreach (var prefabType in Enum.GetNames(SceneBuilder.FindType("BuildingManager+PrefabType")))
+            {
+                var building = Resources.Load("Prefab/Buildings/" + prefabType) as GameObject;
+                var iconController = building == null ? null : building.GetComponent("BuildingIconController");
+                var made = iconController == null ? null : iconController.GetType().GetField("generatedItemIconPrefab").GetValue(iconController) as GameObject;
+                if (made != null) s.Fill(s.Add(made, "ItemIcon"), 1);
+            }
+
+            // The item auto-collector's icons (waiting, collecting, done, recovering), each a sprite a finger taps.
+            var collector = Resources.Load("Prefab/Buildings/ItemAutoCollector") as GameObject;
+            if (collector == null) return;
+            var icons = collector.GetComponent("ItemAutoCollectorIconController");
+            var field = icons.GetType().GetField("itemAutoCollectorIconPrefabs");
+            var prefabs = field.GetValue(icons);
+            var states = new List<string> { "waiting", "collecting", "collectionDone", "recovering" };
+            foreach (var state in states)
+            {
+                var icon = s.Child(s.Assets, "ItemAutoCollectorIcon_" + state);
+                s.Add(icon, "BoxCollider");
+                var script = s.Add(icon, state == "collecting" ? "ItemAutoCollectorIcon_Collecting" : "ItemAutoCollectorIcon");
+                SceneBuilder.Set(script, "uiSprite", s.Add(icon, "UISprite"));
+                SceneBuilder.Set(script, "iconType", states.IndexOf(state));
+                s.Fill(script, 2);
+                prefabs.GetType().GetField(state).SetValue(prefabs, script);
+            }
+            field.SetValue(icons, prefabs);
+        }
+    }
+}
