@@ -4,7 +4,7 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// Jobs 29-33 and the gift of job 12 from the start: two phones on one server stand-in, each signed in as a
+    /// Jobs 29-33 and the friend parts of 11 and 12 from the start: two phones on one server stand-in, each signed in as a
     /// LINE member whose friend is the other (TALLAZA_LINE_FRIENDS), one player's run after the other's.
     /// </summary>
     [Collection("Boot")]
@@ -143,6 +143,30 @@ namespace TallaZa.Tests
             Assert.Contains(HomePanel + "OnSkip", output);
             Assert.DoesNotContain("friendHelpIconPrefab", output);
             Assert.DoesNotContain("LSLuckyFriendRewardAnimationPanel", output);
+        }
+
+        [Fact]
+        public void AMaterialAskedOfAFriendAtTheWorkshopIsInTheirInboxAndNotSentWithoutIt()
+        {
+            session.StartServer();
+            Play("1002", "1001", "");
+            Play("1001", "1002", "");
+            // The workshop's first item lacks its material: the friend is asked for it (the LINE name notice first).
+            var output = Play("1001", "1002", NicknameNoticeOk + "tap " + StartingPanel + "ButtonStart_Tap\nwait 1\ntap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 2\n"
+                + "tap UI Root (2D)/LSPanelController/LSPanelWorkShop/OnGenerate_Tap\nwait 2\ntap UIRoot/Draggable/LSWorkShopListView/grid/0000000/Material1/RequestButton_Tap\n"
+                + "wait 3\ntap " + Overlap + "Ok_Click\ntap UIRoot/DialogDraggable/LSFriendListMiniListView/grid/0000000/ExecuteButton_Tap\nwait 1\n"
+                + "tap " + Overlap + "Ok_Click\nwait 10\nscreen\nquit\n");
+            Assert.Contains("request_items_to_friends", session.Calls());
+            Assert.Contains("LINE app-link message to u1002: LINE_ScroungeMessage", output);
+            Assert.Contains("label 1: WorkShop_OnedariSousin", output);
+
+            // The friend sees the request; without the material, saying yes sends nothing.
+            session.ClearCalls();
+            output = Play("1002", "1001", NicknameNoticeOk + "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\n"
+                + "tap UIRoot/DialogDraggable/LSMessageListView/grid/0000000/Button_Tap\nwait 2\ntap " + Overlap + "Ok_Click\nwait 3\nquit\n");
+            Assert.Contains("label 1: Message_RequestItem", output);
+            Assert.DoesNotContain("respond_requested_items_from_friends", session.Calls());
+            Assert.DoesNotContain("present_items_to_friends", session.Calls());
         }
 
         [Fact]

@@ -7,9 +7,9 @@ using Xunit;
 
 namespace TallaZa.Tests
 {
-    /// <summary>The friend parts the start's player can't reach yet (11 and 31: asking a friend for an item; 27: pets going out;
-    /// 28: calling friends to a hungry visitor; 30: the lucky friend): players linked to LINE whose friends play on the same
-    /// server stand-in.</summary>
+    /// <summary>The friend parts the start's player can't reach yet (11 and 31: a friend answering a request with the item;
+    /// 27: pets going out; 28: calling friends to a hungry visitor; 30: the lucky friend's present received): players linked
+    /// to LINE whose friends play on the same server stand-in.</summary>
     public sealed partial class JobsServerTests
     {
         /// <summary>A device signed in as the LINE member with these LINE friends; the player is created (with the master data
