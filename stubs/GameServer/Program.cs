@@ -40,6 +40,8 @@ public class ApiFailure(string message, int code = 0) : Exception(message)
 
 public class Server(PlayerStore store, MasterData master, string assetDir)
 {
+    readonly Friends friends = new(store, master);
+
     public void Handle(HttpListenerContext context)
     {
         var response = context.Response;
@@ -70,7 +72,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             try
             {
                 answer["result"] = true;
-                answer["data"] = Answer(api, input, playerId, did);
+                answer["data"] = friends.Answer(api, request[api], playerId) ?? Answer(api, input, playerId, did);
             }
             catch (ApiFailure failure)
             {
@@ -128,14 +130,15 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "create_player":
                 return CreatePlayer(input, did);
             case "auth":
-                // No data fixes, confiscations or pet visits are pending; the buildings gifted to the player are.
+                // No data fixes or confiscations are pending; the pets out from or visiting the player's town and the
+                // buildings gifted to the player are.
                 return new JsonObject
                 {
                     ["mst_player_data_fixes"] = new JsonArray(),
                     ["mst_player_data_fix_queries"] = new JsonArray(),
                     ["mst_player_data_fix_filter_queries"] = new JsonArray(),
                     ["mst_confiscations"] = new JsonArray(),
-                    ["player_pet_visits"] = new JsonArray(),
+                    ["player_pet_visits"] = friends.PetVisitsOf(int.Parse(Known(playerId).PlayerId)),
                     ["player_gift_buildings"] = Known(playerId).GiftBuildings.DeepClone(),
                 };
             case "gift_building_for_friend":
@@ -159,7 +162,9 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 return new JsonObject();
             case "get_player":
                 Known(playerId);
-                return PlayerTown(input["player_id"]?.ToString());
+                var town = PlayerTown(input["player_id"]?.ToString());
+                friends.AddToTown(town, (int)input["player_id"], playerId, input);
+                return town;
             case "get_harapeko_info":
                 Known(playerId);
                 // Without one, no player_harapekos node: no hungry visitor is on the way.
@@ -187,10 +192,11 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
 
     /// <summary>Another player's town as that player last saved it: its players row under "player", every other table
     /// as its rows.</summary>
-    JsonNode PlayerTown(string targetId)
+    JsonObject PlayerTown(string targetId)
     {
-        var saved = (targetId == null ? null : store.Find(targetId))?.Saved ?? throw new ApiFailure("no saved town for player " + targetId);
-        // No lucky-friend reward is drawn here.
+        var saved = targetId == Friends.NpcPlayerId.ToString() ? Friends.NpcTown
+            : (targetId == null ? null : store.Find(targetId))?.Saved ?? throw new ApiFailure("no saved town for player " + targetId);
+        // The lucky-friend reward is drawn for the viewer (Friends.AddToTown).
         var data = new JsonObject { ["lucky_friend_reward_id"] = null };
         foreach (var table in saved)
         {
@@ -203,16 +209,19 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             else if (table.Value is JsonObject row)
                 data[table.Key] = new JsonArray(row.DeepClone());
         }
-        foreach (var node in HarapekoAnswer(store.Find(targetId)))
-            data[node.Key] = node.Value?.DeepClone();
+        if (store.Find(targetId) is PlayerRecord owner)
+            foreach (var node in HarapekoAnswer(owner))
+                data[node.Key] = node.Value?.DeepClone();
         return data;
     }
 
-    /// <summary>Keeps the gift for the friend until they receive it at their next start.</summary>
+    /// <summary>Keeps the gift for the friend until they receive it at their next start (one from each giver).</summary>
     JsonNode GiftBuilding(PlayerRecord giver, JsonObject input)
     {
         var friend = store.Find(input["player_id"]?.ToString()) ?? throw new ApiFailure("unknown player");
         var gifts = friend.GiftBuildings;
+        if (gifts.Any(g => (int)g["from_player_id"] == int.Parse(giver.PlayerId)))
+            throw new ApiFailure("already gifted", 239);
         gifts.Add(new JsonObject
         {
             ["id"] = gifts.Select(g => (int)g["id"]).DefaultIfEmpty(0).Max() + 1,
@@ -256,7 +265,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 ["harapeko_id"] = input["harapeko_id"]?.DeepClone(),
                 ["position_x"] = input["position_x"]?.DeepClone(),
                 ["status"] = 1, // hungry
-                ["remaining_number_of_help_friend"] = 0,
+                ["remaining_number_of_help_friend"] = Friends.HarapekoHelpFriends,
                 ["limit"] = DateTime.UtcNow.Add(HarapekoStay).ToString("o"),
             },
             ["player_harapeko_feeds"] = new JsonArray(),
@@ -389,6 +398,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             return data;
         }
         var created = store.Create(did, memberNo);
+        friends.Registered(memberNo);
         return new JsonObject
         {
             ["player_id"] = created.PlayerId,
