@@ -151,7 +151,7 @@ namespace TallaZa.Start
             s.Add(s.Child(moon, "Moon"), "UISprite");
             s.Add(s.Child(moon, "FloatItem"), "FloatItemMotion");
             SceneBuilder.Set(manager, "celestialObjectPrefab", celestial);
-            SceneBuilder.Set(manager, "tutorPrefab", Prefab(s, holder, "Tutor", "Tutor"));
+            SceneBuilder.Set(manager, "tutorPrefab", Tutorial.Configure(s, Prefab(s, holder, "Tutor", "Tutor")));
 
             var ui2d = Prefab(s, holder, "UI Root (2D)", "UIRoot");
             ui2d.tag = "Root2d";

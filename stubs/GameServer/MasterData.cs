@@ -22,6 +22,9 @@ public class MasterData
         return data;
     }
 
+    /// <summary>A copy of a table's rows (empty if the file has none).</summary>
+    public JsonArray Rows(string table) => tables.TryGetValue(table, out var rows) ? (JsonArray)rows.DeepClone() : new JsonArray();
+
     public JsonObject Sync(JsonObject digests)
     {
         var result = new JsonObject();

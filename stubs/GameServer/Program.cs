@@ -167,6 +167,9 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 return CreateHarapeko(Known(playerId), input);
             case "feed_harapeko":
                 return FeedHarapeko(Known(playerId), input);
+            case "get_real_money_info":
+                Known(playerId);
+                return new JsonObject { ["real_money_items"] = master.Rows("real_money_items") };
             default:
                 // receive_harapeko_reward, the log_* calls, send_error_reports and any other call:
                 // a plain success.
