@@ -1,6 +1,6 @@
 // Stand-in for the ELAN local-notification plug-in's C# wrapper (ELANManager): the Android plug-in
 // schedules notifications with the system; here the scheduled notifications are kept in a list
-// (fire time, title, message, id) that cancelling clears. Nothing is shown off-device.
+// (fire time, title, message, id) that cancelling clears, and each one scheduled is logged. Nothing is shown off-device.
 using System;
 using System.Collections.Generic;
 
@@ -25,6 +25,7 @@ public static class ELANManager
 			Message = message,
 			FireAtUtc = DateTime.UtcNow.AddSeconds(delaySeconds),
 		});
+		UnityEngine.Debug.Log("ELAN: notification " + id + " scheduled in " + delaySeconds + " s: " + title + ": " + message);
 	}
 
 	/// <summary>Cancels every scheduled notification.</summary>
