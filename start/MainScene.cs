@@ -56,7 +56,10 @@ namespace TallaZa.Start
                 var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 // List views on the draggable layers scroll with its camera.
                 if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }
-                layers.Add(s.Add(layer, "SE9UILayer"));
+                // Listed from the back: a window on a later layer opens over the current one (SE9UILayer.order).
+                var layerScript = s.Add(layer, "SE9UILayer");
+                SceneBuilder.Set(layerScript, "order", layers.Count);
+                layers.Add(layerScript);
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
 
@@ -248,6 +251,7 @@ namespace TallaZa.Start
             foreach (var area in new[] { "LoftSceneComposition", "ForestSceneComposition", "CraftSceneComposition", "SweetsSceneComposition", "WarehouseComposition" })
                 Resources.Register("AssetFile/" + area, s.Asset("SceneCompositionData"));
             ProgressBarSprites(holder);
+            MetaScreens.Register(s);
         }
 
         // The new player's opening: the story's sequence and dialog (their sprites and animations are blank), and the

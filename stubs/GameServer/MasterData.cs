@@ -22,8 +22,9 @@ public class MasterData
         return data;
     }
 
-    /// <summary>A copy of a table's rows (empty if the file has none).</summary>
-    public JsonArray Rows(string table) => tables.TryGetValue(table, out var rows) ? (JsonArray)rows.DeepClone() : new JsonArray();
+    /// <summary>A table's rows (none if the file has no such table).</summary>
+    public IEnumerable<JsonObject> Rows(string table) =>
+        tables.TryGetValue(table, out var rows) ? rows.OfType<JsonObject>() : Enumerable.Empty<JsonObject>();
 
     public JsonObject Sync(JsonObject digests)
     {

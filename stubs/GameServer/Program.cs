@@ -169,7 +169,7 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 return FeedHarapeko(Known(playerId), input);
             case "get_real_money_info":
                 Known(playerId);
-                return new JsonObject { ["real_money_items"] = master.Rows("real_money_items") };
+                return new JsonObject { ["real_money_items"] = new JsonArray(master.Rows("real_money_items").Select(r => (JsonNode)r.DeepClone()).ToArray()) };
             default:
                 // receive_harapeko_reward, the log_* calls, send_error_reports and any other call:
                 // a plain success.

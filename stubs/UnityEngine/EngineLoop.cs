@@ -171,9 +171,10 @@ namespace UnityEngine
         static void LoadPendingLevel()
         {
             var level = pendingLevel;
-            pendingLevel = null;
+            // The old scene goes while the level loads (Application.isLoadingLevel holds in its OnDestroy).
             foreach (var g in GameObject.all.ToArray())
                 if (!g.destroyed && g.transform.parent == null && !g.dontDestroyOnLoad) g.DestroyNow();
+            pendingLevel = null;
             Application.LevelLoaded(level);
             var loader = SceneLoader;
             if (loader != null) Guard(() => loader(level));

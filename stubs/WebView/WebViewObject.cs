@@ -1,5 +1,5 @@
 // Stand-in for unity-webview's WebViewObject: nothing is shown; LoadURL checks that the page can be reached (a file
-// that exists, or an http(s) URL answering with success) and reports OnLoadFinished, or OnLoadFailed, a frame later.
+// that exists, or an http(s) URL answering with success), logs it, and reports OnLoadFinished, or OnLoadFailed, a frame later.
 using System;
 using System.Collections;
 using System.IO;
@@ -48,6 +48,7 @@ public class WebViewObject : MonoBehaviour
 		yield return null;
 		while (!check.IsCompleted) yield return null;
 		bool ok = check.Status == TaskStatus.RanToCompletion && check.Result;
+		Debug.Log("WebView: " + url + (ok ? " loaded" : " failed to load"));
 		Action<WebViewObject, string> handler = ok ? OnLoadFinished : OnLoadFailed;
 		if (handler != null) handler(this, url);
 	}
