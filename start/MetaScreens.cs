@@ -3,10 +3,10 @@ using UnityEngine;
 namespace TallaZa.Start
 {
     /// <summary>
-    /// What the screens of the progress and meta jobs (missions, login bonus, notices, marbles, settings) hold in their
-    /// prefabs beyond what the rule gives (start/Windows.cs): the start panel stays open under the dialogs it opens; the notice's incentive button, the
-    /// settings' sound switches and language buttons take a tap; the
-    /// windows' open and close animations (SE9AnimationManager's clips, one for each AnimationType) are blank clips.
+    /// What the screens of the progress and meta jobs (missions, login bonus, notices, marbles, settings, reset) hold in
+    /// their prefabs beyond what the rule gives (start/Windows.cs): the start panel stays open under the dialogs it opens;
+    /// the buttons the windows listen to take a tap; the language buttons send their language's number; the windows'
+    /// open and close animations (SE9AnimationManager's clips, one for each AnimationType) are blank clips.
     /// </summary>
     public static class MetaScreens
     {
@@ -15,19 +15,13 @@ namespace TallaZa.Start
             var panel = Resources.Load("UI/Panel/LSStartingPanel") as GameObject;
             if (panel != null) SceneBuilder.Set(panel.GetComponent("LSStartingPanel"), "forceClose", false);
 
-            // The notice's incentive button takes a tap.
-            var notice = Resources.Load("UI/Dialog/LSNoticeDialog") as GameObject;
-            var incentive = notice == null ? null : notice.transform.Find("incentiveButton");
-            if (incentive != null) s.Add(incentive.gameObject, "BoxCollider");
+            // Buttons the windows listen to (UIEventListener, UICheckbox) take a tap: the notice's incentive button, the
+            // reset confirmation's OK and cancel, the settings' sound switches.
+            Tappable(s, "UI/Dialog/LSNoticeDialog", "incentiveButton");
+            Tappable(s, "UI/Overlap/LSResetPlayerDataOverlap", "uiOkButton", "uiCancelButton");
+            Tappable(s, "UI/Dialog/LSAppSettingsDialog", "bgmCheckBox", "soundEffectCheckBox");
 
-            // The settings' sound switches take a tap; each language button asks for its language by its number (the
-            // order of LSUserLanguage.GetAllAvailableLanguages).
-            var settings = Resources.Load("UI/Dialog/LSAppSettingsDialog") as GameObject;
-            foreach (var box in new[] { "bgmCheckBox", "soundEffectCheckBox" })
-            {
-                var part = settings == null ? null : settings.transform.Find(box);
-                if (part != null) s.Add(part.gameObject, "BoxCollider");
-            }
+            // Each language button asks for its language by its number (the order of LSUserLanguage.GetAllAvailableLanguages).
             var languages = Resources.Load("UI/Overlap/LSLanguageSettingsOverlap") as GameObject;
             var buttons = new[] { "japaneseButton", "englishButton", "chineseButton", "thaiButton" };
             for (int i = 0; languages != null && i < buttons.Length; i++)
@@ -51,6 +45,17 @@ namespace TallaZa.Start
                 SceneBuilder.Set(manager, "animationClip", clips.ToArray());
             }
             s.Activate(animations);
+        }
+
+        /// <summary>Gives the window's named children a collider, as the prefab's buttons have.</summary>
+        static void Tappable(SceneBuilder s, string window, params string[] children)
+        {
+            var go = Resources.Load(window) as GameObject;
+            foreach (var name in children)
+            {
+                var part = go == null ? null : go.transform.Find(name);
+                if (part != null && part.GetComponent<Collider>() == null) s.Add(part.gameObject, "BoxCollider");
+            }
         }
     }
 }
