@@ -56,10 +56,10 @@ namespace TallaZa.Start
                 var layerCamera = Camera(s, layer, "Camera", name == "Draggable" || name == "DialogDraggable" ? name + "Camera" : null);
                 // List views on the draggable layers scroll with its camera.
                 if (name.EndsWith("Draggable")) { s.Add(layerCamera, "UIDraggableCamera"); s.Add(layerCamera, "UIViewport"); }
-                // Listed from the back: a window on a later layer opens over the current one (SE9UILayer.order).
-                var layerScript = s.Add(layer, "SE9UILayer");
-                SceneBuilder.Set(layerScript, "order", layers.Count);
-                layers.Add(layerScript);
+                var uiLayer = s.Add(layer, "SE9UILayer");
+                // A window on a layer further to the front opens over those behind it (SE9UIManager.CanShowWindow).
+                SceneBuilder.Set(uiLayer, "order", layers.Count);
+                layers.Add(uiLayer);
             }
             SceneBuilder.Set(uiManager, "Layers", layers.ToArray());
 
