@@ -17,9 +17,9 @@ namespace TallaZa.Start
 
             // Buttons the windows listen to (UIEventListener, UICheckbox) take a tap: the notice's incentive button, the
             // reset confirmation's OK and cancel, the settings' sound switches.
-            Tappable(s, "UI/Dialog/LSNoticeDialog", "incentiveButton");
-            Tappable(s, "UI/Overlap/LSResetPlayerDataOverlap", "uiOkButton", "uiCancelButton");
-            Tappable(s, "UI/Dialog/LSAppSettingsDialog", "bgmCheckBox", "soundEffectCheckBox");
+            Tappable(s, Resources.Load("UI/Dialog/LSNoticeDialog") as GameObject, "incentiveButton");
+            Tappable(s, Resources.Load("UI/Overlap/LSResetPlayerDataOverlap") as GameObject, "uiOkButton", "uiCancelButton");
+            Tappable(s, Resources.Load("UI/Dialog/LSAppSettingsDialog") as GameObject, "bgmCheckBox", "soundEffectCheckBox");
 
             // Each language button asks for its language by its number (the order of LSUserLanguage.GetAllAvailableLanguages).
             var languages = Resources.Load("UI/Overlap/LSLanguageSettingsOverlap") as GameObject;
@@ -35,6 +35,8 @@ namespace TallaZa.Start
                 SceneBuilder.Set(message, "argument", (i + 1).ToString());
             }
 
+            MarbleMenus(s);
+
             var animations = s.Root("SE9AnimationManager");
             var types = SceneBuilder.FindType("SE9AnimationManager+AnimationType");
             var manager = s.Add(animations, "SE9AnimationManager");
@@ -47,15 +49,67 @@ namespace TallaZa.Start
             s.Activate(animations);
         }
 
-        /// <summary>Gives the window's named children a collider, as the prefab's buttons have.</summary>
-        static void Tappable(SceneBuilder s, string window, params string[] children)
+        /// <summary>Gives the named children of a window (or a part) a collider, as the prefab's buttons have.</summary>
+        static void Tappable(SceneBuilder s, GameObject go, params string[] children)
         {
-            var go = Resources.Load(window) as GameObject;
             foreach (var name in children)
             {
                 var part = go == null ? null : go.transform.Find(name);
                 if (part != null && part.GetComponent<Collider>() == null) s.Add(part.gameObject, "BoxCollider");
             }
+        }
+
+        /// <summary>
+        /// The shop's marble menus (the prefabs LSShopMenuMainPanel makes its purchase and exchange tabs from): the price
+        /// cards, each a button that buys, and the exchange's menu, one line of 10 marbles for 1000 coins each and 500
+        /// more, as the exchange's own example has it.
+        /// </summary>
+        static void MarbleMenus(SceneBuilder s)
+        {
+            var shop = Resources.Load("UI/Panel/LSShopMenuMainPanel") as GameObject;
+            var panel = shop == null ? null : shop.GetComponent("LSShopMenuMainPanel");
+            if (panel == null) return;
+
+            var purchase = s.Child(s.Assets, "MarblePurchaseMenu");
+            var cards = s.Add(purchase, "LSShopMarblePurchaseMenuController");
+            s.Fill(cards, 1);
+            var card = s.Child(s.Assets, "MarbleContent");
+            s.Fill(s.Add(card, "LSMarbleContentController"), 1);
+            Windows.Button(s, card, "Button_Tap");
+            SceneBuilder.Set(cards, "contentPrefab", card);
+            SceneBuilder.Set(panel, "marblePurchaseMenuPrefab", purchase);
+
+            var exchange = s.Child(s.Assets, "CoinExchangeMenu");
+            var menu = s.Add(exchange, "LSShopExchangeMenuController");
+            var line = s.Child(s.Assets, "CoinExchangeContent");
+            var change = s.Add(line, "LSCoinChangeController");
+            s.Fill(change, 1);
+            Tappable(s, line, "exchangeButton");
+            var data = SceneBuilder.New("CoinChangeData");
+            SceneBuilder.Set(data, "marble", 10);
+            SceneBuilder.Set(data, "bonusCoin", 500);
+            SceneBuilder.Set(data, "itemTypeCode", "COIN_10");
+            var menuData = SceneBuilder.New("CoinChangeMenuData");
+            SceneBuilder.Set(menuData, "unitMarble", 1000);
+            var list = menuData == null ? null : menuData.GetType().GetField("coinChangeDataList").GetValue(menuData) as System.Collections.IList;
+            if (list != null) list.Add(data);
+            SceneBuilder.Set(menu, "coinChangeMenuData", menuData);
+            SceneBuilder.Set(menu, "contentPrefab", line);
+            s.Fill(menu, 1);
+            SceneBuilder.Set(panel, "exchnageMenuPrefab", exchange);
+
+            // The shop's tabs in each area of the player's town end with the marble purchase and the coin exchange (the
+            // shop without marbles has neither).
+            dynamic define = panel.GetType().GetField("shopMenuDefineAsset").GetValue(panel);
+            if (define == null) return;
+            foreach (dynamic area in define.tabDefineList)
+                foreach (var tab in new[] { "Purchase", "Exchange" })
+                {
+                    dynamic marbles = SceneBuilder.New("TabDefine");
+                    SceneBuilder.Set(marbles, "name", tab);
+                    SceneBuilder.Set(marbles, "menuType", tab);
+                    area.tabDefineList.Add(marbles);
+                }
         }
     }
 }

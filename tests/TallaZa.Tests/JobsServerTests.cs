@@ -102,46 +102,6 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void SaveToServerUploadsThePlayersStreet()
-        {
-            var game = StartOnNewDevice();
-            CreatePlayer(game);
-            LoadAll(game);
-            game.Player.AddCoin(1234, "TEST");
-            game.SaveChanges(true);
-
-            Wait(game.SaveToServer(true));
-
-            var saved = store.Find(game.Player.Id.ToString()).Saved;
-            Assert.NotNull(saved);
-            Assert.Equal(game.Player.Coin, (long)saved["players"]["free_coin"]);
-            Assert.Equal(game.Street.OtherStatus.StartGameNumber, game.Street.OtherStatus.LastServerSavedLaunch);
-        }
-
-        [Fact]
-        public void CreatingThePlayerOnANewDeviceTakesOverTheServerSave()
-        {
-            var game = StartOnNewDevice();
-            CreatePlayer(game);
-            LoadAll(game);
-            game.Player.AddCoin(777, "TEST");
-            game.Player.Name = "Tallan";
-            game.SaveChanges(true);
-            Wait(game.SaveToServer(true));
-            int playerId = game.Player.Id;
-
-            game = StartOnNewDevice();
-            var sequence = CreatePlayer(game);
-
-            Assert.Equal(GameStartingSequenceNewOrTransferringState.TransferringPlayer, sequence.NewOrTransferringState);
-            Assert.Equal(playerId.ToString(), PlayerRegistrationDataManager.Instance.GetRegistrationData().playerID);
-            Assert.Equal(playerId, game.Player.Id);
-            Assert.Equal(777, game.Player.Coin);
-            Assert.Equal("Tallan", game.Player.Name);
-            Assert.True(game.Street.OtherStatus.InitialDownloadFlag);
-        }
-
-        [Fact]
         public void AMissionReachingItsGoalPaysItsRewardAndCompletes()
         {
             var game = StartOnNewDevice();
@@ -204,8 +164,9 @@ namespace TallaZa.Tests
             Assert.Equal(11, pets.EggOrLarvaTableItem.Id);
         }
 
+        // The exchange with marbles to spend (a balance only a test may set; from the start it is refused for want of them).
         [Fact]
-        public void MarblesExchangeForCoinsFromTheBalanceAndAnUnpaidPurchaseGivesNone()
+        public void MarblesExchangeForCoinsFromTheBalance()
         {
             var game = StartOnNewDevice();
             CreatePlayer(game);
@@ -222,100 +183,11 @@ namespace TallaZa.Tests
                 Assert.Equal(coins + 10500, game.Player.Coin);
                 Assert.Equal(20, (int)game.Player.Marble);
                 Assert.Empty(game.PlayerMarbleActionTransactions);
-
-                // Buying marbles: the billing stand-in answers unpaid, and no marble is given.
-                bool? bought = null;
-                SE9Singleton<LSPurchaseManager>.Instance.Purchase(new RealMoneyItem { Id = 1, ProductId = "marble_100", Marble = 100, Price = 120 }, ok => bought = ok);
-                EngineLoop.RunUntil(() => bought != null, 30);
-                Assert.False(bought);
-                Assert.Equal(20, (int)game.Player.Marble);
             }
             finally
             {
                 JavaSide.HSPUnityPluginActivity.SetCoinBalanceForTest(0);
             }
-        }
-
-        static string ResetAndReload(Action reset)
-        {
-            string loaded = null;
-            EngineLoop.SceneLoader = name => loaded = name;
-            reset();
-            EngineLoop.Step();
-            return loaded;
-        }
-
-        [Fact]
-        public void ResettingSaveDataWipesItOnTheNextStart()
-        {
-            var game = StartOnNewDevice();
-            CreatePlayer(game);
-            Assert.True(PlayerRegistrationDataManager.Instance.IsPlayerRegistered());
-            var manager = LSGameManager.Instance;
-
-            Assert.Equal(LSGameManager.SCENE_NAME_LOADING_TO_RESET, ResetAndReload(() => manager.ResetGame(deleteSaveData: true)));
-            Assert.Equal(LSGameState.ReLaunching, LSGameManager.GameState);
-            // The main scene again: the new game manager's Awake deletes the save data.
-            var go = new GameObject("LSGameManager");
-            go.SetActive(false);
-            go.AddComponent<LSGameManager>().config = new LSConfiguration { apiBaseUrl = baseUrl };
-            go.SetActive(true);
-
-            Assert.False(PlayerRegistrationDataManager.Instance.IsPlayerRegistered());
-            Assert.Empty(Directory.GetFiles(SE9IOHelper.GetUserDataPath()));
-        }
-
-        [Fact]
-        public void SettingsAreSavedAndAChangedLanguageIsKeptOnThePlayerAcrossTheRestart()
-        {
-            var game = StartOnNewDevice();
-            CreatePlayer(game);
-            LoadAll(game);
-            typeof(LSGameManager).GetProperty("GameState").SetValue(null, LSGameState.Playing);
-            // The settings dialog's sound switches, saved on close.
-            var settings = LSApplicationSettingsManager.Instance.Settings;
-            settings.SoundBGM = false;
-            LSApplicationSettingsManager.Instance.Save(settings);
-            var confirm = new GameObject("LSResetConfirmOverlap").AddComponent<LSResetConfirmOverlap>();
-            confirm.Language = new LSUserLanguage(LSUserLanguageCode.th);
-
-            Assert.Equal(LSGameManager.SCENE_NAME_LOADING_TO_RESET, ResetAndReload(() =>
-                typeof(LSResetConfirmOverlap).GetMethod("OkClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(confirm, null)));
-
-            SaveDataConnectionProvider.Open(true);
-            var again = new GameContext(SaveDataConnectionProvider.Get());
-            again.Street.Load<Player>();
-            Assert.Equal(LSUserLanguageCode.th, again.Player.Language.Code);
-            // A new process reads the settings back from their file.
-            typeof(LSApplicationSettingsManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            Assert.False(LSApplicationSettingsManager.Instance.Settings.SoundBGM);
-            Assert.True(LSApplicationSettingsManager.Instance.Settings.SoundEffect);
-        }
-
-        [Fact]
-        public void ANoticesIncentiveIsGivenOnceFromItsButton()
-        {
-            var game = StartOnNewDevice();
-            CreatePlayer(game);
-            LoadAll(game);
-            var notice = new Notice { Id = 3, Url = "http://127.0.0.1/notice/3" };
-            game.Notices = new NoticeSet(game, new[] { notice });
-            game.NoticeIncentives = new NoticeIncentiveSet(game, new[] { new NoticeIncentive { Id = 1, NoticeId = 3,
-                IncentiveType = 4, IncentiveQuantity = 500, IncentiveButtonUrl = "http://127.0.0.1/notice/3/button" } });
-            var go = new GameObject("LSNoticeDialog");
-            go.SetActive(false);
-            var dialog = go.AddComponent<LSNoticeDialog>();
-            dialog.incentiveButton = new GameObject("incentiveButton");
-            dialog.indicator = new GameObject("indicator");
-            go.SetActive(true);
-            dialog.SetInfo(notice);
-            long coins = game.Player.Coin;
-
-            UIEventListener.Get(dialog.incentiveButton).onClick(dialog.incentiveButton);
-            UIEventListener.Get(dialog.incentiveButton).onClick(dialog.incentiveButton);
-
-            Assert.Equal(coins + 500, game.Player.Coin);
-            Assert.True(game.Street.PlayerNotices.Get(notice).ReceivedIncentive);
         }
     }
 }

@@ -24,7 +24,8 @@ namespace TallaZa.Tests
         /// <summary>
         /// The main menu as the player uses it: the roll button opens it, and each of its buttons (shop, friends, map,
         /// items, other) opens its window, which the screen lists with its buttons and whose close button closes it.
-        /// (The friends' list and the starting panel ask a guest to sign in to LINE: that dialog is cancelled.)
+        /// (The friends' list and the starting panel ask a guest to sign in to LINE: that dialog is cancelled; the starting
+        /// panel's opening dialogs are gone through.)
         /// </summary>
         [Fact]
         public void TheMainMenusButtonsOpenTheirWindowsAndTheirCloseButtonsCloseThem()
@@ -40,6 +41,9 @@ namespace TallaZa.Tests
                 var path = "UIRoot/" + w[1] + "/Anchor/" + w[2] + "[UIWindow]";
                 actions += "tap " + menu + "MenuRoll_Tap\nwait 1\ntap " + menu + w[0] + "\nwait 3\nscreen\n";
                 if (w[0] == "FriendsMenu_Click" || w[0] == "OtherMenu_Click") actions += "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\n";
+                // The starting panel closes once its opening dialogs are through: the name notice, the day's login bonus and its series.
+                if (w[0] == "OtherMenu_Click") actions += "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n"
+                    + "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\n";
                 actions += "tap " + path + "/Close\nwait 2\nscreen\n";
             }
             using (var session = new StartSession())

@@ -1,0 +1,161 @@
+using System;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// The meta jobs played from the start (jobs.md §3.G): a returning player's start panel with the day's login bonus
+    /// and the notices, the settings with a language change, the reset from the title and the save taken over on a new
+    /// device. A new player sees no start panel, so each job starts at the second launch: the panel first asks the guest
+    /// to link LINE (cancelled) and tells how the name is shown, then runs its chain.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class JobsMetaTests : IDisposable
+    {
+        const string Panel = "UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/";
+        const string Bonus = "UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/";
+        const string Series = "UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/";
+        const string Notice = "UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/";
+        const string Settings = "UIRoot/Dialog/Anchor/LSAppSettingsDialog[UIWindow]/";
+        const string Languages = "UIRoot/Overlap/Anchor/LSLanguageSettingsOverlap[UIWindow]/";
+        const string ResetData = "UIRoot/Overlap/Anchor/LSResetPlayerDataOverlap[UIWindow]/";
+
+        /// <summary>From the start panel's opening dialogs (LINE link cancelled, the name notice) to its login bonus.</summary>
+        const string ToTheBonus = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\n"
+            + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n";
+
+        /// <summary>The day's bonus taken and the series seen: the notice is next.</summary>
+        const string TakeTheBonus = "tap " + Bonus + "OnOKClick\nwait 1\ntap " + Series + "OnOKClick\nwait 1\n";
+
+        /// <summary>To the language settings from the start panel, with the notice closed.</summary>
+        const string ToTheLanguages = "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonSettings_Tap\nwait 1\n"
+            + "tap " + Settings + "LanguageButton_Tap\nwait 1\n";
+
+        readonly StartSession session = new StartSession();
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        static string Between(string output, string from, string to)
+        {
+            int start = output.IndexOf(from, StringComparison.Ordinal);
+            Assert.True(start >= 0, "no '" + from + "' in the output");
+            int end = output.IndexOf(to, start + from.Length, StringComparison.Ordinal);
+            return end < 0 ? output.Substring(start) : output.Substring(start, end - start);
+        }
+
+        // Jobs 34, 35, 38 and 41: the day's bonus is received once; the notice's page comes from the server and its
+        // incentive is given once however often its button is tapped; the news board opens; the save button saves to the
+        // server; leaving the app schedules the next day's bonus reminders; the cross-promotion finds no ads.
+        [Fact]
+        public void TheStartPanelGivesTheDaysBonusAndTheNoticesIncentiveOnceAndSaves()
+        {
+            session.StartServer();
+            session.Play("");
+            session.ClearCalls();
+
+            var output = session.Play(ToTheBonus + "screen\n" + TakeTheBonus + "state\nscreen\n"
+                + "tap " + Notice + "incentiveButton\nwait 1\ntap " + Notice + "incentiveButton\nwait 1\nstate\n"
+                + "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonNotice_Tap\nwait 1\ntap " + Panel + "SaveClick\nwait 2\nquit\n");
+
+            var bonus = Between(output, "window Overlap: " + Bonus.TrimEnd('/'), "> ");
+            Assert.Contains("label uiRewardQuantity: 200", bonus);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 200,", output);
+            Assert.Contains("window Dialog: " + Notice.TrimEnd('/') + " (LSNoticeDialog, Opened)", output);
+            Assert.Contains("WebView: http://127.0.0.1:", output);
+            Assert.Contains("/assets/notices/1.html loaded", output);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 300,", output);
+            Assert.DoesNotContain("coins 400", output);
+            Assert.Contains("LAN SDK: board notice", output);
+            Assert.Equal("2", session.Db("select status from player_login_bonuses where login_bonus_id = 1"));
+            Assert.Equal("1", session.Db("select received_incentive from player_notices where notice_id = 1"));
+            Assert.Equal("300", session.Db("select free_coin from players"));
+            Assert.Contains("save_player_data", session.Calls());
+            Assert.Contains("ELAN: notification 1 scheduled in", output.Substring(output.IndexOf("> quit", StringComparison.Ordinal)));
+            Assert.Contains("Unity CrossPromotion Load Failed.no ads", output);
+        }
+
+        // Job 37: the sound switch is kept through Close (the next launch plays no music); the help board and the
+        // purchase-law information open; a new language restarts the game, which syncs every table again in it.
+        [Fact]
+        public void SettingsKeepTheSoundAndANewLanguageRestartsAndSyncsAgain()
+        {
+            session.StartServer();
+            Assert.Contains("Failed to load bgm audio clip.", session.Play(""));
+
+            var output = session.Play(ToTheBonus + TakeTheBonus + "tap " + Notice + "ButtonClose_Click\nwait 1\n"
+                + "tap " + Panel + "ButtonSettings_Tap\nwait 1\ntap " + Settings + "bgmCheckBox\ntap " + Settings + "Close\nwait 1\n"
+                + "tap " + Panel + "ButtonSettings_Tap\nwait 1\ntap " + Settings + "HelpButton_Tap\ntap " + Settings + "BuyInformation_Tap\nwait 1\nscreen\n"
+                + "tap UIRoot/Overlap/Anchor/LSBuyInformation[UIWindow]/Close\nwait 1\ntap " + Panel + "ButtonSettings_Tap\nwait 1\n"
+                + "tap " + Settings + "LanguageButton_Tap\nwait 1\ntap " + Languages + "thaiButton\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSLanguageConfirmOverlap[UIWindow]/OkButton\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSResetConfirmOverlap[UIWindow]/OkClick\nwait 10\nstate\nquit\n");
+
+            Assert.Contains("LAN SDK: board help", output);
+            var info = Between(output, "window Overlap: UIRoot/Overlap/Anchor/LSBuyInformation[UIWindow]", "> ");
+            Assert.Contains("label freeCoinValue: 200", info);
+            Assert.Contains("label paidMarbleValue: 0", info);
+            var restart = output.Substring(output.IndexOf("LSResetConfirmOverlap[UIWindow]/OkClick", StringComparison.Ordinal));
+            Assert.Contains("ApiName: sync Body: {\"sync\":{\"digest\":{\"fireworks\":\"\"", restart);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 200,", restart);
+            Assert.Equal("1", session.Db("select count(*) from players where language_code = 'th'"));
+            Assert.DoesNotContain("Failed to load bgm audio clip.", session.Play("quit\n"));
+        }
+
+        // Jobs 39 and 40: on the title (here the restart after a language change) the reset asks twice; cancelled, nothing
+        // happens; confirmed, the phone's save is wiped after an error report and a last save to the server, and the
+        // next start registers the player anew, who takes over the save the server kept, as a new device with the same
+        // account does.
+        [Fact]
+        public void TheTitlesResetWipesThePhoneAndTheNextStartTakesTheServersSaveOver()
+        {
+            session.StartServer();
+            session.Play("");
+            session.Play(ToTheBonus + TakeTheBonus + "quit\n");
+            session.ClearCalls();
+
+            var output = session.Play(ToTheBonus + ToTheLanguages + "tap " + Languages + "thaiButton\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSLanguageConfirmOverlap[UIWindow]/OkButton\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSResetConfirmOverlap[UIWindow]/OkClick\nwait 0.1\n"
+                + "tap ResetPlayerDataButton\nwait 0.5\nscreen\ntap " + ResetData + "uiOkButton\nwait 0.5\ntap " + ResetData + "uiCancelButton\nwait 0.5\n"
+                + "tap ResetPlayerDataButton\nwait 0.5\ntap " + ResetData + "uiOkButton\nwait 0.5\ntap " + ResetData + "uiOkButton\nwait 10\nstate\nquit\n");
+
+            Assert.Contains("window Overlap: " + ResetData.TrimEnd('/') + " (LSResetPlayerDataOverlap, Opened)", output);
+            var calls = session.Calls();
+            int reported = calls.IndexOf("send_error_reports");
+            Assert.True(reported >= 0 && calls.IndexOf("create_player", reported) > reported, string.Join(" ", calls));
+            Assert.Equal(1, calls.FindAll(c => c == "send_error_reports").Count);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 200,", output.Substring(output.LastIndexOf("> state", StringComparison.Ordinal)));
+            Assert.Equal("1", session.Db("select count(*) from players where language_code = 'th'"));
+        }
+
+        // Job 36: the status bar's marble button opens the shop's marble purchase, whose card buys through the billing
+        // stand-in, which answers unpaid: no marble comes. Its coin button opens the exchange, 10 marbles for 10500
+        // coins, which the coin stand-in refuses for want of marbles with the code's message, and no coin comes.
+        [Fact]
+        public void MarblesBoughtUnpaidGiveNoneAndTheExchangeIsRefusedForWantOfMarbles()
+        {
+            const string Bar = "UI Root (2D)/LSStatusBarController/";
+            const string Shop = "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/contentParent/";
+            session.StartServer();
+
+            var output = session.Play("tap " + Bar + "MarblePlusButtonOnClicked\nwait 2\nscreen\n"
+                + "tap " + Shop + "MarblePurchaseMenu(Clone)/grid/content_00/Button_Tap\nwait 2\nstate\n"
+                + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/Close\nwait 1\n"
+                + "tap " + Bar + "CoinPlusButtonOnClicked\nwait 2\nscreen\ntap " + Shop + "CoinExchangeMenu(Clone)/grid/Content_00/exchangeButton\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 2\nscreen\nstate\nquit\n");
+
+            Assert.Contains("get_real_money_info", session.Calls());
+            Assert.Contains("OnPurchase Error !!! Code:524296, Detail:not paid", output);
+            var exchange = Between(output, "label marbleLabel: 10", "> ");
+            Assert.Contains("label coinLabel: 10500", exchange);
+            var refused = output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal));
+            Assert.Contains("label 1: Error_MarbleTitle", refused);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 0, marbles 0,", refused);
+            Assert.Equal("0", session.Db("select marble from players"));
+            Assert.DoesNotContain("log_cash_payment", session.Calls());
+        }
+    }
+}
