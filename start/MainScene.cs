@@ -135,6 +135,7 @@ namespace TallaZa.Start
             SceneBuilder.Set(manager, "sectionManagerPrefab", Prefab(s, holder, "SectionManager", "LSSectionManager"));
 
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
+            MetaScreens.ResidentIcon(s, characters);
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.
             var worker = s.Child(characters, "ConstructionWorker");
             s.Add(worker, "ConstructionWorkerMover");

@@ -111,5 +111,14 @@ namespace TallaZa.Start
                     area.tabDefineList.Add(marbles);
                 }
         }
+
+        /// <summary>The icon over a resident's head (a quest, a wish): a sprite that takes a tap.</summary>
+        public static void ResidentIcon(SceneBuilder s, GameObject characterManager)
+        {
+            var icon = s.Child(s.Assets, "ResidentIcon");
+            s.Add(icon, "BoxCollider");
+            s.Add(s.Child(icon, "Sprite"), "UISprite");
+            SceneBuilder.Set(characterManager.GetComponent("CharacterObjectManager"), "residentIconPrefab", icon);
+        }
     }
 }

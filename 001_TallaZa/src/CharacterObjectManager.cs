@@ -33,6 +33,8 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 	public GameObject vehiclePassengerPrefab;
 	/// <summary>住人アイコンのプール</summary>
 	public SE9GenericObjectPool<GameObject> residentIconPool;
+	/// <summary>住人アイコンのプレハブ (UISprite とコライダーを持つ)。プールが IconsContainer の下に作る</summary>
+	public GameObject residentIconPrefab;
 
 	// The objects are keyed by reference: two objects never share a model entry.
 	readonly Dictionary<GameObject, ICharacter> models = new Dictionary<GameObject, ICharacter>(new ReferenceEqualityComparer<GameObject>());
@@ -43,6 +45,11 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 	public void Initialize()
 	{
 		models.Clear();
+		// Icons are made when first needed, over the town on the icons' camera, and wait hidden in the pool.
+		residentIconPool = new SE9GenericObjectPool<GameObject> {
+			CreateLogic = () => NGUITools.AddChild(LSTaggedObjectCache.Instance.Get(TagUtil.IconsContainer), residentIconPrefab),
+			SaveLogic = icon => { icon.SetActive(false); return icon; },
+		};
 	}
 
 	/// <summary>

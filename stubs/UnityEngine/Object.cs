@@ -155,7 +155,10 @@ namespace UnityEngine
                 if (go != null && !go.activeInHierarchy) continue;
                 found.Add(o);
             }
-            return found.ToArray();
+            // As in Unity, the array is of the type asked for (callers cast it to T[]).
+            var typed = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+            return (Object[])typed;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }

@@ -113,7 +113,7 @@ namespace TallaZa.Tests
             "LSDialogMissionConversation", "LSHarapekoEatDialog", "LSHarapekoHistoryDialog", "LSItemAutoCollectionResultPanel",
             "LSLoginBonusConfirmOverlap", "LSLoginBonusSeriesDialog", "LSLuckyFriendRewardAnimationPanel", "LSLuckyFriendRewardDialog",
             "LSLvUpDialog", "LSMissionLibraryConversationOverlap", "LSNoticeDialog", "LSPanelLookingForOther", "LSPanelLookingForShop",
-            "LSPanelWorkShopContent", "LSPetAsobuPanel", "LSPremiumGachaItemListDialog", "LSShopMenuMainPanel", "LSShortOfMaterialsDialog",
+            "LSPanelWorkShopContent", "LSPetAsobuPanel", "LSPetDiaryDialog", "LSPremiumGachaItemListDialog", "LSShopMenuMainPanel", "LSShortOfMaterialsDialog",
             "LSSlotMachinePrizeDialog", "LSSweetsCatchResultDialog", "LSSweetsCatchStartDialog", "LSTakarakujiMyTicketPanel",
             "LSTakarakujiPrizeListPanel", "LSTakarakujiPurchasePanel", "LSTakarakujiWinningNumberDialog", "WelcomePanel",
         };
