@@ -21,6 +21,12 @@ namespace TallaZa.Start
             Tappable(s, Resources.Load("UI/Overlap/LSResetPlayerDataOverlap") as GameObject, "uiOkButton", "uiCancelButton");
             Tappable(s, Resources.Load("UI/Dialog/LSAppSettingsDialog") as GameObject, "bgmCheckBox", "soundEffectCheckBox");
 
+            // A mission's conversation goes on with a tap anywhere on it.
+            var conversation = Resources.Load("UI/Dialog/LSDialogMissionConversation") as GameObject;
+            if (conversation != null) Windows.Button(s, conversation, "OnTap");
+
+            MissionInfo(s);
+
             // Each language button asks for its language by its number (the order of LSUserLanguage.GetAllAvailableLanguages).
             var languages = Resources.Load("UI/Overlap/LSLanguageSettingsOverlap") as GameObject;
             var buttons = new[] { "japaneseButton", "englishButton", "chineseButton", "thaiButton" };
@@ -119,6 +125,39 @@ namespace TallaZa.Start
             s.Add(icon, "BoxCollider");
             s.Add(s.Child(icon, "Sprite"), "UISprite");
             SceneBuilder.Set(characterManager.GetComponent("CharacterObjectManager"), "residentIconPrefab", icon);
+        }
+
+        /// <summary>
+        /// The mission's dialog: the row it copies for each goal (its text, count and icon, and the button that buys what
+        /// is short with marbles), the hint's text, and its buttons in their sets: OK while the goals are open, complete and stay once met.
+        /// </summary>
+        static void MissionInfo(SceneBuilder s)
+        {
+            var dialog = Resources.Load("UI/Dialog/LSDialogMissionInfo") as GameObject;
+            var script = dialog == null ? null : dialog.GetComponent("LSDialogMissionInfo");
+            if (script == null) return;
+            var row = s.Child(s.Assets, "MissionCondition");
+            var marbles = s.Child(row, "MarbleButton");
+            s.Add(marbles, "BoxCollider");
+            var buy = s.Add(marbles, "UIButtonMessage");
+            SceneBuilder.Set(buy, "target", dialog);
+            SceneBuilder.Set(buy, "functionName", "BuyItemToMissionClearWithMarble");
+            s.Add(s.Child(marbles, "MarbleNum"), "LSUILabel");
+            s.Add(s.Child(row, "Text"), "LSUILabel");
+            s.Add(s.Child(row, "Status"), "LSUILabel");
+            s.Add(s.Child(row, "Icon"), "UISprite");
+            SceneBuilder.Set(script, "condition", row);
+            var hint = dialog.transform.Find("hint");
+            if (hint != null && hint.Find("Text") == null) s.Add(s.Child(hint.gameObject, "Text"), "LSUILabel");
+            foreach (var set in new[] { new[] { "okButtons", "OnOKButtonClick" }, new[] { "completeButtons", "OnCompleteButtonClick", "OnStayButtonClick" } })
+            {
+                var group = dialog.transform.Find(set[0]);
+                for (int i = 1; group != null && i < set.Length; i++)
+                {
+                    var button = dialog.transform.Find(set[i]);
+                    if (button != null) button.parent = group;
+                }
+            }
         }
     }
 }
