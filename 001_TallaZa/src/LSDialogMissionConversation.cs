@@ -350,7 +350,7 @@ public class LSDialogMissionConversation : SE9UIDialog
 
     private void ShowMissionInfoDialog()
     {
-        SE9UIManager.CloseCurrentWindow();
+        this.Close();
         var dialog = SE9UIManager.CreateWindow<LSDialogMissionInfo>("LSUIDialog/Rectangle", true);
         dialog.PlayerMission = PlayerMission;
         dialog.ConstructDialog();
