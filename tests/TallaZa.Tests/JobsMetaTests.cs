@@ -5,9 +5,9 @@ namespace TallaZa.Tests
 {
     /// <summary>
     /// The meta jobs played from the start (jobs.md §3.G): a returning player's start panel with the day's login bonus
-    /// and the notices, the settings with a language change, the reset from the title and the save taken over on a new
-    /// device. A new player sees no start panel, so each job starts at the second launch: the panel first asks the guest
-    /// to link LINE (cancelled) and tells how the name is shown, then runs its chain.
+    /// and the notices, the settings with a language change, the reset from the title and the save taken over at the
+    /// next start, the marble shop. A new player sees no start panel, so those jobs start at the second launch: the panel
+    /// first asks the guest to link LINE (cancelled) and tells how the name is shown, then runs its chain.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsMetaTests : IDisposable
@@ -72,7 +72,7 @@ namespace TallaZa.Tests
             Assert.Equal("2", session.Db("select status from player_login_bonuses where login_bonus_id = 1"));
             Assert.Equal("1", session.Db("select received_incentive from player_notices where notice_id = 1"));
             Assert.Equal("300", session.Db("select free_coin from players"));
-            Assert.Contains("save_player_data", session.Calls());
+            Assert.Contains("ApiName: save_player_data", Between(output, "> tap " + Panel + "SaveClick", "> quit"));
             Assert.Contains("ELAN: notification 1 scheduled in", output.Substring(output.IndexOf("> quit", StringComparison.Ordinal)));
             Assert.Contains("Unity CrossPromotion Load Failed.no ads", output);
         }
