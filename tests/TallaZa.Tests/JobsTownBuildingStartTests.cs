@@ -1,0 +1,212 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace TallaZa.Tests
+{
+    /// <summary>
+    /// The town-building jobs as a new player plays them from the start, with taps: the start panel, selling the Loft's
+    /// preset workshop (the new player's first coins) and buying a shop with them, decorating, changing area through the map and a
+    /// gate, and upgrading a building. Each also makes a mistake its code checks for, which changes nothing.
+    /// </summary>
+    [Collection("Boot")]
+    public sealed class JobsTownBuildingStartTests : IDisposable
+    {
+        const string Shop = "UI Root (2D)/MainMenuController/";
+        const string Panels = "UI Root (2D)/LSPanelController/";
+        const string Town = "UI Root (3D)/Panel/Buildings/";
+        const string Dialog = "UIRoot/Dialog/Anchor/";
+
+        readonly StartSession session = new StartSession();
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        string Play(params string[] actions)
+        {
+            session.StartServer();
+            return session.Play(string.Join("\n", actions) + "\nquit\n");
+        }
+
+        static string[] Menu(string button)
+        {
+            return new[] { "tap " + Shop + "MenuRoll_Tap", "wait 1", "tap " + Shop + button, "wait 2" };
+        }
+
+        // Selling the Loft's workshop: its side panel, the utility panel's trash and the confirm dialog's OK.
+        static readonly string[] SellWorkshop =
+        {
+            "tap " + Town + "Loft Workshop", "wait 1", "tap " + Panels + "LSPanelWorkShop/utilityButton", "wait 1",
+            "tap " + Panels + "LSPanelBuildingUtility/trashButton", "wait 1", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+        };
+
+        // Buying the shop list's item at `index` on the first tab, and placing it where the shop puts it.
+        static string[] Buy(int index)
+        {
+            var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000");
+            return Menu("ShopMenu_Click").Concat(new[] {
+                "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite", "wait 2",
+                "tap " + item + "/Click", "wait 1", "tap " + item + "/Navigation/navigationObj", "wait 3",
+                "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 2",
+            }).ToArray();
+        }
+
+        static string[] States(string output)
+        {
+            return output.Split('\n').Where(l => l.StartsWith("state: ")).ToArray();
+        }
+
+        [Fact]
+        public void TheStartPanelOpensFromTheMenuAndItsStartButtonClosesIt()
+        {
+            var output = Play(Menu("OtherMenu_Click").Concat(new[] {
+                "screen", "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
+                // The panel's opening dialogs: the name notice, the day's login bonus and its series.
+                "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+                "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick", "wait 1",
+                "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "screen",
+            }).ToArray());
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSStartingPanel, Opened)", screens[1]);
+            Assert.Contains("label residentLabel", screens[1]);
+            Assert.DoesNotContain("LSStartingPanel", screens[2]);
+        }
+
+        [Fact]
+        public void SellingThePresetWorkshopPaysItsPriceAndBuysAShopThatIsBuiltInTime()
+        {
+            // Without coins the shop shows what is short, and nothing is bought.
+            var tooPoor = Buy(0).Take(8).Concat(new[] { "screen", "state", "tap " + Dialog + "LSShortOfMaterialsDialog[UIWindow]/Close", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/Close", "wait 1" });
+            var output = Play(tooPoor.Concat(SellWorkshop).Concat(new[] { "state" }).Concat(Buy(0)).Concat(new[] { "state", "wait 65", "state" }).ToArray());
+
+            var shortage = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
+            Assert.Contains("(LSShortOfMaterialsDialog, Opened)", shortage);
+            Assert.Contains("label uiRequiredQuantity: 200", shortage);
+            var states = States(output);
+            Assert.Contains("coins 0, marbles 0, hearts 0, buildings 1: Loft Workshop 1", states[0]);
+            Assert.Contains("coins 400, marbles 0, hearts 0, buildings 0", states[1]);
+            Assert.Contains("coins 200,", states[2]);
+            Assert.Contains("Bellies Shop 1", states[2]);
+            Assert.Equal("2", session.Db("select status from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
+        public void DecosFloorsWallpapersAndPinsArePlacedFromTheShopsDecoTab()
+        {
+            const string construction = "UIRoot/Panel/Anchor/LSConstructionDecoPanel[UIWindow]/";
+            var actions = SellWorkshop.ToList();
+            // The deco tab's floor, flower bed, wallpaper and lamp post; floors and wallpapers are laid until the panel closes.
+            foreach (var deco in new[] { 0, 1, 2, 3 })
+            {
+                var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + deco.ToString("000");
+                actions.AddRange(Menu("ShopMenu_Click"));
+                actions.AddRange(new[] { "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0002/tabSprite", "wait 2",
+                    "tap " + item + "/Click", "wait 1", "tap " + item + "/Navigation/navigationObj", "wait 3" });
+                actions.AddRange(deco % 2 == 0 ? new[] { "tap " + construction + "uiOkButton", "wait 3", "tap " + construction + "Close", "wait 1" }
+                    : new[] { "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 3" });
+            }
+            var output = Play(actions.Concat(new[] { "state", "screen" }).ToArray());
+
+            Assert.Contains("coins 280, marbles 0, hearts 0, buildings 4: Loft Floor 1, Flower Bed 1, Blue Wallpaper 1, Lamp Post 1", States(output).Last());
+            var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None).Last();
+            Assert.Contains("tap UI Root (3D)/Panel/DecoFloor/Loft Floor", screen);
+            Assert.Contains("tap UI Root (3D)/Panel/BackGround/Wallpaper/Blue Wallpaper", screen);
+            Assert.Contains("tap " + Town + "Lamp Post", screen);
+        }
+
+        [Fact]
+        public void AShopAndAFlowerBedSwapPlacesThroughTheUtilityPanel()
+        {
+            const string bed = "UIRoot/Draggable/LSShopScrollListView/grid/001";
+            var output = Play(SellWorkshop.Concat(Buy(0)).Concat(Menu("ShopMenu_Click")).Concat(new[] {
+                "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0002/tabSprite", "wait 2", "tap " + bed + "/Click", "wait 1",
+                "tap " + bed + "/Navigation/navigationObj", "wait 3", "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 65",
+                "tap " + Town + "Bellies Shop", "wait 1", "tap " + Panels + "LSPanelShop/utilityButton", "wait 1",
+                "tap " + Panels + "LSPanelBuildingUtility/flipButton", "wait 2", "screen", "tap " + Town + "Flower Bed", "wait 2", "screen",
+            }).ToArray());
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSReplaceBuildingPanel, Opened)", screens[1]);
+            Assert.DoesNotContain("LSReplaceBuildingPanel", screens[2]);
+            // The shop stood left of the flower bed's section; now the bed stands first and the shop right of it.
+            Assert.Equal("-1", session.Db("select land_x1 from player_buildings where building_id = 100"));
+            Assert.Equal("0", session.Db("select land_x1 from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
+        public void AShopIsStoredInTheWarehouseWhoseBackButtonLeadsToTheLoft()
+        {
+            var output = Play(SellWorkshop.Concat(Buy(2)).Concat(Buy(0)).Concat(new[] { "wait 65",
+                "tap " + Town + "Bellies Shop", "wait 1", "tap " + Panels + "LSPanelShop/utilityButton", "wait 1",
+                "tap " + Panels + "LSPanelBuildingUtility/warehouseButton", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 2",
+            }).Concat(Menu("MapMenu_Click")).Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/warehouseAnimation", "wait 5", "state",
+                "tap UI Root (2D)/LSWarehousePanel(Clone)/OnBackClick", "wait 5", "state" }).ToArray());
+
+            var states = States(output);
+            Assert.Contains("scene Warehouse, level 1, coins 0, marbles 0, hearts 0, buildings 2: Warehouse Door 1, Bellies Shop 1", states[0]);
+            Assert.Contains("scene Loft,", states[1]);
+            Assert.Equal("8", session.Db("select status from player_buildings where building_id = 20"));
+            Assert.Equal("5", session.Db("select scene_id from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
+        public void TheWaterWheelWithoutABucketSaysSoAndTakesNothing()
+        {
+            var output = Play(SellWorkshop.Concat(Buy(3)).Concat(new[] { "wait 65", "tap " + Town + "Water Wheel", "wait 1",
+                "tap " + Panels + "LSPanelWaterWheel/FillBucket", "wait 2", "screen", "state" }).ToArray());
+
+            Assert.Contains("label 1: Forest_BaketuNai", output.Split(new[] { "> screen" }, StringSplitOptions.None)[1]);
+            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Water Wheel 1", States(output).Last());
+        }
+
+        [Fact]
+        public void TheForestOpensOnTheMapOnceItsDoorStandsAndItsGateLeadsBack()
+        {
+            var forest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "state" });
+            var output = Play(forest.Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/Close", "wait 1" })
+                .Concat(SellWorkshop).Concat(Buy(1)).Concat(new[] { "wait 65" }).Concat(forest)
+                .Concat(new[] { "tap " + Town + "Loft Door in Forest", "wait 1", "tap " + Panels + "LSGatePanel/funcButton", "wait 5", "state" }).ToArray());
+
+            Assert.Contains("forestAnimation' takes no taps", output);
+            var states = States(output);
+            Assert.Contains("scene Loft,", states[0]);
+            Assert.Contains("scene Forest,", states[1]);
+            Assert.Contains("coins 100,", states[1]);
+            Assert.Contains("Loft Door in Forest 1, Forest Workshop 1", states[1]);
+            Assert.Contains("scene Loft,", states[2]);
+        }
+
+        [Fact]
+        public void AWorkshopIsUpgradedWhenItsPriceIsPaidAndNotBeforeAndThenLooksLikeALowerLevel()
+        {
+            var upgrade = new[] { "wait 1", "tap " + Panels + "LSPanelWorkShop/upgradeButton", "wait 1", "screen",
+                "tap " + Dialog + "LSBuildingUpgradeDialog[UIWindow]/OnTapUpgradeButton", "wait 3", "state" };
+            var output = Play(new[] { "tap " + Town + "Loft Workshop" }.Concat(upgrade).Concat(SellWorkshop).Concat(Buy(1))
+                .Concat(new[] { "wait 65" }).Concat(Menu("MapMenu_Click"))
+                .Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "tap " + Town + "Forest Workshop" })
+                .Concat(upgrade).Concat(new[] { "wait 65", "state", "tap " + Town + "Forest Workshop", "wait 1",
+                    "tap " + Panels + "LSPanelWorkShop/levelChangeButton", "wait 1", "screen",
+                    "tap " + Dialog + "LSBuildingLevelChangeDialog[UIWindow]/OnLevel1ButtonClicked", "wait 5" }).ToArray());
+
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            // The Loft's workshop asks 1600 coins for its second level; with none the upgrade changes nothing.
+            Assert.Contains("label uiRequiredQuantity: 1600", screens[1]);
+            var states = States(output);
+            Assert.Contains("coins 0,", states[0]);
+            Assert.Contains("Loft Workshop 1", states[0]);
+            Assert.Contains("label uiRequiredQuantity: 100", screens[2]);
+            Assert.Contains("coins 0,", states[1]);
+            Assert.Contains("Forest Workshop 2", states[2]);
+            // At its top level it may look like a lower one: only the first level's button takes taps.
+            Assert.Contains("LSBuildingLevelChangeDialog[UIWindow]/OnLevel1ButtonClicked", screens[3]);
+            Assert.DoesNotContain("OnLevel2ButtonClicked", screens[3]);
+            Assert.Equal("2", session.Db("select level from player_buildings where building_id = 57"));
+            Assert.Equal("1", session.Db("select appearance_level from player_buildings where building_id = 57"));
+        }
+    }
+}
