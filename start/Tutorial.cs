@@ -5,7 +5,8 @@ namespace TallaZa.Start
 {
     /// <summary>
     /// The tutorial finger's settings asset (Tutor.config), which no rule gives: a TutorConfig with one entry for each
-    /// target type, the finger drawn on the default layer at the target, as a blank configuration would place it.
+    /// target type, the finger drawn on the default layer at the target, as a blank configuration would place it; the
+    /// finger itself, a panel.
     /// </summary>
     public static class Tutorial
     {
@@ -20,7 +21,12 @@ namespace TallaZa.Start
             foreach (var targetType in Enum.GetValues(targetTypes))
                 entries.Add(Activator.CreateInstance(entryType, targetType));
             SceneBuilder.Set(config, "entries", entries);
-            SceneBuilder.Set(tutorPrefab.GetComponent("Tutor"), "config", config);
+            var tutor = tutorPrefab.GetComponent("Tutor");
+            SceneBuilder.Set(tutor, "config", config);
+            // The finger is drawn by a panel of its own.
+            var finger = s.Child(s.Assets, "TutorFinger");
+            s.Add(finger, "UIPanel");
+            SceneBuilder.Set(tutor, "fingerPrefab", finger);
             return tutorPrefab;
         }
     }
