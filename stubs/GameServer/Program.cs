@@ -170,6 +170,12 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "get_real_money_info":
                 Known(playerId);
                 return new JsonObject { ["real_money_items"] = new JsonArray(master.Rows("real_money_items").Select(r => (JsonNode)r.DeepClone()).ToArray()) };
+            case "get_gacha_series":
+                // The premium gacha's series on offer, each with its prize buildings and stamp count weights.
+                Known(playerId);
+                return new JsonArray(master.Rows("gacha_series").Select(series => series.DeepClone()).ToArray());
+            case "make_takarakuji_event_entry":
+                return TakarakujiEntry(Known(playerId), input);
             default:
                 // receive_harapeko_reward, the log_* calls, send_error_reports and any other call:
                 // a plain success.
@@ -278,6 +284,15 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         });
         store.SaveHarapeko(owner, owner.Harapeko);
         return HarapekoAnswer(owner);
+    }
+
+    /// <summary>The player's entry in a lottery: entries of one event are numbered 1, 2, ... across all players, and a
+    /// player asking again gets the same entry.</summary>
+    JsonNode TakarakujiEntry(PlayerRecord player, JsonObject input)
+    {
+        string eventId = input["takarakuji_event_id"]?.ToString() ?? throw new ApiFailure("no takarakuji_event_id");
+        int entryId = store.MakeTakarakujiEntry(player, eventId);
+        return new JsonObject { ["takarakuji_event_entry_id"] = entryId };
     }
 
     PlayerRecord Known(string playerId) =>

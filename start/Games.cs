@@ -1,0 +1,280 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+namespace TallaZa.Start
+{
+    /// <summary>
+    /// The placeholders of the games' own parts that no rule gives (their prefabs are not here, and they are blank):
+    /// the carnival the melody gauge opens, and the slot machine with its nine reels that the slot machine's window
+    /// makes. The window itself gets its buttons by rule (Windows).
+    /// </summary>
+    public static class Games
+    {
+        public static void Register(SceneBuilder s, GameObject holder)
+        {
+            Resources.Register("Prefab/Carnival/Carnival", Carnival(s, holder));
+            Resources.Register("UI/Panel/LSSlotMachinePanel", SlotMachinePanel(s, holder));
+            Resources.Register("UI/Panel/LSFortuneTellingRoomPanel", FortuneTellingRoomPanel(s, holder));
+            SweetsShooter(s, Resources.Load("Prefab/Buildings/SweetsShooter") as GameObject);
+            Resources.Register("UI/ListViewItem/LSTakarakujiMyTicketListViewItem", MyTicketListViewItem(s, holder));
+            Resources.Register("UI/Dialog/LSFortuneTellingGetPrizeDialog", FortuneTellingGetPrizeDialog(s, holder));
+            Resources.Register("UI/ListViewItem/LSGachaPrizesListViewItem", GachaPrizesListViewItem(s, holder));
+            // The slot machine's prize: its picture is fitted by the sprite scaler beside it.
+            var prize = s.Child(holder, "LSSlotMachinePrizeDialog");
+            s.Add(prize, "UIPanel");
+            s.Fill(s.Add(prize, "LSSlotMachinePrizeDialog"), 3);
+            s.Add(prize.transform.Find("uiSprite").gameObject, "LSUISpriteScaler");
+            Resources.Register("UI/Dialog/LSSlotMachinePrizeDialog", prize);
+            // Windows that stay open under the dialogs they open (their prefabs clear forceClose).
+            foreach (var window in new[] { "LSTakarakujiPurchasePanel", "LSTakarakujiMyTicketPanel" })
+            {
+                var go = s.Child(holder, window);
+                s.Add(go, "UIPanel");
+                var script = s.Add(go, window);
+                s.Fill(script, 2);
+                SceneBuilder.Set(script, "forceClose", false);
+                // Its buttons (UIEventListener's) take taps.
+                foreach (var button in new[] { "uiCheckWinningTicketButton", "uiCheckWinningNumberButton" })
+                    if (go.transform.Find(button) != null) s.Add(go.transform.Find(button).gameObject, "BoxCollider");
+                Resources.Register("UI/Panel/" + window, go);
+            }
+        }
+
+        /// <summary>
+        /// The shop's premium gacha tab (once the shop's window is registered): a tab after the others in the Loft, whose page
+        /// (LSGachaMenuController) lists the series on offer and shows its waiting, error and no-series boxes.
+        /// </summary>
+        public static void GachaTab(SceneBuilder s, GameObject holder)
+        {
+            var shop = Resources.Load("UI/Panel/LSShopMenuMainPanel") as GameObject;
+            var script = shop == null ? null : shop.GetComponent(SceneBuilder.FindType("LSShopMenuMainPanel"));
+            if (script == null) return;
+            // The series list's point badge: its label sits on the badge, which is hidden without points.
+            var list = Resources.Load("UI/ListView/LSPremiumGachaSeriesListView") as GameObject;
+            var label = list.transform.Find("pointBadgeLabel");
+            label.parent = s.Child(list, "PointBadge").transform;
+            // The shop and a series' item list stay open under the gacha's dialogs (the gacha closes them when it is done).
+            SceneBuilder.Set(script, "forceClose", false);
+            var items = Resources.Load("UI/Dialog/LSPremiumGachaItemListDialog") as GameObject;
+            SceneBuilder.Set(items.GetComponent(SceneBuilder.FindType("LSPremiumGachaItemListDialog")), "forceClose", false);
+            var page = s.Child(holder, "LSGachaMenu");
+            s.Fill(s.Add(page, "LSGachaMenuController"), 2);
+            SceneBuilder.Set(script, "gachaMenuPrefab", page);
+            foreach (var asset in new[] { "shopMenuDefineAsset", "shopMenuDefineAssetExceptForMarble" })
+            {
+                dynamic define = script.GetType().GetField(asset).GetValue(script);
+                foreach (dynamic area in define.tabDefineList)
+                {
+                    if ((int)area.scene != 1) continue; // the Loft
+                    dynamic tab = SceneBuilder.New("TabDefine");
+                    SceneBuilder.Set(tab, "name", "Gacha");
+                    SceneBuilder.Set(tab, "menuType", "Gacha");
+                    area.tabDefineList.Add(tab);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The HUD's parts for the games. The status bar's carnival button sits in its carnival group (shown only when the
+        /// melody gauge is full). The side panels a tap on the games' buildings opens (below the panel controller, each
+        /// registering itself with it), where the town's rule has not made them: the shop's, the lottery stand's, the
+        /// keseran pasaran bottle's and the sugar cannon's; their buttons take taps. The shop panel's door to the fortune
+        /// teller (shown to a player with the hearts, in the fortune teller's shop) sends its handler, which no code calls.
+        /// </summary>
+        public static void SidePanels(SceneBuilder s, GameObject hud)
+        {
+            var bar = hud.transform.Find("LSStatusBarController");
+            bar.Find("CarnivalButton_Click").parent = bar.Find("root_onpu/CarnivalGroupObject");
+            var controller = hud.transform.Find("LSPanelController").gameObject;
+            var buttons = new[]
+            {
+                new[] { "LSPanelShop", "fortuneTellingPanel:OnFortuneTellingPanelClick" },
+                new[] { "LSPanelTakarakujiSeller", "uiPurchaseButton", "uiPrizeListButton", "uiMyTicketButton" },
+                new[] { "LSPanelKeseranPasaran", "uiShortenTimeButton" },
+                new[] { "LSPanelSweetsCatch", "uiStartGameButton", "uiShortenTimeButton" },
+            };
+            foreach (var panel in buttons)
+            {
+                var existing = controller.GetComponentInChildren(SceneBuilder.FindType(panel[0]), true);
+                var go = existing != null ? existing.gameObject : s.Child(controller, panel[0]);
+                if (existing == null)
+                {
+                    s.Add(go, "UIPanel");
+                    s.Fill(s.Add(go, panel[0]), 2);
+                }
+                foreach (var button in panel.Skip(1).Select(b => b.Split(':')))
+                {
+                    var field = go.transform.Find(button[0]).gameObject;
+                    if (field.GetComponent<Collider>() == null) s.Add(field, "BoxCollider");
+                    if (button.Length == 1) continue;
+                    // A button the rule made for the handler would take a tap even with this one hidden.
+                    var ruleButton = go.transform.Find(button[1]);
+                    if (ruleButton != null) UnityEngine.Object.DestroyImmediate(ruleButton.gameObject);
+                    var message = s.Add(field, "UIButtonMessage");
+                    SceneBuilder.Set(message, "target", go);
+                    SceneBuilder.Set(message, "functionName", button[1]);
+                }
+            }
+        }
+
+        // The fortune's prize: its title label and its message, a label of text and icons built from its template children.
+        static GameObject FortuneTellingGetPrizeDialog(SceneBuilder s, GameObject holder)
+        {
+            var dialog = s.Child(holder, "LSFortuneTellingGetPrizeDialog");
+            s.Add(dialog, "UIPanel");
+            var main = s.Child(dialog, "Main");
+            s.Add(s.Child(main, "Title"), "LSUILabel");
+            var label = s.Child(main, "IconLabel");
+            var text = s.Add(s.Child(label, "Text_Base"), "LSUILabel");
+            SceneBuilder.Set(text, "mLsFont", s.Add(s.Child(s.Assets, "LSFortuneTellingGetPrizeDialogFont"), "LSUIFont"));
+            s.Add(s.Child(label, "Line_Base"), "UITable");
+            s.Add(s.Child(label, "Icon_Base"), "UISprite");
+            s.Fill(s.Add(label, "LSIconLabelController"), 2);
+            s.Fill(s.Add(dialog, "LSFortuneTellingGetPrizeDialog"), 2);
+            return dialog;
+        }
+
+        // The fortune teller's prize list: one icon a prize (its picture and its quantity), copied into the grid of its rarity.
+        static GameObject GachaPrizesListViewItem(SceneBuilder s, GameObject holder)
+        {
+            var item = s.Child(holder, "LSGachaPrizesListViewItem");
+            var script = s.Add(item, "LSGachaPrizesListViewItem");
+            foreach (var child in new[] { "bigChildListViewItem", "normalChildListViewItem", "specialChildListViewItem" })
+            {
+                var icon = s.Child(s.Assets, child);
+                s.Add(s.Child(icon, "quantity"), "LSUILabel");
+                s.Add(s.Child(icon, "itemSprite"), "UISprite");
+                SceneBuilder.Set(script, child, icon);
+            }
+            s.Fill(script, 2);
+            return item;
+        }
+
+        // A lottery ticket's row: its number drawn digit by digit, six sprites from the ten digits' images.
+        static GameObject MyTicketListViewItem(SceneBuilder s, GameObject holder)
+        {
+            var item = s.Child(holder, "LSTakarakujiMyTicketListViewItem");
+            var script = s.Add(item, "LSTakarakujiMyTicketListViewItem");
+            var digits = new object[6];
+            for (int i = 0; i < digits.Length; i++) digits[i] = s.Add(s.Child(item, "Digit" + (i + 1)), "UISprite");
+            SceneBuilder.Set(script, "uiNumberSprites", digits);
+            var type = SceneBuilder.FindType("LSSpriteImage");
+            SceneBuilder.Set(script, "numberIcons", Enumerable.Range(0, 10).Select(n => Activator.CreateInstance(type, null, "number_" + n)).ToArray());
+            s.Fill(script, 2);
+            return item;
+        }
+
+        // The sugar cannon (the sweets catch's building, once the town's building prefabs are registered): its game
+        // controller, the shooter that throws sweets and hearts, and the field they fall on (tagged for the shooter).
+        static void SweetsShooter(SceneBuilder s, GameObject building)
+        {
+            if (building == null) return;
+            s.Add(building, "SweetsCatchGameController");
+            var field = s.Child(building, "SweetsCatchField", "SweetsCatchField");
+            var sweet = s.Child(s.Assets, "Sweet");
+            s.Add(sweet, "BoxCollider");
+            s.Add(sweet, "Rigidbody");
+            var sweetScript = s.Add(sweet, "SweetsCatchGameSweet");
+            SceneBuilder.Set(sweetScript, "uiSprite", s.Add(s.Child(sweet, "Sprite"), "UISprite"));
+            SceneBuilder.Set(sweetScript, "tweenOnShooted", s.Add(sweet, "TweenScale"));
+            SceneBuilder.Set(sweetScript, "tweenOnCatched", s.Add(sweet, "TweenAlpha"));
+            s.Fill(sweetScript, 1);
+            var shooter = s.Child(building, "Shooter");
+            var shooterScript = s.Add(shooter, "SweetsCatchGameShooter");
+            SceneBuilder.Set(shooterScript, "sweetPrefab", sweetScript);
+            var sprite = s.Add(shooter, "SsSprite");
+            SceneBuilder.Set(sprite, "_animation", ScriptableObject.CreateInstance(SceneBuilder.FindType("SsAnimation")));
+            SceneBuilder.Set(shooterScript, "sprite", sprite);
+            SceneBuilder.Set(shooterScript, "startPoint", shooter.transform);
+            SceneBuilder.Set(shooterScript, "heartSpriteImage", Activator.CreateInstance(SceneBuilder.FindType("LSSpriteImage"), null, "heart"));
+        }
+
+        // The fortune teller's room: its draw button (the consecutive draw's button calls its handler too, so the rule
+        // gives it none) and the three cards that come out, each turned over by a tap.
+        static GameObject FortuneTellingRoomPanel(SceneBuilder s, GameObject holder)
+        {
+            var panel = s.Child(holder, "LSFortuneTellingRoomPanel");
+            s.Add(panel, "UIPanel");
+            var script = s.Add(panel, "LSFortuneTellingRoomPanel");
+            var button = Button(s, panel, "OnFortuneTellingButtonClick");
+            SceneBuilder.Set(script, "fortuneTellingButton", button);
+            var cards = new object[3];
+            var controllers = new object[3];
+            var pikapika = new object[3];
+            for (int i = 0; i < cards.Length; i++)
+            {
+                var card = Button(s, panel, null, "Card" + (i + 1));
+                cards[i] = s.Add(card, "SpringPosition");
+                s.Add(card, "TweenRotation");
+                controllers[i] = s.Add(card, "FortuneCardController");
+                SceneBuilder.Set(controllers[i], "fortuneTellingPanel", script);
+                pikapika[i] = s.Add(s.Child(card, "pikaPikaAnimation"), "SsSprite");
+                SceneBuilder.Set(controllers[i], "pikaPikaAnimation", pikapika[i]);
+                s.Fill((Component)controllers[i], 1);
+            }
+            SceneBuilder.Set(script, "cards", cards);
+            SceneBuilder.Set(script, "cardControllers", controllers);
+            SceneBuilder.Set(script, "pikapikaAnimations", pikapika);
+            s.Fill(script, 2);
+            return panel;
+        }
+
+        // A child that takes a tap (a collider), sending the handler (if any) to the target as NGUI's button message does.
+        static GameObject Button(SceneBuilder s, GameObject target, string handler, string name = null)
+        {
+            var button = s.Child(target, name ?? handler);
+            s.Add(button, "BoxCollider");
+            if (handler == null) return button;
+            var message = s.Add(button, "UIButtonMessage");
+            SceneBuilder.Set(message, "target", target);
+            SceneBuilder.Set(message, "functionName", handler);
+            return button;
+        }
+
+        // The carnival: its music player beside it, and one melody note to throw about the town.
+        static GameObject Carnival(SceneBuilder s, GameObject holder)
+        {
+            var carnival = s.Child(holder, "Carnival");
+            s.Add(carnival, "LSResourceBGMPlayer");
+            var script = s.Add(carnival, "Carnival");
+            SceneBuilder.Set(script, "melodyAnimations", new object[] { s.Add(s.Child(carnival, "melody"), "SsSprite") });
+            s.Fill(script, 2);
+            return carnival;
+        }
+
+        // The slot machine's window: the machine it generates has its nine reels (three rows of three), three symbols each.
+        static GameObject SlotMachinePanel(SceneBuilder s, GameObject holder)
+        {
+            var panel = s.Child(holder, "LSSlotMachinePanel");
+            s.Add(panel, "UIPanel");
+            var script = s.Add(panel, "LSSlotMachinePanel");
+            // It stays open under the dialogs it opens (the prize, not enough coins).
+            SceneBuilder.Set(script, "forceClose", false);
+            var machine = s.Child(s.Assets, "SlotMachine");
+            var slot = s.Add(machine, "TallaZa.SlotMachine.SlotMachine");
+            var reels = new object[9];
+            for (int i = 0; i < reels.Length; i++)
+            {
+                var reel = s.Add(s.Child(machine, "Reel" + (i + 1)), "TallaZa.SlotMachine.Reel");
+                SceneBuilder.Set(reel, "slot", slot);
+                var symbols = new object[3];
+                for (int j = 0; j < symbols.Length; j++) symbols[j] = s.Add(s.Child(reel.gameObject, "Symbol" + (j + 1)), "UISprite");
+                SceneBuilder.Set(reel, "uiSymbols", symbols);
+                SceneBuilder.Set(reel, "initialSpeed", 5f);
+                SceneBuilder.Set(reel, "powerToAccelerate", 10f);
+                SceneBuilder.Set(reel, "maxSpeed", 20f);
+                SceneBuilder.Set(reel, "powerToStop", -20f);
+                SceneBuilder.Set(reel, "overrunToStop", 0.5f);
+                reels[i] = reel;
+            }
+            var set = SceneBuilder.New("TallaZa.SlotMachine.SlotMachine+ReelSet");
+            SceneBuilder.Set(set, "reels", reels);
+            SceneBuilder.Set(slot, "reels", set);
+            s.Fill(slot, 1);
+            SceneBuilder.Set(script, "slotMachinePrefab", slot);
+            s.Fill(script, 2);
+            return panel;
+        }
+    }
+}
