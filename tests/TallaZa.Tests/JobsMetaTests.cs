@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace TallaZa.Tests
@@ -156,6 +157,50 @@ namespace TallaZa.Tests
             Assert.Contains("state: game Playing, scene Loft, level 1, coins 0, marbles 0,", refused);
             Assert.Equal("0", session.Db("select marble from players"));
             Assert.DoesNotContain("log_cash_payment", session.Calls());
+        }
+
+        // Job 25: the first mission's navigator, Alice, moves in with her house (bought with the day's bonus and the
+        // notice's incentive); at the next start her quest icon opens the mission's conversation, whose mission dialog,
+        // closed, leaves the mission's left icon; the shop it asks for (bought with the workshop's price) meets its goal,
+        // whose dialog pays the reward, and the mission completes.
+        [Fact]
+        public void TheFirstMissionIsTakenFromItsNavigatorAndItsGoalMetByPlayingPaysItsReward()
+        {
+            const string Menu = "UI Root (2D)/MainMenuController/";
+            const string Conversation = "UIRoot/Dialog/Anchor/LSDialogMissionConversation[UIWindow]/";
+            const string Panels = "UI Root (2D)/LSPanelController/";
+            const string ToTown = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\ntap " + Notice + "ButtonClose_Click\nwait 1\n"
+                + "tap " + Panel + "ButtonStart_Tap\nwait 2\n";
+            Func<string, string> shop = tab => "tap " + Menu + "MenuRoll_Tap\nwait 1\ntap " + Menu + "ShopMenu_Click\nwait 2\n"
+                + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/" + tab + "/tabSprite\nwait 2\n";
+            Func<int, string> buy = index => "tap UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000") + "/Click\nwait 1\n"
+                + "tap UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000") + "/Navigation/navigationObj\nwait 3\n"
+                + "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick\nwait 2\n";
+            session.StartServer();
+            session.Play("");
+            session.Play(ToTheBonus + TakeTheBonus + "tap " + Notice + "incentiveButton\nwait 1\n" + ToTown.Substring(ToTown.IndexOf("tap " + Notice, StringComparison.Ordinal))
+                + shop("0001") + buy(0) + "wait 130\nquit\n");
+
+            var taken = session.Play(ToTown + "screen\ntap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\ntap " + Conversation + "OnTap\nwait 1\n"
+                + "tap " + Conversation + "OnTap\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\nscreen\n"
+                + "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 1\ntap " + Panels + "LSPanelWorkShop/utilityButton\nwait 1\ntap " + Panels + "LSPanelBuildingUtility/trashButton\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + shop("0000") + "screen\nquit\n");
+            var screens = taken.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)", screens[1]);
+            Assert.Contains("label missionTitle: Open a shop", screens[2]);
+            Assert.Contains("label Status: 0 / 1", screens[2]);
+            Assert.Contains("  tap UI Root (2D)/LeftIconPanel/LeftIcon(Clone)", screens[3]);
+            var names = screens[4].Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList();
+            int bellies = names.IndexOf("  label contentName: Bellies Shop");
+
+            var output = session.Play(ToTown + shop("0000") + buy(bellies) + "wait 70\nscreen\nstate\n"
+                + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\nstate\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\nquit\n");
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow] (LSDialogMissionGoal, Opened)", output);
+            Assert.Contains("label coinAmount: 300", output);
+            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            Assert.Contains("coins 200,", states[0]);
+            Assert.Contains("coins 500,", states[1]);
+            Assert.Equal("3", session.Db("select status from player_missions where mission_id = 1"));
         }
     }
 }
