@@ -140,6 +140,7 @@ namespace TallaZa.Start
             Town.Residents(s, characters.GetComponent("CharacterObjectManager"));
             WindowParts.ResidentPanelEvent(s, characters.GetComponent("CharacterObjectManager"));
             Earning.Characters(s, characters.GetComponent("CharacterObjectManager"));
+            MetaScreens.ResidentIcon(s, characters);
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.
             var worker = s.Child(characters, "ConstructionWorker");
             s.Add(worker, "ConstructionWorkerMover");
@@ -166,7 +167,7 @@ namespace TallaZa.Start
             s.Add(s.Child(moon, "Moon"), "UISprite");
             s.Add(s.Child(moon, "FloatItem"), "FloatItemMotion");
             SceneBuilder.Set(manager, "celestialObjectPrefab", celestial);
-            SceneBuilder.Set(manager, "tutorPrefab", Prefab(s, holder, "Tutor", "Tutor"));
+            SceneBuilder.Set(manager, "tutorPrefab", Tutorial.Configure(s, Prefab(s, holder, "Tutor", "Tutor")));
 
             var ui2d = Prefab(s, holder, "UI Root (2D)", "UIRoot");
             ui2d.tag = "Root2d";
@@ -317,6 +318,7 @@ namespace TallaZa.Start
             foreach (var item in new[] { "LSRankingListViewItem", "LSGoFriendTownListViewItem" })
                 SceneBuilder.Set(((GameObject)Resources.Load("UI/ListViewItem/" + item)).GetComponent(item), "useNpcUser", true);
             ProgressBarSprites(holder);
+            MetaScreens.Register(s);
         }
 
         // The new player's opening: the story's sequence and dialog (their sprites and animations are blank), and the

@@ -178,6 +178,9 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "check_words":
                 Known(playerId);
                 return CheckWords(input["words"]?.ToString() ?? "");
+            case "get_real_money_info":
+                Known(playerId);
+                return new JsonObject { ["real_money_items"] = new JsonArray(master.Rows("real_money_items").Select(r => (JsonNode)r.DeepClone()).ToArray()) };
             case "get_gacha_series":
                 // The premium gacha's series on offer, each with its prize buildings and stamp count weights.
                 Known(playerId);

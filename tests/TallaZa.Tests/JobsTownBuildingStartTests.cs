@@ -64,9 +64,13 @@ namespace TallaZa.Tests
         {
             var output = Play(Menu("OtherMenu_Click").Concat(new[] {
                 "screen", "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
+                // The panel's opening dialogs: the name notice, the day's login bonus and its series.
+                "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+                "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick", "wait 1",
+                "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick", "wait 1",
                 // A guest's messages button asks for a LINE login and opens nothing.
                 "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonMessage_Tap", "wait 2", "screen",
-                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
                 "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "screen",
             }).ToArray());
 
@@ -115,15 +119,18 @@ namespace TallaZa.Tests
         {
             var house = Buy(1).Select(a => a.Replace("tabMenuArea/0000", "tabMenuArea/0001"));
             var output = Play(SellWorkshop.Concat(Menu("OtherMenu_Click")).Concat(new[] {
-                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1",
-                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+                // The day's login bonus (200 coins) and its series, then the start button.
+                "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick", "wait 1",
+                "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2",
             }).Concat(house).Concat(new[] { "wait 125", "screen", "state" }).ToArray());
 
             // The house's resident is drawn from the master data's resident names and welcomed by name.
             var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
             Assert.Contains("(WelcomePanel, Opened)", screen);
             Assert.Contains("BuildingLevelUp_Yattekitayo", screen);
-            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Rabbit House 1", States(output).Last());
+            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 1: Rabbit House 1", States(output).Last());
             Assert.Equal("1", session.Db("select count(*) from player_characters where name_id > 100"));
         }
 
