@@ -248,7 +248,9 @@ namespace TallaZa.Start
         {
             var text = new StringBuilder("state: game ").Append(LSGameManager.GameState);
             var context = LSGameManager.GameContext;
-            if (context == null || context.Player == null) return text.Append(", no player").ToString();
+            // While the game (re)launches, its player or town may not be loaded yet.
+            if (context == null || context.Player == null || context.Street == null || context.Street.PlayerBuildings == null)
+                return text.Append(", no player").ToString();
             var player = context.Player;
             text.Append(", scene ").Append(LSGameManager.CurrentScene)
                 .Append(", level ").Append((int)player.Level)

@@ -73,7 +73,7 @@ namespace TallaZa.Start
                 if (type == null) return "no game manager";
                 dynamic context = type.GetProperty("GameContext", BindingFlags.Public | BindingFlags.Static).GetValue(null);
                 var scene = type.GetProperty("CurrentScene", BindingFlags.Public | BindingFlags.Static).GetValue(null);
-                if (context == null || context.Player == null) return "no player";
+                if (context == null || context.Player == null || context.Street == null || context.Street.PlayerBuildings == null) return "no player";
                 int buildings = System.Linq.Enumerable.Count((System.Collections.Generic.IEnumerable<object>)context.Street.PlayerBuildings);
                 return "scene " + scene + ", coins " + (int)context.Player.Coin + ", buildings " + buildings;
             }

@@ -203,8 +203,8 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         var data = new JsonObject { ["lucky_friend_reward_id"] = null };
         foreach (var table in saved)
         {
-            if (table.Key == "player_coin_histories")
-                continue; // the player's own coin log (sent as tag + data, not as rows): not part of the town
+            if (table.Key == "player_coin_histories" || table.Key == "player_login_bonuses" || table.Key == "player_missions")
+                continue; // the player's own coin log (sent as tag + data, not as rows), login bonuses and missions: not part of the town
             if (table.Key == "players")
                 data["player"] = (table.Value is JsonArray players ? players[0] : table.Value)?.DeepClone();
             else if (table.Value is JsonArray rows)

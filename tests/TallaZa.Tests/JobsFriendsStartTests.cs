@@ -27,13 +27,20 @@ namespace TallaZa.Tests
             session.Dispose();
         }
 
+        /// <summary>
+        /// What the starting panel opens first, closed where it shows: the LINE name notice, the day's login bonus and its
+        /// series, the notice (a tap on what isn't shown is told and changes nothing).
+        /// </summary>
+        const string OpeningDialogsClosed = NicknameNoticeOk + "wait 1\ntap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\n"
+            + "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\n";
+
         /// <summary>A launch on the phone of the LINE member with this friend.</summary>
         string Play(string member, string friend, string actions)
         {
             session.Phone = "phone" + member;
             session.Environment["TALLAZA_HSP_MEMBER_NO"] = member;
             session.Environment["TALLAZA_LINE_FRIENDS"] = friend;
-            return session.Play(actions);
+            return session.Play(actions == "" ? "" : OpeningDialogsClosed + actions);
         }
 
         [Fact]
