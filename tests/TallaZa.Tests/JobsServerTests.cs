@@ -36,6 +36,12 @@ namespace TallaZa.Tests
             store = new GameServer.PlayerStore(Path.Combine(root, "server"));
             var server = new GameServer.Server(store,
                 GameServer.MasterData.Load(Path.Combine(AppContext.BaseDirectory, "masterdata.json"), baseUrl), Path.Combine(root, "assets"));
+            Serve(listener, baseUrl, server);
+        }
+
+        /// <summary>The server stand-in in this process: each request the listener takes at the base URL is handled by it.</summary>
+        internal static void Serve(HttpListener listener, string baseUrl, GameServer.Server server)
+        {
             listener.Prefixes.Add(baseUrl + "/");
             listener.Start();
             new Thread(() => {

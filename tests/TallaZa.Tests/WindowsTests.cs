@@ -80,15 +80,7 @@ namespace TallaZa.Tests
             var baseUrl = "http://127.0.0.1:" + port;
             var server = new GameServer.Server(new GameServer.PlayerStore(Path.Combine(root, "server")),
                 GameServer.MasterData.Load(Path.Combine(AppContext.BaseDirectory, "masterdata.json"), baseUrl), Path.Combine(AppContext.BaseDirectory, "assets"));
-            listener.Prefixes.Add(baseUrl + "/");
-            listener.Start();
-            new Thread(() => {
-                while (listener.IsListening) {
-                    HttpListenerContext context;
-                    try { context = listener.GetContext(); } catch (Exception) { return; }
-                    server.Handle(context);
-                }
-            }) { IsBackground = true }.Start();
+            JobsServerTests.Serve(listener, baseUrl, server);
         }
 
         public void Dispose()
