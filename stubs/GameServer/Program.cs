@@ -130,13 +130,13 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "create_player":
                 return CreatePlayer(input, did);
             case "auth":
-                // No data fixes or confiscations are pending; the pets out from or visiting the player's town and the
-                // buildings gifted to the player are.
+                // No confiscations are pending; the data fixes an operator keeps for the player, the pets out from or
+                // visiting the player's town and the buildings gifted to the player are.
                 return new JsonObject
                 {
-                    ["mst_player_data_fixes"] = new JsonArray(),
-                    ["mst_player_data_fix_queries"] = new JsonArray(),
-                    ["mst_player_data_fix_filter_queries"] = new JsonArray(),
+                    ["mst_player_data_fixes"] = DataFixes(Known(playerId), "player_data_fixes", "player_id"),
+                    ["mst_player_data_fix_queries"] = DataFixes(Known(playerId), "player_data_fix_queries", "player_data_fix_id"),
+                    ["mst_player_data_fix_filter_queries"] = DataFixes(Known(playerId), "player_data_fix_filter_queries", "player_data_fix_id"),
                     ["mst_confiscations"] = new JsonArray(),
                     ["player_pet_visits"] = friends.PetVisitsOf(int.Parse(Known(playerId).PlayerId)),
                     ["player_gift_buildings"] = Known(playerId).GiftBuildings.DeepClone(),
@@ -191,6 +191,15 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                 // The log_* calls, send_error_reports and any other call: a plain success.
                 return new JsonObject();
         }
+    }
+
+    /// <summary>The rows of an operator's data fix table (tables/&lt;table&gt;.json) for the player: the fixes whose player_id
+    /// is the player's, or the queries and filter queries whose player_data_fix_id is one of those fixes'.</summary>
+    JsonArray DataFixes(PlayerRecord me, string table, string key)
+    {
+        var fixes = key == "player_id" ? new HashSet<int> { int.Parse(me.PlayerId) }
+            : store.Update("player_data_fixes", rows => rows.Where(r => (int)r["player_id"] == int.Parse(me.PlayerId)).Select(r => (int)r["id"]).ToHashSet());
+        return new JsonArray(store.Update(table, rows => rows.Where(r => fixes.Contains((int)r[key])).Select(r => r.DeepClone()).ToArray()));
     }
 
     /// <summary>Another player's town as that player last saved it: its players row under "player", every other table

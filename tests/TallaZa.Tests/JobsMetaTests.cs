@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -49,7 +50,8 @@ namespace TallaZa.Tests
 
         // Jobs 34, 35, 38 and 41: the day's bonus is received once; the notice's page comes from the server and its
         // incentive is given once however often its button is tapped; the news board opens; the save button saves to the
-        // server; leaving the app schedules the next day's bonus reminders; the cross-promotion finds no ads.
+        // server, which keeps the save, once while the panel is shown, and the game saves again every 180 seconds;
+        // leaving the app schedules the next day's bonus reminders; the cross-promotion finds no ads.
         [Fact]
         public void TheStartPanelGivesTheDaysBonusAndTheNoticesIncentiveOnceAndSaves()
         {
@@ -59,7 +61,8 @@ namespace TallaZa.Tests
 
             var output = session.Play(ToTheBonus + "screen\n" + TakeTheBonus + "state\nscreen\n"
                 + "tap " + Notice + "incentiveButton\nwait 1\ntap " + Notice + "incentiveButton\nwait 1\nstate\n"
-                + "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonNotice_Tap\nwait 1\ntap " + Panel + "SaveClick\nwait 2\nquit\n");
+                + "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonNotice_Tap\nwait 1\ntap " + Panel + "SaveClick\nwait 2\n"
+                + "tap " + Panel + "SaveClick\nwait 2\nwait 180\nquit\n");
 
             var bonus = Between(output, "window Overlap: " + Bonus.TrimEnd('/'), "> ");
             Assert.Contains("label uiRewardQuantity: 200", bonus);
@@ -73,7 +76,12 @@ namespace TallaZa.Tests
             Assert.Equal("2", session.Db("select status from player_login_bonuses where login_bonus_id = 1"));
             Assert.Equal("1", session.Db("select received_incentive from player_notices where notice_id = 1"));
             Assert.Equal("300", session.Db("select free_coin from players"));
-            Assert.Contains("ApiName: save_player_data", Between(output, "> tap " + Panel + "SaveClick", "> quit"));
+            Assert.Contains("ApiName: save_player_data", Between(output, "> tap " + Panel + "SaveClick", "> tap " + Panel + "SaveClick"));
+            var again = output.Substring(output.LastIndexOf("> tap " + Panel + "SaveClick", StringComparison.Ordinal));
+            Assert.DoesNotContain("ApiName: save_player_data", Between(again, "> tap", "> wait 180"));
+            Assert.Contains("ApiName: save_player_data", Between(again, "> wait 180", "> quit"));
+            var kept = File.ReadAllText(Path.Combine(session.ServerData, "players", session.Db("select id from players") + ".json"));
+            Assert.Contains("\"free_coin\":300,", kept);
             Assert.Contains("ELAN: notification 1 scheduled in", output.Substring(output.IndexOf("> quit", StringComparison.Ordinal)));
             Assert.Contains("Unity CrossPromotion Load Failed.no ads", output);
         }
@@ -105,7 +113,7 @@ namespace TallaZa.Tests
             Assert.DoesNotContain("Failed to load bgm audio clip.", session.Play("quit\n"));
         }
 
-        // Jobs 39 and 40: on the title (here the restart after a language change) the reset asks twice; cancelled, nothing
+        // Job 39: on the title (here the restart after a language change) the reset asks twice; cancelled, nothing
         // happens; confirmed, the phone's save is wiped after an error report and a last save to the server, and the
         // next start registers the player anew, who takes over the save the server kept, as a new device with the same
         // account does.
@@ -130,6 +138,49 @@ namespace TallaZa.Tests
             Assert.Equal(1, calls.FindAll(c => c == "send_error_reports").Count);
             Assert.Contains("state: game Playing, scene Loft, level 1, coins 200,", output.Substring(output.LastIndexOf("> state", StringComparison.Ordinal)));
             Assert.Equal("1", session.Db("select count(*) from players where language_code = 'th'"));
+        }
+
+        // Job 40: a phone whose save is at an older version (110, without the tables the migrator's steps to 114 make)
+        // migrates it at start and syncs those tables anew; the data fix an operator keeps for the player on the server
+        // comes with auth and is applied; a second phone signing in with the same member number takes the saved player
+        // over, where the fix's filter finds nothing to fix and changes nothing.
+        [Fact]
+        public void AnOlderSaveMigratesTheServersDataFixIsAppliedAndASecondPhoneTakesThePlayerOver()
+        {
+            session.StartServer();
+            session.Environment["TALLAZA_HSP_MEMBER_NO"] = "4040";
+            session.Play("");
+            session.Play(ToTheBonus + TakeTheBonus + "quit\n");
+            foreach (var table in new[] { "npc_cloth_changes", "player_npc_custom_parts", "resource_products", "player_resource_injection_slots", "fireworks", "firework_sets" })
+                session.Db("DROP TABLE " + table);
+            session.Db("UPDATE save_data_version SET version = '110'");
+            var tables = Path.Combine(session.ServerData, "tables");
+            File.WriteAllText(Path.Combine(tables, "player_data_fixes.json"), "[{\"id\":1,\"player_id\":1,\"fix_only_once\":1}]");
+            File.WriteAllText(Path.Combine(tables, "player_data_fix_queries.json"),
+                "[{\"id\":1,\"player_data_fix_id\":1,\"query\":\"UPDATE players SET free_coin = free_coin + 100\"}]");
+            File.WriteAllText(Path.Combine(tables, "player_data_fix_filter_queries.json"),
+                "[{\"id\":1,\"player_data_fix_id\":1,\"query\":\"SELECT id FROM players WHERE free_coin < 300\"}]");
+
+            var migrated = session.Play("state\nquit\n");
+            Assert.Contains("migrate savedata from 110 to 111", migrated);
+            Assert.Contains("migrate savedata from 113 to 114", migrated);
+            Assert.DoesNotContain("migrate savedata from 109", migrated);
+            var sync = Between(migrated, "ApiName: sync Body: ", "\n");
+            Assert.Contains("\"fireworks\":\"\"", sync);
+            Assert.Contains("\"resource_products\":\"\"", sync);
+            Assert.DoesNotContain("\"buildings\":\"\"", sync);
+            Assert.Contains("fix by: UPDATE players SET free_coin = free_coin + 100", migrated);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 300,", migrated);
+            Assert.Equal("1", session.Db("select count(*) from save_data_version where version = '114'"));
+            Assert.Equal("1", session.Db("select executed from player_data_fix_statuses where player_data_fix_id = 1"));
+
+            session.Phone = "second phone";
+            var taken = session.Play("state\nquit\n");
+            Assert.Contains("\"player_id\":\"1\",", Between(taken, "ApiName: create_player", "-------- new player = 0"));
+            Assert.Contains("execute player data fixes.", taken);
+            Assert.DoesNotContain("fix by:", taken);
+            Assert.Contains("state: game Playing, scene Loft, level 1, coins 300,", taken);
+            Assert.Equal("1", session.Db("select id from players"));
         }
 
         // Job 36: the status bar's marble button opens the shop's marble purchase, whose card buys through the billing
