@@ -139,6 +139,7 @@ namespace TallaZa.Start
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
             Town.Residents(s, characters.GetComponent("CharacterObjectManager"));
             WindowParts.ResidentPanelEvent(s, characters.GetComponent("CharacterObjectManager"));
+            WindowParts.Lewis(s, characters.GetComponent("CharacterObjectManager"));
             Earning.Characters(s, characters.GetComponent("CharacterObjectManager"));
             MetaScreens.ResidentIcon(s, characters);
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.

@@ -70,18 +70,24 @@ namespace TallaZa.Start
         }
 
         /// <summary>
-        /// The resident's side panel (made with the others below the HUD's panel controller) holds the camera that takes
-        /// the resident's photo (PolaroidCameraController reads the panel as its parent), with its shutter button; the
-        /// camera's own prefab shoots it.
+        /// The resident's side panel (made with the others below the HUD's panel controller) holds Lewis's clock with its
+        /// button, and the camera that takes the resident's photo (PolaroidCameraController reads the panel as its parent),
+        /// with its shutter button; the camera's own prefab shoots it, and its preview shows it over a solid colour.
         /// </summary>
         public static void Hud(SceneBuilder s, GameObject ui2d)
         {
             var resident = ui2d.transform.Find("LSPanelController/LSPanelResident").gameObject;
+            // The clock it shows for Lewis only (a part of the panel, though named a prefab), with its button and count.
+            var clock = s.Child(resident, "Clock");
+            SceneBuilder.Set(resident.GetComponent("LSPanelResident"), "clockPrefab", clock);
+            foreach (var part in new[] { "OnClockClick", "completeCountLabel" }) resident.transform.Find(part).parent = clock.transform;
             var camera = s.Child(resident, "PolaroidCamera");
             Windows.Button(s, s.Add(camera, "PolaroidCameraController").gameObject, "TakePhoto");
             var polaroid = s.Child(s.Assets, "PolaroidCamera");
-            s.Fill(s.Add(polaroid, "LSPolaroidCamera"), 2);
+            s.Fill(s.Add(polaroid, "LSPolaroidCamera"), 3);
             Resources.Register("Prefab/PolaroidCamera", polaroid);
+            // The photo's preview window is drawn over a background of a solid colour: a blank material.
+            Resources.Register("Materials/SolidColor", new Material((Shader)null) { name = "SolidColor" });
         }
 
         /// <summary>A tap on a resident opens the resident's side panel (its panel event, as the resident's prefab carries it).</summary>
@@ -91,6 +97,18 @@ namespace TallaZa.Start
             var tapped = s.Add(resident, "LSPanelEvent");
             SceneBuilder.Set(tapped, "panelType", "ResidentPanel");
             SceneBuilder.Set(tapped, "useWithinNGUI", true);
+        }
+
+        /// <summary>
+        /// Lewis, who strolls the town as its residents do and whose side panel shows his clock: the NPC prefab the character
+        /// manager copies (his move, his sprite, his icons over him, a collider to tap).
+        /// </summary>
+        public static void Lewis(SceneBuilder s, Component characterManager)
+        {
+            var lewis = s.Child(s.Assets, "Lewis");
+            s.Add(lewis, "BoxCollider");
+            foreach (var script in new[] { "CharacterSprite", "ResidentLikeNpcController", "ResidentIconController" }) s.Fill(s.Add(lewis, script), 2);
+            SceneBuilder.Set(characterManager, "npcPrefabs", new[] { lewis });
         }
 
         static Component Window(SceneBuilder s, GameObject holder, string layer, string type)

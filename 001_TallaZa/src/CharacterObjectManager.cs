@@ -53,7 +53,7 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 	}
 
 	/// <summary>
-	/// 今のシーンに住む住人を街に出し、ほかのシーンの住人や街にいなくなった住人を消す。
+	/// 今のシーンに住む住人と、住人のように街を歩く NPC を街に出し、ほかのシーンの住人や街にいなくなった住人を消す。
 	/// </summary>
 	public void PutResidentsInScene()
 	{
@@ -72,6 +72,11 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 
 		foreach (var resident in residents) {
 			GetOrGenerate(resident);
+		}
+
+		// The NPCs who stroll the town as its residents do (their prefab's ResidentLikeNpcController) are in every scene.
+		foreach (var prefab in (npcPrefabs ?? new GameObject[0]).Where(x => x != null && x.GetComponent<ResidentLikeNpcController>() != null)) {
+			GetOrGenerate((characters_id)System.Enum.Parse(typeof(characters_id), prefab.name));
 		}
 	}
 

@@ -4,10 +4,11 @@
 // in the "$"-separated layouts the controller's hsp_*_on* methods read.
 // It plays a guest account: launching state OK, guest login with a member number (setting TALLAZA_HSP_MEMBER_NO, else one
 // drawn on the first login and kept in <data folder>/hsp/member_no, as the SDK keeps its account outside the game's files),
-// no LINE account, coin balance 0. Payments answer unpaid; spending coins fails unless a test has set a balance.
+// no LINE account (nor the LINE app), coin balance 0. Payments answer unpaid; spending coins fails unless a test has set
+// a balance.
 // With the setting TALLAZA_LINE_FRIENDS (the friends' member numbers, comma-separated) the member is linked to LINE: each
-// member's mid is "u" + its member number and its LINE name "LINE member " + it, the friend list is those members, and the
-// messages sent are written to the log.
+// member's mid is "u" + its member number and its LINE name "LINE member " + it, the LINE app is installed, the friend list
+// is those members, and the messages sent (app links, photos) are written to the log.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -124,8 +125,8 @@ namespace JavaSide
 
         public static bool hsp_line_isAccountAuthorized() { return loggedIn && LineFriends() != null; }
 
-        /// <summary>The LINE app is not installed on this device.</summary>
-        public static bool hsp_line_isInstalled() { return false; }
+        /// <summary>The LINE app is installed on this device when the member is linked to LINE.</summary>
+        public static bool hsp_line_isInstalled() { return LineFriends() != null; }
 
         public static void hsp_line_queryMids(long[] memberNos, int handlerNum)
         {

@@ -5,9 +5,10 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// The residents' jobs as a new player plays them from the start, with taps: a house bought with the coins of the
-    /// Loft's preset workshop, its resident's side panel (a tap on her in the town), and a dress bought for her with coins,
-    /// kept in her custom parts.
+    /// The residents' jobs as a new player plays them from the start, with taps: Lewis, who walks the town from the start,
+    /// his side panel with his clock and its dials' hints, and his photo, sent over LINE only by a LINE member; a house
+    /// bought with the coins of the Loft's preset workshop, its resident's side panel (a tap on her in the town), and a
+    /// dress bought for her with coins, kept in her custom parts.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsResidentsStartTests : IDisposable
@@ -34,11 +35,20 @@ namespace TallaZa.Tests
             "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 2", "wait 125",
         };
 
+        // Lewis's side panel, his photo taken there and sent from its preview.
+        const string LewisPhotoSent = "tap UI Root (3D)/Panel/Characters/Lewis\nwait 1\ntap " + Panels + "LSPanelResident/PolaroidCamera/TakePhoto\nwait 2\n"
+            + "tap UIRoot/Panel/Anchor/LSPolaroidCameraPreview[UIWindow]/SendPhoto\nwait 1\n";
+
         [Fact]
-        public void AResidentMovesInWithHerHouseAndHerPanelChangesHerClothesForCoins()
+        public void LewisShowsHisClockAndHisPhotoGoesOverLineAndAResidentChangesHerClothesForCoins()
         {
             session.StartServer();
-            var output = session.Play(string.Join("\n", AHouse.Concat(new[] {
+            // Lewis's clock, a dial with no hint yet; his photo sent by a guest, who has no LINE: nothing goes, the preview closes.
+            var output = session.Play(string.Join("\n", new[] {
+                "tap UI Root (3D)/Panel/Characters/Lewis", "wait 1", "screen",
+                "tap " + Panels + "LSPanelResident/Clock/OnClockClick", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSClockPanel[UIWindow]/clockItem1/Number", "wait 1", "screen",
+                "tap UIRoot/Dialog/Anchor/LSHintDialog[UIWindow]/Close", "wait 1", LewisPhotoSent + "screen" }.Concat(AHouse).Concat(new[] {
                 "tap UI Root (3D)/Panel/Characters/Resident", "wait 1", "screen",
                 "tap " + Panels + "LSPanelResident/OnClothChangeClick", "wait 2",
                 "screen", "state",
@@ -49,12 +59,26 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select count(*) from player_characters"));
             Assert.Equal("1", session.Db("select body_cloth_id from player_npc_custom_parts where character_id = 1"));
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
-            Assert.Contains("window Panel: UIRoot/Panel/Anchor/LSClothChangePanel[UIWindow]", screens[2]);
-            Assert.Contains("label uiName: Alice", screens[2]);
-            Assert.Contains("label uiPriceValue: 100", screens[2]);
+            Assert.Contains("label uiName: Lewis", screens[1]);
+            Assert.Contains("label completeCountLabel: 0", screens[1]);
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSHintDialog[UIWindow]", screens[2]);
+            Assert.Contains("label hintMessageLabel: LewisClock_TegakariNasi", screens[2]);
+            Assert.DoesNotContain("LSPolaroidCameraPreview", screens[3]);
+            Assert.DoesNotContain("LINE image message", output);
+            // Only Lewis's panel shows his clock.
+            Assert.DoesNotContain("LSPanelResident/Clock/OnClockClick", screens[4]);
+            Assert.Contains("window Panel: UIRoot/Panel/Anchor/LSClothChangePanel[UIWindow]", screens[5]);
+            Assert.Contains("label uiName: Alice", screens[5]);
+            Assert.Contains("label uiPriceValue: 100", screens[5]);
             var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToArray();
             Assert.Contains("coins 100,", states[0]);
             Assert.Contains("coins 0,", states[1]);
+
+            // A LINE member's phone sends Lewis's photo over LINE.
+            session.Phone = "line";
+            session.Environment["TALLAZA_HSP_MEMBER_NO"] = "1001";
+            session.Environment["TALLAZA_LINE_FRIENDS"] = "1002";
+            Assert.Contains("LINE image message: ", session.Play(LewisPhotoSent + "quit\n"));
         }
     }
 }
