@@ -85,6 +85,13 @@ namespace TallaZa.Start
                 Icons(s, go);
                 Resources.Register(thing[0], go);
             }
+
+            // The Harapeko takes a tap on its sprite (where it listens for clicks), whose mesh (blank, of a tappable size) its
+            // collider takes the size of; its icon, shown over a friend's town, follows it on the screen and takes a tap too.
+            dynamic harapeko = ((GameObject)Resources.Load("Prefab/Harapeko/HarapekoKun")).GetComponent("Harapeko");
+            s.Add(((Component)harapeko.sprite).gameObject, "BoxCollider");
+            s.Add(((Component)harapeko.sprite).gameObject, "MeshFilter").GetComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100, 100, 0)) };
+            foreach (var part in new[] { "LSPositionFollowerOnViewport", "BoxCollider", "UISprite" }) s.Add((GameObject)harapeko.iconPrefab, part);
         }
 
         /// <summary>
@@ -210,12 +217,13 @@ namespace TallaZa.Start
 
         /// <summary>
         /// The panels shown while a building or a deco is placed, moved, swapped, inserted or range-selected keep the
-        /// town's gestures on (the player taps and drags in the town behind them).
+        /// town's gestures on (the player taps and drags in the town behind them); so does the Harapeko's appearance panel
+        /// (the player taps the Harapeko walking in behind it).
         /// </summary>
         public static void ModePanels()
         {
             foreach (var name in new[] { "LSMovingBuildingPanel", "LSReplaceBuildingPanel", "LSInsertBuildingPanel", "LSRangeSelectionBuildingPanel",
-                "LSConstructionDecoPanel", "LSMovingDecoPanel", "LSInsertDecoPanel", "LSRangeSelectionDecoPanel" })
+                "LSConstructionDecoPanel", "LSMovingDecoPanel", "LSInsertDecoPanel", "LSRangeSelectionDecoPanel", "LSPanelAppearHarapeko" })
             {
                 var panel = Resources.Load("UI/Panel/" + name) as GameObject;
                 if (panel != null) SceneBuilder.Set(panel.GetComponent(name), "keepFingerGesturesState", true);
