@@ -1,5 +1,6 @@
 // Stand-in for the game server: the calls between friends (the friend list, presents and requests, the message inbox,
-// compensation, invitations and their rewards, the ranking, asking friends to a hungry visitor, pets going out to friends).
+// compensation, invitations and their rewards, the ranking, asking friends to a hungry visitor and the rewards owed once it's full,
+// pets going out to friends).
 // A friend is another player registered here: the client names its LINE friends by their hashed mids, the number each
 // player registered with (create_player's hsp_member_no). What the calls send is kept in the data folder's tables
 // (PlayerStore.Update) and answered from there. Player id 2 is the game's own visitor town, npc_town.json beside the program.
@@ -321,7 +322,25 @@ public class Friends(PlayerStore store, MasterData master)
             }).ToArray()),
             ["invite_successes"] = new JsonArray(store.Update("invite_successes", rows =>
                 rows.Where(r => (int)r["player_id"] == Id(me) && !(bool)r["received"]).Select(r => r.DeepClone()).ToArray())),
+            ["harapeko_reward_items"] = HarapekoRewards(me),
         };
+    }
+
+    /// <summary>The rewards of full visitors (the player's own or a friend's it fed) owed to the player and not yet received.</summary>
+    JsonArray HarapekoRewards(PlayerRecord me)
+    {
+        var owed = store.Update("harapeko_rewards", rows => rows.Where(r => (int)r["target_player_id"] == Id(me)).Select(r => r.DeepClone().AsObject()).ToList());
+        var result = new JsonArray();
+        foreach (var row in owed)
+        {
+            var harapeko = store.Find(row["player_id"].ToString())?.Harapeko;
+            if ((int?)harapeko?["player_harapekos"]?["id"] != (int)row["player_harapeko_id"]
+                || !(harapeko["history_player_harapeko_rewards"] as JsonArray ?? new JsonArray()).Any(h => (int)h["received_player_id"] == Id(me) && !(bool)h["is_received"]))
+                continue;
+            row["player_harapeko_reward_items"] = harapeko["reward_items"]?.DeepClone() ?? new JsonArray();
+            result.Add(row);
+        }
+        return result;
     }
 
     /// <summary>The compensations the operators put in the compensations table for the player, not yet received.</summary>
@@ -371,6 +390,8 @@ public class Friends(PlayerStore store, MasterData master)
                 });
             return rows.Count(r => (int)r["player_id"] == Id(me) && (int)r["player_harapeko_id"] == (int)harapeko["id"]);
         });
+        harapeko["remaining_number_of_help_friend"] = HarapekoHelpFriends - asked;
+        store.SaveHarapeko(me, me.Harapeko);
         return new JsonObject { ["remaining_number_of_help_friend"] = HarapekoHelpFriends - asked };
     }
 

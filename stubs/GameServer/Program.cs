@@ -319,9 +319,20 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
                     ["item_id"] = series["exchange_reward_item_id"]?.DeepClone(),
                     ["quantity"] = wants.Sum(w => w.Exchange),
                 });
-            owner.Harapeko["history_player_harapeko_rewards"] = new JsonArray(feeds.Select(f => (int)f["was_item_fed_player_id"])
-                .Prepend(int.Parse(owner.PlayerId)).Distinct()
+            var owed = feeds.Select(f => (int)f["was_item_fed_player_id"]).Prepend(int.Parse(owner.PlayerId)).Distinct().ToList();
+            owner.Harapeko["history_player_harapeko_rewards"] = new JsonArray(owed
                 .Select(id => (JsonNode)new JsonObject { ["received_player_id"] = id, ["is_received"] = false }).ToArray());
+            // Each one owed the reward finds it in their messages (Friends.HarapekoRewards) until they receive it.
+            store.Update("harapeko_rewards", rows =>
+            {
+                foreach (int id in owed)
+                    rows.Add(new JsonObject
+                    {
+                        ["player_id"] = int.Parse(owner.PlayerId), ["target_player_id"] = id, ["harapeko_id"] = row["harapeko_id"]?.DeepClone(),
+                        ["player_harapeko_id"] = row["id"]?.DeepClone(), ["created"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss"),
+                    });
+                return 0;
+            });
         }
         store.SaveHarapeko(owner, owner.Harapeko);
         return HarapekoAnswer(owner);
