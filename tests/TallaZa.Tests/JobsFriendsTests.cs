@@ -8,10 +8,19 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>The friend parts the start's player can't reach yet (11 and 31: a friend answering a request with the item;
-    /// 27: pets going out; 28: calling friends to a hungry visitor; 30: the lucky friend's present received): players linked
-    /// to LINE whose friends play on the same server stand-in.</summary>
+    /// 27: pets going out; 30: the lucky friend's present received), and 28's rule that a hungry visitor calls at most three
+    /// friends (its job is played from the start: JobsHarapekoStartTests): players linked to LINE whose friends play on the
+    /// same server stand-in.</summary>
     public sealed partial class JobsServerTests
     {
+        /// <summary>Steps frames while the server answers.</summary>
+        static void WaitFor(Func<bool> done)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done() && DateTime.UtcNow < deadline) { UnityEngine.EngineLoop.Step(); System.Threading.Thread.Sleep(2); }
+            Assert.True(done(), "timed out");
+        }
+
         /// <summary>A device signed in as the LINE member with these LINE friends; the player is created (with the master data
         /// synced) and saved to the server.</summary>
         GameContext SignIn(string memberNo, string lineFriends)
