@@ -328,6 +328,8 @@ namespace TallaZa.Start
                     s.Add(icon, "BoxCollider");
                     s.Add(icon, "UISprite");
                     var name = char.ToUpperInvariant(f.Name[0]) + f.Name.Substring(1, f.Name.Length - "Prefab".Length - 1);
+                    // The pet's action count icon carries the pet's action icon script (its countdown).
+                    if (name == "PetActionCountIcon") name = "PetActionIcon";
                     var script = SceneBuilder.FindType(name) != null ? name : SceneBuilder.FindType("LS" + name + "Controller") != null ? "LS" + name + "Controller" : null;
                     if (script != null) s.Fill(s.Add(icon, script), 2);
                 }

@@ -43,17 +43,38 @@ namespace TallaZa.Start
             Rows(s, Window(s, holder, "Dialog", "LSHarapekoThanksDialog"), "thanksItems", "HarapekoThanksItem", 4);
 
             // The pet's flask: a label, value and gauge for each of its four parameters, a label and icon for its three actions.
+            // It stays open under its dialogs (the meal, the evolution, the parameters' rise), as the panel a visiting pet
+            // is played with does under its meal, and the meal's dialog under its confirmation.
             var renkin = Window(s, holder, "Panel", "LSPetRenkinPanel");
+            SceneBuilder.Set(renkin, "forceClose", false);
+            SceneBuilder.Set(Window(s, holder, "Panel", "LSPetAsobuPanel"), "forceClose", false);
+            SceneBuilder.Set(Window(s, holder, "Dialog", "LSPetGiveMealDialog"), "forceClose", false);
             Rows(s, renkin, "petParameterLabel", "UILabel", 4);
             Rows(s, renkin, "petParameterValue", "UILabel", 4);
             Rows(s, renkin, "petParameterProgress", "ProgressBar", 4);
             Rows(s, renkin, "petActionLabel", "UILabel", 3);
             Rows(s, renkin, "petActionSprite", "UISprite", 3);
+            // A meal in the meal list is its row's copy of a meal prefab (kept with the prefabs), selected by a tap on it.
+            var mealRow = s.Child(holder, "LSPetGiveMealListViewItem");
+            dynamic meals = s.Add(mealRow, "LSPetGiveMealListViewItem");
+            s.Fill(meals, 3);
+            foreach (GameObject meal in new[] { meals.normalChildListViewItem, meals.specialChildListViewItem })
+            {
+                meal.transform.parent = s.Assets.transform;
+                Windows.Button(s, meal, "OnItemTap");
+            }
+            Resources.Register("UI/ListViewItem/LSPetGiveMealListViewItem", mealRow);
             // The hotel's rooms (six a page, on two floors) and the picture book's four entries a page.
             var hotel = Window(s, holder, "Panel", "LSPetHotelPanel");
             Rows(s, hotel, "petHotelRooms", "LSPetHotelRoom", 3);
             Rows(s, hotel, "petSecondHotelRooms", "LSPetHotelRoom", 3);
             Rows(s, Window(s, holder, "Dialog", "LSPetPictureBookDialog"), "petPicturBookElement", "LSPetPicturBookElement", 4);
+            // What the pets' bundles hold (their art is missing): the personalities' atlas sheet, blank, with the icon the
+            // master data names; the pet's cries, a blank sound container.
+            var personalities = s.Child(holder, "PetPersonalityAtlas");
+            ((UIAtlas)s.Add(personalities, "UIAtlas")).sprites.Add(new UIAtlas.Sprite { name = "pet_personality_gentle" });
+            Resources.Register("pet_personality/PetPersonalityAtlas", personalities);
+            Resources.Register("pet_fluffball_sound/MainAsset", s.Asset("LSAssetBundleSoundContainer"));
 
             // A cloth's price, in coins or marbles: one for each currency. The panel stays open under its dialogs (its
             // payment runs on it once the purchase is confirmed).

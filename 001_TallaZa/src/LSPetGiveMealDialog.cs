@@ -89,6 +89,7 @@ public class LSPetGiveMealDialog : SE9UIDialog
 	/// <summary>
 	/// CloseOverlapコンポーネント
 	/// </summary>
+	[SerializeField]
 	private LSCloseOverlap closeOverlap;
 
 	/// <summary>

@@ -97,12 +97,17 @@ namespace UnityEngine
 
     // A bundle here has no engine to read its format: its art is missing. A load asking for one of the game's own
     // ScriptableObject types (an animation, a data asset) gets a blank one of that type, as from Resources; anything else
-    // in it is missing (a blank data asset holds blank ones of the game's types it names).
+    // in it is missing (a blank data asset holds blank ones of the game's types it names). A GameObject in it (an atlas sheet)
+    // and its main asset are the blank placeholders the player holds for it in Resources, where the game's own bundles kept
+    // in Resources have them: `<bundle name>/<asset name>` and `<bundle name>/MainAsset`.
     public class AssetBundle : Object
     {
         readonly Dictionary<string, Object> blanks = new Dictionary<string, Object>();
 
-        public Object mainAsset { get { return null; } }
+        public Object mainAsset { get { return Resources.Load(Placeholders + "MainAsset"); } }
+
+        // The bundle's name, from its file's (name.version.unity3d).
+        string Placeholders { get { return (name ?? "").Split('.')[0] + "/"; } }
 
         public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null; }
 
@@ -113,6 +118,7 @@ namespace UnityEngine
         public Object Load(string name, Type type)
         {
             Object blank;
+            if (type == typeof(GameObject)) return Resources.Load(Placeholders + name) as GameObject;
             if (!typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(ScriptableObject) || type.IsAbstract || type.Assembly == typeof(AssetBundle).Assembly) return null;
             if (!blanks.TryGetValue(name, out blank) || !type.IsInstanceOfType(blank))
             {
