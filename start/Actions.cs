@@ -9,7 +9,7 @@ namespace TallaZa.Start
 {
     /// <summary>
     /// What the person holding the phone does, one action a line: `tap <path>`, `drag <path> <dx> <dy>`,
-    /// `wait <seconds>`, `screen`, `state`, `quit`. Paths are object names from the root, as GameObject.Find takes them.
+    /// `type <path> <text>`, `wait <seconds>`, `screen`, `state`, `quit`. Paths are object names from the root, as GameObject.Find takes them.
     /// A finger on an NGUI collider (a window's button, whose camera sends NGUI events) gives UICamera's press, release
     /// and click; on anything the tap manager's cameras receive (the town, its icons, the HUD) it gives the
     /// FingerGestures tap or drag, through the recognizers and raycasts the code registers.
@@ -38,6 +38,12 @@ namespace TallaZa.Start
                     else
                         Drag(rest.Substring(0, x).TrimEnd(), dx, dy);
                     break;
+                case "type":
+                    // The text (a word) typed on the phone's keyboard into the field at the path.
+                    int space = rest.LastIndexOf(' ');
+                    if (space < 0) Console.WriteLine("start: type <object path> <text>");
+                    else Type(rest.Substring(0, space).TrimEnd(), rest.Substring(space + 1));
+                    break;
                 case "wait":
                     float seconds;
                     if (words.Length != 2 || !Number(words[1], out seconds)) Console.WriteLine("start: wait <seconds>");
@@ -46,7 +52,7 @@ namespace TallaZa.Start
                 case "screen": Console.Write(Screen()); break;
                 case "state": Console.WriteLine(State()); break;
                 case "quit": return false;
-                default: Console.WriteLine("start: unknown action '" + words[0] + "' (tap, drag, wait, screen, state, quit)"); break;
+                default: Console.WriteLine("start: unknown action '" + words[0] + "' (tap, drag, type, wait, screen, state, quit)"); break;
             }
             return !EngineLoop.HasQuit;
         }
@@ -68,6 +74,18 @@ namespace TallaZa.Start
             var collider = go == null ? null : go.GetComponent<Collider>();
             if (collider != null && !collider.enabled) Console.WriteLine("start: '" + path + "' takes no taps");
             return collider != null && !collider.enabled ? null : go;
+        }
+
+        /// <summary>Text typed into a field: its input's text, or the label that shows it.</summary>
+        static void Type(string path, string text)
+        {
+            var go = Target(path);
+            if (go == null) return;
+            var input = go.GetComponent<UIInput>();
+            var label = go.GetComponent<UILabel>();
+            if (input != null) input.text = text;
+            else if (label != null) label.text = text;
+            else Console.WriteLine("start: '" + path + "' takes no text");
         }
 
         /// <summary>A finger put on the object and lifted.</summary>

@@ -44,11 +44,12 @@ namespace TallaZa.Start
 
             // The pet's flask: a label, value and gauge for each of its four parameters, a label and icon for its three actions.
             // It stays open under its dialogs (the meal, the evolution, the parameters' rise), as the panel a visiting pet
-            // is played with does under its meal, and the meal's dialog under its confirmation.
+            // is played with does under its meal, the meal's dialog under its confirmation and the name's under its errors.
             var renkin = Window(s, holder, "Panel", "LSPetRenkinPanel");
             SceneBuilder.Set(renkin, "forceClose", false);
             SceneBuilder.Set(Window(s, holder, "Panel", "LSPetAsobuPanel"), "forceClose", false);
             SceneBuilder.Set(Window(s, holder, "Dialog", "LSPetGiveMealDialog"), "forceClose", false);
+            SceneBuilder.Set(Window(s, holder, "Dialog", "LSPetNameInputDialog"), "forceClose", false);
             Rows(s, renkin, "petParameterLabel", "UILabel", 4);
             Rows(s, renkin, "petParameterValue", "UILabel", 4);
             Rows(s, renkin, "petParameterProgress", "ProgressBar", 4);
