@@ -47,7 +47,8 @@ namespace TallaZa.Start
             // is played with does under its meal, the meal's dialog under its confirmation and the name's under its errors.
             var renkin = Window(s, holder, "Panel", "LSPetRenkinPanel");
             SceneBuilder.Set(renkin, "forceClose", false);
-            SceneBuilder.Set(Window(s, holder, "Panel", "LSPetAsobuPanel"), "forceClose", false);
+            var asobu = Window(s, holder, "Panel", "LSPetAsobuPanel");
+            SceneBuilder.Set(asobu, "forceClose", false);
             SceneBuilder.Set(Window(s, holder, "Dialog", "LSPetGiveMealDialog"), "forceClose", false);
             SceneBuilder.Set(Window(s, holder, "Dialog", "LSPetNameInputDialog"), "forceClose", false);
             Rows(s, renkin, "petParameterLabel", "UILabel", 4);
@@ -67,8 +68,14 @@ namespace TallaZa.Start
             Resources.Register("UI/ListViewItem/LSPetGiveMealListViewItem", mealRow);
             // The hotel's rooms (six a page, on two floors) and the picture book's four entries a page.
             var hotel = Window(s, holder, "Panel", "LSPetHotelPanel");
-            Rows(s, hotel, "petHotelRooms", "LSPetHotelRoom", 3);
-            Rows(s, hotel, "petSecondHotelRooms", "LSPetHotelRoom", 3);
+            // A room's signboard, shown while its pet walks or is out, has its label.
+            foreach (var rooms in new[] { "petHotelRooms", "petSecondHotelRooms" })
+                foreach (dynamic room in Rows(s, hotel, rooms, "LSPetHotelRoom", 3))
+                    s.Add(s.Child(room.walkInObject, "Label"), "LSUILabel");
+            // The footer under the hotel and the visiting pet's panel: the hotel, the picture book and the diary.
+            foreach (dynamic footer in new[] { ((dynamic)hotel).uiFooter, ((dynamic)asobu).footer })
+                foreach (var handler in new[] { "OnPetHotelClick", "OnPictureBookClick", "OnDiaryClick" })
+                    Windows.Button(s, ((Component)footer).gameObject, handler);
             Rows(s, Window(s, holder, "Dialog", "LSPetPictureBookDialog"), "petPicturBookElement", "LSPetPicturBookElement", 4);
             // What the pets' bundles hold (their art is missing): the personalities' atlas sheet, blank, with the icon the
             // master data names; the pet's cries, a blank sound container.
