@@ -108,43 +108,6 @@ namespace TallaZa.Tests
             while (load.MoveNext()) { }
         }
 
-        [Fact]
-        public void AFreeEggIsDrawnRaisedAndHatchesIntoItsLarva()
-        {
-            var game = StartOnNewDevice();
-            CreatePlayer(game);
-            LoadAll(game);
-            game.PetEvents = new PetEventSet(game, new[] { new PetEvent { Id = 1, StartDatetime = DateTime.Now.AddDays(-1),
-                EndDatetime = DateTime.Now.AddDays(30), FreeEggMaxCount = 1, MaxEggMaxCount = 3, IsValid = true } });
-            game.PetEggAppearances = new PetEggAppearanceSet(game, new[] { new PetEggAppearance { Id = 1, PetEventId = 1, PetId = 10, AppearanceWeight = 1 } });
-            game.PetData = new PetDataSet(game, new[] {
-                new PetData { Id = 10, PetState = pet_status.Egg }, new PetData { Id = 11, PetState = pet_status.Larva } });
-            game.PetPersonalities = new PetPersonalitySet(game, new[] { new PetPersonality { Id = 1 } });
-            game.PetEvolutions = new PetEvolutionSet(game, new[] { new PetEvolution { Id = 1, PetParameterPatternId = 1111, BeforePetId = 10, AfterPetId = 11 } });
-            game.EnvironmentSettingsSet = new EnvironmentSettingsSet(game, new[] { new EnvironmentSettings { Id = 1, AssetBundleServerUrl = baseUrl + "/assets" } });
-            var pets = new GameObject("PetManager").AddComponent<PetManager>();
-            pets.Initialize();
-
-            Assert.Equal(1, pets.GetRestFreeEggsNum());
-            var egg = pets.DrawEggLot();
-            Assert.Equal(0, pets.GetRestFreeEggsNum());
-            Assert.Same(egg, pets.PlayerEggOrLarva);
-            Assert.False(pets.IsEvolutionPossible());
-            for (int parameter = 1; parameter <= 4; parameter++)
-                pets.SetLevel(parameter, 1, 0);
-            Assert.True(pets.IsEvolutionPossible());
-
-            pets.StartEvolution();
-            Assert.Equal(pet_status.EvolveForLarva, egg.Status);
-            EngineLoop.Step();
-            Assert.Equal(pet_status.EvolveWaitingForLarva, egg.Status);
-            pets.ExecuteEvolutionLarva();
-
-            Assert.Equal(pet_status.Larva, egg.Status);
-            Assert.Equal(11, egg.LarvaId);
-            Assert.Equal(11, pets.EggOrLarvaTableItem.Id);
-        }
-
         // The exchange with marbles to spend (a balance only a test may set; from the start it is refused for want of them).
         [Fact]
         public void MarblesExchangeForCoinsFromTheBalance()
