@@ -35,7 +35,7 @@ namespace TallaZa.Start
             new[] { "Prefab/Vehicle/Bus", "BoxCollider" },
             new[] { "Prefab/Vehicle/Taxi", "BoxCollider" },
             new[] { "Prefab/FlyingObjects/Honey", "BoxCollider", "Rigidbody" },
-            new[] { "Prefab/Pet/Pet", "BoxCollider", "Pet" },
+            new[] { "Prefab/Pet/Pet", "BoxCollider", "Pet", "LSPanelEvent" },
             new[] { "Prefab/Obake/Obake", "BoxCollider", "ObakeController" },
             new[] { "Prefab/Firework/Firework", "FireworkController" },
             new[] { "Prefab/Replenish/CoinAnimation" },
@@ -85,6 +85,10 @@ namespace TallaZa.Start
                 Icons(s, go);
                 Resources.Register(thing[0], go);
             }
+            // A tap on a pet opens the pet's side panel (its panel event, as the pet's prefab carries it).
+            var petTapped = ((GameObject)Resources.Load("Prefab/Pet/Pet")).GetComponent("LSPanelEvent");
+            SceneBuilder.Set(petTapped, "panelType", "LSPanelPet");
+            SceneBuilder.Set(petTapped, "useWithinNGUI", true);
         }
 
         /// <summary>
