@@ -44,12 +44,14 @@ namespace TallaZa.Start
 
             // The pet's flask: a label, value and gauge for each of its four parameters, a label and icon for its three actions.
             // It stays open under its dialogs (the meal, the evolution, the parameters' rise), as the panel a visiting pet
-            // is played with does under its meal, the meal's dialog under its confirmation and the name's under its errors.
+            // is played with does under its meal and the name's dialog under its errors. The meal's dialog stays open beside
+            // the windows it opens (its confirmation, the marble exchange's dialogs), out of the windows' stack.
             var renkin = Window(s, holder, "Panel", "LSPetRenkinPanel");
             SceneBuilder.Set(renkin, "forceClose", false);
             var asobu = Window(s, holder, "Panel", "LSPetAsobuPanel");
             SceneBuilder.Set(asobu, "forceClose", false);
-            SceneBuilder.Set(Window(s, holder, "Dialog", "LSPetGiveMealDialog"), "forceClose", false);
+            Rows(s, asobu, "petAction", "UILabel", 3);
+            SceneBuilder.Set(Window(s, holder, "Dialog", "LSPetGiveMealDialog"), "showInStack", false);
             SceneBuilder.Set(Window(s, holder, "Dialog", "LSPetNameInputDialog"), "forceClose", false);
             Rows(s, renkin, "petParameterLabel", "UILabel", 4);
             Rows(s, renkin, "petParameterValue", "UILabel", 4);
