@@ -8,7 +8,7 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>The friend parts the start's player can't reach yet (11 and 31: a friend answering a request with the item;
-    /// 27: pets going out; 28: calling friends to a hungry visitor; 30: the lucky friend's present received): players linked
+    /// 28: calling friends to a hungry visitor; 30: the lucky friend's present received): players linked
     /// to LINE whose friends play on the same server stand-in.</summary>
     public sealed partial class JobsServerTests
     {
@@ -84,43 +84,6 @@ namespace TallaZa.Tests
             Wait(receive.Execute(true));
             Assert.Equal(1, game.Street.PlayerItems.GetQuantityOfPlayerItems(apple));
             Assert.Empty(Inbox().PresentItems);
-        }
-
-        [Fact]
-        public void APetSentToAFriendVisitsTheirTownAndTheirCareIsWrittenInItsDiaryUntilItComesHome()
-        {
-            int friendId = SignIn("4343", "4242").Player.Id;
-            var game = SignIn("4242", "4343");
-            var pet = game.Street.PlayerPets.Create(new PetData { Id = 10, PetState = pet_status.Egg }, new PetEvent { Id = 1 }, 1);
-            pet.Name = "Pochi";
-            pet.PetId = 10; // grown
-            Wait(game.SaveToServer(true));
-            Get(GoOutPetAPI.Instance.Call(pet.Id, friendId));
-            var visit = Assert.Single(game.Street.PlayerPetVisits);
-            Assert.Equal(friendId, visit.VisitDestinationPlayerId);
-            Assert.False(visit.ToReturnHome);
-            Assert.Equal(visit.EndDatetime, game.Player.LastPetReturnedDatetime);
-            // A pet that is out can't go out again.
-            Assert.True(Call(c => GoOutPetAPI.Instance.Call(pet.Id, friendId, r => c(r))).IsFailedByAPIError);
-
-            // The friend's town has the visitor, which the friend feeds.
-            SignIn("4343", "4242");
-            var visitor = Assert.Single(Get(GetPetInfo.Instance.Call(friendId)));
-            Assert.Equal("Pochi", visitor.PetName);
-            bool? fed = null;
-            FeedOtherPetAPI.Instance.Call(visitor, new PetMeal { Id = 1 }, ok => fed = ok);
-            WaitFor(() => fed != null);
-            Assert.True(fed);
-
-            // At home the diary tells of it; the pet comes home and is out no more.
-            game = SignIn("4242", "4343");
-            List<PlayerPetDiary> diaries = null;
-            GetPetDiariesAPI.Instance.Call(true, 1, (r, d, hasNext) => diaries = d);
-            WaitFor(() => diaries != null);
-            Assert.Equal(friendId, Assert.Single(diaries).FriendPlayerId);
-            Assert.Equal(visit.Id, Assert.Single(Get(GetPetInfo.Instance.Call(game.Player.Id))).Id); // (this device's copy)
-            Assert.True(Call(c => GoHomePetAPI.Instance.Call(visit.Id, r => c(r))).IsSucceeded);
-            Assert.Empty(Get(GetPetInfo.Instance.Call(game.Player.Id)));
         }
 
         [Fact]

@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace TallaZa.Tests
@@ -8,7 +11,8 @@ namespace TallaZa.Tests
     /// The pets' job as a new player plays it from the start, with taps: the pet house and an apple tree bought with the
     /// coins of the Loft's preset workshop, the tree's apples taken, the free egg taken from the pet house's side panel and
     /// raised in the flask (poked, fed an apple) into a larva and again into a grown pet, named (a word check_words refuses
-    /// only shows the code's message), which walks the street; the hotel and the picture book show it.
+    /// only shows the code's message), which walks the street; the hotel and the picture book show it. Then the grown pet
+    /// going out to a LINE friend who plays on the same server stand-in (two phones, one player's run after the other's).
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsPetsStartTests : IDisposable
@@ -59,6 +63,61 @@ namespace TallaZa.Tests
         internal static string Named(string name)
         {
             return "type " + NameDialog + "petName " + name + "\ntap " + NameDialog + "OnPetNameSubmit\nwait 2\n" + Ok;
+        }
+
+        /// <summary>A launch on the phone of the LINE member with this friend: what its starting panel opens first closed
+        /// (the LINE name notice, the day's login bonus and its series, the notice; a tap on what isn't shown is told and
+        /// changes nothing), then the town.</summary>
+        string Play(string member, string friend, string actions)
+        {
+            session.Phone = "phone" + member;
+            session.Environment["TALLAZA_HSP_MEMBER_NO"] = member;
+            session.Environment["TALLAZA_LINE_FRIENDS"] = friend;
+            return session.Play(actions == "" ? "" : "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 5\n" + actions);
+        }
+
+        [Fact]
+        public void APetOutAtAFriendsIsPlayedWithThereAndComesHomeToItsDiary()
+        {
+            const string pochi = "UI Root (3D)/Panel/Characters/Pochi";
+            const string visitor = "UIRoot/Panel/Anchor/LSPetAsobuPanel[UIWindow]/";
+            session.StartServer();
+            Play("1002", "1001", "");
+            // The grown pet, from its side panel, goes out to the friend.
+            var output = Play("1001", "1002", GrownPet + Named("Pochi") + "tap " + Flask + "Close\nwait 5\ntap " + pochi + "\nwait 1\n"
+                + "tap " + Panels + "LSPanelPet/GoOutPetButtonOnClicked\nwait 3\ntap UIRoot/DialogDraggable/LSFriendListMiniListView/grid/0000000/ButtonSend_Tap\nwait 2\n"
+                + Ok + "wait 3\nscreen\n");
+            Assert.Contains("LINE app-link message to u1002: LINE_GoOutPet", output);
+            var screen = output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal));
+            Assert.Contains("label 1: Pet_Odekake_Success_Message", screen);
+            Assert.DoesNotContain(pochi, screen);
+
+            // In the friend's town: patted (five taps on it), then an apple the friend has not: the marbles for it are
+            // wanting, and it is not fed.
+            session.ClearCalls();
+            output = Play("1002", "1001", "tap " + pochi + "\nwait 1\ntap " + Panels + "LSPanelPet/ShowDetailButtonOnClicked\nwait 3\ntap " + visitor + "Action2OnClicked\nwait 1\n"
+                + string.Concat(Enumerable.Repeat("tap " + visitor + "OnPetClicked\n", 5)) + "wait 3\ntap " + visitor + "Action3OnClicked\nwait 2\n"
+                + "tap UIRoot/DialogDraggable/LSPetGiveMealListView/grid/0000000/normalGrid/normalChildListViewItem(Clone)/OnItemTap\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSPetGiveMealDialog[UIWindow]/OnGiveButtonClick\nwait 2\ntap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 3\nscreen\n");
+            Assert.Contains("label petAction2: Pat", output);
+            Assert.Contains("label 1: Error_MarbleMessage", output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)));
+            Assert.Contains("action_to_other_pet", session.Calls());
+            Assert.DoesNotContain("feed_other_pet", session.Calls());
+
+            // An hour away (the visit's hour over): the visit's times on the server stand-in are an hour older. The pet is
+            // home in the street, and its diary tells of the friend's care.
+            var visits = Path.Combine(session.ServerData, "tables", "pet_visits.json");
+            var rows = JsonNode.Parse(File.ReadAllText(visits)).AsArray();
+            foreach (var row in rows)
+                foreach (var time in new[] { "start_datetime", "end_datetime" })
+                    row[time] = DateTime.Parse((string)row[time], CultureInfo.InvariantCulture).AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            File.WriteAllText(visits, rows.ToJsonString());
+            output = Play("1001", "1002", "screen\ntap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\ntap " + Panels + "LSPanelPetHouse/ShowDiaryButtonOnClicked\nwait 3\nscreen\n");
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("tap " + pochi, screens[1]);
+            Assert.Contains("label label: I visited a friend's town and was looked after.", screens[2]);
         }
 
         [Fact]
