@@ -145,7 +145,8 @@ namespace TallaZa.Tests
                         GamePlayer.RunUntil(() => false, 10);
                         // The exceptions of the window's own parts count, not those of the town that goes on behind it.
                         foreach (var c in SE9UIManager.Instance.GetComponentsInChildren<Component>(true)) ui.Add(c.GetType().Name);
-                        SE9UIManager.CloseWindow(window);
+                        // Closed as its own Close does (a window out of the windows' stack has no windows over it to close).
+                        SE9UIManager.CloseWindow(window, false);
                         GamePlayer.RunUntil(() => false, 5);
                     }
                     catch (Exception e) { Debug.LogException(e is TargetInvocationException ? e.InnerException : e); }
