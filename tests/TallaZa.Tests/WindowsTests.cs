@@ -110,10 +110,10 @@ namespace TallaZa.Tests
         };
 
         /// <summary>
-        /// Windows that show what other jobs' master data and prefab rows hold (character bodies, the pets' parameter
-        /// and picture book rows): only created here until those land.
+        /// Windows that show what other jobs' master data and prefab rows hold (character bodies): only created here until
+        /// those land.
         /// </summary>
-        static readonly string[] ShowingOtherJobsData = { "LSAppSettingsDialog", "LSPetRenkinPanel", "LSPetPictureBookDialog" };
+        static readonly string[] ShowingOtherJobsData = { "LSAppSettingsDialog" };
 
         [Fact]
         public void EachWindowClassIsCreatedAndShownWithoutAnException()
