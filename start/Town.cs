@@ -35,7 +35,7 @@ namespace TallaZa.Start
             new[] { "Prefab/Vehicle/Bus", "BoxCollider" },
             new[] { "Prefab/Vehicle/Taxi", "BoxCollider" },
             new[] { "Prefab/FlyingObjects/Honey", "BoxCollider", "Rigidbody" },
-            new[] { "Prefab/Pet/Pet", "BoxCollider", "Pet" },
+            new[] { "Prefab/Pet/Pet", "BoxCollider", "Pet", "LSPanelEvent" },
             new[] { "Prefab/Obake/Obake", "BoxCollider", "ObakeController" },
             new[] { "Prefab/Firework/Firework", "FireworkController" },
             new[] { "Prefab/Replenish/CoinAnimation" },
@@ -92,6 +92,11 @@ namespace TallaZa.Start
             s.Add(((Component)harapeko.sprite).gameObject, "BoxCollider");
             s.Add(((Component)harapeko.sprite).gameObject, "MeshFilter").GetComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100, 100, 0)) };
             foreach (var part in new[] { "LSPositionFollowerOnViewport", "BoxCollider", "UISprite" }) s.Add((GameObject)harapeko.iconPrefab, part);
+
+            // A tap on a pet opens the pet's side panel (its panel event, as the pet's prefab carries it).
+            var petTapped = ((GameObject)Resources.Load("Prefab/Pet/Pet")).GetComponent("LSPanelEvent");
+            SceneBuilder.Set(petTapped, "panelType", "LSPanelPet");
+            SceneBuilder.Set(petTapped, "useWithinNGUI", true);
         }
 
         /// <summary>
@@ -336,6 +341,8 @@ namespace TallaZa.Start
                     s.Add(icon, "BoxCollider");
                     s.Add(icon, "UISprite");
                     var name = char.ToUpperInvariant(f.Name[0]) + f.Name.Substring(1, f.Name.Length - "Prefab".Length - 1);
+                    // The pet's action count icon carries the pet's action icon script (its countdown).
+                    if (name == "PetActionCountIcon") name = "PetActionIcon";
                     var script = SceneBuilder.FindType(name) != null ? name : SceneBuilder.FindType("LS" + name + "Controller") != null ? "LS" + name + "Controller" : null;
                     if (script != null) s.Fill(s.Add(icon, script), 2);
                 }
