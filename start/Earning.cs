@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace TallaZa.Start
@@ -10,7 +11,7 @@ namespace TallaZa.Start
     /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
     /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
     /// passer-by's vehicle and body, the made item's icon over a workshop, the item auto-collector's icons, the coin of a
-    /// shop's collected sales and a ghost's sprite.
+    /// shop's collected sales, a ghost's sprite and the drag manager of an item on the street.
     /// </summary>
     public static class Earning
     {
@@ -135,6 +136,20 @@ namespace TallaZa.Start
             // A coin a shop's collected sales throw out (its sprite, its pop, the force that throws it), paid on arrival.
             var coin = Resources.Load("Prefab/Replenish/CoinAnimation") as GameObject;
             foreach (var script in new[] { "UISprite", "TweenScale", "Rigidbody", "LSStockCoinController" }) s.Fill(s.Add(coin, script), 1);
+
+            // An item on the street gathers (Collect) while the pop-item mode is on as a finger passes over it: its drag
+            // manager, whose ray looks at the town camera's layer; its animated sprite's mesh is blank, of a size a finger
+            // passes over (its collider takes that size).
+            var canPop = Resources.Load("Prefab/Items/CanPopItem") as GameObject;
+            canPop.layer = LayerMask.NameToLayer("UICamera3D");
+            var passed = s.Add(canPop, "PopItemDragManager");
+            SceneBuilder.Set(passed, "target", canPop);
+            SceneBuilder.Set(passed, "functionName", "Collect");
+            var controller = canPop.GetComponent("CanPopItemController");
+            var animated = (Component)controller.GetType().GetField("prefabSpriteForSsAnimation", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+            var itemMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100, 100, 0)) };
+            animated.GetComponent<MeshFilter>().sharedMesh = itemMesh;
+            SceneBuilder.Set(animated.GetComponent("SsSprite"), "_mesh", itemMesh);
 
             // A ghost's sprite, whose mesh (blank, of a tappable size) its collider takes the size of.
             var obake = Resources.Load("Prefab/Obake/Obake") as GameObject;

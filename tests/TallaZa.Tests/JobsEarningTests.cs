@@ -101,13 +101,13 @@ namespace TallaZa.Tests
             return "tap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/" + button + "\nwait 2\n";
         }
 
-        /// <summary>Buys the shop's item at `index` on tab `tab` (0 shops, 3 special buildings), places it where the shop puts it and waits it built.</summary>
-        static string Buy(int tab, int index)
+        /// <summary>Buys the shop's item at `index` on tab `tab` (0 shops, 1 houses, 3 special buildings), places it where the shop puts it and waits it built.</summary>
+        static string Buy(int tab, int index, int built = 65)
         {
             var item = "UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000");
             return Menu("ShopMenu_Click") + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/" + tab.ToString("0000") + "/tabSprite\nwait 2\n"
                 + "tap " + item + "/Click\nwait 1\ntap " + item + "/Navigation/navigationObj\nwait 3\n"
-                + "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick\nwait 2\nwait 65\n";
+                + "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick\nwait 2\nwait " + built + "\n";
         }
 
         [Fact]
@@ -141,6 +141,23 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void TheContinuousCollectionModeGathersTheStonesAFingerPassesOverUntilEachIsUsedUp()
+        {
+            session.StartServer();
+            const string mode = "tap UI Root (2D) Icons/IconsContainer/CCIconPrefab(Clone)\nwait 1\n";
+            Func<string, string> pass = stone => "drag " + stone + " 30 0\nwait 1\n";
+            string left = FirstStone + "#2", right = FirstStone + "#3";
+
+            var output = session.Play(FirstCoins() + Buy(3, 5) + "state\n" + pass(left) + pass(left) + mode + pass(right) + pass(right) + pass(right));
+
+            // Before the mode a finger passing over a stone gathers nothing; in it, each pass gathers one, until the small
+            // stone's two are used up and it takes no more.
+            Assert.Contains("coins 310, marbles 0, hearts 0, buildings 1: Continuous Collection Forest 1", output);
+            Assert.Equal("2", Quantity(22));
+            Assert.Contains("start: '" + right + "' takes no taps", output);
+        }
+
+        [Fact]
         public void AnAppleTreeGivesItsApplesOnceThenWaitsToRecover()
         {
             session.StartServer();
@@ -170,6 +187,23 @@ namespace TallaZa.Tests
             Assert.Contains("tap " + icons + "collecting(Clone)", output.Substring(output.LastIndexOf("> screen")));
         }
         [Fact]
+        public void AShopEarnsFromItsResidentsShoppingWhileThePlayerIsAway()
+        {
+            session.StartServer();
+            // Alice moves into her house (built in 120 s); then the shop is built, and the player leaves as it opens.
+            session.Play(FirstCoins() + Buy(1, 0, 125) + Buy(0, 7, 60));
+            Assert.Equal("0", session.Db("select coalesce(income, 0) from player_buildings where building_id = 20"));
+            // An hour away: the time the player left the Loft is an hour older on the phone.
+            session.Db("update other_status set last_left_player_loft_time = last_left_player_loft_time - 3600");
+
+            var output = session.Play("screen\n");
+
+            // Alice's trips to the shop meanwhile paid it up to its level's whole income (20), shown as the absence's income.
+            Assert.Contains("label incomeLabel: 20", output.Substring(output.IndexOf("> screen")));
+            Assert.Equal("20", session.Db("select income from player_buildings where building_id = 20"));
+        }
+
+        [Fact]
         public void AShopsStockGrownWhileThePlayerWasAwayIsCollectedAtTheNextStartOnce()
         {
             session.StartServer();
@@ -196,9 +230,10 @@ namespace TallaZa.Tests
             // A passer-by may come every 20 s (30 in a hundred): five minutes of taps on the street's passer-by.
             var taps = string.Concat(Enumerable.Repeat("wait 2\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 150));
 
-            session.Play(FirstCoins() + Buy(0, 0) + taps + "wait 20\n");
+            var output = session.Play(FirstCoins() + Buy(0, 0) + taps + "wait 20\n");
 
-            // It paid the shop its whole level's income (20) and gave a melody a tap.
+            // Dressed from the non-theme body and cloth sets, it paid the shop its whole level's income (20) and gave a melody a tap.
+            Assert.DoesNotContain("There are no available body cloth groups", output);
             Assert.Equal("20", session.Db("select income from player_buildings where building_id = 20"));
             Assert.Equal("1", session.Db("select melody > 0 from players"));
         }
