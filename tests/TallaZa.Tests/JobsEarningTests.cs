@@ -186,21 +186,25 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select count(*) from player_item_auto_collection_entries where item_id = 192"));
             Assert.Contains("tap " + icons + "collecting(Clone)", output.Substring(output.LastIndexOf("> screen")));
         }
+
         [Fact]
         public void AShopEarnsFromItsResidentsShoppingWhileThePlayerIsAway()
         {
             session.StartServer();
+            const string shop = "select coalesce(income, 0) from player_buildings where building_id = 20";
             // Alice moves into her house (built in 120 s); then the shop is built, and the player leaves as it opens.
-            session.Play(FirstCoins() + Buy(1, 0, 125) + Buy(0, 7, 60));
-            Assert.Equal("0", session.Db("select coalesce(income, 0) from player_buildings where building_id = 20"));
+            session.Play(FirstCoins() + Buy(1, 0, 125) + Buy(0, 7, 56));
+            var before = int.Parse(session.Db(shop));
             // An hour away: the time the player left the Loft is an hour older on the phone.
             session.Db("update other_status set last_left_player_loft_time = last_left_player_loft_time - 3600");
 
             var output = session.Play("screen\n");
 
-            // Alice's trips to the shop meanwhile paid it up to its level's whole income (20), shown as the absence's income.
-            Assert.Contains("label incomeLabel: 20", output.Substring(output.IndexOf("> screen")));
-            Assert.Equal("20", session.Db("select income from player_buildings where building_id = 20"));
+            // Alice's trips to the shop meanwhile paid it up to its level's whole income (20), shown as the absence's
+            // income, and brought her to level 2 (the seconds between two starts would not).
+            Assert.Equal("20", session.Db(shop));
+            Assert.Contains("label incomeLabel: " + (20 - before), output.Substring(output.IndexOf("> screen")));
+            Assert.Equal("2", session.Db("select level from player_characters where character_id = 1"));
         }
 
         [Fact]
