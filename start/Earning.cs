@@ -10,7 +10,7 @@ namespace TallaZa.Start
     /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
     /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
     /// passer-by's vehicle and body, the made item's icon over a workshop, the item auto-collector's icons, the coin of a
-    /// shop's collected sales and a ghost's sprite.
+    /// shop's collected sales, a ghost's sprite and the fairy.
     /// </summary>
     public static class Earning
     {
@@ -99,6 +99,29 @@ namespace TallaZa.Start
             var panel = s.Child(ui2d, "LSPopItemCollectionPanel");
             s.Fill(s.Add(panel, "LSPopItemCollectionPanel"), 1);
             Town(s);
+        }
+
+        /// <summary>
+        /// The fairy (LSCharacterSalome) among the foreground's flying things, and after her her manager, which finds her
+        /// awake when it wakes: her collider sends her tap (OnSalomeTap); her speeds are her code's own example (20 a step,
+        /// the descent at 0.05 of it).
+        /// </summary>
+        public static void Foreground(SceneBuilder s, GameObject fg3d)
+        {
+            var flying = fg3d.transform.Find("Panel/ForegroundFlyingObject").gameObject;
+            var salome = s.Child(flying, "Salome");
+            var fairy = s.Add(salome, "LSCharacterSalome");
+            SceneBuilder.Set(fairy, "salomeColider", Windows.Button(s, salome, "OnSalomeTap").GetComponent<BoxCollider>());
+            s.Fill(fairy, 1);
+            // Her own sprite, beside the effect's (a part of hers).
+            s.Add(salome, "SsSprite");
+            SceneBuilder.Set(fairy, "FLY_IN_SPEED", 20f);
+            SceneBuilder.Set(fairy, "FLY_OUT_SPEED", 20f);
+            SceneBuilder.Set(fairy, "DESCEND_SPEED_RATE", 0.05f);
+            s.Add(s.Child(flying, "SalomeManager"), "SalomeManager");
+            // The message at the top that tells she is here keeps the town's gestures on: she is tapped while it shows.
+            var message = Resources.Load("UI/Overlap/LSPanelTopMessage") as GameObject;
+            if (message != null) SceneBuilder.Set(message.GetComponent("LSPanelTopMessage"), "keepFingerGesturesState", true);
         }
 
         /// <summary>The town's prefabs (registered by now) where the earning jobs need more of them.</summary>

@@ -239,6 +239,7 @@ namespace TallaZa.Start
             s.Add(fgPanel, "UIPanel");
             s.Child(fgPanel, "ForegroundCharacters");
             s.Child(fgPanel, "ForegroundFlyingObject");
+            Earning.Foreground(s, fg3d);
             SceneBuilder.Set(manager, "uirootForeground3DPrefab", fg3d);
 
             var miniGame = Prefab(s, holder, "UI Root (MiniGame Field)", "UIRoot");

@@ -214,6 +214,33 @@ namespace TallaZa.Tests
             Assert.Contains("tap UI Root (3D)/Panel/ObakeParent/Obake", output);
             Assert.Equal("1", Quantity(2101));
         }
+
+        [Fact]
+        public void TheFairyTappedOverTheWorkshopTakesAnHourOffTheBowlItMakes()
+        {
+            session.StartServer();
+            session.Play("");
+            // She comes at a draw every 600 s (from a second after the town is built) while an item is being made, at one
+            // draw in ten: the phone's copy of the balance settings makes it every draw.
+            session.Db("update balance_settings set salome_appearance_probability_percentage = 100");
+            const string fairy = "tap UI Root (Foreground 3D)/Panel/ForegroundFlyingObject/Salome/OnSalomeTap\n";
+            var tap = "tap " + FirstStone + "\nwait 1\n";
+
+            // The day's opening screens where they show; then the bowl, begun shortly before the draw at 601 s, and taps on
+            // her while she crosses the street (the bowl's bar runs in game time, its clock in the phone's time).
+            session.Play("tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\n"
+                + "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 2\nwait 560\n" + tap + tap + "wait 1\n" + tap
+                + "tap " + Town + "Loft Workshop\nwait 2\ntap " + Panels + "LSPanelWorkShop/OnGenerate_Tap\nwait 2\n"
+                + "tap UIRoot/Draggable/LSWorkShopListView/grid/0000000/GenerateItem\nwait 1\n"
+                + string.Concat(Enumerable.Repeat("wait 1\n" + fairy, 40)) + "wait 5\n");
+
+            // Landed on the workshop, she took an hour (3600 s) off the bowl's 60 s: it is made.
+            Assert.Equal("-3540", session.Db("select wait_time from player_items where item_id = 190"));
+            Assert.Equal("5", session.Db("select status from player_buildings where building_id = 53"));
+        }
     }
 
     /// <summary>
