@@ -10,7 +10,7 @@ namespace TallaZa.Start
     /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
     /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
     /// passer-by's vehicle and body, the made item's icon over a workshop, the item auto-collector's icons, the coin of a
-    /// shop's collected sales, a ghost's sprite and the fairy.
+    /// shop's collected sales, a ghost's sprite, the fairy, and the helper Jheon with his glider.
     /// </summary>
     public static class Earning
     {
@@ -85,9 +85,24 @@ namespace TallaZa.Start
             return item;
         }
 
-        /// <summary>The coin that floats over a shopper as it pays, and the clover over a shopper that leaves happy.</summary>
+        /// <summary>
+        /// The coin that floats over a shopper as it pays, the clover over a shopper that leaves happy, and the helper Jheon,
+        /// the NPC the character manager copies by his name: his sprite and move controller, his help icon, a collider.
+        /// </summary>
         public static void Characters(SceneBuilder s, Component characterManager)
         {
+            var jheon = s.Child(s.Assets, "Jheon");
+            s.Add(jheon, "BoxCollider");
+            // His sprite, not filled by the rule (its balloon field would become a balloon in his hand).
+            s.Add(jheon, "CharacterSprite");
+            foreach (var script in new[] { "HelperJheonController", "ResidentIconController" }) s.Fill(s.Add(jheon, script), 2);
+            SceneBuilder.Set(characterManager, "npcPrefabs", new object[] { jheon });
+            // The glider that comes for him once he has set off to help (its pilot a character sprite).
+            var glider = s.Child(s.Assets, "JheonsGlider");
+            s.Fill(s.Add(glider, "JheonsGlider"), 1);
+            Resources.Register("Prefab/Jheon/JheonsGlider", glider);
+            SceneBuilder.Set(jheon.GetComponent("HelperJheonController"), "gliderPrefabPath", "Prefab/Jheon/JheonsGlider");
+
             var coin = (GameObject)characterManager.GetType().GetField("floatingCoinPrefab").GetValue(characterManager);
             foreach (var floating in new[] { coin, Resources.Load("Prefab/Interior/FloatingClover") as GameObject })
                 if (floating != null && floating.GetComponent("FloatItemMotion") == null) s.Fill(s.Add(floating, "FloatItemMotion"), 1);

@@ -215,6 +215,13 @@ namespace TallaZa.Tests
             Assert.Equal("1", Quantity(2101));
         }
 
+        /// <summary>The screens a later start opens first, where they show: the notices, the day's login bonus, the start panel.</summary>
+        const string Opening = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\n"
+            + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n"
+            + "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\n"
+            + "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\n"
+            + "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 2\n";
+
         [Fact]
         public void TheFairyTappedOverTheWorkshopTakesAnHourOffTheBowlItMakes()
         {
@@ -226,13 +233,9 @@ namespace TallaZa.Tests
             const string fairy = "tap UI Root (Foreground 3D)/Panel/ForegroundFlyingObject/Salome/OnSalomeTap\n";
             var tap = "tap " + FirstStone + "\nwait 1\n";
 
-            // The day's opening screens where they show; then the bowl, begun shortly before the draw at 601 s, and taps on
-            // her while she crosses the street (the bowl's bar runs in game time, its clock in the phone's time).
-            session.Play("tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\n"
-                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n"
-                + "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\n"
-                + "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\n"
-                + "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 2\nwait 560\n" + tap + tap + "wait 1\n" + tap
+            // The bowl, begun shortly before the draw at 601 s, and taps on her while she crosses the street (the bowl's bar
+            // runs in game time, its clock in the phone's time).
+            session.Play(Opening + "wait 560\n" + tap + tap + "wait 1\n" + tap
                 + "tap " + Town + "Loft Workshop\nwait 2\ntap " + Panels + "LSPanelWorkShop/OnGenerate_Tap\nwait 2\n"
                 + "tap UIRoot/Draggable/LSWorkShopListView/grid/0000000/GenerateItem\nwait 1\n"
                 + string.Concat(Enumerable.Repeat("wait 1\n" + fairy, 40)) + "wait 5\n");
@@ -240,6 +243,38 @@ namespace TallaZa.Tests
             // Landed on the workshop, she took an hour (3600 s) off the bowl's 60 s: it is made.
             Assert.Equal("-3540", session.Db("select wait_time from player_items where item_id = 190"));
             Assert.Equal("5", session.Db("select status from player_buildings where building_id = 53"));
+        }
+
+        [Fact]
+        public void JheonOutOfHisShopSetsOffToHelpAndComesBackWithAStoneItsNextLevelNeeds()
+        {
+            session.StartServer();
+            const string help = "tap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\nscreen\n";
+            const string jheon = "tap UI Root (3D)/Panel/Characters/Jheon";
+            // Jheon's Shop (the shop list's eleventh building), whose next level asks for two stones the player has sold.
+            session.Play(FirstCoins() + Buy(0, 10));
+            // An hour away: the shop's stock has grown.
+            session.Db("update player_buildings set current_stock_time = current_stock_time - 3600 where building_id = 154");
+
+            // He comes out as the stock is collected; his help icon asks, and he flies off on his glider.
+            var asked = session.Play(Opening + "tap UI Root (2D) Icons/IconsContainer/stockIconPrefab(Clone)\nwait 5\nscreen\n" + help
+                + "tap UIRoot/Panel/Anchor/LSJheonConversationPanel[UIWindow]/Close\nwait 2\nscreen\n").Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains(jheon, asked[1]);
+            Assert.Contains("label label: JheonHelp_Message", asked[2]);
+            Assert.DoesNotContain(jheon, asked[3]);
+            // Help asked for (player_jheons_status.HelpRequested), a stone to bring.
+            Assert.Equal("1", session.Db("select status from player_jheons"));
+            Assert.Equal("22", session.Db("select won_item_id from player_jheons"));
+
+            // An hour later he is back at the next start with the stone.
+            session.Db("update player_jheons set help_completed_at = help_completed_at - 3600");
+            var back = session.Play(Opening + help + "tap UIRoot/Panel/Anchor/LSJheonRewardPanel[UIWindow]/OnOkButtonClick\nwait 2\nscreen\n"
+                + "tap UIRoot/Panel/Anchor/LSJheonConversationPanel[UIWindow]/Close\nwait 2\nscreen\n").Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("label uiRewardName: Stone", back[1]);
+            Assert.Contains("label label: JheonReward_Message", back[2]);
+            Assert.DoesNotContain(jheon, back[3]);
+            Assert.Equal("1", Quantity(22));
+            Assert.Equal("0", session.Db("select status from player_jheons"));
         }
     }
 
@@ -435,37 +470,6 @@ namespace TallaZa.Tests
                 Assert.NotEqual(called[0], called[1]);
                 Assert.All(called, id => Assert.Contains(id, new[] { 1, 2 }));
             }
-        }
-
-        [Fact]
-        public void TheHelperAskedForHelpBringsAnItemTheTownIsShortOf()
-        {
-            var game = NewTown(1000);
-            var shop = BuiltShop(game);
-            // The shop's next level asks for two planks; the player has none.
-            game.Items = new ItemSet(game, new[] { new Item { Id = 2, Name = "plank", LanguageMask = new LSLanguageMask(0xff) } });
-            game.RequiredItemsToBuilds = new RequiredItemsToBuildSet(game, new[] {
-                new RequiredItemsToBuild { Id = 1, BuildingId = TownTests.ShopId, Level = 2, ItemId = 2, Quantity = 2 },
-            });
-            game.JheonSettingsSet = new JheonSettingsSet(game, new[] {
-                new JheonSettings { Id = 1, WinItemsProbability = 1, LevelUpBuildingRequirementsWeight = 1, RequiredSecondsToHelp = 0, WonHeartsQuantity = 5 },
-            });
-            var street = game.Street;
-            street.PlayerHadItems = new PlayerHadItemSet(street, new[] { new PlayerHadItem { Id = 1, ItemId = 2 } });
-            street.PlayerJheons = new PlayerJheonSet(street, new[] { new PlayerJheon { Id = 1 } });
-            var jheon = street.PlayerJheon;
-            Assert.True(jheon.CanRequestHelp());
-
-            jheon.RequestHelp();
-            Assert.True(jheon.CanAcquireWonItem);
-            Item won;
-            int quantity;
-            var type = jheon.AcquireWonItem(out won, out quantity);
-
-            Assert.Equal(player_jheons_won_type.Item, type);
-            Assert.Equal(2, won.Id);
-            Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(2));
-            Assert.False(jheon.HelpRequested);
         }
 
         [Fact]
