@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -11,7 +12,8 @@ namespace TallaZa.Start
     /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
     /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
     /// passer-by's vehicle and body, the made item's icon over a workshop, the item auto-collector's icons, the coin of a
-    /// shop's collected sales, a ghost's sprite and the drag manager of an item on the street.
+    /// shop's collected sales, a ghost's sprite, the drag manager of an item on the street, the fairy, and the helper Jheon
+    /// with his glider.
     /// </summary>
     public static class Earning
     {
@@ -86,9 +88,25 @@ namespace TallaZa.Start
             return item;
         }
 
-        /// <summary>The coin that floats over a shopper as it pays, and the clover over a shopper that leaves happy.</summary>
+        /// <summary>
+        /// The coin that floats over a shopper as it pays, the clover over a shopper that leaves happy, and the helper Jheon,
+        /// the NPC the character manager copies by his name: his sprite and move controller, his help icon, a collider.
+        /// </summary>
         public static void Characters(SceneBuilder s, Component characterManager)
         {
+            var jheon = s.Child(s.Assets, "Jheon");
+            s.Add(jheon, "BoxCollider");
+            // His sprite, not filled by the rule (its balloon field would become a balloon in his hand).
+            s.Add(jheon, "CharacterSprite");
+            foreach (var script in new[] { "HelperJheonController", "ResidentIconController" }) s.Fill(s.Add(jheon, script), 2);
+            // Beside the NPCs already there (Lewis).
+            SceneBuilder.Set(characterManager, "npcPrefabs", ((GameObject[])((dynamic)characterManager).npcPrefabs ?? new GameObject[0]).Concat(new[] { jheon }).ToArray());
+            // The glider that comes for him once he has set off to help (its pilot a character sprite).
+            var glider = s.Child(s.Assets, "JheonsGlider");
+            s.Fill(s.Add(glider, "JheonsGlider"), 1);
+            Resources.Register("Prefab/Jheon/JheonsGlider", glider);
+            SceneBuilder.Set(jheon.GetComponent("HelperJheonController"), "gliderPrefabPath", "Prefab/Jheon/JheonsGlider");
+
             var coin = (GameObject)characterManager.GetType().GetField("floatingCoinPrefab").GetValue(characterManager);
             foreach (var floating in new[] { coin, Resources.Load("Prefab/Interior/FloatingClover") as GameObject })
                 if (floating != null && floating.GetComponent("FloatItemMotion") == null) s.Fill(s.Add(floating, "FloatItemMotion"), 1);
@@ -100,6 +118,29 @@ namespace TallaZa.Start
             var panel = s.Child(ui2d, "LSPopItemCollectionPanel");
             s.Fill(s.Add(panel, "LSPopItemCollectionPanel"), 1);
             Town(s);
+        }
+
+        /// <summary>
+        /// The fairy (LSCharacterSalome) among the foreground's flying things, and after her her manager, which finds her
+        /// awake when it wakes: her collider sends her tap (OnSalomeTap); her speeds are her code's own example (20 a step,
+        /// the descent at 0.05 of it).
+        /// </summary>
+        public static void Foreground(SceneBuilder s, GameObject fg3d)
+        {
+            var flying = fg3d.transform.Find("Panel/ForegroundFlyingObject").gameObject;
+            var salome = s.Child(flying, "Salome");
+            var fairy = s.Add(salome, "LSCharacterSalome");
+            SceneBuilder.Set(fairy, "salomeColider", Windows.Button(s, salome, "OnSalomeTap").GetComponent<BoxCollider>());
+            s.Fill(fairy, 1);
+            // Her own sprite, beside the effect's (a part of hers).
+            s.Add(salome, "SsSprite");
+            SceneBuilder.Set(fairy, "FLY_IN_SPEED", 20f);
+            SceneBuilder.Set(fairy, "FLY_OUT_SPEED", 20f);
+            SceneBuilder.Set(fairy, "DESCEND_SPEED_RATE", 0.05f);
+            s.Add(s.Child(flying, "SalomeManager"), "SalomeManager");
+            // The message at the top that tells she is here keeps the town's gestures on: she is tapped while it shows.
+            var message = Resources.Load("UI/Overlap/LSPanelTopMessage") as GameObject;
+            if (message != null) SceneBuilder.Set(message.GetComponent("LSPanelTopMessage"), "keepFingerGesturesState", true);
         }
 
         /// <summary>The town's prefabs (registered by now) where the earning jobs need more of them.</summary>
