@@ -243,7 +243,7 @@ namespace TallaZa.Start
                 if (label.enabled && !string.IsNullOrEmpty(label.text)) text.Append("  label ").Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
         }
 
-        /// <summary>The game state, the area, and the player's level, coins, marbles, hearts and buildings (name and level).</summary>
+        /// <summary>The game state, the area, the player's level, coins, marbles and hearts, the carnival while it is open, and the buildings (name and level).</summary>
         public static string State()
         {
             var text = new StringBuilder("state: game ").Append(LSGameManager.GameState);
@@ -257,6 +257,9 @@ namespace TallaZa.Start
                 .Append(", coins ").Append(player.Coin)
                 .Append(", marbles ").Append((int)player.Marble)
                 .Append(", hearts ").Append((int)player.Heart);
+            // The carnival, while it is open (the sky, the music and the draining melody gauge show it).
+            var carnival = UnityEngine.Object.FindObjectOfType(typeof(Carnival)) as Carnival;
+            if (carnival != null && carnival.IsCarnivalOpen) text.Append(", carnival open");
             var buildings = context.Street.PlayerBuildings.Select(b => (b.BuildingData != null ? b.BuildingData.Name : "?") + " " + b.Level).ToList();
             text.Append(", buildings ").Append(buildings.Count);
             if (buildings.Count > 0) text.Append(": ").Append(string.Join(", ", buildings));

@@ -400,7 +400,7 @@ namespace TallaZa.Start
             s.Add(s.Child(s.Child(bar, "root_heart"), "HeartLabel"), "LSUILabel");
             var onpu = s.Child(bar, "root_onpu");
             s.Add(s.Child(onpu, "NowValue"), "LSUILabel");
-            s.Child(onpu, "Sprite (statusbar_onpu_gauge_orange)");
+            s.Add(s.Child(onpu, "Sprite (statusbar_onpu_gauge_orange)"), "UISprite");
             s.Add(s.Child(onpu, "Sprite (flash)"), "UISprite");
             s.Add(s.Child(onpu, "CarnivalGroupObject"), "TweenPosition");
             var star = s.Child(bar, "root_star");

@@ -33,6 +33,11 @@ namespace TallaZa.Tests
         const string Panels = "UI Root (2D)/LSPanelController/";
         const string Dialog = "UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/";
 
+        /// <summary>From a returning player's start panel (LINE link cancelled, the name notice, the day's bonus, the notice) to the town.</summary>
+        const string ToTown = "tap " + Overlap + "Cancel_Click\nwait 1\ntap " + Dialog + "Ok_Click\nwait 1\ntap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\n"
+            + "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\n"
+            + "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 2\n";
+
         /// <summary>
         /// The new player's first coins (400, selling the Loft's workshop), and the shop list's building at `index` (the
         /// games' buildings follow the town's) bought with them and built.
@@ -89,22 +94,26 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void PassersByTappedFillTheMelodyGaugeWhoseCarnivalButtonOpensTheCarnival()
+        public void PassersByTappedFillTheMelodyGaugeWhoseCarnivalButtonOpensTheCarnivalUntilItsTimeIsUp()
         {
             session.StartServer();
             const string button = "UI Root (2D)/LSStatusBarController/root_onpu/CarnivalGroupObject/CarnivalButton_Click";
             // A passer-by comes now and then; each tapped on its way in gives a melody note, ten fill the gauge at level 1.
-            // The status bar sees the full gauge when the Loft is opened again from the map.
-            var passersBy = string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400));
-            var output = session.Play(passersBy + "wait 10\n" + Taps(Menu + "MenuRoll_Tap", Menu + "MapMenu_Click", "UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/mainStreetAnimation")
-                + "wait 3\nscreen\n" + Taps(button) + "screen\nquit\n");
+            session.Play(string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400)) + "wait 10\n");
+            Assert.Equal("10", session.Db("select melody from players"));
+
+            // At the next start the status bar shows the full gauge's button. The carnival lasts 40 seconds of the
+            // clock, which the frames run back to back overtake: its state is looked at as game time goes by.
+            var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\n" + string.Concat(Enumerable.Repeat("wait 300\nstate\n", 5)) + "screen\nquit\n");
 
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("tap " + button, screens[1]);
-            // The carnival took the gauge's notes.
+            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            Assert.Contains("carnival open", states[0]);
+            Assert.DoesNotContain("carnival open", states.Last());
+            // The carnival took the gauge's notes: its button is gone, and stays so once the carnival is over.
             Assert.DoesNotContain("tap " + button, screens[2]);
             Assert.Equal("0", session.Db("select melody from players"));
-            Assert.Contains("tapped object = CarnivalButton_Click", output);
         }
 
         [Fact]
