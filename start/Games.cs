@@ -44,7 +44,8 @@ namespace TallaZa.Start
 
         /// <summary>
         /// The shop's premium gacha tab (once the shop's window is registered): a tab after the others in the Loft, whose page
-        /// (LSGachaMenuController) lists the series on offer and shows its waiting, error and no-series boxes.
+        /// (LSGachaMenuController) lists the series on offer and shows its waiting, error and no-series boxes, with the
+        /// buttons to the stamp card and the stamp shop.
         /// </summary>
         public static void GachaTab(SceneBuilder s, GameObject holder)
         {
@@ -59,6 +60,19 @@ namespace TallaZa.Start
             SceneBuilder.Set(script, "forceClose", false);
             var items = Resources.Load("UI/Dialog/LSPremiumGachaItemListDialog") as GameObject;
             SceneBuilder.Set(items.GetComponent(SceneBuilder.FindType("LSPremiumGachaItemListDialog")), "forceClose", false);
+            // The series list's stamp card and stamp shop buttons (shown while stamps are in service) send their handlers.
+            Join(s, list, "uiStampCardButton", "OnStampCardButtonClicked");
+            Join(s, list, "uiStampShopButton", "OnStampShopButtonClicked");
+            // The stamp shop stays open under its confirmation; its list holds its series' banners and its buildings,
+            // each its own item, whose navigation button (shown once the item is tapped) exchanges the building.
+            var stampShopDialog = Resources.Load("UI/Dialog/LSGachaStampShopListDialog") as GameObject;
+            SceneBuilder.Set(stampShopDialog.GetComponent(SceneBuilder.FindType("LSGachaStampShopListDialog")), "forceClose", false);
+            var stampShop = (Resources.Load("UI/ListView/LSGachaStampShopListView") as GameObject).GetComponent(SceneBuilder.FindType("LSGachaStampShopListView"));
+            foreach (var item in new[] { "Building", "Banner" })
+                SceneBuilder.Set(stampShop, "listView" + item + "Item", Resources.Load("UI/ListViewItem/LSGachaStampShopListView" + item + "Item"));
+            var building = Resources.Load("UI/ListViewItem/LSGachaStampShopListViewBuildingItem") as GameObject;
+            Join(s, building, "navigationObj", "NabigationClicked");
+            building.transform.Find("navigationObj").gameObject.SetActive(false);
             var page = s.Child(holder, "LSGachaMenu");
             s.Fill(s.Add(page, "LSGachaMenuController"), 2);
             SceneBuilder.Set(script, "gachaMenuPrefab", page);
@@ -262,6 +276,18 @@ namespace TallaZa.Start
             SceneBuilder.Set(script, "pikapikaAnimations", pikapika);
             s.Fill(script, 2);
             return panel;
+        }
+
+        // A child the code holds that sends the handler to the object, in place of the button the rule made for it.
+        static void Join(SceneBuilder s, GameObject target, string child, string handler)
+        {
+            var ruleButton = target.transform.Find(handler);
+            if (ruleButton != null) UnityEngine.Object.DestroyImmediate(ruleButton.gameObject);
+            var button = target.transform.Find(child).gameObject;
+            if (button.GetComponent<Collider>() == null) s.Add(button, "BoxCollider");
+            var message = s.Add(button, "UIButtonMessage");
+            SceneBuilder.Set(message, "target", target);
+            SceneBuilder.Set(message, "functionName", handler);
         }
 
         // A child that takes a tap (a collider), sending the handler (if any) to the target as NGUI's button message does.

@@ -1,9 +1,12 @@
+using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UniLinq;
 using TallaZa.Data;
 
 /// <summary>
-/// Adds nothing to the base dialog besides refusing duplicate windows.
+/// The stamp shop: lists the items on sale (GachaSeriesShops), each exchanged for its required items; refuses
+/// duplicate windows.
 /// </summary>
 public class LSGachaStampShopListDialog : SE9UIDialog
 {
@@ -24,6 +27,28 @@ public class LSGachaStampShopListDialog : SE9UIDialog
 
 	protected override void Update() {
 		base.Update();
+	}
+
+	protected override IEnumerator OnShow() {
+		// The shop's list: the items on sale now, each series' banner before its buildings.
+		var listView = SE9UIManager.CreateListView<LSGachaStampShopListView>();
+		listView.TopLeft = topLeft;
+		listView.BottomRight = bottmRight;
+		listView.ParentWindow = this;
+		listView.ParentDialog = this;
+		this.relationalListView = listView;
+
+		var shops = LSGameManager.GameContext.GachaSeriesShops.Where(shop => shop.IsValid()).OrderBy(shop => shop.SortNo).ToList();
+		foreach (var series in shops.GroupBy(shop => shop.GachaSeriesId)) {
+			listView.AddItem(series.First(), true, false);
+			foreach (var shop in series) {
+				listView.AddItem(shop, false, false);
+			}
+		}
+		listView.ItemReposition();
+		noItemArea.SetActive(shops.Count == 0);
+
+		yield return StartCoroutine(base.OnShow());
 	}
 
 	public override void Close ()

@@ -180,7 +180,7 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void ThePremiumGachaAsksForMarblesOrATicketThePlayerHasNot()
+        public void ThePremiumGachaAndTheStampShopAskForMarblesOrTicketsThePlayerHasNot()
         {
             session.StartServer();
             const string items = "UIRoot/Dialog/Anchor/LSPremiumGachaItemListDialog[UIWindow]/";
@@ -188,8 +188,13 @@ namespace TallaZa.Tests
             var open = Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0004/tabSprite",
                 "UIRoot/Draggable/LSPremiumGachaSeriesListView/grid/0000000/Click");
 
+            // The stamp shop (the series list's button): the buildings on offer for the items they take.
+            const string stampShop = "UIRoot/DialogDraggable/LSGachaStampShopListView/grid/0000001/";
+
             var output = session.Play(open + "screen\n" + Taps(items + "uiGachaByMarbleButton", Overlap + "Ok_Click") + "screen\n"
-                + Taps(Overlap + "Cancel_Click", items + "uiGachaByTicketButton") + "screen\nstate\nquit\n");
+                + Taps(Overlap + "Cancel_Click", items + "uiGachaByTicketButton") + "screen\n"
+                + Taps(Overlap + "Ok_Click", items + "Close", "UIRoot/Draggable/LSPremiumGachaSeriesListView/uiStampShopButton", stampShop + "ObjectClicked", stampShop + "navigationObj")
+                + "screen\nstate\nquit\n");
 
             Assert.Contains("get_gacha_series", session.Calls());
             Assert.Contains("label itemTitleNameLabel: Mushroom House", output);
@@ -198,6 +203,13 @@ namespace TallaZa.Tests
             // Paid with a ticket: the player has none.
             Assert.Contains("label 1: Common_GaKoTarinaiyo", output);
             Assert.Contains("marbles 0, hearts 0,", output);
+            // The stamp shop's Candy Shop takes two gacha tickets, which the player has not.
+            var shop = output.Split(new[] { "> screen" }, StringSplitOptions.None).Last();
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSGachaStampShopListDialog[UIWindow] (LSGachaStampShopListDialog, Opened)", shop);
+            Assert.Contains("label itemTitleNameLabel: Candy Shop", shop);
+            Assert.Contains("label requiredlabel: 2", shop);
+            Assert.Contains("label 1: Common_TokusetuShop", shop);
+            Assert.Contains("label 1: Common_GaKoTarinaiyo", shop);
             Assert.Equal("0", session.Db("select count(*) from player_buildings where building_id in (2101, 2102)"));
         }
     }
