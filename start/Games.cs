@@ -20,6 +20,7 @@ namespace TallaZa.Start
             River(s, Resources.Load("Prefab/River/RiverPanelWithGame") as GameObject);
             Resources.Register("UI/ListViewItem/LSTakarakujiMyTicketListViewItem", MyTicketListViewItem(s, holder));
             Resources.Register("UI/Dialog/LSFortuneTellingGetPrizeDialog", FortuneTellingGetPrizeDialog(s, holder));
+            Resources.Register("UI/Dialog/LSFortuneTellingPluralGetPrizeDialog", FortuneTellingPluralGetPrizeDialog(s, holder));
             Resources.Register("UI/ListViewItem/LSGachaPrizesListViewItem", GachaPrizesListViewItem(s, holder));
             // The slot machine's prize: its picture is fitted by the sprite scaler beside it.
             var prize = s.Child(holder, "LSSlotMachinePrizeDialog");
@@ -150,6 +151,22 @@ namespace TallaZa.Start
             return dialog;
         }
 
+        // The prizes of a consecutive fortune: a slot for each of its five fortunes (the prize's picture, name and quantity).
+        static GameObject FortuneTellingPluralGetPrizeDialog(SceneBuilder s, GameObject holder)
+        {
+            var dialog = s.Child(holder, "LSFortuneTellingPluralGetPrizeDialog");
+            s.Add(dialog, "UIPanel");
+            var script = s.Add(dialog, "LSFortuneTellingPluralGetPrizeDialog");
+            var parts = new[] { new[] { "itemSprite", "UISprite" }, new[] { "itemNames", "LSUILabel" }, new[] { "itemNumbers", "LSUILabel" } };
+            foreach (var part in parts)
+                SceneBuilder.Set(script, part[0], Enumerable.Range(1, 5).Select(i => (object)s.Add(s.Child(dialog, part[0] + i), part[1])).ToArray());
+            // The room it reports to is the one shown (its Awake finds it), not a part of its own.
+            var room = Resources.Load("UI/Panel/LSFortuneTellingRoomPanel") as GameObject;
+            SceneBuilder.Set(script, "fortuneTellingRoomPanel", room.GetComponent(SceneBuilder.FindType("LSFortuneTellingRoomPanel")));
+            s.Fill(script, 2);
+            return dialog;
+        }
+
         // The fortune teller's prize list: one icon a prize (its picture and its quantity), copied into the grid of its rarity.
         static GameObject GachaPrizesListViewItem(SceneBuilder s, GameObject holder)
         {
@@ -249,7 +266,7 @@ namespace TallaZa.Start
         }
 
         // The fortune teller's room: its draw button (the consecutive draw's button calls its handler too, so the rule
-        // gives it none) and the three cards that come out, each turned over by a tap.
+        // gives it none), the buttons it shows or hides, and the three cards that come out, each turned over by a tap.
         static GameObject FortuneTellingRoomPanel(SceneBuilder s, GameObject holder)
         {
             var panel = s.Child(holder, "LSFortuneTellingRoomPanel");
@@ -257,6 +274,10 @@ namespace TallaZa.Start
             var script = s.Add(panel, "LSFortuneTellingRoomPanel");
             var button = Button(s, panel, "OnFortuneTellingButtonClick");
             SceneBuilder.Set(script, "fortuneTellingButton", button);
+            // The buttons the room shows by the player's hearts: the consecutive draw, back, and the prize list.
+            SceneBuilder.Set(script, "fortuneTellingPluralButton", Button(s, panel, "OnConsecutiveButtonClick"));
+            SceneBuilder.Set(script, "backButton", Button(s, panel, "OnBackButtonClick"));
+            SceneBuilder.Set(script, "listButton", Button(s, panel, "OnListButtonClick"));
             var cards = new object[3];
             var controllers = new object[3];
             var pikapika = new object[3];

@@ -165,6 +165,8 @@ namespace TallaZa.Start
                     SceneBuilder.Set(atlas, "spriteMaterial", new Material((Shader)null));
                     SceneBuilder.Set(s.Add(s.Child(prefab, "background"), "UISprite"), "mAtlas", atlas);
                 }
+                // The premium gacha's building is set up with an effect, a sprite animation below it.
+                if (f.Name == "premiumGachaBuildEffectPrefab") s.Add(s.Child(prefab, "effect"), "SsSprite");
                 var name = char.ToUpperInvariant(f.Name[0]) + f.Name.Substring(1, f.Name.Length - "Prefab".Length - 1);
                 var script = SceneBuilder.FindType(name + "Controller") != null ? name + "Controller" : SceneBuilder.FindType(name) != null ? name : null;
                 if (script == null) continue;

@@ -164,19 +164,41 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void TheFortuneTellersDoorStaysShutToAPlayerWithoutTheHearts()
+        public void HeartsFromInvitationsPayASingleAndAConsecutiveFortuneAfterWhichTheDoorIsShut()
         {
             session.StartServer();
+            const string room = "UIRoot/Panel/Anchor/LSFortuneTellingRoomPanel[UIWindow]/";
+            const string door = Panels + "LSPanelShop/fortuneTellingPanel";
+            // A LINE member whose twelve LINE friends don't play: each invitation sent (from the ranking's last row) gives
+            // 5 hearts.
+            session.Environment["TALLAZA_HSP_MEMBER_NO"] = "1001";
+            session.Environment["TALLAZA_LINE_FRIENDS"] = string.Join(",", Enumerable.Range(2, 12).Select(n => "10" + n.ToString("00")));
+            session.Play("");
+            var invite = Taps("UIRoot/Draggable/LSRankingListView/grid/0000002/Click", Overlap + "Ok_Click",
+                "UIRoot/DialogDraggable/LSFriendInviteListView/grid/0000000/FriendInviteButton_Tap", Overlap + "Ok_Click", Overlap + "Ok_Click");
+            var opening = Taps(Dialog + "Ok_Click", "UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick",
+                "UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick", "UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click");
 
-            var output = session.Play(SellTheWorkshopAndBuy(4) + Taps(Town + "Fortune Teller") + "screen\n"
-                + Taps(Panels + "LSPanelShop/fortuneTellingPanel") + "screen\nstate\nquit\n");
+            // The fortune teller (100 coins) bought with the workshop's price; its door opens the room. One card drawn
+            // costs 10 hearts; the consecutive draw (shown to a player with 50) draws five.
+            var output = session.Play(opening + string.Concat(Enumerable.Repeat(invite, 12)) + Taps("UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap")
+                + "state\n" + SellTheWorkshopAndBuy(4) + Taps(Town + "Fortune Teller", door, room + "OnFortuneTellingButtonClick", room + "Card1")
+                + "screen\nstate\n" + Taps("UIRoot/Dialog/Anchor/LSFortuneTellingGetPrizeDialog[UIWindow]/OnOKButtonClick", room + "OnConsecutiveButtonClick", room + "Card2")
+                + "screen\nstate\n" + Taps("UIRoot/Dialog/Anchor/LSFortuneTellingPluralGetPrizeDialog[UIWindow]/OnOKButtonClick", room + "OnBackButtonClick", Town + "Fortune Teller", door)
+                + "quit\n");
 
-            // A fortune costs 10 hearts; a new player has none, so the shop's panel hides the door and a tap opens nothing.
-            Assert.DoesNotContain("  tap " + Panels + "LSPanelShop/fortuneTellingPanel", output);
-            Assert.Contains("no object '" + Panels + "LSPanelShop/fortuneTellingPanel'", output);
-            Assert.DoesNotContain("LSFortuneTellingRoomPanel", output);
-            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 1: Fortune Teller 1", output);
-            Assert.Equal("0", session.Db("select count(*) from player_uranai_history"));
+            Assert.Equal(12, session.Calls().Count(c => c == "save_invitation_message"));
+            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            Assert.Contains("hearts 60", states[0]);
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSFortuneTellingGetPrizeDialog, Opened)", screens[1]);
+            Assert.Contains("hearts 50, buildings 1: Fortune Teller 1", states[1]);
+            Assert.Contains("(LSFortuneTellingPluralGetPrizeDialog, Opened)", screens[2]);
+            Assert.Contains("label itemNames5: ", screens[2]);
+            Assert.Contains("hearts 0, buildings 1: Fortune Teller 1", states[2]);
+            Assert.Equal("6", session.Db("select count(*) from player_uranai_history"));
+            // Without the hearts, the shop's panel hides the door again: a tap opens nothing.
+            Assert.Contains("no object '" + door + "'", output.Substring(output.LastIndexOf("> tap " + door, StringComparison.Ordinal)));
         }
 
         [Fact]
