@@ -64,10 +64,11 @@ namespace TallaZa.Start
             // The series list's stamp card and stamp shop buttons (shown while stamps are in service) send their handlers.
             Join(s, list, "uiStampCardButton", "OnStampCardButtonClicked");
             Join(s, list, "uiStampShopButton", "OnStampShopButtonClicked");
-            // The stamp shop stays open under its confirmation; its list holds its series' banners and its buildings,
-            // each its own item, whose navigation button (shown once the item is tapped) exchanges the building.
-            var stampShopDialog = Resources.Load("UI/Dialog/LSGachaStampShopListDialog") as GameObject;
-            SceneBuilder.Set(stampShopDialog.GetComponent(SceneBuilder.FindType("LSGachaStampShopListDialog")), "forceClose", false);
+            // The stamp card and the stamp shop stay open under their confirmations. The shop's list holds its series'
+            // banners and its buildings, each its own item, whose navigation button (shown once the item is tapped)
+            // exchanges the building.
+            foreach (var dialog in new[] { "LSGachaStampChargeListDialog", "LSGachaStampShopListDialog" })
+                SceneBuilder.Set((Resources.Load("UI/Dialog/" + dialog) as GameObject).GetComponent(SceneBuilder.FindType(dialog)), "forceClose", false);
             var stampShop = (Resources.Load("UI/ListView/LSGachaStampShopListView") as GameObject).GetComponent(SceneBuilder.FindType("LSGachaStampShopListView"));
             foreach (var item in new[] { "Building", "Banner" })
                 SceneBuilder.Set(stampShop, "listView" + item + "Item", Resources.Load("UI/ListViewItem/LSGachaStampShopListView" + item + "Item"));

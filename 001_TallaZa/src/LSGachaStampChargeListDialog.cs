@@ -23,6 +23,36 @@ public class LSGachaStampChargeListDialog : SE9UIDialog
 
 	public override bool AllowsDuplicates { get { return false; } }
 
+	protected override IEnumerator OnShow() {
+		// The card: a step for each reward, in the order of the stamps it takes, and its close button, masked while
+		// the stamps are charged.
+		stampRewards = LSGameManager.GameContext.StampRewards;
+		playerStampCounts = LSGameManager.GameContext.Street.PlayerStampCount;
+		listView = SE9UIManager.CreateListView<LSGachaStampChargeListView>();
+		listView.TopLeft = topLeft;
+		listView.BottomRight = bottmRight;
+		listView.ParentWindow = this;
+		listView.ParentDialog = this;
+		this.relationalListView = listView;
+		listViewItems = new List<LSGachaStampChargeListViewItem>();
+		foreach (var stampReward in stampRewards.GetStampRewards()) {
+			var item = (LSGachaStampChargeListViewItem)listView.AddItem(stampReward, false);
+			item.ParentDialog = this;
+			listViewItems.Add(item);
+		}
+		listView.Reposition();
+
+		relationalWindows.Clear();
+		closeButton = SE9UIManager.CreateWindow<LSCloseOverlap>();
+		closeButton.forceClose = false;
+		closeButton.OnCloseBtnTap = this.Close;
+		relationalWindows.Add(closeButton);
+
+		yield return StartCoroutine(base.OnShow());
+		// The stamps the gachas gave are charged onto the card, and its reached rewards given.
+		StartCoroutine(ChargePoints());
+	}
+
 	public void SetView() {
 
 		int allPointNum = stampRewards.GetAllPointNum();

@@ -210,12 +210,14 @@ namespace TallaZa.Tests
             var open = Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0004/tabSprite",
                 "UIRoot/Draggable/LSPremiumGachaSeriesListView/grid/0000000/Click");
 
-            // The stamp shop (the series list's button): the buildings on offer for the items they take.
+            // The stamp card and the stamp shop (the series list's buttons): the stamps the gachas gave, and the buildings
+            // on offer for the items they take.
             const string stampShop = "UIRoot/DialogDraggable/LSGachaStampShopListView/grid/0000001/";
 
             var output = session.Play(open + "screen\n" + Taps(items + "uiGachaByMarbleButton", Overlap + "Ok_Click") + "screen\n"
                 + Taps(Overlap + "Cancel_Click", items + "uiGachaByTicketButton") + "screen\n"
-                + Taps(Overlap + "Ok_Click", items + "Close", "UIRoot/Draggable/LSPremiumGachaSeriesListView/uiStampShopButton", stampShop + "ObjectClicked", stampShop + "navigationObj")
+                + Taps(Overlap + "Ok_Click", items + "Close", "UIRoot/Draggable/LSPremiumGachaSeriesListView/uiStampCardButton") + "screen\n"
+                + Taps("UIRoot/Overlap/Anchor/LSCloseOverlap[UIWindow]/CloseButton_Tap", "UIRoot/Draggable/LSPremiumGachaSeriesListView/uiStampShopButton", stampShop + "ObjectClicked", stampShop + "navigationObj")
                 + "screen\nstate\nquit\n");
 
             Assert.Contains("get_gacha_series", session.Calls());
@@ -225,8 +227,14 @@ namespace TallaZa.Tests
             // Paid with a ticket: the player has none.
             Assert.Contains("label 1: Common_GaKoTarinaiyo", output);
             Assert.Contains("marbles 0, hearts 0,", output);
+            // The stamp card (the series list's other button): its rewards, at 5 and 10 stamps, none charged yet.
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSGachaStampChargeListDialog, Opened)", screens[4]);
+            Assert.Contains("label frontRewardItemQuantityLabel: Ｘ300", screens[4]);
+            Assert.Contains("label frontChargePointLabel: 0", screens[4]);
+            Assert.DoesNotContain("LSGachaStampChargeListDialog", screens[5]);
             // The stamp shop's Candy Shop takes two gacha tickets, which the player has not.
-            var shop = output.Split(new[] { "> screen" }, StringSplitOptions.None).Last();
+            var shop = screens[5];
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSGachaStampShopListDialog[UIWindow] (LSGachaStampShopListDialog, Opened)", shop);
             Assert.Contains("label itemTitleNameLabel: Candy Shop", shop);
             Assert.Contains("label requiredlabel: 2", shop);
