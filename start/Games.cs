@@ -75,6 +75,10 @@ namespace TallaZa.Start
             var building = Resources.Load("UI/ListViewItem/LSGachaStampShopListViewBuildingItem") as GameObject;
             Join(s, building, "navigationObj", "NabigationClicked");
             building.transform.Find("navigationObj").gameObject.SetActive(false);
+            // A series' building and the stamp shop's show the building's picture, whose size they read: its art is
+            // missing, so the picture is a blank one.
+            BlankPicture(s, Resources.Load("UI/ListViewItem/LSPremiumGachaListViewItem") as GameObject, "LSPremiumGachaListViewItem", "premiumImage");
+            BlankPicture(s, building, "LSGachaStampShopListViewBuildingItem", "buildingImage");
             var page = s.Child(holder, "LSGachaMenu");
             s.Fill(s.Add(page, "LSGachaMenuController"), 2);
             SceneBuilder.Set(script, "gachaMenuPrefab", page);
@@ -298,6 +302,16 @@ namespace TallaZa.Start
             SceneBuilder.Set(script, "pikapikaAnimations", pikapika);
             s.Fill(script, 2);
             return panel;
+        }
+
+        // The sprite a field of the item holds draws from an atlas of one blank picture.
+        static void BlankPicture(SceneBuilder s, GameObject item, string script, string field)
+        {
+            var owner = item.GetComponent(SceneBuilder.FindType(script));
+            var sprite = (UISprite)owner.GetType().GetField(field).GetValue(owner);
+            var atlas = sprite.atlas ?? (UIAtlas)s.Add(s.Child(s.Assets, field + "Atlas"), "UIAtlas");
+            SceneBuilder.Set(atlas, "spriteMaterial", new Material((Shader)null) { mainTexture = new Texture2D(1, 1) });
+            sprite.atlas = atlas;
         }
 
         // A child the code holds that sends the handler to the object, in place of the button the rule made for it.

@@ -104,7 +104,7 @@ namespace TallaZa.Tests
 
             // At the next start the status bar shows the full gauge's button. The carnival lasts 40 seconds of the
             // clock, which the frames run back to back overtake: its state is looked at as game time goes by.
-            var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\n" + string.Concat(Enumerable.Repeat("wait 300\nstate\n", 5)) + "screen\nquit\n");
+            var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\n" + string.Concat(Enumerable.Repeat("wait 240\nstate\n", 5)) + "screen\nquit\n");
 
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("tap " + button, screens[1]);
