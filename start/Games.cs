@@ -20,6 +20,7 @@ namespace TallaZa.Start
             River(s, Resources.Load("Prefab/River/RiverPanelWithGame") as GameObject);
             Resources.Register("UI/ListViewItem/LSTakarakujiMyTicketListViewItem", MyTicketListViewItem(s, holder));
             Resources.Register("UI/Dialog/LSFortuneTellingGetPrizeDialog", FortuneTellingGetPrizeDialog(s, holder));
+            Resources.Register("UI/Dialog/LSFortuneTellingPluralGetPrizeDialog", FortuneTellingPluralGetPrizeDialog(s, holder));
             Resources.Register("UI/ListViewItem/LSGachaPrizesListViewItem", GachaPrizesListViewItem(s, holder));
             // The slot machine's prize: its picture is fitted by the sprite scaler beside it.
             var prize = s.Child(holder, "LSSlotMachinePrizeDialog");
@@ -44,7 +45,8 @@ namespace TallaZa.Start
 
         /// <summary>
         /// The shop's premium gacha tab (once the shop's window is registered): a tab after the others in the Loft, whose page
-        /// (LSGachaMenuController) lists the series on offer and shows its waiting, error and no-series boxes.
+        /// (LSGachaMenuController) lists the series on offer and shows its waiting, error and no-series boxes, with the
+        /// buttons to the stamp card and the stamp shop.
         /// </summary>
         public static void GachaTab(SceneBuilder s, GameObject holder)
         {
@@ -59,6 +61,24 @@ namespace TallaZa.Start
             SceneBuilder.Set(script, "forceClose", false);
             var items = Resources.Load("UI/Dialog/LSPremiumGachaItemListDialog") as GameObject;
             SceneBuilder.Set(items.GetComponent(SceneBuilder.FindType("LSPremiumGachaItemListDialog")), "forceClose", false);
+            // The series list's stamp card and stamp shop buttons (shown while stamps are in service) send their handlers.
+            Join(s, list, "uiStampCardButton", "OnStampCardButtonClicked");
+            Join(s, list, "uiStampShopButton", "OnStampShopButtonClicked");
+            // The stamp card and the stamp shop stay open under their confirmations. The shop's list holds its series'
+            // banners and its buildings, each its own item, whose navigation button (shown once the item is tapped)
+            // exchanges the building.
+            foreach (var dialog in new[] { "LSGachaStampChargeListDialog", "LSGachaStampShopListDialog" })
+                SceneBuilder.Set((Resources.Load("UI/Dialog/" + dialog) as GameObject).GetComponent(SceneBuilder.FindType(dialog)), "forceClose", false);
+            var stampShop = (Resources.Load("UI/ListView/LSGachaStampShopListView") as GameObject).GetComponent(SceneBuilder.FindType("LSGachaStampShopListView"));
+            foreach (var item in new[] { "Building", "Banner" })
+                SceneBuilder.Set(stampShop, "listView" + item + "Item", Resources.Load("UI/ListViewItem/LSGachaStampShopListView" + item + "Item"));
+            var building = Resources.Load("UI/ListViewItem/LSGachaStampShopListViewBuildingItem") as GameObject;
+            Join(s, building, "navigationObj", "NabigationClicked");
+            building.transform.Find("navigationObj").gameObject.SetActive(false);
+            // A series' building and the stamp shop's show the building's picture, whose size they read: its art is
+            // missing, so the picture is a blank one.
+            BlankPicture(s, Resources.Load("UI/ListViewItem/LSPremiumGachaListViewItem") as GameObject, "LSPremiumGachaListViewItem", "premiumImage");
+            BlankPicture(s, building, "LSGachaStampShopListViewBuildingItem", "buildingImage");
             var page = s.Child(holder, "LSGachaMenu");
             s.Fill(s.Add(page, "LSGachaMenuController"), 2);
             SceneBuilder.Set(script, "gachaMenuPrefab", page);
@@ -133,6 +153,22 @@ namespace TallaZa.Start
             s.Add(s.Child(label, "Icon_Base"), "UISprite");
             s.Fill(s.Add(label, "LSIconLabelController"), 2);
             s.Fill(s.Add(dialog, "LSFortuneTellingGetPrizeDialog"), 2);
+            return dialog;
+        }
+
+        // The prizes of a consecutive fortune: a slot for each of its five fortunes (the prize's picture, name and quantity).
+        static GameObject FortuneTellingPluralGetPrizeDialog(SceneBuilder s, GameObject holder)
+        {
+            var dialog = s.Child(holder, "LSFortuneTellingPluralGetPrizeDialog");
+            s.Add(dialog, "UIPanel");
+            var script = s.Add(dialog, "LSFortuneTellingPluralGetPrizeDialog");
+            var parts = new[] { new[] { "itemSprite", "UISprite" }, new[] { "itemNames", "LSUILabel" }, new[] { "itemNumbers", "LSUILabel" } };
+            foreach (var part in parts)
+                SceneBuilder.Set(script, part[0], Enumerable.Range(1, 5).Select(i => (object)s.Add(s.Child(dialog, part[0] + i), part[1])).ToArray());
+            // The room it reports to is the one shown (its Awake finds it), not a part of its own.
+            var room = Resources.Load("UI/Panel/LSFortuneTellingRoomPanel") as GameObject;
+            SceneBuilder.Set(script, "fortuneTellingRoomPanel", room.GetComponent(SceneBuilder.FindType("LSFortuneTellingRoomPanel")));
+            s.Fill(script, 2);
             return dialog;
         }
 
@@ -235,7 +271,7 @@ namespace TallaZa.Start
         }
 
         // The fortune teller's room: its draw button (the consecutive draw's button calls its handler too, so the rule
-        // gives it none) and the three cards that come out, each turned over by a tap.
+        // gives it none), the buttons it shows or hides, and the three cards that come out, each turned over by a tap.
         static GameObject FortuneTellingRoomPanel(SceneBuilder s, GameObject holder)
         {
             var panel = s.Child(holder, "LSFortuneTellingRoomPanel");
@@ -243,6 +279,10 @@ namespace TallaZa.Start
             var script = s.Add(panel, "LSFortuneTellingRoomPanel");
             var button = Button(s, panel, "OnFortuneTellingButtonClick");
             SceneBuilder.Set(script, "fortuneTellingButton", button);
+            // The buttons the room shows by the player's hearts: the consecutive draw, back, and the prize list.
+            SceneBuilder.Set(script, "fortuneTellingPluralButton", Button(s, panel, "OnConsecutiveButtonClick"));
+            SceneBuilder.Set(script, "backButton", Button(s, panel, "OnBackButtonClick"));
+            SceneBuilder.Set(script, "listButton", Button(s, panel, "OnListButtonClick"));
             var cards = new object[3];
             var controllers = new object[3];
             var pikapika = new object[3];
@@ -262,6 +302,28 @@ namespace TallaZa.Start
             SceneBuilder.Set(script, "pikapikaAnimations", pikapika);
             s.Fill(script, 2);
             return panel;
+        }
+
+        // The sprite a field of the item holds draws from an atlas of one blank picture.
+        static void BlankPicture(SceneBuilder s, GameObject item, string script, string field)
+        {
+            var owner = item.GetComponent(SceneBuilder.FindType(script));
+            var sprite = (UISprite)owner.GetType().GetField(field).GetValue(owner);
+            var atlas = sprite.atlas ?? (UIAtlas)s.Add(s.Child(s.Assets, field + "Atlas"), "UIAtlas");
+            SceneBuilder.Set(atlas, "spriteMaterial", new Material((Shader)null) { mainTexture = new Texture2D(1, 1) });
+            sprite.atlas = atlas;
+        }
+
+        // A child the code holds that sends the handler to the object, in place of the button the rule made for it.
+        static void Join(SceneBuilder s, GameObject target, string child, string handler)
+        {
+            var ruleButton = target.transform.Find(handler);
+            if (ruleButton != null) UnityEngine.Object.DestroyImmediate(ruleButton.gameObject);
+            var button = target.transform.Find(child).gameObject;
+            if (button.GetComponent<Collider>() == null) s.Add(button, "BoxCollider");
+            var message = s.Add(button, "UIButtonMessage");
+            SceneBuilder.Set(message, "target", target);
+            SceneBuilder.Set(message, "functionName", handler);
         }
 
         // A child that takes a tap (a collider), sending the handler (if any) to the target as NGUI's button message does.

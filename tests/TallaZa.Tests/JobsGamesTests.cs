@@ -33,6 +33,11 @@ namespace TallaZa.Tests
         const string Panels = "UI Root (2D)/LSPanelController/";
         const string Dialog = "UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/";
 
+        /// <summary>From a returning player's start panel (LINE link cancelled, the name notice, the day's bonus, the notice) to the town.</summary>
+        const string ToTown = "tap " + Overlap + "Cancel_Click\nwait 1\ntap " + Dialog + "Ok_Click\nwait 1\ntap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\n"
+            + "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\n"
+            + "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 2\n";
+
         /// <summary>
         /// The new player's first coins (400, selling the Loft's workshop), and the shop list's building at `index` (the
         /// games' buildings follow the town's) bought with them and built.
@@ -89,22 +94,26 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void PassersByTappedFillTheMelodyGaugeWhoseCarnivalButtonOpensTheCarnival()
+        public void PassersByTappedFillTheMelodyGaugeWhoseCarnivalButtonOpensTheCarnivalUntilItsTimeIsUp()
         {
             session.StartServer();
             const string button = "UI Root (2D)/LSStatusBarController/root_onpu/CarnivalGroupObject/CarnivalButton_Click";
             // A passer-by comes now and then; each tapped on its way in gives a melody note, ten fill the gauge at level 1.
-            // The status bar sees the full gauge when the Loft is opened again from the map.
-            var passersBy = string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400));
-            var output = session.Play(passersBy + "wait 10\n" + Taps(Menu + "MenuRoll_Tap", Menu + "MapMenu_Click", "UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/mainStreetAnimation")
-                + "wait 3\nscreen\n" + Taps(button) + "screen\nquit\n");
+            session.Play(string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400)) + "wait 10\n");
+            Assert.Equal("10", session.Db("select melody from players"));
+
+            // At the next start the status bar shows the full gauge's button. The carnival lasts 40 seconds of the
+            // clock, which the frames run back to back overtake: its state is looked at as game time goes by.
+            var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\n" + string.Concat(Enumerable.Repeat("wait 240\nstate\n", 5)) + "screen\nquit\n");
 
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("tap " + button, screens[1]);
-            // The carnival took the gauge's notes.
+            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            Assert.Contains("carnival open", states[0]);
+            Assert.DoesNotContain("carnival open", states.Last());
+            // The carnival took the gauge's notes: its button is gone, and stays so once the carnival is over.
             Assert.DoesNotContain("tap " + button, screens[2]);
             Assert.Equal("0", session.Db("select melody from players"));
-            Assert.Contains("tapped object = CarnivalButton_Click", output);
         }
 
         [Fact]
@@ -155,23 +164,45 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void TheFortuneTellersDoorStaysShutToAPlayerWithoutTheHearts()
+        public void HeartsFromInvitationsPayASingleAndAConsecutiveFortuneAfterWhichTheDoorIsShut()
         {
             session.StartServer();
+            const string room = "UIRoot/Panel/Anchor/LSFortuneTellingRoomPanel[UIWindow]/";
+            const string door = Panels + "LSPanelShop/fortuneTellingPanel";
+            // A LINE member whose twelve LINE friends don't play: each invitation sent (from the ranking's last row) gives
+            // 5 hearts.
+            session.Environment["TALLAZA_HSP_MEMBER_NO"] = "1001";
+            session.Environment["TALLAZA_LINE_FRIENDS"] = string.Join(",", Enumerable.Range(2, 12).Select(n => "10" + n.ToString("00")));
+            session.Play("");
+            var invite = Taps("UIRoot/Draggable/LSRankingListView/grid/0000002/Click", Overlap + "Ok_Click",
+                "UIRoot/DialogDraggable/LSFriendInviteListView/grid/0000000/FriendInviteButton_Tap", Overlap + "Ok_Click", Overlap + "Ok_Click");
+            var opening = Taps(Dialog + "Ok_Click", "UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick",
+                "UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick", "UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click");
 
-            var output = session.Play(SellTheWorkshopAndBuy(4) + Taps(Town + "Fortune Teller") + "screen\n"
-                + Taps(Panels + "LSPanelShop/fortuneTellingPanel") + "screen\nstate\nquit\n");
+            // The fortune teller (100 coins) bought with the workshop's price; its door opens the room. One card drawn
+            // costs 10 hearts; the consecutive draw (shown to a player with 50) draws five.
+            var output = session.Play(opening + string.Concat(Enumerable.Repeat(invite, 12)) + Taps("UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap")
+                + "state\n" + SellTheWorkshopAndBuy(4) + Taps(Town + "Fortune Teller", door, room + "OnFortuneTellingButtonClick", room + "Card1")
+                + "screen\nstate\n" + Taps("UIRoot/Dialog/Anchor/LSFortuneTellingGetPrizeDialog[UIWindow]/OnOKButtonClick", room + "OnConsecutiveButtonClick", room + "Card2")
+                + "screen\nstate\n" + Taps("UIRoot/Dialog/Anchor/LSFortuneTellingPluralGetPrizeDialog[UIWindow]/OnOKButtonClick", room + "OnBackButtonClick", Town + "Fortune Teller", door)
+                + "quit\n");
 
-            // A fortune costs 10 hearts; a new player has none, so the shop's panel hides the door and a tap opens nothing.
-            Assert.DoesNotContain("  tap " + Panels + "LSPanelShop/fortuneTellingPanel", output);
-            Assert.Contains("no object '" + Panels + "LSPanelShop/fortuneTellingPanel'", output);
-            Assert.DoesNotContain("LSFortuneTellingRoomPanel", output);
-            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 1: Fortune Teller 1", output);
-            Assert.Equal("0", session.Db("select count(*) from player_uranai_history"));
+            Assert.Equal(12, session.Calls().Count(c => c == "save_invitation_message"));
+            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            Assert.Contains("hearts 60", states[0]);
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSFortuneTellingGetPrizeDialog, Opened)", screens[1]);
+            Assert.Contains("hearts 50, buildings 1: Fortune Teller 1", states[1]);
+            Assert.Contains("(LSFortuneTellingPluralGetPrizeDialog, Opened)", screens[2]);
+            Assert.Contains("label itemNames5: ", screens[2]);
+            Assert.Contains("hearts 0, buildings 1: Fortune Teller 1", states[2]);
+            Assert.Equal("6", session.Db("select count(*) from player_uranai_history"));
+            // Without the hearts, the shop's panel hides the door again: a tap opens nothing.
+            Assert.Contains("no object '" + door + "'", output.Substring(output.LastIndexOf("> tap " + door, StringComparison.Ordinal)));
         }
 
         [Fact]
-        public void ThePremiumGachaAsksForMarblesOrATicketThePlayerHasNot()
+        public void ThePremiumGachaAndTheStampShopAskForMarblesOrTicketsThePlayerHasNot()
         {
             session.StartServer();
             const string items = "UIRoot/Dialog/Anchor/LSPremiumGachaItemListDialog[UIWindow]/";
@@ -179,8 +210,15 @@ namespace TallaZa.Tests
             var open = Taps(Menu + "MenuRoll_Tap", Menu + "ShopMenu_Click", "UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0004/tabSprite",
                 "UIRoot/Draggable/LSPremiumGachaSeriesListView/grid/0000000/Click");
 
+            // The stamp card and the stamp shop (the series list's buttons): the stamps the gachas gave, and the buildings
+            // on offer for the items they take.
+            const string stampShop = "UIRoot/DialogDraggable/LSGachaStampShopListView/grid/0000001/";
+
             var output = session.Play(open + "screen\n" + Taps(items + "uiGachaByMarbleButton", Overlap + "Ok_Click") + "screen\n"
-                + Taps(Overlap + "Cancel_Click", items + "uiGachaByTicketButton") + "screen\nstate\nquit\n");
+                + Taps(Overlap + "Cancel_Click", items + "uiGachaByTicketButton") + "screen\n"
+                + Taps(Overlap + "Ok_Click", items + "Close", "UIRoot/Draggable/LSPremiumGachaSeriesListView/uiStampCardButton") + "screen\n"
+                + Taps("UIRoot/Overlap/Anchor/LSCloseOverlap[UIWindow]/CloseButton_Tap", "UIRoot/Draggable/LSPremiumGachaSeriesListView/uiStampShopButton", stampShop + "ObjectClicked", stampShop + "navigationObj")
+                + "screen\nstate\nquit\n");
 
             Assert.Contains("get_gacha_series", session.Calls());
             Assert.Contains("label itemTitleNameLabel: Mushroom House", output);
@@ -189,6 +227,19 @@ namespace TallaZa.Tests
             // Paid with a ticket: the player has none.
             Assert.Contains("label 1: Common_GaKoTarinaiyo", output);
             Assert.Contains("marbles 0, hearts 0,", output);
+            // The stamp card (the series list's other button): its rewards, at 5 and 10 stamps, none charged yet.
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("(LSGachaStampChargeListDialog, Opened)", screens[4]);
+            Assert.Contains("label frontRewardItemQuantityLabel: Ｘ300", screens[4]);
+            Assert.Contains("label frontChargePointLabel: 0", screens[4]);
+            Assert.DoesNotContain("LSGachaStampChargeListDialog", screens[5]);
+            // The stamp shop's Candy Shop takes two gacha tickets, which the player has not.
+            var shop = screens[5];
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSGachaStampShopListDialog[UIWindow] (LSGachaStampShopListDialog, Opened)", shop);
+            Assert.Contains("label itemTitleNameLabel: Candy Shop", shop);
+            Assert.Contains("label requiredlabel: 2", shop);
+            Assert.Contains("label 1: Common_TokusetuShop", shop);
+            Assert.Contains("label 1: Common_GaKoTarinaiyo", shop);
             Assert.Equal("0", session.Db("select count(*) from player_buildings where building_id in (2101, 2102)"));
         }
     }
