@@ -9,7 +9,7 @@ namespace TallaZa.Start
 {
     /// <summary>
     /// What the person holding the phone does, one action a line: `tap <path>`, `drag <path> <dx> <dy>`,
-    /// `wait <seconds>`, `screen`, `state`, `quit`. Paths are object names from the root, as GameObject.Find takes them.
+    /// `wait <seconds>`, `away`, `screen`, `state`, `quit`. Paths are object names from the root, as GameObject.Find takes them.
     /// A finger on an NGUI collider (a window's button, whose camera sends NGUI events) gives UICamera's press, release
     /// and click; on anything the tap manager's cameras receive (the town, its icons, the HUD) it gives the
     /// FingerGestures tap or drag, through the recognizers and raycasts the code registers.
@@ -43,10 +43,16 @@ namespace TallaZa.Start
                     if (words.Length != 2 || !Number(words[1], out seconds)) Console.WriteLine("start: wait <seconds>");
                     else GamePlayer.RunUntil(() => EngineLoop.HasQuit, (int)Math.Ceiling(seconds / EngineLoop.FrameTime));
                     break;
+                case "away":
+                    // The app leaves the screen (another app, a page it opened) and the player comes back to it.
+                    EngineLoop.Pause(true);
+                    EngineLoop.Pause(false);
+                    GamePlayer.Frame();
+                    break;
                 case "screen": Console.Write(Screen()); break;
                 case "state": Console.WriteLine(State()); break;
                 case "quit": return false;
-                default: Console.WriteLine("start: unknown action '" + words[0] + "' (tap, drag, wait, screen, state, quit)"); break;
+                default: Console.WriteLine("start: unknown action '" + words[0] + "' (tap, drag, wait, away, screen, state, quit)"); break;
             }
             return !EngineLoop.HasQuit;
         }

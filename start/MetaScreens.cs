@@ -17,7 +17,12 @@ namespace TallaZa.Start
 
             // Buttons the windows listen to (UIEventListener, UICheckbox) take a tap: the notice's incentive button, the
             // reset confirmation's OK and cancel, the settings' sound switches.
-            Tappable(s, Resources.Load("UI/Dialog/LSNoticeDialog") as GameObject, "incentiveButton");
+            var notice = Resources.Load("UI/Dialog/LSNoticeDialog") as GameObject;
+            Tappable(s, notice, "incentiveButton");
+            // The notice's "don't show for three days" box sits in a row of its own, which the dialog hides when the
+            // player opens the notices again from the panel.
+            var box = notice == null ? null : notice.transform.Find("checkBox");
+            if (box != null) box.parent = s.Child(notice, "checkBoxRow").transform;
             Tappable(s, Resources.Load("UI/Overlap/LSResetPlayerDataOverlap") as GameObject, "uiOkButton", "uiCancelButton");
             Tappable(s, Resources.Load("UI/Dialog/LSAppSettingsDialog") as GameObject, "bgmCheckBox", "soundEffectCheckBox");
 

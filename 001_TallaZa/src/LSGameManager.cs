@@ -1101,6 +1101,9 @@ public class LSGameManager : SE9MonoBehaviour
 			//do something when game restart
 			StartCoroutine(OnResumed());
 			isPausing = false;
+
+			if (OnApplicationResumed != null)
+				OnApplicationResumed();
 		}
 	}
 

@@ -17,6 +17,7 @@ namespace TallaZa.Tests
         const string Bonus = "UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/";
         const string Series = "UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/";
         const string Notice = "UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/";
+        const string Incentive = "UIRoot/Overlap/Anchor/LSNoticeIncentiveDialog[UIWindow]/";
         const string Settings = "UIRoot/Dialog/Anchor/LSAppSettingsDialog[UIWindow]/";
         const string Languages = "UIRoot/Overlap/Anchor/LSLanguageSettingsOverlap[UIWindow]/";
         const string ResetData = "UIRoot/Overlap/Anchor/LSResetPlayerDataOverlap[UIWindow]/";
@@ -48,8 +49,10 @@ namespace TallaZa.Tests
         }
 
         // Jobs 34, 35, 38 and 41: the day's bonus is received once; the notice's page comes from the server and its
-        // incentive is given once however often its button is tapped; the news board opens; the save button saves to the
-        // server; leaving the app schedules the next day's bonus reminders; the cross-promotion finds no ads.
+        // incentive, once the notice is opened again from the panel, is given once however often its button is tapped,
+        // its dialog shown when the player comes back from the page the button opened; the news board opens; the save
+        // button saves to the server; leaving the app schedules the next day's bonus reminders; the cross-promotion
+        // finds no ads.
         [Fact]
         public void TheStartPanelGivesTheDaysBonusAndTheNoticesIncentiveOnceAndSaves()
         {
@@ -58,8 +61,9 @@ namespace TallaZa.Tests
             session.ClearCalls();
 
             var output = session.Play(ToTheBonus + "screen\n" + TakeTheBonus + "state\nscreen\n"
-                + "tap " + Notice + "incentiveButton\nwait 1\ntap " + Notice + "incentiveButton\nwait 1\nstate\n"
-                + "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonNotice_Tap\nwait 1\ntap " + Panel + "SaveClick\nwait 2\nquit\n");
+                + "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonNotice_Tap\nwait 1\ntap " + Panel + "SaveClick\nwait 2\n"
+                + "tap " + Panel + "ShowNoticeClick\nwait 2\ntap " + Notice + "incentiveButton\nwait 1\ntap " + Notice + "incentiveButton\nwait 1\nstate\n"
+                + "away\nwait 1\nscreen\ntap " + Incentive + "Close\nwait 1\nquit\n");
 
             var bonus = Between(output, "window Overlap: " + Bonus.TrimEnd('/'), "> ");
             Assert.Contains("label uiRewardQuantity: 200", bonus);
@@ -69,11 +73,15 @@ namespace TallaZa.Tests
             Assert.Contains("/assets/notices/1.html loaded", output);
             Assert.Contains("state: game Playing, scene Loft, level 1, coins 300,", output);
             Assert.DoesNotContain("coins 400", output);
+            var back = output.Substring(output.IndexOf("> away", StringComparison.Ordinal));
+            Assert.Contains("window Overlap: " + Incentive.TrimEnd('/') + " (LSNoticeIncentiveDialog, Opened)", back);
+            Assert.Equal(1, back.Split(new[] { "(LSNoticeIncentiveDialog," }, StringSplitOptions.None).Length - 1);
+            Assert.DoesNotContain("(LSNoticeDialog,", back);
             Assert.Contains("LAN SDK: board notice", output);
             Assert.Equal("2", session.Db("select status from player_login_bonuses where login_bonus_id = 1"));
             Assert.Equal("1", session.Db("select received_incentive from player_notices where notice_id = 1"));
             Assert.Equal("300", session.Db("select free_coin from players"));
-            Assert.Contains("ApiName: save_player_data", Between(output, "> tap " + Panel + "SaveClick", "> quit"));
+            Assert.Contains("ApiName: save_player_data", Between(output, "> tap " + Panel + "SaveClick", "> tap " + Panel + "ShowNoticeClick"));
             Assert.Contains("ELAN: notification 1 scheduled in", output.Substring(output.IndexOf("> quit", StringComparison.Ordinal)));
             Assert.Contains("Unity CrossPromotion Load Failed.no ads", output);
         }
