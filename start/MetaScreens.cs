@@ -26,11 +26,15 @@ namespace TallaZa.Start
             Tappable(s, Resources.Load("UI/Overlap/LSResetPlayerDataOverlap") as GameObject, "uiOkButton", "uiCancelButton");
             Tappable(s, Resources.Load("UI/Dialog/LSAppSettingsDialog") as GameObject, "bgmCheckBox", "soundEffectCheckBox");
 
-            // A mission's conversation goes on with a tap anywhere on it.
-            var conversation = Resources.Load("UI/Dialog/LSDialogMissionConversation") as GameObject;
-            if (conversation != null) Windows.Button(s, conversation, "OnTap");
+            // A mission's conversation (and its replay in the mission library) goes on with a tap anywhere on it.
+            foreach (var path in new[] { "UI/Dialog/LSDialogMissionConversation", "UI/Overlap/LSMissionLibraryConversationOverlap" })
+            {
+                var conversation = Resources.Load(path) as GameObject;
+                if (conversation != null) Windows.Button(s, conversation, "OnTap");
+            }
 
             MissionInfo(s);
+            MissionLibrary(s);
 
             // Each language button asks for its language by its number (the order of LSUserLanguage.GetAllAvailableLanguages).
             var languages = Resources.Load("UI/Overlap/LSLanguageSettingsOverlap") as GameObject;
@@ -130,6 +134,23 @@ namespace TallaZa.Start
             s.Add(icon, "BoxCollider");
             s.Add(s.Child(icon, "Sprite"), "UISprite");
             SceneBuilder.Set(characterManager.GetComponent("CharacterObjectManager"), "residentIconPrefab", icon);
+        }
+
+        /// <summary>
+        /// The mission library: its panel stays open under the dialogs its groups open (unlocking, tickets short, the
+        /// replayed conversation); a group's row has its unlock and open buttons, each shown while its group is locked or open.
+        /// </summary>
+        static void MissionLibrary(SceneBuilder s)
+        {
+            var panel = Resources.Load("UI/Panel/LSMissionLibrariesPanel") as GameObject;
+            if (panel != null) SceneBuilder.Set(panel.GetComponent("LSMissionLibrariesPanel"), "forceClose", false);
+            var row = Resources.Load("UI/ListViewItem/LSMissionLibraryGroupsListViewItem") as GameObject;
+            foreach (var set in new[] { new[] { "releaseButton", "ReleaseButtonTap" }, new[] { "openButton", "OpenMissionLibrariesTap" } })
+            {
+                var button = row == null ? null : row.transform.Find(set[0]);
+                var handler = row == null ? null : row.transform.Find(set[1]);
+                if (button != null && handler != null) handler.parent = button;
+            }
         }
 
         /// <summary>

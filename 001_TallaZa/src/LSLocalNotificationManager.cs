@@ -231,7 +231,7 @@ public class LSLocalNotificationManager : SE9Singleton<LSLocalNotificationManage
 			NotificationData notificationData = targetSortList[i];
 			// Delay measured against UTC, since fire dates are stored in UTC.
 			TimeSpan timeSpan = new TimeSpan(notificationData.fireDate.Ticks - DateTime.UtcNow.Ticks);
-			ELANManager.SendNotification("LINE Dream Garden", notificationData.message, (int)timeSpan.TotalSeconds, 1);
+			ELANManager.SendNotification("LINE Dream Garden", notificationData.message, (int)timeSpan.TotalSeconds, i + 1);
 		}
 		// Expired entries are dropped from both the table and the saved file.
 		this.notificationDataTable = this.ConvertListToDictionary(targetSortList);

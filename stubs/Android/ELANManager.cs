@@ -16,9 +16,10 @@ public static class ELANManager
 
 	static readonly List<ScheduledNotification> scheduled = new List<ScheduledNotification>();
 
-	/// <summary>Schedules a notification delaySeconds from now under the given id.</summary>
+	/// <summary>Schedules a notification delaySeconds from now under the given id (replacing one scheduled under it, as the system does).</summary>
 	public static void SendNotification(string title, string message, int delaySeconds, int id)
 	{
+		CancelLocalNotification(id);
 		scheduled.Add(new ScheduledNotification {
 			Id = id,
 			Title = title,

@@ -51,7 +51,7 @@ namespace TallaZa.Tests
         // Jobs 34, 35, 38 and 41: the day's bonus is received once; the notice's page comes from the server and its
         // incentive, once the notice is opened again from the panel, is given once however often its button is tapped,
         // its dialog shown when the player comes back from the page the button opened; the news board opens; the save
-        // button saves to the server; leaving the app schedules the next day's bonus reminders; the cross-promotion
+        // button saves to the server; leaving the app schedules the next day's bonus reminders, each under its own number; the cross-promotion
         // finds no ads.
         [Fact]
         public void TheStartPanelGivesTheDaysBonusAndTheNoticesIncentiveOnceAndSaves()
@@ -82,8 +82,29 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select received_incentive from player_notices where notice_id = 1"));
             Assert.Equal("300", session.Db("select free_coin from players"));
             Assert.Contains("ApiName: save_player_data", Between(output, "> tap " + Panel + "SaveClick", "> tap " + Panel + "ShowNoticeClick"));
-            Assert.Contains("ELAN: notification 1 scheduled in", output.Substring(output.IndexOf("> quit", StringComparison.Ordinal)));
+            var reminders = output.Substring(output.IndexOf("> quit", StringComparison.Ordinal));
+            Assert.Contains("ELAN: notification 1 scheduled in", reminders);
+            Assert.Contains("ELAN: notification 2 scheduled in", reminders);
             Assert.Contains("Unity CrossPromotion Load Failed.no ads", output);
+        }
+
+        // Job 41: the review prompt waits for the tenth launch a week after the first. At the tenth launch on the same
+        // phone within the week nothing is asked; with the first launch set back a week in the save (time away), the
+        // next launch sets the rating prompt up. The rating stand-in answers nothing (the prompt is the system's, which
+        // no tap here reaches), so no review reward is waiting.
+        [Fact]
+        public void TheReviewPromptIsSetUpAtTheTenthLaunchAWeekAfterTheFirst()
+        {
+            session.StartServer();
+            string output = "";
+            for (int launch = 1; launch <= 10; launch++) output = session.Play("");
+            Assert.Equal("10", session.Db("select start_game_number from other_status"));
+            Assert.DoesNotContain("AppRater: review prompt", output);
+
+            session.Db("update players set initial_launch_datetime = initial_launch_datetime - 7 * 24 * 3600");
+            output = session.Play("");
+            Assert.Contains("AppRater: review prompt \"AppRating_Title\" set up", output);
+            Assert.Equal("0", session.Db("select received_review_reward from players"));
         }
 
         // Job 37: the sound switch is kept through Close (the next launch plays no music); the help board and the
