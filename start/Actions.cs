@@ -208,7 +208,7 @@ namespace TallaZa.Start
 
         /// <summary>
         /// What the player sees: each window SE9UIManager shows, layer by layer from the back, with its labels' texts
-        /// and the objects in it that take a tap; then what else takes a tap (the HUD, the town).
+        /// and the objects in it that take a tap; the tutorial finger; then what else takes a tap (the HUD, the town).
         /// </summary>
         public static string Screen()
         {
@@ -235,6 +235,12 @@ namespace TallaZa.Start
                     text.Append("side panel: ").Append(Path(panel.gameObject)).Append(" (").Append(panel.GetType().Name).AppendLine(")");
                     Labels(text, panel);
                 }
+            // The tutorial finger, while it shows, and what it points at.
+            var tutor = UnityEngine.Object.FindObjectOfType(typeof(Tutor)) as Tutor;
+            const System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var finger = tutor == null ? null : typeof(Tutor).GetField("finger", own).GetValue(tutor) as Transform;
+            var pointed = tutor == null ? null : typeof(Tutor).GetField("currentTarget", own).GetValue(tutor) as Transform;
+            if (finger != null && finger.gameObject.activeInHierarchy && pointed != null) text.Append("tutorial finger: at ").AppendLine(Path(pointed.gameObject));
             var others = UnityEngine.Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
                 .Where(c => c.enabled && c.gameObject.activeInHierarchy && !listed.Contains(c.gameObject))
                 .Select(c => Tappable(c.gameObject, paths)).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();

@@ -189,15 +189,20 @@ namespace TallaZa.Tests
         }
 
         // Job 25: the first mission's navigator, Alice, moves in with her house (bought with the day's bonus and the
-        // notice's incentive); at the next start her quest icon opens the mission's conversation, whose mission dialog,
-        // closed, leaves the mission's left icon; the shop it asks for (bought with the workshop's price) meets its goal,
-        // whose dialog pays the reward, and the mission completes.
+        // notice's incentive); at the next start the tutorial finger points at her and her quest icon opens the mission's
+        // conversation, whose mission dialog, closed, leaves the mission's left icon; the shop it asks for (bought with
+        // the workshop's price) meets its goal, whose dialog pays the reward, and the mission completes. The mission
+        // library, bought with the reward, replays the mission's story.
         [Fact]
         public void TheFirstMissionIsTakenFromItsNavigatorAndItsGoalMetByPlayingPaysItsReward()
         {
             const string Menu = "UI Root (2D)/MainMenuController/";
             const string Conversation = "UIRoot/Dialog/Anchor/LSDialogMissionConversation[UIWindow]/";
             const string Panels = "UI Root (2D)/LSPanelController/";
+            const string Groups = "UIRoot/Draggable/LSMissionLibraryGroupsListView/grid/";
+            const string Stories = "UIRoot/Draggable/LSMissionLibrariesListView/grid/0000000/";
+            const string Confirm = "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/";
+            const string Replay = "UIRoot/Overlap/Anchor/LSMissionLibraryConversationOverlap[UIWindow]/";
             const string ToTown = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\ntap " + Notice + "ButtonClose_Click\nwait 1\n"
                 + "tap " + Panel + "ButtonStart_Tap\nwait 2\n";
             Func<string, string> shop = tab => "tap " + Menu + "MenuRoll_Tap\nwait 1\ntap " + Menu + "ShopMenu_Click\nwait 2\n"
@@ -213,23 +218,40 @@ namespace TallaZa.Tests
             var taken = session.Play(ToTown + "screen\ntap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\ntap " + Conversation + "OnTap\nwait 1\n"
                 + "tap " + Conversation + "OnTap\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\nscreen\n"
                 + "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 1\ntap " + Panels + "LSPanelWorkShop/utilityButton\nwait 1\ntap " + Panels + "LSPanelBuildingUtility/trashButton\nwait 1\n"
-                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + shop("0000") + "screen\nquit\n");
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + shop("0000") + "screen\n" + shop("0003") + "screen\nquit\n");
             var screens = taken.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)", screens[1]);
+            Assert.Contains("tutorial finger: at UI Root (3D)/Panel/Characters/Resident", screens[1]);
             Assert.Contains("label missionTitle: Open a shop", screens[2]);
             Assert.Contains("label Status: 0 / 1", screens[2]);
             Assert.Contains("  tap UI Root (2D)/LeftIconPanel/LeftIcon(Clone)", screens[3]);
             var names = screens[4].Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList();
             int bellies = names.IndexOf("  label contentName: Bellies Shop");
+            int library = screens[5].Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList().IndexOf("  label contentName: Mission Library");
 
             var output = session.Play(ToTown + shop("0000") + buy(bellies) + "wait 70\nscreen\nstate\n"
-                + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\nstate\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\nquit\n");
+                + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\nstate\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\n"
+                + shop("0003") + buy(library) + "wait 5\ntap UI Root (3D)/Panel/Buildings/Mission Library\nwait 1\ntap " + Panels + "LSPanelMissionLibrary/OpenPanelButtonTap\nwait 2\n"
+                + "tap " + Groups + "0000001/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n"
+                + "tap " + Groups + "0000000/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\ntap " + Groups + "0000000/openButton/OpenMissionLibrariesTap\nwait 2\n"
+                + "tap " + Stories + "ShowStartMission\nwait 3\nscreen\ntap " + Replay + "OnTap\nwait 1\ntap " + Stories + "ShowClearMission\nwait 3\nscreen\nstate\nquit\n");
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow] (LSDialogMissionGoal, Opened)", output);
             Assert.Contains("label coinAmount: 300", output);
             var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
             Assert.Contains("coins 200,", states[0]);
             Assert.Contains("coins 500,", states[1]);
             Assert.Equal("3", session.Db("select status from player_missions where mission_id = 1"));
+
+            // The library: a group that takes a story ticket, the player having none, shows what is short and opens
+            // nothing; the free group opens on the first mission, whose beginning and end play again.
+            var stories = output.Substring(output.IndexOf("LSPanelMissionLibrary/OpenPanelButtonTap", StringComparison.Ordinal)).Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("label uiItemName: Story Ticket", stories[1]);
+            Assert.Contains("label uiRequiredQuantity: 1", stories[1]);
+            Assert.Contains("label msg: Let's open a shop in town.", stories[2]);
+            Assert.Contains("label msg: Well done!", stories[3]);
+            Assert.Contains("coins 400,", stories[3]);
+            Assert.Equal("1", session.Db("select count(*) from player_mission_library_groups where mission_library_group_id = 1"));
+            Assert.Equal("1", session.Db("select count(*) from player_mission_library_groups"));
         }
     }
 }
