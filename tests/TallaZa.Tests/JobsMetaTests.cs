@@ -218,7 +218,7 @@ namespace TallaZa.Tests
             var taken = session.Play(ToTown + "screen\ntap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\ntap " + Conversation + "OnTap\nwait 1\n"
                 + "tap " + Conversation + "OnTap\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\nscreen\n"
                 + "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 1\ntap " + Panels + "LSPanelWorkShop/utilityButton\nwait 1\ntap " + Panels + "LSPanelBuildingUtility/trashButton\nwait 1\n"
-                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + shop("0000") + "screen\n" + shop("0003") + "screen\nquit\n");
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + shop("0000") + "screen\nquit\n");
             var screens = taken.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)", screens[1]);
             Assert.Contains("tutorial finger: at UI Root (3D)/Panel/Characters/Resident", screens[1]);
@@ -227,14 +227,10 @@ namespace TallaZa.Tests
             Assert.Contains("  tap UI Root (2D)/LeftIconPanel/LeftIcon(Clone)", screens[3]);
             var names = screens[4].Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList();
             int bellies = names.IndexOf("  label contentName: Bellies Shop");
-            int library = screens[5].Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList().IndexOf("  label contentName: Mission Library");
 
             var output = session.Play(ToTown + shop("0000") + buy(bellies) + "wait 70\nscreen\nstate\n"
                 + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\nstate\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\n"
-                + shop("0003") + buy(library) + "wait 5\ntap UI Root (3D)/Panel/Buildings/Mission Library\nwait 1\ntap " + Panels + "LSPanelMissionLibrary/OpenPanelButtonTap\nwait 2\n"
-                + "tap " + Groups + "0000001/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n"
-                + "tap " + Groups + "0000000/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\ntap " + Groups + "0000000/openButton/OpenMissionLibrariesTap\nwait 2\n"
-                + "tap " + Stories + "ShowStartMission\nwait 3\nscreen\ntap " + Replay + "OnTap\nwait 1\ntap " + Stories + "ShowClearMission\nwait 3\nscreen\nstate\nquit\n");
+                + shop("0003") + "screen\nquit\n");
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow] (LSDialogMissionGoal, Opened)", output);
             Assert.Contains("label coinAmount: 300", output);
             var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
@@ -242,8 +238,14 @@ namespace TallaZa.Tests
             Assert.Contains("coins 500,", states[1]);
             Assert.Equal("3", session.Db("select status from player_missions where mission_id = 1"));
 
-            // The library: a group that takes a story ticket, the player having none, shows what is short and opens
-            // nothing; the free group opens on the first mission, whose beginning and end play again.
+            // The library, bought with the reward: a group that takes a story ticket, the player having none, shows what
+            // is short and opens nothing; the free group opens on the first mission, whose beginning and end play again.
+            var special = output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)).Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList();
+            output = session.Play(ToTown + shop("0003") + buy(special.IndexOf("  label contentName: Mission Library"))
+                + "wait 5\ntap UI Root (3D)/Panel/Buildings/Mission Library\nwait 1\ntap " + Panels + "LSPanelMissionLibrary/OpenPanelButtonTap\nwait 2\n"
+                + "tap " + Groups + "0000001/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n"
+                + "tap " + Groups + "0000000/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\ntap " + Groups + "0000000/openButton/OpenMissionLibrariesTap\nwait 2\n"
+                + "tap " + Stories + "ShowStartMission\nwait 3\nscreen\ntap " + Replay + "OnTap\nwait 1\ntap " + Stories + "ShowClearMission\nwait 3\nscreen\nstate\nquit\n");
             var stories = output.Substring(output.IndexOf("LSPanelMissionLibrary/OpenPanelButtonTap", StringComparison.Ordinal)).Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("label uiItemName: Story Ticket", stories[1]);
             Assert.Contains("label uiRequiredQuantity: 1", stories[1]);
