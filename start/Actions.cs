@@ -9,7 +9,7 @@ namespace TallaZa.Start
 {
     /// <summary>
     /// What the person holding the phone does, one action a line: `tap <path>`, `drag <path> <dx> <dy>`,
-    /// `type <path> <text>`, `wait <seconds>`, `screen`, `state`, `quit`. Paths are object names from the root, as GameObject.Find takes them.
+    /// `type <path> <text>`, `wait <seconds>`, `away`, `screen`, `state`, `quit`. Paths are object names from the root, as GameObject.Find takes them.
     /// A finger on an NGUI collider (a window's button, whose camera sends NGUI events) gives UICamera's press, release
     /// and click; on anything the tap manager's cameras receive (the town, its icons, the HUD) it gives the
     /// FingerGestures tap or drag, through the recognizers and raycasts the code registers.
@@ -49,10 +49,16 @@ namespace TallaZa.Start
                     if (words.Length != 2 || !Number(words[1], out seconds)) Console.WriteLine("start: wait <seconds>");
                     else GamePlayer.RunUntil(() => EngineLoop.HasQuit, (int)Math.Ceiling(seconds / EngineLoop.FrameTime));
                     break;
+                case "away":
+                    // The app leaves the screen (another app, a page it opened) and the player comes back to it.
+                    EngineLoop.Pause(true);
+                    EngineLoop.Pause(false);
+                    GamePlayer.Frame();
+                    break;
                 case "screen": Console.Write(Screen()); break;
                 case "state": Console.WriteLine(State()); break;
                 case "quit": return false;
-                default: Console.WriteLine("start: unknown action '" + words[0] + "' (tap, drag, type, wait, screen, state, quit)"); break;
+                default: Console.WriteLine("start: unknown action '" + words[0] + "' (tap, drag, type, wait, away, screen, state, quit)"); break;
             }
             return !EngineLoop.HasQuit;
         }
@@ -220,7 +226,7 @@ namespace TallaZa.Start
 
         /// <summary>
         /// What the player sees: each window SE9UIManager shows, layer by layer from the back, with its labels' texts
-        /// and the objects in it that take a tap; then what else takes a tap (the HUD, the town).
+        /// and the objects in it that take a tap; the tutorial finger; then what else takes a tap (the HUD, the town).
         /// </summary>
         public static string Screen()
         {
@@ -247,6 +253,12 @@ namespace TallaZa.Start
                     text.Append("side panel: ").Append(Path(panel.gameObject)).Append(" (").Append(panel.GetType().Name).AppendLine(")");
                     Labels(text, panel);
                 }
+            // The tutorial finger, while it shows, and what it points at.
+            var tutor = UnityEngine.Object.FindObjectOfType(typeof(Tutor)) as Tutor;
+            const System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var finger = tutor == null ? null : typeof(Tutor).GetField("finger", own).GetValue(tutor) as Transform;
+            var pointed = tutor == null ? null : typeof(Tutor).GetField("currentTarget", own).GetValue(tutor) as Transform;
+            if (finger != null && finger.gameObject.activeInHierarchy && pointed != null) text.Append("tutorial finger: at ").AppendLine(Path(pointed.gameObject));
             var others = UnityEngine.Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
                 .Where(c => c.enabled && c.gameObject.activeInHierarchy && !listed.Contains(c.gameObject))
                 .Select(c => Tappable(c.gameObject, paths)).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();

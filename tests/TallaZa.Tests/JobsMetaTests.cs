@@ -18,6 +18,7 @@ namespace TallaZa.Tests
         const string Bonus = "UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/";
         const string Series = "UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/";
         const string Notice = "UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/";
+        const string Incentive = "UIRoot/Overlap/Anchor/LSNoticeIncentiveDialog[UIWindow]/";
         const string Settings = "UIRoot/Dialog/Anchor/LSAppSettingsDialog[UIWindow]/";
         const string Languages = "UIRoot/Overlap/Anchor/LSLanguageSettingsOverlap[UIWindow]/";
         const string ResetData = "UIRoot/Overlap/Anchor/LSResetPlayerDataOverlap[UIWindow]/";
@@ -49,9 +50,11 @@ namespace TallaZa.Tests
         }
 
         // Jobs 34, 35, 38 and 41: the day's bonus is received once; the notice's page comes from the server and its
-        // incentive is given once however often its button is tapped; the news board opens; the save button saves to the
-        // server, which keeps the save, once while the panel is shown, and the game saves again every 180 seconds;
-        // leaving the app schedules the next day's bonus reminders; the cross-promotion finds no ads.
+        // incentive, once the notice is opened again from the panel, is given once however often its button is tapped,
+        // its dialog shown when the player comes back from the page the button opened; the news board opens; the save
+        // button saves to the server, which keeps the save, once while the panel is shown, and the game saves again every
+        // 180 seconds; leaving the app schedules the next day's bonus reminders, each under its own number; the
+        // cross-promotion finds no ads.
         [Fact]
         public void TheStartPanelGivesTheDaysBonusAndTheNoticesIncentiveOnceAndSaves()
         {
@@ -60,9 +63,10 @@ namespace TallaZa.Tests
             session.ClearCalls();
 
             var output = session.Play(ToTheBonus + "screen\n" + TakeTheBonus + "state\nscreen\n"
-                + "tap " + Notice + "incentiveButton\nwait 1\ntap " + Notice + "incentiveButton\nwait 1\nstate\n"
                 + "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonNotice_Tap\nwait 1\ntap " + Panel + "SaveClick\nwait 2\n"
-                + "tap " + Panel + "SaveClick\nwait 2\nwait 180\nquit\n");
+                + "tap " + Panel + "SaveClick\nwait 2\n"
+                + "tap " + Panel + "ShowNoticeClick\nwait 2\ntap " + Notice + "incentiveButton\nwait 1\ntap " + Notice + "incentiveButton\nwait 1\nstate\n"
+                + "away\nwait 1\nscreen\ntap " + Incentive + "Close\nwait 1\nwait 180\nquit\n");
 
             var bonus = Between(output, "window Overlap: " + Bonus.TrimEnd('/'), "> ");
             Assert.Contains("label uiRewardQuantity: 200", bonus);
@@ -72,18 +76,43 @@ namespace TallaZa.Tests
             Assert.Contains("/assets/notices/1.html loaded", output);
             Assert.Contains("state: game Playing, scene Loft, level 1, coins 300,", output);
             Assert.DoesNotContain("coins 400", output);
+            var back = output.Substring(output.IndexOf("> away", StringComparison.Ordinal));
+            Assert.Contains("window Overlap: " + Incentive.TrimEnd('/') + " (LSNoticeIncentiveDialog, Opened)", back);
+            Assert.Equal(1, back.Split(new[] { "(LSNoticeIncentiveDialog," }, StringSplitOptions.None).Length - 1);
+            Assert.DoesNotContain("(LSNoticeDialog,", back);
             Assert.Contains("LAN SDK: board notice", output);
             Assert.Equal("2", session.Db("select status from player_login_bonuses where login_bonus_id = 1"));
             Assert.Equal("1", session.Db("select received_incentive from player_notices where notice_id = 1"));
             Assert.Equal("300", session.Db("select free_coin from players"));
             Assert.Contains("ApiName: save_player_data", Between(output, "> tap " + Panel + "SaveClick", "> tap " + Panel + "SaveClick"));
             var again = output.Substring(output.LastIndexOf("> tap " + Panel + "SaveClick", StringComparison.Ordinal));
-            Assert.DoesNotContain("ApiName: save_player_data", Between(again, "> tap", "> wait 180"));
+            Assert.DoesNotContain("ApiName: save_player_data", Between(again, "> tap", "> tap " + Panel + "ShowNoticeClick"));
             Assert.Contains("ApiName: save_player_data", Between(again, "> wait 180", "> quit"));
             var kept = File.ReadAllText(Path.Combine(session.ServerData, "players", session.Db("select id from players") + ".json"));
             Assert.Contains("\"free_coin\":300,", kept);
-            Assert.Contains("ELAN: notification 1 scheduled in", output.Substring(output.IndexOf("> quit", StringComparison.Ordinal)));
+            var reminders = output.Substring(output.IndexOf("> quit", StringComparison.Ordinal));
+            Assert.Contains("ELAN: notification 1 scheduled in", reminders);
+            Assert.Contains("ELAN: notification 2 scheduled in", reminders);
             Assert.Contains("Unity CrossPromotion Load Failed.no ads", output);
+        }
+
+        // Job 41: the review prompt waits for the tenth launch a week after the first. At the tenth launch on the same
+        // phone within the week nothing is asked; with the first launch set back a week in the save (time away), the
+        // next launch sets the rating prompt up. The rating stand-in answers nothing (the prompt is the system's, which
+        // no tap here reaches), so no review reward is waiting.
+        [Fact]
+        public void TheReviewPromptIsSetUpAtTheTenthLaunchAWeekAfterTheFirst()
+        {
+            session.StartServer();
+            string output = "";
+            for (int launch = 1; launch <= 10; launch++) output = session.Play("");
+            Assert.Equal("10", session.Db("select start_game_number from other_status"));
+            Assert.DoesNotContain("AppRater: review prompt", output);
+
+            session.Db("update players set initial_launch_datetime = initial_launch_datetime - 7 * 24 * 3600");
+            output = session.Play("");
+            Assert.Contains("AppRater: review prompt \"AppRating_Title\" set up", output);
+            Assert.Equal("0", session.Db("select received_review_reward from players"));
         }
 
         // Job 37: the sound switch is kept through Close (the next launch plays no music); the help board and the
@@ -211,15 +240,20 @@ namespace TallaZa.Tests
         }
 
         // Job 25: the first mission's navigator, Alice, moves in with her house (bought with the day's bonus and the
-        // notice's incentive); at the next start her quest icon opens the mission's conversation, whose mission dialog,
-        // closed, leaves the mission's left icon; the shop it asks for (bought with the workshop's price) meets its goal,
-        // whose dialog pays the reward, and the mission completes.
+        // notice's incentive); at the next start the tutorial finger points at her and her quest icon opens the mission's
+        // conversation, whose mission dialog, closed, leaves the mission's left icon; the shop it asks for (bought with
+        // the workshop's price) meets its goal, whose dialog pays the reward, and the mission completes. The mission
+        // library, bought with the reward, replays the mission's story.
         [Fact]
         public void TheFirstMissionIsTakenFromItsNavigatorAndItsGoalMetByPlayingPaysItsReward()
         {
             const string Menu = "UI Root (2D)/MainMenuController/";
             const string Conversation = "UIRoot/Dialog/Anchor/LSDialogMissionConversation[UIWindow]/";
             const string Panels = "UI Root (2D)/LSPanelController/";
+            const string Groups = "UIRoot/Draggable/LSMissionLibraryGroupsListView/grid/";
+            const string Stories = "UIRoot/Draggable/LSMissionLibrariesListView/grid/0000000/";
+            const string Confirm = "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/";
+            const string Replay = "UIRoot/Overlap/Anchor/LSMissionLibraryConversationOverlap[UIWindow]/";
             const string ToTown = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\ntap " + Notice + "ButtonClose_Click\nwait 1\n"
                 + "tap " + Panel + "ButtonStart_Tap\nwait 2\n";
             Func<string, string> shop = tab => "tap " + Menu + "MenuRoll_Tap\nwait 1\ntap " + Menu + "ShopMenu_Click\nwait 2\n"
@@ -238,6 +272,7 @@ namespace TallaZa.Tests
                 + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + shop("0000") + "screen\nquit\n");
             var screens = taken.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)", screens[1]);
+            Assert.Contains("tutorial finger: at UI Root (3D)/Panel/Characters/Resident", screens[1]);
             Assert.Contains("label missionTitle: Open a shop", screens[2]);
             Assert.Contains("label Status: 0 / 1", screens[2]);
             Assert.Contains("  tap UI Root (2D)/LeftIconPanel/LeftIcon(Clone)", screens[3]);
@@ -245,13 +280,31 @@ namespace TallaZa.Tests
             int bellies = names.IndexOf("  label contentName: Bellies Shop");
 
             var output = session.Play(ToTown + shop("0000") + buy(bellies) + "wait 70\nscreen\nstate\n"
-                + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\nstate\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\nquit\n");
+                + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\nstate\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\n"
+                + shop("0003") + "screen\nquit\n");
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow] (LSDialogMissionGoal, Opened)", output);
             Assert.Contains("label coinAmount: 300", output);
             var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
             Assert.Contains("coins 200,", states[0]);
             Assert.Contains("coins 500,", states[1]);
             Assert.Equal("3", session.Db("select status from player_missions where mission_id = 1"));
+
+            // The library, bought with the reward: a group that takes a story ticket, the player having none, shows what
+            // is short and opens nothing; the free group opens on the first mission, whose beginning and end play again.
+            var special = output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)).Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList();
+            output = session.Play(ToTown + shop("0003") + buy(special.IndexOf("  label contentName: Mission Library"))
+                + "wait 5\ntap UI Root (3D)/Panel/Buildings/Mission Library\nwait 1\ntap " + Panels + "LSPanelMissionLibrary/OpenPanelButtonTap\nwait 2\n"
+                + "tap " + Groups + "0000001/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n"
+                + "tap " + Groups + "0000000/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\ntap " + Groups + "0000000/openButton/OpenMissionLibrariesTap\nwait 2\n"
+                + "tap " + Stories + "ShowStartMission\nwait 3\nscreen\ntap " + Replay + "OnTap\nwait 1\ntap " + Stories + "ShowClearMission\nwait 3\nscreen\nstate\nquit\n");
+            var stories = output.Substring(output.IndexOf("LSPanelMissionLibrary/OpenPanelButtonTap", StringComparison.Ordinal)).Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("label uiItemName: Story Ticket", stories[1]);
+            Assert.Contains("label uiRequiredQuantity: 1", stories[1]);
+            Assert.Contains("label msg: Let's open a shop in town.", stories[2]);
+            Assert.Contains("label msg: Well done!", stories[3]);
+            Assert.Contains("coins 400,", stories[3]);
+            Assert.Equal("1", session.Db("select count(*) from player_mission_library_groups where mission_library_group_id = 1"));
+            Assert.Equal("1", session.Db("select count(*) from player_mission_library_groups"));
         }
     }
 }
