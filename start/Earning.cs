@@ -12,8 +12,8 @@ namespace TallaZa.Start
     /// start/Town.cs): the items bag with its own close overlay, the sell-a-lot dialog's batch buttons, a workshop's
     /// recipe row, the HUD's pop-item collection panel, the bus stop's speech-bubble atlas, the bus and the taxi, the
     /// passer-by's vehicle and body, the made item's icon over a workshop, the item auto-collector's icons, the coin of a
-    /// shop's collected sales, a ghost's sprite, the drag manager of an item on the street, the fairy, and the helper Jheon
-    /// with his glider.
+    /// shop's collected sales, a ghost's sprite, the drag manager of an item on the street, the fairy, the helper Jheon
+    /// with his glider, a character's balloon, and the characters' built-in animations with their parts.
     /// </summary>
     public static class Earning
     {
@@ -107,9 +107,41 @@ namespace TallaZa.Start
             Resources.Register("Prefab/Jheon/JheonsGlider", glider);
             SceneBuilder.Set(jheon.GetComponent("HelperJheonController"), "gliderPrefabPath", "Prefab/Jheon/JheonsGlider");
 
+            // The characters' built-in animations (blank, as Resources loads them) have the parts the code looks up by
+            // name, such as the front hand a balloon is tied to.
+            var parts = Enum.GetValues(typeof(CharacterPartOnSsSpriteType)).Cast<CharacterPartOnSsSpriteType>().Select(CharacterPartHelper.GetPartName)
+                .Where(name => name != null).Select(name => new SsPartRes { Name = name }).ToArray();
+            foreach (CharacterMotionType motion in Enum.GetValues(typeof(CharacterMotionType)))
+            {
+                var animation = CharacterMotion.LoadBuiltinAnimation(motion);
+                if (animation != null) animation.PartList = parts;
+            }
+
+            // A resident's balloon (a shop's or the circus tent's), as a passer-by's.
+            var resident = (GameObject)characterManager.GetType().GetField("residentPrefab").GetValue(characterManager);
+            SceneBuilder.Set(resident.GetComponent("CharacterSprite"), "balloonPrefab", Balloon(s));
+
             var coin = (GameObject)characterManager.GetType().GetField("floatingCoinPrefab").GetValue(characterManager);
             foreach (var floating in new[] { coin, Resources.Load("Prefab/Interior/FloatingClover") as GameObject })
                 if (floating != null && floating.GetComponent("FloatItemMotion") == null) s.Fill(s.Add(floating, "FloatItemMotion"), 1);
+        }
+
+        static GameObject balloon;
+
+        /// <summary>
+        /// The balloon a character holds after shopping (a shop's accessory, or from the circus tent): its balloon, which a
+        /// finger taps (its collider), and its thread, both blank sprites.
+        /// </summary>
+        static GameObject Balloon(SceneBuilder s)
+        {
+            if (balloon != null) return balloon;
+            balloon = s.Child(s.Assets, "Balloon");
+            var script = s.Add(balloon, "Balloon");
+            var sprite = s.Child(balloon, "balloon");
+            s.Add(sprite, "BoxCollider");
+            SceneBuilder.Set(script, "balloon", s.Add(sprite, "UISprite"));
+            SceneBuilder.Set(script, "thread", s.Add(s.Child(balloon, "thread"), "UISprite"));
+            return balloon;
         }
 
         /// <summary>The HUD's pop-item collection panel, which every item on the street reads when tapped; then the town's.</summary>
@@ -162,6 +194,7 @@ namespace TallaZa.Start
                 var rotation = s.Child(passerby, "NormalRotation");
                 s.Add(s.Child(rotation, "vehicle"), "SsSprite");
                 var body = s.Child(rotation, "BodyParent");
+                SceneBuilder.Set(s.Add(body, "CharacterSprite"), "balloonPrefab", Balloon(s));
                 foreach (var script in new[] { "SsSprite", "CharacterSprite", "PasserbyVisitor", "VisitorShopper" }) s.Fill(s.Add(body, script), 2);
             }
 

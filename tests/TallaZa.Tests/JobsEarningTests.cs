@@ -243,6 +243,25 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void APasserbyShoppingAtTheCircusTentHoldsABalloonThatPaysCoinsOnceWhenTapped()
+        {
+            session.StartServer();
+            // The circus tent (the shop list's twelfth building); then five minutes of taps on the passer-by, and on the
+            // balloon in its hand while it shops (off the vehicle, among the characters).
+            var taps = string.Concat(Enumerable.Repeat("wait 2\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n"
+                + "tap UI Root (3D)/Panel/Characters/BodyParent/Balloon(Clone)/balloon\n", 150));
+
+            var output = session.Play(FirstCoins() + Buy(0, 11) + "state\n" + taps);
+
+            Assert.Contains("coins 410, marbles 0, hearts 0, buildings 1: Circus Tent 1", output.Substring(output.LastIndexOf("> state")));
+            // Each balloon tapped in a hand paid 40 to 60 coins once (gone with the tap, its spot takes no second one).
+            var balloons = output.Split("tapped object = balloon").Length - 1;
+            var paid = int.Parse(session.Db("select free_coin from players")) - 410;
+            Assert.True(balloons > 0 && paid >= 40 * balloons && paid <= 60 * balloons, balloons + " balloons paid " + paid);
+            Assert.Contains("start: no object 'UI Root (3D)/Panel/Characters/BodyParent/Balloon(Clone)/balloon'", output.Substring(output.IndexOf("tapped object = balloon")));
+        }
+
+        [Fact]
         public void AGhostInTheLoftTappedGivesItsItem()
         {
             session.StartServer();
