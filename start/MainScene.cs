@@ -103,7 +103,10 @@ namespace TallaZa.Start
             var drag = s.Child(gestures, "DragManager");
             s.Add(drag, "DragRecognizer");
             SceneBuilder.Set(activator, "dragManager", s.Add(drag, "DragManager"));
-            SceneBuilder.Set(activator, "scrollManager", s.Add(s.Child(gestures, "ScrollManager"), "LSScrollManager"));
+            // The town scrolls with a finger dragged over it (the scroll manager's own drag recognizer).
+            var scroll = s.Child(gestures, "ScrollManager");
+            s.Add(scroll, "DragRecognizer");
+            SceneBuilder.Set(activator, "scrollManager", s.Add(scroll, "LSScrollManager"));
             var tap = s.Child(gestures, "TapManager");
             s.Add(tap, "TapRecognizer");
             SceneBuilder.Set(activator, "tapManager", s.Add(tap, "TapManager"));
@@ -222,7 +225,18 @@ namespace TallaZa.Start
             // The floor's masks (the sections a building may move to) are drawn by its own panel.
             s.Add(panel.transform.Find("Floor").gameObject, "UIPanel");
             foreach (var tagged in new[] { "SceneLimitLeft", "SceneLimitRight", "FireworkParent", "ObakeParent" }) s.Child(panel, tagged, tagged);
-            s.Add(s.Child(panel, "SunLight", "SweetsSunLight"), "SunLightController");
+            var sunLight = s.Add(s.Child(panel, "SunLight", "SweetsSunLight"), "SunLightController");
+            // The Sweets area's sun light shows one pattern, a blank sprite (its art is missing).
+            var pattern = s.Add(s.Child(sunLight.gameObject, "SunLightPattern"), "SunLightPattern");
+            var sunSprite = s.Add(pattern.gameObject, "SsSprite");
+            SceneBuilder.Set(pattern, "LastAnimation", sunSprite);
+            foreach (var list in new[] { new object[] { pattern, "patternList", sunSprite }, new object[] { sunLight, "sunLightPatterns", pattern } })
+            {
+                var field = list[0].GetType().GetField((string)list[1]);
+                var items = (System.Collections.IList)Activator.CreateInstance(field.FieldType);
+                items.Add(list[2]);
+                field.SetValue(list[0], items);
+            }
             s.Add(s.Child(s.Child(panel, "BackGround"), "Wallpaper"), "LSTexturePrefetcher");
             var scroll = s.Child(panel, "ScrollObject");
             foreach (var side in new[] { "LEFT", "RIGHT" })

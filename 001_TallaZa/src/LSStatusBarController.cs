@@ -149,12 +149,24 @@ public class LSStatusBarController : MonoBehaviour
         {
             player.OnMarbleChanged += this.Player_OnMarbleChanged;
             player.OnCoinChanged += this.UpdateCoin;
+            player.OnLevelUp += this.Player_OnLevelUp;
         }
     }
 
     void Player_OnMarbleChanged(Player sender)
     {
         UpdateMarble();
+    }
+
+    /// <summary>
+    /// レベルアップ：レベル表示を更新し、レベルアップの演出（報酬のダイアログまで）を出す
+    /// </summary>
+    void Player_OnLevelUp(Player sender)
+    {
+        UpdateLevel();
+        var panel = SE9UIManager.CreateWindow<LSPanelLvup>(string.Empty, true);
+        panel.LevelToShow = sender.Level;
+        SE9UIManager.ShowWindow(panel, false, true);
     }
     /// <summary>
     ///  メインメニュー - プレイヤーステータスのプラスボタン表示制御
@@ -282,6 +294,7 @@ public class LSStatusBarController : MonoBehaviour
             player.OnHeartChanged -= this.UpdateStatusBarItems;
             player.OnMarbleChanged -= this.Player_OnMarbleChanged;
             player.OnCoinChanged -= this.UpdateCoin;
+            player.OnLevelUp -= this.Player_OnLevelUp;
         }
     }
     #endregion

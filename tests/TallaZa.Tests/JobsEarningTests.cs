@@ -227,6 +227,49 @@ namespace TallaZa.Tests
             Assert.Contains("start: no object '" + stock + "'", output.Substring(output.IndexOf("> wait 5")));
         }
 
+        /// <summary>
+        /// The stocks grown while the player was away (the shops' stock times an hour older on the phone), collected: the
+        /// shop the Slot Machine stands at on the left first, then, the town dragged, the three to its right.
+        /// </summary>
+        string CollectTheStocksAfterAnHourAway()
+        {
+            session.Db("update player_buildings set current_stock_time = current_stock_time - 3600 where building_id in (20, 25, 31)");
+            const string stock = "tap UI Root (2D) Icons/IconsContainer/stockIconPrefab(Clone)";
+            return stock + "#4\nwait 4\ntap UIRoot/Panel/Anchor/LSPanelAppearHarapeko[UIWindow]/Close\nwait 1\ndrag " + Town + "Bellies Shop -400 0\nwait 2\n"
+                + string.Concat(Enumerable.Repeat(stock + "\nwait 4\n", 3)) + "wait 5\n";
+        }
+
+        // Job 25, the player's level: stars (five a stock collected at a level 1 shop, one a building level built) fill
+        // the level's experience (level_players: 200 for level 2); the level-up gives the level's rewards (200 coins, a
+        // heart) and shows them with the buildings it releases; a shop of a higher level is refused before.
+        [Fact]
+        public void FourShopsStocksCollectedAfterAnHourAwayRaiseThePlayerToLevel2WithItsRewards()
+        {
+            session.StartServer();
+            var shop = Menu("ShopMenu_Click") + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite\nwait 2\n";
+            // The Book Shop (the list's twelfth) waits for level 2; two Bellies Shops, the Fortune Teller and the Slot Machine.
+            var built = session.Play(FirstCoins() + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/011/Click\nwait 1\nscreen\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/Close\nwait 1\nstate\n"
+                + Buy(0, 0) + Buy(0, 0) + Buy(0, 4) + Buy(0, 4) + "state\n");
+            Assert.Contains("label 1: House_LevelTarinai", built);
+            Assert.Contains("level 1, coins 610, marbles 0, hearts 0, buildings 0", built);
+            Assert.Contains("level 1, coins 10, marbles 0, hearts 0, buildings 4: Bellies Shop 1, Bellies Shop 1, Fortune Teller 1, Slot Machine 1", built);
+
+            var output = session.Play(Opening + CollectTheStocksAfterAnHourAway() + "state\nscreen\n"
+                + "tap UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow]/Ok_Click\nwait 2\nscreen\n");
+
+            // 4 + 4 x 50 stars: level 2 with 4 over; the day's login bonus (200) and the level's 200 coins.
+            Assert.Contains("state: game Playing, scene Loft, level 2, coins 410, marbles 0, hearts 1,", output);
+            Assert.Equal("4", session.Db("select experience from players"));
+            Assert.Equal("1", session.Db("select count(*) from player_coin_histories where tag = 'LEVEL_UP_2'"));
+            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow] (LSLvUpDialog, Opened)", screens[1]);
+            Assert.Contains("label rewardsCoin: 200", screens[1]);
+            Assert.Contains("label rewardsHeart: 1", screens[1]);
+            Assert.Contains("label ContentLabel: Book Shop", screens[1]);
+            Assert.DoesNotContain("LSLvUpDialog", screens[2]);
+        }
+
         [Fact]
         public void APasserbyTappedOnTheWayInGivesAMelodyAndShopsAtTheNewShop()
         {
