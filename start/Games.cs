@@ -203,13 +203,12 @@ namespace TallaZa.Start
         }
 
         // The sugar cannon (the sweets catch's building, once the town's building prefabs are registered): its game
-        // controller, the shooter that throws sweets and hearts, and the field they fall on (tagged for the shooter).
+        // controller and the shooter that throws sweets and hearts into the mini game's field (MainScene).
         static void SweetsShooter(SceneBuilder s, GameObject building)
         {
             if (building == null) return;
             s.Add(building, "SweetsCatchGameController");
-            var field = s.Child(building, "SweetsCatchField", "SweetsCatchField");
-            var sweet = s.Child(s.Assets, "Sweet");
+            var sweet = s.Child(s.Assets, "Sweet", null, "MiniGame");
             s.Add(sweet, "BoxCollider");
             s.Add(sweet, "Rigidbody");
             var sweetScript = s.Add(sweet, "SweetsCatchGameSweet");

@@ -259,6 +259,8 @@ namespace TallaZa.Start
 
             var miniGame = Prefab(s, holder, "UI Root (MiniGame Field)", "UIRoot");
             Camera(s, miniGame, "Camera", null, "MiniGame");
+            // The sweets catch's field (tagged for its shooter), where the sweets fly before the mini game's camera.
+            s.Child(miniGame, "SweetsCatchField", "SweetsCatchField", "MiniGame");
             SceneBuilder.Set(manager, "uiRootMiniGameFieldPrefab", miniGame);
         }
 

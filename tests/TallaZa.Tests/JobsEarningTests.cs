@@ -229,7 +229,7 @@ namespace TallaZa.Tests
 
         /// <summary>
         /// The stocks grown while the player was away (the shops' stock times an hour older on the phone), collected: the
-        /// shop the Slot Machine stands at on the left first, then, the town dragged, the three to its right.
+        /// Slot Machine's first (it stands on the left), then, the town dragged, the three others' to its right.
         /// </summary>
         string CollectTheStocksAfterAnHourAway()
         {
@@ -239,28 +239,37 @@ namespace TallaZa.Tests
                 + string.Concat(Enumerable.Repeat(stock + "\nwait 4\n", 3)) + "wait 5\n";
         }
 
-        // Job 25, the player's level: stars (five a stock collected at a level 1 shop, one a building level built) fill
-        // the level's experience (level_players: 200 for level 2); the level-up gives the level's rewards (200 coins, a
-        // heart) and shows them with the buildings it releases; a shop of a higher level is refused before.
+        // Jobs 25 (the player's level) and 21 (the sweets catch), the level-up being the way to the Sweets area. Stars
+        // (five a stock collected at a level 1 shop, one a building level built) fill the level's experience
+        // (level_players: 200 for level 2, 600 more for level 3); each level-up gives the level's rewards (coins and a
+        // heart) and shows them with the buildings it releases; a shop of a higher level is refused before. At level 3
+        // the Sweets Door (800 coins) is refused while the coins are short, then bought with the shops' sale; in the
+        // Sweets area the Sugar Cannon's game shoots sweets, and those the player taps are caught (a heart each, or the
+        // candy); the next game waits the cannon's recovery time (600 s). A round ends when a sweet lands, which takes
+        // the engine's bodies moving: the stand-in moves none, so the result dialog is not reached here.
         [Fact]
-        public void FourShopsStocksCollectedAfterAnHourAwayRaiseThePlayerToLevel2WithItsRewards()
+        public void ShopsStocksRaiseThePlayerToLevel3WhoseSweetsDoorLeadsToTheSweetsCatch()
         {
             session.StartServer();
             var shop = Menu("ShopMenu_Click") + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite\nwait 2\n";
+            const string closeShop = "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/Close\nwait 1\n";
+            const string later = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 2\n";
+            Func<string, string> sell = building => "tap " + Town + building + "\nwait 1\ntap " + Panels + "LSPanelShop/utilityButton\nwait 1\ntap " + Panels
+                + "LSPanelBuildingUtility/trashButton\nwait 1\ntap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n";
+            const string sweet = "tap UI Root (MiniGame Field)/SweetsCatchField/Sweet\nwait 1\n";
+
             // The Book Shop (the list's twelfth) waits for level 2; two Bellies Shops, the Fortune Teller and the Slot Machine.
             var built = session.Play(FirstCoins() + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/011/Click\nwait 1\nscreen\n"
-                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/Close\nwait 1\nstate\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + closeShop + "state\n"
                 + Buy(0, 0) + Buy(0, 0) + Buy(0, 4) + Buy(0, 4) + "state\n");
             Assert.Contains("label 1: House_LevelTarinai", built);
             Assert.Contains("level 1, coins 610, marbles 0, hearts 0, buildings 0", built);
             Assert.Contains("level 1, coins 10, marbles 0, hearts 0, buildings 4: Bellies Shop 1, Bellies Shop 1, Fortune Teller 1, Slot Machine 1", built);
 
-            var output = session.Play(Opening + CollectTheStocksAfterAnHourAway() + "state\nscreen\n"
-                + "tap UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow]/Ok_Click\nwait 2\nscreen\n");
-
             // 4 + 4 x 50 stars: level 2 with 4 over; the day's login bonus (200) and the level's 200 coins.
+            var output = session.Play(Opening + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\nscreen\ntap UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow]/Ok_Click\nwait 2\nscreen\n");
             Assert.Contains("state: game Playing, scene Loft, level 2, coins 410, marbles 0, hearts 1,", output);
-            Assert.Equal("4", session.Db("select experience from players"));
             Assert.Equal("1", session.Db("select count(*) from player_coin_histories where tag = 'LEVEL_UP_2'"));
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow] (LSLvUpDialog, Opened)", screens[1]);
@@ -268,6 +277,33 @@ namespace TallaZa.Tests
             Assert.Contains("label rewardsHeart: 1", screens[1]);
             Assert.Contains("label ContentLabel: Book Shop", screens[1]);
             Assert.DoesNotContain("LSLvUpDialog", screens[2]);
+
+            // Two more hours away: 4 + 2 x 200; at the third, level 3 with its 300 coins.
+            session.Play(later + CollectTheStocksAfterAnHourAway());
+            session.Play(later + CollectTheStocksAfterAnHourAway());
+            Assert.Equal("404", session.Db("select experience from players"));
+            output = session.Play(later + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\n" + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/005/Click\nwait 1\nscreen\n"
+                + "tap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n" + closeShop + "state\n"
+                + sell("Bellies Shop") + sell("Bellies Shop") + sell("Fortune Teller") + sell("Slot Machine") + Buy(0, 5) + "state\n"
+                + Menu("MapMenu_Click") + "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/sweetsAnimation\nwait 5\n" + Buy(0, 12)
+                + "tap " + Town + "Sugar Cannon\nwait 2\ntap " + Panels + "LSPanelSweetsCatch/uiStartGameButton\nwait 2\nscreen\n"
+                + "tap UIRoot/Overlap/Anchor/LSSweetsCatchStartDialog[UIWindow]/OnOkClick\nwait 1.5\n" + sweet + sweet + sweet + "wait 5\nstate\n");
+            screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            // 410 and the level's 300 coins, a heart more.
+            Assert.Contains("level 3, coins 710, marbles 0, hearts 2,", states[0]);
+            // The door's 800 coins are short: the code's own dialog, and nothing bought.
+            Assert.Contains("label uiCurrentQuantity: 710", screens[1]);
+            Assert.Contains("label uiRequiredQuantity: 800", screens[1]);
+            Assert.Contains("level 3, coins 710, marbles 0, hearts 2, buildings 4:", states[1]);
+            // 710 + the shops' 300 - 800.
+            Assert.Contains("level 3, coins 210, marbles 0, hearts 2, buildings 1: Sweets Door 1", states[2]);
+            Assert.Contains("window Overlap: UIRoot/Overlap/Anchor/LSSweetsCatchStartDialog[UIWindow] (LSSweetsCatchStartDialog, Opened)", screens[2]);
+            Assert.Contains("scene Sweets, level 3, coins 110,", states[3]);
+            Assert.Contains("Sugar Cannon 1", states[3]);
+            // The sweets tapped once tappable are caught: hearts (one each, heart_multipler 1) or the candy (item 2101).
+            Assert.Equal("1", session.Db("select heart - 2 + (select coalesce(sum(quantity), 0) from player_items where item_id = 2101) > 0 from players"));
+            Assert.Equal("1", session.Db("select next_recovered_time - created between 600 and 700 from player_buildings where building_id = 163"));
         }
 
         [Fact]
