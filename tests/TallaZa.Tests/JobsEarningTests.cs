@@ -259,8 +259,8 @@ namespace TallaZa.Tests
                 + "LSPanelBuildingUtility/trashButton\nwait 1\ntap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n";
             const string sweet = "tap UI Root (MiniGame Field)/SweetsCatchField/Sweet\nwait 1\n";
 
-            // The Book Shop (the list's twelfth) waits for level 2; two Bellies Shops, the Fortune Teller and the Slot Machine.
-            var built = session.Play(FirstCoins() + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/011/Click\nwait 1\nscreen\n"
+            // The Book Shop (the list's thirteenth) waits for level 2; two Bellies Shops, the Fortune Teller and the Slot Machine.
+            var built = session.Play(FirstCoins() + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/012/Click\nwait 1\nscreen\n"
                 + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + closeShop + "state\n"
                 + Buy(0, 0) + Buy(0, 0) + Buy(0, 4) + Buy(0, 4) + "state\n");
             Assert.Contains("label 1: House_LevelTarinai", built);
