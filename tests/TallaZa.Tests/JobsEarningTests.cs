@@ -146,9 +146,9 @@ namespace TallaZa.Tests
             session.StartServer();
             const string mode = "tap UI Root (2D) Icons/IconsContainer/CCIconPrefab(Clone)\nwait 1\n";
             Func<string, string> pass = stone => "drag " + stone + " 30 0\nwait 1\n";
-            string left = FirstStone + "#2", right = FirstStone + "#3";
+            string right = FirstStone + "#3";
 
-            var output = session.Play(FirstCoins() + Buy(3, 6) + "state\n" + pass(left) + pass(left) + mode + pass(right) + pass(right) + pass(right));
+            var output = session.Play(FirstCoins() + Buy(3, 6) + "state\n" + pass(right) + pass(right) + mode + pass(right) + pass(right) + pass(right));
 
             // Before the mode a finger passing over a stone gathers nothing; in it, each pass gathers one, until the small
             // stone's two are used up and it takes no more.
