@@ -289,7 +289,7 @@ namespace TallaZa.Tests
                 + "tap " + Town + "Sugar Cannon\nwait 2\ntap " + Panels + "LSPanelSweetsCatch/uiStartGameButton\nwait 2\nscreen\n"
                 + "tap UIRoot/Overlap/Anchor/LSSweetsCatchStartDialog[UIWindow]/OnOkClick\nwait 1.5\n" + sweet + sweet + sweet + "wait 5\nstate\n");
             screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
-            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            var states = StartSession.States(output);
             // 410 and the level's 300 coins, a heart more.
             Assert.Contains("level 3, coins 710, marbles 0, hearts 2,", states[0]);
             // The door's 800 coins are short: the code's own dialog, and nothing bought.

@@ -108,7 +108,7 @@ namespace TallaZa.Tests
 
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("tap " + button, screens[1]);
-            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            var states = StartSession.States(output);
             Assert.Contains("carnival open", states[0]);
             Assert.DoesNotContain("carnival open", states.Last());
             // The carnival took the gauge's notes: its button is gone, and stays so once the carnival is over.
@@ -188,7 +188,7 @@ namespace TallaZa.Tests
                 + "quit\n");
 
             Assert.Equal(12, session.Calls().Count(c => c == "save_invitation_message"));
-            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            var states = StartSession.States(output);
             Assert.Contains("hearts 60", states[0]);
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("(LSFortuneTellingGetPrizeDialog, Opened)", screens[1]);

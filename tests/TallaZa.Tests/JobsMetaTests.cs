@@ -284,7 +284,7 @@ namespace TallaZa.Tests
                 + shop("0003") + "screen\nquit\n");
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow] (LSDialogMissionGoal, Opened)", output);
             Assert.Contains("label coinAmount: 300", output);
-            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToList();
+            var states = StartSession.States(output);
             Assert.Contains("coins 200,", states[0]);
             Assert.Contains("coins 500,", states[1]);
             Assert.Equal("3", session.Db("select status from player_missions where mission_id = 1"));

@@ -70,7 +70,7 @@ namespace TallaZa.Tests
             Assert.Contains("window Panel: UIRoot/Panel/Anchor/LSClothChangePanel[UIWindow]", screens[5]);
             Assert.Contains("label uiName: Alice", screens[5]);
             Assert.Contains("label uiPriceValue: 100", screens[5]);
-            var states = output.Split('\n').Where(l => l.StartsWith("state: ")).ToArray();
+            var states = StartSession.States(output);
             Assert.Contains("coins 100,", states[0]);
             Assert.Contains("coins 0,", states[1]);
 

@@ -54,11 +54,6 @@ namespace TallaZa.Tests
             }).ToArray();
         }
 
-        static string[] States(string output)
-        {
-            return output.Split('\n').Where(l => l.StartsWith("state: ")).ToArray();
-        }
-
         [Fact]
         public void TheStartPanelOpensFromTheMenuAndItsStartButtonClosesIt()
         {
@@ -93,7 +88,7 @@ namespace TallaZa.Tests
             var shortage = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
             Assert.Contains("(LSShortOfMaterialsDialog, Opened)", shortage);
             Assert.Contains("label uiRequiredQuantity: 200", shortage);
-            var states = States(output);
+            var states = StartSession.States(output);
             Assert.Contains("coins 0, marbles 0, hearts 0, buildings 1: Loft Workshop 1", states[0]);
             Assert.Contains("coins 400, marbles 0, hearts 0, buildings 0", states[1]);
             Assert.Contains("coins 200,", states[2]);
@@ -107,7 +102,7 @@ namespace TallaZa.Tests
             var house = Buy(0).Select(a => a.Replace("tabMenuArea/0000", "tabMenuArea/0001"));
             var output = Play(SellWorkshop.Concat(house).Concat(new[] { "wait 125", "state" }).ToArray());
 
-            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Alice's House 1", States(output).Last());
+            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Alice's House 1", StartSession.States(output).Last());
             Assert.Equal("2", session.Db("select status from player_buildings where building_id = 1"));
             Assert.Equal("1", session.Db("select count(*) from player_characters"));
             // Its colour is chosen when it is built (none of this house's in the master data), so its end runs through.
@@ -130,7 +125,7 @@ namespace TallaZa.Tests
             var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
             Assert.Contains("(WelcomePanel, Opened)", screen);
             Assert.Contains("BuildingLevelUp_Yattekitayo", screen);
-            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 1: Rabbit House 1", States(output).Last());
+            Assert.Contains("coins 300, marbles 0, hearts 0, buildings 1: Rabbit House 1", StartSession.States(output).Last());
             Assert.Equal("1", session.Db("select count(*) from player_characters where name_id > 100"));
         }
 
@@ -151,7 +146,7 @@ namespace TallaZa.Tests
             }
             var output = Play(actions.Concat(new[] { "state", "screen" }).ToArray());
 
-            Assert.Contains("coins 280, marbles 0, hearts 0, buildings 4: Loft Floor 1, Flower Bed 1, Blue Wallpaper 1, Lamp Post 1", States(output).Last());
+            Assert.Contains("coins 280, marbles 0, hearts 0, buildings 4: Loft Floor 1, Flower Bed 1, Blue Wallpaper 1, Lamp Post 1", StartSession.States(output).Last());
             var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None).Last();
             Assert.Contains("tap UI Root (3D)/Panel/DecoFloor/Loft Floor", screen);
             Assert.Contains("tap UI Root (3D)/Panel/BackGround/Wallpaper/Blue Wallpaper", screen);
@@ -213,7 +208,7 @@ namespace TallaZa.Tests
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("(LSMovingBuildingPanel, Opened)", screens[1]);
             Assert.DoesNotContain("LSMovingBuildingPanel", screens[2]);
-            Assert.Contains("coins 150, marbles 0, hearts 0, buildings 5", States(output).Last());
+            Assert.Contains("coins 150, marbles 0, hearts 0, buildings 5", StartSession.States(output).Last());
             Assert.Equal("0", session.Db("select land_x1 from player_buildings where building_id = 100"));
             Assert.Equal("1", session.Db("select land_x1 from player_buildings where building_id = 20"));
         }
@@ -236,7 +231,7 @@ namespace TallaZa.Tests
             Assert.Contains("label bonusLabel: +10%", screens[2]);
             Assert.Contains("(LSShortOfMaterialsDialog, Opened)", screens[3]);
             Assert.Contains("label uiRequiredQuantity: 30", screens[3]);
-            Assert.Contains("coins 0, marbles 0, hearts 0, buildings 6: Bellies Shop 1, Flower Bed 1, Flower Bed 1, Lamp Post 1, Blue Wallpaper 1, Blue Wallpaper 1", States(output).Last());
+            Assert.Contains("coins 0, marbles 0, hearts 0, buildings 6: Bellies Shop 1, Flower Bed 1, Flower Bed 1, Lamp Post 1, Blue Wallpaper 1, Blue Wallpaper 1", StartSession.States(output).Last());
         }
 
         [Fact]
@@ -254,7 +249,7 @@ namespace TallaZa.Tests
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             Assert.Contains("label 1: Error_MarbleMessage", screens[1]);
             Assert.Contains("label 1: Error_CoinMessage", screens[2]);
-            var states = States(output);
+            var states = StartSession.States(output);
             Assert.Contains("coins 0,", states[0]);
             Assert.Contains("coins 300, marbles 0, hearts 0, buildings 0", states[1]);
             Assert.Equal("-10", session.Db("select land_x1 from player_scenes where scene_id = 1"));
@@ -269,7 +264,7 @@ namespace TallaZa.Tests
             }).Concat(Menu("MapMenu_Click")).Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/warehouseAnimation", "wait 5", "state",
                 "tap UI Root (2D)/LSWarehousePanel(Clone)/OnBackClick", "wait 5", "state" }).ToArray());
 
-            var states = States(output);
+            var states = StartSession.States(output);
             Assert.Contains("scene Warehouse, level 1, coins 0, marbles 0, hearts 0, buildings 2: Warehouse Door 1, Bellies Shop 1", states[0]);
             Assert.Contains("scene Loft,", states[1]);
             Assert.Equal("8", session.Db("select status from player_buildings where building_id = 20"));
@@ -283,7 +278,7 @@ namespace TallaZa.Tests
                 "tap " + Panels + "LSPanelWaterWheel/FillBucket", "wait 2", "screen", "state" }).ToArray());
 
             Assert.Contains("label 1: Forest_BaketuNai", output.Split(new[] { "> screen" }, StringSplitOptions.None)[1]);
-            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Water Wheel 1", States(output).Last());
+            Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Water Wheel 1", StartSession.States(output).Last());
         }
 
         [Fact]
@@ -295,7 +290,7 @@ namespace TallaZa.Tests
                 .Concat(new[] { "tap " + Town + "Loft Door in Forest", "wait 1", "tap " + Panels + "LSGatePanel/funcButton", "wait 5", "state" }).ToArray());
 
             Assert.Contains("forestAnimation' takes no taps", output);
-            var states = States(output);
+            var states = StartSession.States(output);
             Assert.Contains("scene Loft,", states[0]);
             Assert.Contains("scene Forest,", states[1]);
             Assert.Contains("coins 100,", states[1]);
@@ -318,7 +313,7 @@ namespace TallaZa.Tests
             var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
             // The Loft's workshop asks 1600 coins for its second level; with none the upgrade changes nothing.
             Assert.Contains("label uiRequiredQuantity: 1600", screens[1]);
-            var states = States(output);
+            var states = StartSession.States(output);
             Assert.Contains("coins 0,", states[0]);
             Assert.Contains("Loft Workshop 1", states[0]);
             Assert.Contains("label uiRequiredQuantity: 100", screens[2]);

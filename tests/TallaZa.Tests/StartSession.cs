@@ -54,6 +54,12 @@ namespace TallaZa.Tests
             }
         }
 
+        /// <summary>The lines the `state` actions printed, in order.</summary>
+        public static string[] States(string output)
+        {
+            return output.Split('\n').Where(l => l.StartsWith("state: ")).ToArray();
+        }
+
         /// <summary>The start's last summary, "start: scene Loft, coins 0, buildings 3", as name → value.</summary>
         public static Dictionary<string, string> Summary(string output)
         {
