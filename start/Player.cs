@@ -37,6 +37,13 @@ namespace TallaZa.Start
                 if (wait > 0) System.Threading.Thread.Sleep((int)(wait * 1000));
                 frameStart = Time.realtimeSinceStartup;
             }
+            else
+            {
+                // Back to back, a frame still waits for the answers on their way and the work on the thread pool, which
+                // take a phone no more than a few frames; a busy machine running them slower changes nothing.
+                var until = DateTime.UtcNow.AddSeconds(30);
+                while (Working() && DateTime.UtcNow < until) System.Threading.Thread.Sleep(1);
+            }
             EngineLoop.Step();
             // Each button is tapped on the frame after it appears, and once for each time it appears.
             for (int i = 0; i < Buttons.Length; i++)
@@ -51,6 +58,14 @@ namespace TallaZa.Start
                     button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 }
             }
+        }
+
+        static bool Working()
+        {
+            int workers, ports, idleWorkers;
+            System.Threading.ThreadPool.GetMaxThreads(out workers, out ports);
+            System.Threading.ThreadPool.GetAvailableThreads(out idleWorkers, out ports);
+            return EngineLoop.Fetching > 0 || System.Threading.ThreadPool.PendingWorkItemCount > 0 || idleWorkers < workers;
         }
 
         /// <summary>Runs frames until `done` holds or `maxFrames` have run; true if it held.</summary>

@@ -52,6 +52,7 @@ namespace BestHTTP
             // Unsubscribe first so that the handler is never added twice.
             UnityEngine.EngineLoop.BeforeFrame -= OnUpdate;
             UnityEngine.EngineLoop.BeforeFrame += OnUpdate;
+            Interlocked.Increment(ref UnityEngine.EngineLoop.Fetching);
             Task.Run(() => Run(transfer));
             return request;
         }
@@ -143,6 +144,7 @@ namespace BestHTTP
                 step.Dispose();
                 total.Dispose();
                 transfer.Done = true;
+                Interlocked.Decrement(ref UnityEngine.EngineLoop.Fetching);
             }
         }
 

@@ -39,6 +39,9 @@ namespace UnityEngine
         /// <summary>True once Application.Quit has been called.</summary>
         public static bool HasQuit { get; internal set; }
 
+        /// <summary>Requests sent by the network stand-ins (WWW, BestHTTP) whose answer has not come in.</summary>
+        public static int Fetching;
+
         internal static int mainThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 
         public static void Step()

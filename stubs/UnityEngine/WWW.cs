@@ -28,7 +28,8 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
-            task = Task.Run(() => Fetch(url, postData, headers));
+            System.Threading.Interlocked.Increment(ref EngineLoop.Fetching);
+            task = Task.Run(async () => { try { await Fetch(url, postData, headers); } finally { System.Threading.Interlocked.Decrement(ref EngineLoop.Fetching); } });
         }
 
         public string url { get; private set; }
@@ -63,7 +64,7 @@ namespace UnityEngine
         // Unity's WWW getters block until the transfer is over.
         void Wait() { try { task.Wait(); } catch (AggregateException) { } }
 
-        void Fetch(string address, byte[] postData, Dictionary<string, string> requestHeaders)
+        async Task Fetch(string address, byte[] postData, Dictionary<string, string> requestHeaders)
         {
             try
             {
@@ -88,9 +89,9 @@ namespace UnityEngine
                             request.Content.Headers.Remove(h.Key);
                             request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                         }
-                using (var response = client.SendAsync(request).GetAwaiter().GetResult())
+                using (var response = await client.SendAsync(request))
                 {
-                    data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+                    data = await response.Content.ReadAsByteArrayAsync();
                     foreach (var h in response.Headers.Concat(response.Content.Headers))
                         headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
                     headers["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
