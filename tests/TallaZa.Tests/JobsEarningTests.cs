@@ -132,7 +132,7 @@ namespace TallaZa.Tests
             var output = session.Play(FirstCoins() + Buy(3, 0) + "state\nscreen\ntap " + call + "\nwait 2\nscreen\n");
 
             Assert.Contains("coins 110, marbles 0, hearts 0, buildings 1: Bus Stop 1", output);
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("tap " + call, screens[1]);
             // The bus is in the street, and the stop can't call again before it recovers (300 s).
             Assert.Contains("ForegroundCharacters/Bus", screens[2]);
@@ -271,7 +271,7 @@ namespace TallaZa.Tests
             var output = session.Play(Opening + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\nscreen\ntap UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow]/Ok_Click\nwait 2\nscreen\n");
             Assert.Contains("state: game Playing, scene Loft, level 2, coins 410, marbles 0, hearts 1,", output);
             Assert.Equal("1", session.Db("select count(*) from player_coin_histories where tag = 'LEVEL_UP_2'"));
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow] (LSLvUpDialog, Opened)", screens[1]);
             Assert.Contains("label rewardsCoin: 200", screens[1]);
             Assert.Contains("label rewardsHeart: 1", screens[1]);
@@ -288,7 +288,7 @@ namespace TallaZa.Tests
                 + Menu("MapMenu_Click") + "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/sweetsAnimation\nwait 5\n" + Buy(0, 12)
                 + "tap " + Town + "Sugar Cannon\nwait 2\ntap " + Panels + "LSPanelSweetsCatch/uiStartGameButton\nwait 2\nscreen\n"
                 + "tap UIRoot/Overlap/Anchor/LSSweetsCatchStartDialog[UIWindow]/OnOkClick\nwait 1.5\n" + sweet + sweet + sweet + "wait 5\nstate\n");
-            screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            screens = StartSession.Screens(output);
             var states = StartSession.States(output);
             // 410 and the level's 300 coins, a heart more.
             Assert.Contains("level 3, coins 710, marbles 0, hearts 2,", states[0]);
@@ -394,8 +394,8 @@ namespace TallaZa.Tests
             session.Db("update player_buildings set current_stock_time = current_stock_time - 3600 where building_id = 154");
 
             // He comes out as the stock is collected; his help icon asks, and he flies off on his glider.
-            var asked = session.Play(Opening + "tap UI Root (2D) Icons/IconsContainer/stockIconPrefab(Clone)\nwait 5\nscreen\n" + help
-                + "tap UIRoot/Panel/Anchor/LSJheonConversationPanel[UIWindow]/Close\nwait 2\nscreen\n").Split(new[] { "> screen" }, StringSplitOptions.None);
+            var asked = StartSession.Screens(session.Play(Opening + "tap UI Root (2D) Icons/IconsContainer/stockIconPrefab(Clone)\nwait 5\nscreen\n" + help
+                + "tap UIRoot/Panel/Anchor/LSJheonConversationPanel[UIWindow]/Close\nwait 2\nscreen\n"));
             Assert.Contains(jheon, asked[1]);
             Assert.Contains("label label: JheonHelp_Message", asked[2]);
             Assert.DoesNotContain(jheon, asked[3]);
@@ -405,8 +405,8 @@ namespace TallaZa.Tests
 
             // An hour later he is back at the next start with the stone.
             session.Db("update player_jheons set help_completed_at = help_completed_at - 3600");
-            var back = session.Play(Opening + help + "tap UIRoot/Panel/Anchor/LSJheonRewardPanel[UIWindow]/OnOkButtonClick\nwait 2\nscreen\n"
-                + "tap UIRoot/Panel/Anchor/LSJheonConversationPanel[UIWindow]/Close\nwait 2\nscreen\n").Split(new[] { "> screen" }, StringSplitOptions.None);
+            var back = StartSession.Screens(session.Play(Opening + help + "tap UIRoot/Panel/Anchor/LSJheonRewardPanel[UIWindow]/OnOkButtonClick\nwait 2\nscreen\n"
+                + "tap UIRoot/Panel/Anchor/LSJheonConversationPanel[UIWindow]/Close\nwait 2\nscreen\n"));
             Assert.Contains("label uiRewardName: Stone", back[1]);
             Assert.Contains("label label: JheonReward_Message", back[2]);
             Assert.DoesNotContain(jheon, back[3]);

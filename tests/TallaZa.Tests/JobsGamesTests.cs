@@ -70,7 +70,7 @@ namespace TallaZa.Tests
             // The bottle's round began when it was bought and is over: the next waits the bottle's recovery time.
             Assert.Equal("0", session.Db("select keseran_pasaran_in_session from other_status"));
             Assert.NotEqual("0", session.Db("select keseran_pasaran_next_game_time from other_status"));
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("tap " + Panels + "LSPanelKeseranPasaran/uiShortenTimeButton", screens[1]);
             // Shortening it costs marbles, which the player has not.
             Assert.Contains("label 1: Error_MarbleMessage", screens[2]);
@@ -106,7 +106,7 @@ namespace TallaZa.Tests
             // clock, which the frames run back to back overtake: its state is looked at as game time goes by.
             var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\n" + string.Concat(Enumerable.Repeat("wait 240\nstate\n", 5)) + "screen\nquit\n");
 
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("tap " + button, screens[1]);
             var states = StartSession.States(output);
             Assert.Contains("carnival open", states[0]);
@@ -130,7 +130,7 @@ namespace TallaZa.Tests
                     Dialog + "Ok_Click", mine + "uiCheckWinningNumberButton") + "screen\nstate\nquit\n");
 
             Assert.Contains("make_takarakuji_event_entry", session.Calls());
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             // Ten tickets, the most a player may buy: the buttons take no more.
             Assert.Contains("label uiRemainingPurchsableCount: 0", screens[1]);
             Assert.Contains("label uiMyTicketCount: 10", screens[1]);
@@ -152,7 +152,7 @@ namespace TallaZa.Tests
             var output = session.Play(SellTheWorkshopAndBuy(5) + Taps("UI Root (2D) Icons/IconsContainer/slotMachineIconPrefab(Clone)", slot + "uiBetButton")
                 + "screen\n" + Taps(slot + "uiRollButton") + "wait 15\nscreen\nstate\nquit\n");
 
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             // Two bets of 10 coins.
             Assert.Contains("label uiCurrentBetCoin: -20", screens[1]);
             // Without a won line the bet is lost; a won line pays its symbol's prize (coins, hearts or an item, the
@@ -190,7 +190,7 @@ namespace TallaZa.Tests
             Assert.Equal(12, session.Calls().Count(c => c == "save_invitation_message"));
             var states = StartSession.States(output);
             Assert.Contains("hearts 60", states[0]);
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("(LSFortuneTellingGetPrizeDialog, Opened)", screens[1]);
             Assert.Contains("hearts 50, buildings 1: Fortune Teller 1", states[1]);
             Assert.Contains("(LSFortuneTellingPluralGetPrizeDialog, Opened)", screens[2]);
@@ -228,7 +228,7 @@ namespace TallaZa.Tests
             Assert.Contains("label 1: Common_GaKoTarinaiyo", output);
             Assert.Contains("marbles 0, hearts 0,", output);
             // The stamp card (the series list's other button): its rewards, at 5 and 10 stamps, none charged yet.
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("(LSGachaStampChargeListDialog, Opened)", screens[4]);
             Assert.Contains("label frontRewardItemQuantityLabel: Ｘ300", screens[4]);
             Assert.Contains("label frontChargePointLabel: 0", screens[4]);

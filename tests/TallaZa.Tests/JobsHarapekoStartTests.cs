@@ -79,7 +79,7 @@ namespace TallaZa.Tests
                 "UIRoot/Overlap/Anchor/LSHarapekoFriendCallConfirmOverlap[UIWindow]/Ok_Click", "wait 3",
                 "UIRoot/Overlap/Anchor/LSHarapekoFriendCallConfirmOverlap[UIWindow]/Ok_Click", "wait 1", Apples, "wait 2",
                 Harapeko, "wait 3", Dialog + "EatButtonClick", "wait 1", FeedAnApple, "screen");
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("label uiTitle: A hungry visitor has come to town!", screens[1]);
             Assert.Contains("start: '" + Eat + "dialogItems1/plusButton' takes no taps", screens[1]);
             Assert.Contains("label eatenAndRequiredLabel: 0 / 2", screens[2]);
@@ -92,7 +92,7 @@ namespace TallaZa.Tests
             output = Play("1002", "1001", OpeningDialogsClosed, Inbox, "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click", "wait 10",
                 "UI Root (2D) Icons/IconsContainer/iconPrefab(Clone)", "wait 3", Dialog + "EatButtonClick", "wait 1", FeedAnApple, "screen",
                 Dialog + "OnThanksClick", "wait 3", "screen");
-            screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            screens = StartSession.Screens(output);
             Assert.Contains("label 1: LINE_PekotaHelpMessage", screens[1]);
             Assert.Contains("label requiredItemsCount: OK♪", screens[2]);
             Assert.Contains("(LSHarapekoThanksDialog, Opened)", screens[3]);
@@ -103,7 +103,7 @@ namespace TallaZa.Tests
             output = Play("1001", "1002", OpeningDialogsClosed, Inbox, Dialog + "OnHistroyClick", "wait 2", "screen",
                 "UIRoot/Dialog/Anchor/LSHarapekoHistoryDialog[UIWindow]/OnOkClick", "wait 1", Dialog + "OnThanksClick", "wait 3",
                 "UIRoot/Dialog/Anchor/LSHarapekoThanksDialog[UIWindow]/OnOkClick", "wait 2");
-            screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            screens = StartSession.Screens(output);
             Assert.Contains("label 1: MessageBox_PekotaTitle", screens[1]);
             Assert.Equal(2, screens[2].Split(new[] { "label dateTimeLabel:" }, StringSplitOptions.None).Length - 1);
             Assert.Contains("go away with filled stomach", output);

@@ -270,7 +270,7 @@ namespace TallaZa.Tests
                 + "tap " + Conversation + "OnTap\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\nscreen\n"
                 + "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 1\ntap " + Panels + "LSPanelWorkShop/utilityButton\nwait 1\ntap " + Panels + "LSPanelBuildingUtility/trashButton\nwait 1\n"
                 + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + shop("0000") + "screen\nquit\n");
-            var screens = taken.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(taken);
             Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)", screens[1]);
             Assert.Contains("tutorial finger: at UI Root (3D)/Panel/Characters/Resident", screens[1]);
             Assert.Contains("label missionTitle: Open a shop", screens[2]);
@@ -297,7 +297,7 @@ namespace TallaZa.Tests
                 + "tap " + Groups + "0000001/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n"
                 + "tap " + Groups + "0000000/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\ntap " + Groups + "0000000/openButton/OpenMissionLibrariesTap\nwait 2\n"
                 + "tap " + Stories + "ShowStartMission\nwait 3\nscreen\ntap " + Replay + "OnTap\nwait 1\ntap " + Stories + "ShowClearMission\nwait 3\nscreen\nstate\nquit\n");
-            var stories = output.Substring(output.IndexOf("LSPanelMissionLibrary/OpenPanelButtonTap", StringComparison.Ordinal)).Split(new[] { "> screen" }, StringSplitOptions.None);
+            var stories = StartSession.Screens(output.Substring(output.IndexOf("LSPanelMissionLibrary/OpenPanelButtonTap", StringComparison.Ordinal)));
             Assert.Contains("label uiItemName: Story Ticket", stories[1]);
             Assert.Contains("label uiRequiredQuantity: 1", stories[1]);
             Assert.Contains("label msg: Let's open a shop in town.", stories[2]);

@@ -115,7 +115,7 @@ namespace TallaZa.Tests
                     row[time] = DateTime.Parse((string)row[time], CultureInfo.InvariantCulture).AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             File.WriteAllText(visits, rows.ToJsonString());
             output = Play("1001", "1002", "screen\ntap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\ntap " + Panels + "LSPanelPetHouse/ShowDiaryButtonOnClicked\nwait 3\nscreen\n");
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("tap " + pochi, screens[1]);
             Assert.Contains("label label: I visited a friend's town and was looked after.", screens[2]);
         }
@@ -129,7 +129,7 @@ namespace TallaZa.Tests
                 + "tap " + Panels + "LSPanelPetHouse/ShowHotelButtonOnClicked\nwait 2\nscreen\ntap UIRoot/Panel/Anchor/LSPetHotelPanel[UIWindow]/uiFooter/OnPictureBookClick\nwait 2\nscreen\n");
 
             Assert.Contains("coins 200, marbles 0, hearts 0, buildings 2: Pet House 1, Apple Tree 1", output);
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             // The word the server's check refuses is told, and the dialog stays for another name.
             Assert.Contains("label 1: Pet_Name_NGWord_Error", screens[1]);
             Assert.Contains("tap " + NameDialog + "OnPetNameSubmit", screens[1]);

@@ -58,7 +58,7 @@ namespace TallaZa.Tests
 
             Assert.Equal("1", session.Db("select count(*) from player_characters"));
             Assert.Equal("1", session.Db("select body_cloth_id from player_npc_custom_parts where character_id = 1"));
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("label uiName: Lewis", screens[1]);
             Assert.Contains("label completeCountLabel: 0", screens[1]);
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSHintDialog[UIWindow]", screens[2]);

@@ -69,7 +69,7 @@ namespace TallaZa.Tests
                 "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "screen",
             }).ToArray());
 
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("(LSStartingPanel, Opened)", screens[1]);
             Assert.Contains("label residentLabel", screens[1]);
             Assert.Contains("label 1: LineNotice_LoginGaHituyouDesu", screens[2]);
@@ -85,7 +85,7 @@ namespace TallaZa.Tests
                 "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/Close", "wait 1" });
             var output = Play(tooPoor.Concat(SellWorkshop).Concat(new[] { "state" }).Concat(Buy(0)).Concat(new[] { "state", "wait 65", "state" }).ToArray());
 
-            var shortage = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
+            var shortage = StartSession.Screens(output)[1];
             Assert.Contains("(LSShortOfMaterialsDialog, Opened)", shortage);
             Assert.Contains("label uiRequiredQuantity: 200", shortage);
             var states = StartSession.States(output);
@@ -122,7 +122,7 @@ namespace TallaZa.Tests
             }).Concat(house).Concat(new[] { "wait 125", "screen", "state" }).ToArray());
 
             // The house's resident is drawn from the master data's resident names and welcomed by name.
-            var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None)[1];
+            var screen = StartSession.Screens(output)[1];
             Assert.Contains("(WelcomePanel, Opened)", screen);
             Assert.Contains("BuildingLevelUp_Yattekitayo", screen);
             Assert.Contains("coins 300, marbles 0, hearts 0, buildings 1: Rabbit House 1", StartSession.States(output).Last());
@@ -147,7 +147,7 @@ namespace TallaZa.Tests
             var output = Play(actions.Concat(new[] { "state", "screen" }).ToArray());
 
             Assert.Contains("coins 280, marbles 0, hearts 0, buildings 4: Loft Floor 1, Flower Bed 1, Blue Wallpaper 1, Lamp Post 1", StartSession.States(output).Last());
-            var screen = output.Split(new[] { "> screen" }, StringSplitOptions.None).Last();
+            var screen = StartSession.Screens(output).Last();
             Assert.Contains("tap UI Root (3D)/Panel/DecoFloor/Loft Floor", screen);
             Assert.Contains("tap UI Root (3D)/Panel/BackGround/Wallpaper/Blue Wallpaper", screen);
             Assert.Contains("tap " + Town + "Lamp Post", screen);
@@ -164,7 +164,7 @@ namespace TallaZa.Tests
                 "tap " + Panels + "LSPanelBuildingUtility/flipButton", "wait 2", "screen", "tap " + Town + "Flower Bed", "wait 2", "screen",
             }).ToArray());
 
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("(LSReplaceBuildingPanel, Opened)", screens[1]);
             Assert.DoesNotContain("LSReplaceBuildingPanel", screens[2]);
             // The shop stood left of the flower bed's section; now the bed stands first and the shop right of it.
@@ -205,7 +205,7 @@ namespace TallaZa.Tests
                 .Concat(bedUtility).Concat(new[] { "tap " + Panels + "LSPanelBuildingUtility/insertButton", "wait 2",
                     "tap " + Town + "Bellies Shop", "wait 1", insertOk, "wait 2", "state" }).ToArray());
 
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("(LSMovingBuildingPanel, Opened)", screens[1]);
             Assert.DoesNotContain("LSMovingBuildingPanel", screens[2]);
             Assert.Contains("coins 150, marbles 0, hearts 0, buildings 5", StartSession.States(output).Last());
@@ -225,7 +225,7 @@ namespace TallaZa.Tests
                 .Concat(wallpapers).ToArray());
 
             // The combo (the shop and two beds side by side, master row) adds its bonus to the shop's.
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("side panel: " + Panels + "LSPanelShop (LSPanelShop)", screens[1]);
             Assert.Contains("label bonusLabel: +0%", screens[1]);
             Assert.Contains("label bonusLabel: +10%", screens[2]);
@@ -246,7 +246,7 @@ namespace TallaZa.Tests
 
             // Without marbles or coins the code says so and the land stays; with the workshop's 400 coins it takes 100 and
             // grows by five sections.
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             Assert.Contains("label 1: Error_MarbleMessage", screens[1]);
             Assert.Contains("label 1: Error_CoinMessage", screens[2]);
             var states = StartSession.States(output);
@@ -277,7 +277,7 @@ namespace TallaZa.Tests
             var output = Play(SellWorkshop.Concat(Buy(3)).Concat(new[] { "wait 65", "tap " + Town + "Water Wheel", "wait 1",
                 "tap " + Panels + "LSPanelWaterWheel/FillBucket", "wait 2", "screen", "state" }).ToArray());
 
-            Assert.Contains("label 1: Forest_BaketuNai", output.Split(new[] { "> screen" }, StringSplitOptions.None)[1]);
+            Assert.Contains("label 1: Forest_BaketuNai", StartSession.Screens(output)[1]);
             Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Water Wheel 1", StartSession.States(output).Last());
         }
 
@@ -310,7 +310,7 @@ namespace TallaZa.Tests
                     "tap " + Panels + "LSPanelWorkShop/levelChangeButton", "wait 1", "screen",
                     "tap " + Dialog + "LSBuildingLevelChangeDialog[UIWindow]/OnLevel1ButtonClicked", "wait 5" }).ToArray());
 
-            var screens = output.Split(new[] { "> screen" }, StringSplitOptions.None);
+            var screens = StartSession.Screens(output);
             // The Loft's workshop asks 1600 coins for its second level; with none the upgrade changes nothing.
             Assert.Contains("label uiRequiredQuantity: 1600", screens[1]);
             var states = StartSession.States(output);

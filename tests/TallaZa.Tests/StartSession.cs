@@ -54,6 +54,12 @@ namespace TallaZa.Tests
             }
         }
 
+        /// <summary>The output cut at each `screen` action: [1] holds what the first one showed (and what followed it).</summary>
+        public static string[] Screens(string output)
+        {
+            return output.Split(new[] { "> screen" }, StringSplitOptions.None);
+        }
+
         /// <summary>The lines the `state` actions printed, in order.</summary>
         public static string[] States(string output)
         {
