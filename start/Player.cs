@@ -24,6 +24,7 @@ namespace TallaZa.Start
         {
             EngineLoop.SceneLoader = MainScene.Load;
             Array.Clear(framesButtonShown, 0, framesButtonShown.Length);
+            busyAtLaunch = BusyWorkers();
             Application.LoadLevel(MainScene.MainLevelIndex);
             EngineLoop.Step();
         }
@@ -60,12 +61,20 @@ namespace TallaZa.Start
             }
         }
 
-        static bool Working()
+        /// <summary>The pool's threads at work when the app was started (another program's, where the game runs inside one).</summary>
+        static int busyAtLaunch;
+
+        static int BusyWorkers()
         {
             int workers, ports, idleWorkers;
             System.Threading.ThreadPool.GetMaxThreads(out workers, out ports);
             System.Threading.ThreadPool.GetAvailableThreads(out idleWorkers, out ports);
-            return EngineLoop.Fetching > 0 || System.Threading.ThreadPool.PendingWorkItemCount > 0 || idleWorkers < workers;
+            return workers - idleWorkers;
+        }
+
+        static bool Working()
+        {
+            return EngineLoop.Fetching > 0 || System.Threading.ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > busyAtLaunch;
         }
 
         /// <summary>Runs frames until `done` holds or `maxFrames` have run; true if it held.</summary>
