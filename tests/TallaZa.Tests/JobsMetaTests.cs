@@ -157,8 +157,8 @@ namespace TallaZa.Tests
             var output = session.Play(ToTheBonus + ToTheLanguages + "tap " + Languages + "thaiButton\nwait 1\n"
                 + "tap UIRoot/Overlap/Anchor/LSLanguageConfirmOverlap[UIWindow]/OkButton\nwait 1\n"
                 + "tap UIRoot/Overlap/Anchor/LSResetConfirmOverlap[UIWindow]/OkClick\nwait 0.1\n"
-                + "tap ResetPlayerDataButton\nwait 0.5\nscreen\ntap " + ResetData + "uiOkButton\nwait 0.5\ntap " + ResetData + "uiCancelButton\nwait 0.5\n"
-                + "tap ResetPlayerDataButton\nwait 0.5\ntap " + ResetData + "uiOkButton\nwait 0.5\ntap " + ResetData + "uiOkButton\nwait 10\nstate\nquit\n");
+                + "tap ResetPlayerDataButton\nwait 0.04\nscreen\ntap " + ResetData + "uiOkButton\nwait 0.04\ntap " + ResetData + "uiCancelButton\nwait 0.04\n"
+                + "tap ResetPlayerDataButton\nwait 0.04\ntap " + ResetData + "uiOkButton\nwait 0.04\ntap " + ResetData + "uiOkButton\nwait 10\nstate\nquit\n");
 
             Assert.Contains("window Overlap: " + ResetData.TrimEnd('/') + " (LSResetPlayerDataOverlap, Opened)", output);
             var calls = session.Calls();
