@@ -282,7 +282,9 @@ namespace TallaZa.Tests
             session.Play(later + CollectTheStocksAfterAnHourAway());
             session.Play(later + CollectTheStocksAfterAnHourAway());
             Assert.Equal("404", session.Db("select experience from players"));
-            output = session.Play(later + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\n" + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/005/Click\nwait 1\nscreen\n"
+            // The banners telling the first launch's buildings are built come when their time is up on the clock, within a
+            // launch's first minute of game time: they are let pass before the shop.
+            output = session.Play(later + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\nwait 30\n" + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/005/Click\nwait 1\nscreen\n"
                 + "tap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n" + closeShop + "state\n"
                 + sell("Bellies Shop") + sell("Bellies Shop") + sell("Fortune Teller") + sell("Slot Machine") + Buy(0, 5) + "state\n"
                 + Menu("MapMenu_Click") + "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/sweetsAnimation\nwait 5\n" + Buy(0, 12)
