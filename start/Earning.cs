@@ -89,24 +89,27 @@ namespace TallaZa.Start
         }
 
         /// <summary>
-        /// The coin that floats over a shopper as it pays, the clover over a shopper that leaves happy, and the helper Jheon,
-        /// the NPC the character manager copies by his name: his sprite and move controller, his help icon, a collider.
+        /// The helper Jheon, the NPC the character manager copies by his name: his sprite and move controller, his help icon,
+        /// a collider.
         /// </summary>
-        public static void Characters(SceneBuilder s, Component characterManager)
+        public static GameObject Jheon(SceneBuilder s)
         {
             var jheon = s.Child(s.Assets, "Jheon");
             s.Add(jheon, "BoxCollider");
             // His sprite, not filled by the rule (its balloon field would become a balloon in his hand).
             s.Add(jheon, "CharacterSprite");
             foreach (var script in new[] { "HelperJheonController", "ResidentIconController" }) s.Fill(s.Add(jheon, script), 2);
-            // Beside the NPCs already there (Lewis).
-            SceneBuilder.Set(characterManager, "npcPrefabs", ((GameObject[])((dynamic)characterManager).npcPrefabs ?? new GameObject[0]).Concat(new[] { jheon }).ToArray());
             // The glider that comes for him once he has set off to help (its pilot a character sprite).
             var glider = s.Child(s.Assets, "JheonsGlider");
             s.Fill(s.Add(glider, "JheonsGlider"), 1);
             Resources.Register("Prefab/Jheon/JheonsGlider", glider);
             SceneBuilder.Set(jheon.GetComponent("HelperJheonController"), "gliderPrefabPath", "Prefab/Jheon/JheonsGlider");
+            return jheon;
+        }
 
+        /// <summary>The coin that floats over a shopper as it pays, the clover over a shopper that leaves happy.</summary>
+        public static void Characters(SceneBuilder s, Component characterManager)
+        {
             // The characters' built-in animations (blank, as Resources loads them) have the parts the code looks up by
             // name, such as the front hand a balloon is tied to.
             var parts = Enum.GetValues(typeof(CharacterPartOnSsSpriteType)).Cast<CharacterPartOnSsSpriteType>().Select(CharacterPartHelper.GetPartName)

@@ -142,7 +142,8 @@ namespace TallaZa.Start
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
             Town.Residents(s, characters.GetComponent("CharacterObjectManager"));
             WindowParts.ResidentPanelEvent(s, characters.GetComponent("CharacterObjectManager"));
-            WindowParts.Lewis(s, characters.GetComponent("CharacterObjectManager"));
+            // The NPCs the character manager copies by their names: Lewis and the helper Jheon.
+            SceneBuilder.Set(characters.GetComponent("CharacterObjectManager"), "npcPrefabs", new[] { WindowParts.Lewis(s), Earning.Jheon(s) });
             Earning.Characters(s, characters.GetComponent("CharacterObjectManager"));
             MetaScreens.ResidentIcon(s, characters);
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.

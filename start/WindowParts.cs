@@ -134,12 +134,12 @@ namespace TallaZa.Start
         /// Lewis, who strolls the town as its residents do and whose side panel shows his clock: the NPC prefab the character
         /// manager copies (his move, his sprite, his icons over him, a collider to tap).
         /// </summary>
-        public static void Lewis(SceneBuilder s, Component characterManager)
+        public static GameObject Lewis(SceneBuilder s)
         {
             var lewis = s.Child(s.Assets, "Lewis");
             s.Add(lewis, "BoxCollider");
             foreach (var script in new[] { "CharacterSprite", "ResidentLikeNpcController", "ResidentIconController" }) s.Fill(s.Add(lewis, script), 2);
-            SceneBuilder.Set(characterManager, "npcPrefabs", new[] { lewis });
+            return lewis;
         }
 
         static Component Window(SceneBuilder s, GameObject holder, string layer, string type)

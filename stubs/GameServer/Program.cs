@@ -130,17 +130,23 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
             case "create_player":
                 return CreatePlayer(input, did);
             case "auth":
-                // No confiscations are pending; the data fixes an operator keeps for the player, the pets out from or
+            {
+                // No confiscations are pending; the data fixes an operator keeps for the player (tables/<table>.json: the
+                // fixes whose player_id is the player's, and those fixes' queries and filter queries), the pets out from or
                 // visiting the player's town and the buildings gifted to the player are.
+                var me = Known(playerId);
+                var fixes = Rows("player_data_fixes", "player_id", new HashSet<int> { int.Parse(me.PlayerId) });
+                var fixIds = fixes.Select(f => (int)f["id"]).ToHashSet();
                 return new JsonObject
                 {
-                    ["mst_player_data_fixes"] = DataFixes(Known(playerId), "player_data_fixes", "player_id"),
-                    ["mst_player_data_fix_queries"] = DataFixes(Known(playerId), "player_data_fix_queries", "player_data_fix_id"),
-                    ["mst_player_data_fix_filter_queries"] = DataFixes(Known(playerId), "player_data_fix_filter_queries", "player_data_fix_id"),
+                    ["mst_player_data_fixes"] = fixes,
+                    ["mst_player_data_fix_queries"] = Rows("player_data_fix_queries", "player_data_fix_id", fixIds),
+                    ["mst_player_data_fix_filter_queries"] = Rows("player_data_fix_filter_queries", "player_data_fix_id", fixIds),
                     ["mst_confiscations"] = new JsonArray(),
-                    ["player_pet_visits"] = friends.PetVisitsOf(int.Parse(Known(playerId).PlayerId)),
-                    ["player_gift_buildings"] = Known(playerId).GiftBuildings.DeepClone(),
+                    ["player_pet_visits"] = friends.PetVisitsOf(int.Parse(me.PlayerId)),
+                    ["player_gift_buildings"] = me.GiftBuildings.DeepClone(),
                 };
+            }
             case "gift_building_for_friend":
                 return GiftBuilding(Known(playerId), input);
             case "receive_gift_building":
@@ -193,14 +199,9 @@ public class Server(PlayerStore store, MasterData master, string assetDir)
         }
     }
 
-    /// <summary>The rows of an operator's data fix table (tables/&lt;table&gt;.json) for the player: the fixes whose player_id
-    /// is the player's, or the queries and filter queries whose player_data_fix_id is one of those fixes'.</summary>
-    JsonArray DataFixes(PlayerRecord me, string table, string key)
-    {
-        var fixes = key == "player_id" ? new HashSet<int> { int.Parse(me.PlayerId) }
-            : store.Update("player_data_fixes", rows => rows.Where(r => (int)r["player_id"] == int.Parse(me.PlayerId)).Select(r => (int)r["id"]).ToHashSet());
-        return new JsonArray(store.Update(table, rows => rows.Where(r => fixes.Contains((int)r[key])).Select(r => r.DeepClone()).ToArray()));
-    }
+    /// <summary>The rows of a table an operator keeps (tables/&lt;table&gt;.json) whose key is one of the values.</summary>
+    JsonArray Rows(string table, string key, ISet<int> values) =>
+        new JsonArray(store.Update(table, rows => rows.Where(r => values.Contains((int)r[key])).Select(r => r.DeepClone()).ToArray()));
 
     /// <summary>Another player's town as that player last saved it: its players row under "player", every other table
     /// as its rows.</summary>

@@ -29,7 +29,7 @@ namespace UnityEngine
         {
             this.url = url;
             System.Threading.Interlocked.Increment(ref EngineLoop.Fetching);
-            task = Task.Run(async () => { try { await Fetch(url, postData, headers); } finally { System.Threading.Interlocked.Decrement(ref EngineLoop.Fetching); } });
+            task = Task.Run(() => Fetch(url, postData, headers));
         }
 
         public string url { get; private set; }
@@ -101,6 +101,10 @@ namespace UnityEngine
             catch (Exception e)
             {
                 errorText = e.InnerException != null ? e.InnerException.Message : e.Message;
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref EngineLoop.Fetching);
             }
         }
 
