@@ -185,6 +185,8 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select status from player_item_auto_collections"));
             Assert.Equal("1", session.Db("select count(*) from player_item_auto_collection_entries where item_id = 192"));
             Assert.Contains("tap " + icons + "collecting(Clone)", output.Substring(output.LastIndexOf("> screen")));
+            // The save holding the collection loads at the next start.
+            Assert.Contains("state: game Playing", session.Play("state\nquit\n"));
         }
 
         [Fact]

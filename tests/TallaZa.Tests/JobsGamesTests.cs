@@ -126,8 +126,8 @@ namespace TallaZa.Tests
 
             var output = session.Play(SellTheWorkshopAndBuy(6) + Taps(Town + "Lottery Stand", seller + "uiPurchaseButton",
                 purchase + "ui10PurchaseButton", Overlap + "Ok_Click", Overlap + "Ok_Click") + "screen\n"
-                + Taps(purchase + "Close", Town + "Lottery Stand", seller + "uiMyTicketButton", mine + "uiCheckWinningTicketButton", Dialog + "Ok_Click",
-                    Dialog + "Ok_Click", mine + "uiCheckWinningNumberButton") + "screen\nstate\nquit\n");
+                + Taps(purchase + "Close", Town + "Lottery Stand", seller + "uiMyTicketButton", mine + "uiCheckWinningTicketButton") + "screen\n"
+                + Taps(Dialog + "Ok_Click") + "screen\n" + Taps(Dialog + "Ok_Click", mine + "uiCheckWinningNumberButton") + "screen\nstate\nquit\n");
 
             Assert.Contains("make_takarakuji_event_entry", session.Calls());
             var screens = StartSession.Screens(output);
@@ -135,12 +135,17 @@ namespace TallaZa.Tests
             Assert.Contains("label uiRemainingPurchsableCount: 0", screens[1]);
             Assert.Contains("label uiMyTicketCount: 10", screens[1]);
             Assert.DoesNotContain("ui1PurchaseButton", screens[1]);
-            Assert.Contains("(LSTakarakujiWinningNumberDialog, Opened)", screens[2]);
+            // The winning check's two dialogs show their texts.
+            Assert.Contains("label 1: Takarakuji_WinningCheck1Message", screens[2]);
+            Assert.Contains("label 1: Takarakuji_WinningCheck2Message", screens[3]);
+            Assert.Contains("(LSTakarakujiWinningNumberDialog, Opened)", screens[4]);
             Assert.Contains("coins 200, marbles 0, hearts 0, buildings 1: Lottery Stand 1", output);
             // The server's entry numbers the tickets (each its own number); the winning check is done.
             Assert.Equal("10", session.Db("select count(distinct set_number || number) from player_takarakuji_tickets"));
             Assert.Equal("1", session.Db("select entry_id from player_takarakuji_events"));
             Assert.Equal("1", session.Db("select done_winning_check from player_takarakuji_events"));
+            // The save holding the entry and its tickets loads at the next start.
+            Assert.Contains("state: game Playing", session.Play("state\nquit\n"));
         }
 
         [Fact]

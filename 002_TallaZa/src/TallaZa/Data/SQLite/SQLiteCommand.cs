@@ -82,8 +82,8 @@ namespace TallaZa.Data.SQLite
 				// Fetch a next row.
 				while (SQLite3.Step (stmt) == SQLite3.Result.Row) {
 					// The mapped type (or the row's single-table-inheritance type) needs a
-					// parameterless constructor.
-					var obj = Activator.CreateInstance (InstanceType (map, stmt, cols));
+					// parameterless constructor, public or not.
+					var obj = Activator.CreateInstance (InstanceType (map, stmt, cols), true);
 					for (int i = 0; i < cols.Length; i++) {
 						if (cols [i] == null) {
 							continue;
