@@ -98,6 +98,8 @@ namespace TallaZa.Start
             s.Add(((Component)rowScript.uiClothItemPrefab).gameObject, "BoxCollider");
             Resources.Register("UI/ListViewItem/LSClothChangeClothClassListViewItem", clothesRow);
             PriceComponents(s, Window(s, holder, "Dialog", "LSClothChangeBuyConfirmDialog"));
+            // The random change's dress-up effect plays once: its end shows the drawn cloth with the OK that dresses in it.
+            ((dynamic)Window(s, holder, "Dialog", "LSClothChangeRandomDialog")).effectDressUp.PlayCount = 1;
         }
 
         /// <summary>

@@ -8,7 +8,8 @@ namespace TallaZa.Tests
     /// The residents' jobs as a new player plays them from the start, with taps: Lewis, who walks the town from the start,
     /// his side panel with his clock and its dials' hints, and his photo, sent over LINE only by a LINE member; a house
     /// bought with the coins of the Loft's preset workshop, its resident's side panel (a tap on her in the town), and a
-    /// dress bought for her with coins, kept in her custom parts.
+    /// dress bought for her with coins, kept in her custom parts, and Lewis's coat; the LINE member's Rabbit House resident
+    /// dressed by the random change, paid with coins.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsResidentsStartTests : IDisposable
@@ -35,6 +36,20 @@ namespace TallaZa.Tests
             "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick", "wait 2", "wait 125",
         };
 
+        // The Loft's three stones gathered and sold from the items bag (210 coins).
+        static readonly string[] StonesSold = Enumerable.Repeat(new[] { "tap UI Root (3D)/Panel/Buildings/CanPopItem(Clone)", "wait 1" }, 3).SelectMany(a => a).Concat(new[] {
+            "tap " + Menu + "MenuRoll_Tap", "wait 1", "tap " + Menu + "ItemMenu_Click", "wait 2", "tap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/OnSellALotButtonClick", "wait 1",
+            "tap UIRoot/Dialog/Anchor/LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked", "wait 1", "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click", "wait 1",
+            "tap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/Close", "wait 1" }).ToArray();
+
+        // The resident's clothes panel from her side panel, its first row's first cloth selected and bought with coins.
+        static string[] ClothesBought(string resident)
+        {
+            return new[] { "tap UI Root (3D)/Panel/Characters/" + resident, "wait 1", "tap " + Panels + "LSPanelResident/OnClothChangeClick", "wait 2", "screen",
+                "tap UIRoot/Draggable/LSClothChangeClothClassListView/grid/0000000/uiClothesGrid/uiClothItemPrefab", "wait 1", "tap " + Clothes + "BuyButton_Click", "wait 1",
+                "tap UIRoot/Dialog/Anchor/LSClothChangeBuyConfirmDialog[UIWindow]/OkButton_Click", "wait 2", "state" };
+        }
+
         // Lewis's side panel, his photo taken there and sent from its preview.
         const string LewisPhotoSent = "tap UI Root (3D)/Panel/Characters/Lewis\nwait 1\ntap " + Panels + "LSPanelResident/PolaroidCamera/TakePhoto\nwait 2\n"
             + "tap UIRoot/Panel/Anchor/LSPolaroidCameraPreview[UIWindow]/SendPhoto\nwait 1\n";
@@ -54,10 +69,13 @@ namespace TallaZa.Tests
                 "screen", "state",
                 "tap UIRoot/Draggable/LSClothChangeClothClassListView/grid/0000000/uiClothesGrid/uiClothItemPrefab", "wait 1",
                 "tap " + Clothes + "BuyButton_Click", "wait 1",
-                "tap UIRoot/Dialog/Anchor/LSClothChangeBuyConfirmDialog[UIWindow]/OkButton_Click", "wait 2", "state", "quit", "" })));
+                "tap UIRoot/Dialog/Anchor/LSClothChangeBuyConfirmDialog[UIWindow]/OkButton_Click", "wait 2", "state", "tap " + Clothes + "Close", "wait 1" })
+                .Concat(StonesSold).Concat(ClothesBought("Lewis")).Concat(new[] { "quit", "" })));
 
             Assert.Equal("1", session.Db("select count(*) from player_characters"));
             Assert.Equal("1", session.Db("select body_cloth_id from player_npc_custom_parts where character_id = 1"));
+            // A second outfit, Lewis's coat, bought with the stones' coins; no random change is offered for the NPCs.
+            Assert.Equal("4", session.Db("select body_cloth_id from player_npc_custom_parts where character_id = 4"));
             var screens = StartSession.Screens(output);
             Assert.Contains("label uiName: Lewis", screens[1]);
             Assert.Contains("label completeCountLabel: 0", screens[1]);
@@ -73,12 +91,30 @@ namespace TallaZa.Tests
             var states = StartSession.States(output);
             Assert.Contains("coins 100,", states[0]);
             Assert.Contains("coins 0,", states[1]);
+            Assert.Contains("label uiName: Lewis", screens[6]);
+            Assert.DoesNotContain(Clothes + "uiRandomButton", screens[6]);
+            Assert.Contains("coins 110,", states[2]);
 
             // A LINE member's phone sends Lewis's photo over LINE.
             session.Phone = "line";
             session.Environment["TALLAZA_HSP_MEMBER_NO"] = "1001";
             session.Environment["TALLAZA_LINE_FRIENDS"] = "1002";
-            Assert.Contains("LINE image message: ", session.Play(LewisPhotoSent + "quit\n"));
+            // Its player's coins (the stones, the workshop and the day's bonus, 810) buy a Rabbit House, whose resident's
+            // panel offers the random change; it draws the hat, the only cloth it offers, for 500 coins.
+            const string Dialog = "UIRoot/Dialog/Anchor/LSClothChangeRandomDialog[UIWindow]/";
+            output = session.Play(LewisPhotoSent + string.Join("\n", StonesSold.Concat(AHouse.Take(8)).Concat(new[] {
+                "tap " + Menu + "MenuRoll_Tap", "wait 1", "tap " + Menu + "OtherMenu_Click", "wait 2", "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+                "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick", "wait 1", "tap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick", "wait 1",
+                "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2", "state" }).Concat(AHouse.Skip(8).Select(a => a.Replace("grid/000/", "grid/001/"))).Concat(new[] {
+                "tap UIRoot/Panel/Anchor/WelcomePanel[UIWindow]/OnOKClick", "wait 2", "tap UI Root (3D)/Panel/Characters/Resident", "wait 1",
+                "tap " + Panels + "LSPanelResident/OnClothChangeClick", "wait 2", "screen", "tap " + Clothes + "FixRandomlyButton_Click", "wait 2",
+                "tap " + Dialog + "OnOkButtonClick", "wait 2", "state", "tap " + Dialog + "OnOkButtonClick", "wait 2", "quit", "" })));
+            Assert.Contains("LINE image message: ", output);
+            states = StartSession.States(output);
+            Assert.Contains("coins 810,", states[0]);
+            Assert.Contains("coins 10,", states[1]);
+            Assert.Contains(Clothes + "uiRandomButton", StartSession.Screens(output)[1]);
+            Assert.Equal("5", session.Db("select head_cloth_id from player_characters where name_id > 100"));
         }
     }
 }
