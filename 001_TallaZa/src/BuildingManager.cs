@@ -319,7 +319,7 @@ public class BuildingManager : MonoBehaviour
     public void BuildObjectInScene()
     {
         var streetContext = LSGameManager.GameContext.ActiveStreet;
-        var list = streetContext.PlayerBuildings.GetAllWithoutSpecialDeco(true, false).ToList();
+        var list = streetContext.PlayerBuildings.GetAllWithoutSpecialDeco(false, true).ToList();
 
         foreach (var item in list)
         {

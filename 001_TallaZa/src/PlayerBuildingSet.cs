@@ -8,7 +8,7 @@ using TallaZa.Data.SQLite;
 /// <summary>
 /// プレイヤーの街にある建物のセット。
 /// 建物は（シーン, レーン）毎に区画 [LeftSection, RightSection) を占める。
-/// 倉庫にしまわれた建物（WarehouseBuilding）は区画を占めない。
+/// 倉庫にしまわれた建物（WarehouseBuilding）は倉庫のシーンの区画を占める。
 /// </summary>
 public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBuilding>, IPlayerBuildingMap
 {
@@ -72,7 +72,7 @@ public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBu
 		}
 	}
 
-	/// <summary>区画を占めている（倉庫に無い）か</summary>
+	/// <summary>街にある（倉庫に無い）か</summary>
 	private static bool IsInTown(PlayerBuilding pb)
 	{
 		return pb.Status != player_buildings_status.WarehouseBuilding;
@@ -80,7 +80,7 @@ public class PlayerBuildingSet : ChangeableEntitySetBase<StreetContext, PlayerBu
 
 	private IEnumerable<PlayerBuilding> InLane(scenes_id sceneId, BuildingLaneType laneType)
 	{
-		return this.Where(x => x.SceneId == sceneId && IsInTown(x) && x.LaneType == laneType);
+		return this.Where(x => x.SceneId == sceneId && x.LaneType == laneType);
 	}
 
 	//======================================

@@ -258,17 +258,33 @@ namespace TallaZa.Tests
         [Fact]
         public void AShopIsStoredInTheWarehouseWhoseBackButtonLeadsToTheLoft()
         {
-            var output = Play(SellWorkshop.Concat(Buy(2)).Concat(Buy(0)).Concat(new[] { "wait 65",
-                "tap " + Town + "Bellies Shop", "wait 1", "tap " + Panels + "LSPanelShop/utilityButton", "wait 1",
-                "tap " + Panels + "LSPanelBuildingUtility/warehouseButton", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 2",
-            }).Concat(Menu("MapMenu_Click")).Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/warehouseAnimation", "wait 5", "state",
-                "tap UI Root (2D)/LSWarehousePanel(Clone)/OnBackClick", "wait 5", "state" }).ToArray());
+            // The first stones sold (210 coins) and the workshop (400) pay for the door, the shop and a flower bed; the shop and the bed are stored.
+            const string stone = "tap UI Root (3D)/Panel/Buildings/CanPopItem(Clone)";
+            var stones = new[] { stone, "wait 1", stone, "wait 1", stone, "wait 1" }.Concat(Menu("ItemMenu_Click")).Concat(new[] {
+                "tap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/OnSellALotButtonClick", "wait 1",
+                "tap UIRoot/Dialog/Anchor/LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked", "wait 1",
+                "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click", "wait 1", "tap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/Close", "wait 1" });
+            Func<string, string, string[]> store = (building, panel) => new[] { "tap " + Town + building, "wait 1", "tap " + Panels + panel + "/utilityButton", "wait 1",
+                "tap " + Panels + "LSPanelBuildingUtility/warehouseButton", "wait 2", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 2" };
+            var output = Play(stones.Concat(SellWorkshop).Concat(Buy(2)).Concat(Buy(0)).Concat(Deco(1)).Concat(new[] { "wait 65" })
+                .Concat(store("Bellies Shop", "LSPanelShop")).Concat(store("Flower Bed", "LSBonusPanel"))
+                .Concat(Menu("MapMenu_Click")).Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/warehouseAnimation", "wait 5", "state", "screen",
+                // The shop tapped in the warehouse shows its put-back icon, which takes it back into the Loft.
+                "tap " + Town + "Bellies Shop", "wait 1", "tap UI Root (2D) Icons/IconsContainer/putWarehouseIconPrefab(Clone)", "wait 2",
+                "tap UI Root (2D)/LSWarehousePanel(Clone)/OnBackClick", "wait 5", "state", "screen" }).ToArray());
 
             var states = StartSession.States(output);
-            Assert.Contains("scene Warehouse, level 1, coins 0, marbles 0, hearts 0, buildings 2: Warehouse Door 1, Bellies Shop 1", states[0]);
+            Assert.Contains("scene Warehouse, level 1, coins 160, marbles 0, hearts 0, buildings 3: Warehouse Door 1, Bellies Shop 1, Flower Bed 1", states[0]);
             Assert.Contains("scene Loft,", states[1]);
-            Assert.Equal("8", session.Db("select status from player_buildings where building_id = 20"));
-            Assert.Equal("5", session.Db("select scene_id from player_buildings where building_id = 20"));
+            var screens = StartSession.Screens(output);
+            Assert.Contains("tap " + Town + "Bellies Shop", screens[1]);
+            Assert.Contains("tap " + Town + "Flower Bed", screens[1]);
+            Assert.Contains("tap " + Town + "Bellies Shop", screens[2]);
+            Assert.DoesNotContain("tap " + Town + "Flower Bed", screens[2]);
+            // The bed stays stored, beside the shop's two sections at the warehouse's left end; the shop stands in the Loft again.
+            Assert.Equal("1", session.Db("select count(*) from player_buildings where building_id = 100 and status = 8 and scene_id = 5"
+                + " and land_x1 = (select land_x1 + 2 from player_scenes where scene_id = 5)"));
+            Assert.Equal("1", session.Db("select count(*) from player_buildings where building_id = 20 and status = 2 and scene_id = 1"));
         }
 
         [Fact]
