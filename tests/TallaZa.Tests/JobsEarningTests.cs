@@ -74,15 +74,24 @@ namespace TallaZa.Tests
 
             var output = session.Play(tap + tap + tap
                 + workshop + "tap UI Root (2D)/LSPanelController/LSPanelWorkShop/OnGenerate_Tap\nwait 2\ntap " + recipe + "GenerateItem\nwait 2\n"
-                + workshop + "tap UI Root (2D)/LSPanelController/LSPanelGenerateItemTime/LookMenu_Tap\nwait 2\nscreen\n");
+                + workshop + "tap UI Root (2D)/LSPanelController/LSPanelGenerateItemTime/LookMenu_Tap\nwait 2\nscreen\n"
+                // The reservation's page opens in its panel; buying one asks for marbles the player has not.
+                + "tap UIRoot/Panel/Anchor/LSPanelWorkShopContent[UIWindow]/Close\nwait 1\n" + workshop
+                + "tap UI Root (2D)/LSPanelController/LSPanelGenerateItemTime/BuyReservation_Tap\nwait 3\nscreen\n"
+                + "tap UIRoot/Panel/Anchor/LSReservationDescriptionPanel[UIWindow]/BuyReservation_Tap\nwait 2\n"
+                + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 2\nscreen\nstate\n");
 
             // Two stones went into the bowl, which is being made (player_items_status.GeneratingItem).
             Assert.Equal("1", Quantity(22));
             Assert.Equal("1", session.Db("select status from player_items where item_id = 190"));
             // Busy, and a stone short: the recipe shows 1/2 and no button to make it.
-            var again = output.Substring(output.LastIndexOf("> screen"));
-            Assert.Contains("label Count: 1/2", again);
-            Assert.DoesNotContain(recipe + "GenerateItem", again);
+            var screens = StartSession.Screens(output);
+            Assert.Contains("label Count: 1/2", screens[1]);
+            Assert.DoesNotContain(recipe + "GenerateItem", screens[1]);
+            Assert.Contains("(LSReservationDescriptionPanel, Opened)", screens[2]);
+            Assert.Contains("label 1: Error_MarbleMessage", screens[3]);
+            Assert.Contains("marbles 0,", StartSession.States(output).Last());
+            Assert.Equal("0", session.Db("select count(*) from player_reservation_buildings"));
         }
 
         /// <summary>The first coins: the stones sold from the bag (210), and the Loft's workshop sold (400).</summary>
