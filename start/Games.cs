@@ -228,7 +228,8 @@ namespace TallaZa.Start
 
         // The forest's river (once the town's prefab of it is registered) with its fishing game: the water (a box on the
         // water layer the taps are cast on), the fish that comes up in it, and the rod the tap places, whose hook is the
-        // fish's detector (a trigger) and whose one link bends in the water.
+        // fish's detector (a trigger) and whose one link bends in the water; a tap within the fish's escape range (100, a
+        // little beyond the fish's 60 across) scares it off and frees the hook's hold on the fish caught before.
         static void River(SceneBuilder s, GameObject river)
         {
             if (river == null) return;
@@ -260,6 +261,7 @@ namespace TallaZa.Start
             SceneBuilder.Set(fishScript, "manager", manager);
             SceneBuilder.Set(fishScript, "detector", detector);
             SceneBuilder.Set(fishScript, "offsetRespawnRelativeCamera", new[] { 0f });
+            SceneBuilder.Set(fishScript, "escapeDistanceRange", 100f);
             var values = new object[] { rodManager, fish, fishScript, detector, 1f, 2f };
             var names = new[] { "fishRodManager", "fish", "fishScript", "fishDetector", "timeApparitionMin", "timeApparationMax" };
             for (int i = 0; i < names.Length; i++) SceneBuilder.Set(manager, names[i], values[i]);

@@ -85,12 +85,15 @@ namespace TallaZa.Tests
             var forest = SellTheWorkshopAndBuy(1) + Taps(Menu + "MenuRoll_Tap", Menu + "MapMenu_Click", "UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation")
                 + "wait 5\n" + Buy(6) + "wait 3\n";
 
-            var output = session.Play(forest + "tap " + river + "Fish\nwait 0.2\ndrag " + river + "Fish 0 100\nwait 4\nscreen\nstate\nquit\n");
+            // Each catch's dialog, once its OK is tapped, lets the next fish come up: the round's three are caught.
+            const string cast = "tap " + river + "Fish\nwait 0.2\ndrag " + river + "Fish 0 100\nwait 4\n";
+            const string next = "tap UIRoot/Dialog/Anchor/LSFishDialog[UIWindow]/Ok_Click\nwait 3\n" + cast;
+            var output = session.Play(forest + cast + "screen\n" + next + next + "state\nquit\n");
 
             Assert.Contains("scene Forest, level 1, coins 0, marbles 0, hearts 0, buildings 4: Forest Door 1, Loft Door in Forest 1, Forest Workshop 1, Fishing House 1", output);
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSFishDialog[UIWindow] (LSFishDialog, Opened)", output);
-            Assert.Equal("1", session.Db("select sum(quantity) from player_items"));
-            Assert.Equal("2", session.Db("select fishing_remaining_num from other_status"));
+            Assert.Equal("3", session.Db("select sum(quantity) from player_items"));
+            Assert.Equal("0", session.Db("select fishing_remaining_num from other_status"));
         }
 
         [Fact]
