@@ -150,7 +150,19 @@ public class LSStatusBarController : MonoBehaviour
             player.OnMarbleChanged += this.Player_OnMarbleChanged;
             player.OnCoinChanged += this.UpdateCoin;
             player.OnLevelUp += this.Player_OnLevelUp;
+            player.PropertyChanged += this.Player_PropertyChanged;
         }
+    }
+
+    /// <summary>
+    /// メロディ・経験値・レベルが変わったとき：そのゲージ（とカーニバルボタン）を更新する
+    /// </summary>
+    void Player_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName == "Melody" || e.PropertyName == "Level")
+            UpdateOnpuBar();
+        if (e.PropertyName == "Experience" || e.PropertyName == "Level")
+            UpdateStarBar();
     }
 
     void Player_OnMarbleChanged(Player sender)
@@ -295,6 +307,7 @@ public class LSStatusBarController : MonoBehaviour
             player.OnMarbleChanged -= this.Player_OnMarbleChanged;
             player.OnCoinChanged -= this.UpdateCoin;
             player.OnLevelUp -= this.Player_OnLevelUp;
+            player.PropertyChanged -= this.Player_PropertyChanged;
         }
     }
     #endregion

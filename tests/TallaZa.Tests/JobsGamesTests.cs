@@ -101,12 +101,15 @@ namespace TallaZa.Tests
         {
             session.StartServer();
             const string button = "UI Root (2D)/LSStatusBarController/root_onpu/CarnivalGroupObject/CarnivalButton_Click";
-            // A passer-by comes now and then; each tapped on its way in gives a melody note, ten fill the gauge at level 1.
-            session.Play(string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400)) + "wait 10\n");
+            // A passer-by comes now and then; each tapped on its way in gives a melody note, ten fill the gauge at level 1,
+            // and the status bar shows the full gauge's button at once.
+            var filled = session.Play(string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400)) + "wait 10\nscreen\nquit\n");
             Assert.Equal("10", session.Db("select melody from players"));
+            Assert.Contains("tap " + button, StartSession.Screens(filled)[1]);
 
-            // At the next start the status bar shows the full gauge's button. The carnival lasts 40 seconds of the
-            // clock, which the frames run back to back overtake: its state is looked at as game time goes by.
+            // The next start shows it too. The carnival lasts 40 seconds of the clock, which the frames run back to back
+            // overtake (in a launch of its own, as the taps above take most of a launch's time): its state is looked at as
+            // game time goes by.
             var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\n" + string.Concat(Enumerable.Repeat("wait 240\nstate\n", 5)) + "screen\nquit\n");
 
             var screens = StartSession.Screens(output);
