@@ -85,12 +85,15 @@ namespace TallaZa.Tests
             var forest = SellTheWorkshopAndBuy(1) + Taps(Menu + "MenuRoll_Tap", Menu + "MapMenu_Click", "UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation")
                 + "wait 5\n" + Buy(6) + "wait 3\n";
 
-            var output = session.Play(forest + "tap " + river + "Fish\nwait 0.2\ndrag " + river + "Fish 0 100\nwait 4\nscreen\nstate\nquit\n");
+            // Each catch's dialog, once its OK is tapped, lets the next fish come up: the round's three are caught.
+            const string cast = "tap " + river + "Fish\nwait 0.2\ndrag " + river + "Fish 0 100\nwait 4\n";
+            const string next = "tap UIRoot/Dialog/Anchor/LSFishDialog[UIWindow]/Ok_Click\nwait 3\n" + cast;
+            var output = session.Play(forest + cast + "screen\n" + next + next + "state\nquit\n");
 
             Assert.Contains("scene Forest, level 1, coins 0, marbles 0, hearts 0, buildings 4: Forest Door 1, Loft Door in Forest 1, Forest Workshop 1, Fishing House 1", output);
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSFishDialog[UIWindow] (LSFishDialog, Opened)", output);
-            Assert.Equal("1", session.Db("select sum(quantity) from player_items"));
-            Assert.Equal("2", session.Db("select fishing_remaining_num from other_status"));
+            Assert.Equal("3", session.Db("select sum(quantity) from player_items"));
+            Assert.Equal("0", session.Db("select fishing_remaining_num from other_status"));
         }
 
         [Fact]
@@ -98,12 +101,15 @@ namespace TallaZa.Tests
         {
             session.StartServer();
             const string button = "UI Root (2D)/LSStatusBarController/root_onpu/CarnivalGroupObject/CarnivalButton_Click";
-            // A passer-by comes now and then; each tapped on its way in gives a melody note, ten fill the gauge at level 1.
-            session.Play(string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400)) + "wait 10\n");
+            // A passer-by comes now and then; each tapped on its way in gives a melody note, ten fill the gauge at level 1,
+            // and the status bar shows the full gauge's button at once.
+            var filled = session.Play(string.Concat(Enumerable.Repeat("wait 4\ntap UI Root (Foreground 3D)/Panel/ForegroundCharacters/Passerby(Clone)\n", 400)) + "wait 10\nscreen\nquit\n");
             Assert.Equal("10", session.Db("select melody from players"));
+            Assert.Contains("tap " + button, StartSession.Screens(filled)[1]);
 
-            // At the next start the status bar shows the full gauge's button. The carnival lasts 40 seconds of the
-            // clock, which the frames run back to back overtake: its state is looked at as game time goes by.
+            // The next start shows it too. The carnival lasts 40 seconds of the clock, which the frames run back to back
+            // overtake (in a launch of its own, as the taps above take most of a launch's time): its state is looked at as
+            // game time goes by.
             var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\n" + string.Concat(Enumerable.Repeat("wait 240\nstate\n", 5)) + "screen\nquit\n");
 
             var screens = StartSession.Screens(output);
