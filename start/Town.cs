@@ -35,7 +35,7 @@ namespace TallaZa.Start
             new[] { "Prefab/Vehicle/Bus", "BoxCollider" },
             new[] { "Prefab/Vehicle/Taxi", "BoxCollider" },
             new[] { "Prefab/FlyingObjects/Honey", "BoxCollider", "Rigidbody" },
-            new[] { "Prefab/Pet/Pet", "BoxCollider", "Pet", "LSPanelEvent" },
+            new[] { "Prefab/Pet/Pet", "BoxCollider", "Pet", "PetIconController", "LSPanelEvent" },
             new[] { "Prefab/Obake/Obake", "BoxCollider", "ObakeController" },
             new[] { "Prefab/Firework/Firework", "FireworkController" },
             new[] { "Prefab/Replenish/CoinAnimation" },

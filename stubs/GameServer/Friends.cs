@@ -416,6 +416,9 @@ public class Friends(PlayerStore store, MasterData master)
         var now = JapanNow;
         store.Update("pet_visits", rows =>
         {
+            // A visit whose end time (a lost pet's, its lost end) has passed is over: the game brings the pet home by itself.
+            foreach (var ended in rows.Where(r => (int)r["player_id"] == Id(me) && (int)r["status"] == 1 && ParseTime(r["lost_end_datetime"] ?? r["end_datetime"]) <= now))
+                ended["status"] = 2;
             if (rows.Any(r => (int)r["player_id"] == Id(me) && (int)r["player_pet_id"] == petId && (int)r["status"] == 1))
                 throw new ApiFailure("the pet is already out");
             rows.Add(new JsonObject

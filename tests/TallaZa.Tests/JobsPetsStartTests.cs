@@ -12,7 +12,8 @@ namespace TallaZa.Tests
     /// coins of the Loft's preset workshop, the tree's apples taken, the free egg taken from the pet house's side panel and
     /// raised in the flask (poked, fed an apple) into a larva and again into a grown pet, named (a word check_words refuses
     /// only shows the code's message), which walks the street; the hotel and the picture book show it. Then the grown pet
-    /// going out to a LINE friend who plays on the same server stand-in (two phones, one player's run after the other's).
+    /// going out to a LINE friend who plays on the same server stand-in (two phones, one player's run after the other's), home
+    /// after its hour and out again after its rest, while its owner visits the friend.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsPetsStartTests : IDisposable
@@ -106,18 +107,31 @@ namespace TallaZa.Tests
             Assert.Contains("action_to_other_pet", session.Calls());
             Assert.DoesNotContain("feed_other_pet", session.Calls());
 
-            // An hour away (the visit's hour over): the visit's times on the server stand-in are an hour older. The pet is
-            // home in the street, and its diary tells of the friend's care.
+            // Two hours away (the visit's hour over, and the hour's rest after it): the visit's times on the server stand-in
+            // and the pet's return on the phone are two hours older. The pet is home in the street, and its diary tells of the
+            // friend's care. It goes out to the friend again, and the player visits the friend (the pet there) and comes home.
             var visits = Path.Combine(session.ServerData, "tables", "pet_visits.json");
             var rows = JsonNode.Parse(File.ReadAllText(visits)).AsArray();
             foreach (var row in rows)
                 foreach (var time in new[] { "start_datetime", "end_datetime" })
-                    row[time] = DateTime.Parse((string)row[time], CultureInfo.InvariantCulture).AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                    row[time] = DateTime.Parse((string)row[time], CultureInfo.InvariantCulture).AddHours(-2).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             File.WriteAllText(visits, rows.ToJsonString());
-            output = Play("1001", "1002", "screen\ntap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\ntap " + Panels + "LSPanelPetHouse/ShowDiaryButtonOnClicked\nwait 3\nscreen\n");
+            session.Db("update players set last_pet_returned_datetime = last_pet_returned_datetime - 7200");
+            session.ClearCalls();
+            output = Play("1001", "1002", "screen\ntap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\ntap " + Panels + "LSPanelPetHouse/ShowDiaryButtonOnClicked\nwait 3\nscreen\n"
+                + "tap UIRoot/Dialog/Anchor/LSPetDiaryDialog[UIWindow]/Close\nwait 1\ntap " + pochi + "\nwait 1\n"
+                + "tap " + Panels + "LSPanelPet/GoOutPetButtonOnClicked\nwait 3\ntap UIRoot/DialogDraggable/LSFriendListMiniListView/grid/0000000/ButtonSend_Tap\nwait 2\n"
+                + Ok + "wait 3\nscreen\n" + Ok + "tap " + Menu + "MenuRoll_Tap\nwait 2\ntap " + Menu + "FriendsMenu_Click\nwait 3\n" + Ok
+                + "tap UIRoot/DialogDraggable/LSGoFriendAndInviteListView/grid/0000000/ButtonSend_Tap\n" + Ok + "wait 10\nscreen\n"
+                + "tap UI Root (2D)/LSHomePanel(Clone)/OnSkip\nwait 5\nscreen\n");
             var screens = StartSession.Screens(output);
             Assert.Contains("tap " + pochi, screens[1]);
             Assert.Contains("label label: I visited a friend's town and was looked after.", screens[2]);
+            Assert.Contains("label 1: Pet_Odekake_Success_Message", screens[3]);
+            Assert.Equal(new[] { "go_out_pet" }, session.Calls().Where(c => c == "go_out_pet"));
+            Assert.Contains("tap " + pochi, screens[4]);
+            Assert.DoesNotContain("LSHomePanel", screens[5]);
+            Assert.DoesNotContain("Exception", output);
         }
 
         [Fact]
