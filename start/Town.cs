@@ -130,6 +130,23 @@ namespace TallaZa.Start
                 // change buttons send its handlers (UpgradeClick, LevelChangeClick).
                 var script = panel.GetComponent(type);
                 Buttons(s, script);
+                // The house's panel shows its residents in rows (pairs), one for each of its handlers OnResident1Clicked to
+                // OnResident3Clicked: the row is that button, hidden with it, showing the resident's level and face.
+                if (type.Name == "LSPanelHouse")
+                {
+                    var pairs = Array.CreateInstance(SceneBuilder.FindType("SerializedResidentPairInfo"), 3);
+                    for (int i = 0; i < pairs.Length; i++)
+                    {
+                        var row = Windows.Button(s, panel, "OnResident" + (i + 1) + "Clicked");
+                        var pair = SceneBuilder.New("SerializedResidentPairInfo");
+                        SceneBuilder.Set(pair, "gameObject", row);
+                        SceneBuilder.Set(pair, "label", s.Add(s.Child(row, "Level"), "LSUILabel"));
+                        SceneBuilder.Set(pair, "head", s.Add(s.Child(row, "Head"), "CharacterSprite"));
+                        pairs.SetValue(pair, i);
+                    }
+                    SceneBuilder.Set(script, "pairs", pairs);
+                    Windows.Complete(s, panel);
+                }
                 foreach (var button in new[] { "upgradeButton:UpgradeClick", "upgradeButtonObject:UpgradeClick", "levelChangeButton:LevelChangeClick" })
                 {
                     var field = type.GetField(button.Split(':')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);

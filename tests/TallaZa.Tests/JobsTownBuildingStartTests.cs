@@ -100,11 +100,17 @@ namespace TallaZa.Tests
         public void AHouseBoughtFromTheHouseTabIsBuiltWithItsColourAndItsResident()
         {
             var house = Buy(0).Select(a => a.Replace("tabMenuArea/0000", "tabMenuArea/0001"));
-            var output = Play(SellWorkshop.Concat(house).Concat(new[] { "wait 125", "state" }).ToArray());
+            var output = Play(SellWorkshop.Concat(house).Concat(new[] { "wait 125", "state",
+                "tap " + Town + "Alice's House", "wait 1", "screen", "tap " + Panels + "LSPanelHouse/OnResident1Clicked", "wait 2" }).ToArray());
 
             Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Alice's House 1", StartSession.States(output).Last());
             Assert.Equal("2", session.Db("select status from player_buildings where building_id = 1"));
             Assert.Equal("1", session.Db("select count(*) from player_characters"));
+            // Its side panel shows its resident, whose face takes a tap; the rows of no resident are hidden.
+            var screen = StartSession.Screens(output)[1];
+            Assert.Contains("label Level: Lv1", screen);
+            Assert.Contains("tap " + Panels + "LSPanelHouse/OnResident1Clicked", screen);
+            Assert.DoesNotContain("LSPanelHouse/OnResident2Clicked", screen);
             // Its colour is chosen when it is built (none of this house's in the master data), so its end runs through.
             Assert.DoesNotContain("Exception", output);
         }
