@@ -48,13 +48,15 @@ namespace TallaZa.Tests
         {
             session.StartServer();
             Play("1001", "1002", "");
-            // The ranking's last row (after the player's and the visitor town's) invites the LINE friend who doesn't play.
-            var output = Play("1001", "1002", NicknameNoticeOk + "tap " + Ranking + "0000002/Click\nwait 3\ntap " + Overlap + "Ok_Click\n"
+            // The ranking's last row (after the player's and the visitor town's) invites the LINE friend who doesn't play; the
+            // invite dialog's slide show turns its banner (after four seconds) with no exception.
+            var output = Play("1001", "1002", NicknameNoticeOk + "tap " + Ranking + "0000002/Click\nwait 5\ntap " + Overlap + "Ok_Click\n"
                 + "tap UIRoot/DialogDraggable/LSFriendInviteListView/grid/0000000/FriendInviteButton_Tap\ntap " + Overlap + "Ok_Click\nwait 3\nscreen\nstate\nquit\n");
             Assert.Contains("LINE app-link message to u1002: LINE_InvitationMessage", output);
             Assert.Contains("label 1: FriendInvitation_SyoutaiKanryou", output);
             Assert.Contains("hearts 5", output);
             Assert.Contains("save_invitation_message", session.Calls());
+            Assert.DoesNotContain("Exception", output);
             // Invited once, the friend is no longer among those to invite.
             output = Play("1001", "1002", "tap " + Ranking + "0000002/Click\nwait 3\nscreen\nquit\n");
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSFriendInviteDialog", output);
