@@ -20,8 +20,8 @@ namespace TallaZa.Start
         /// <summary>
         /// Registers the screens (before the rule's placeholders, which then add only their buttons): the items bag
         /// (LSPanelItems) carries its close overlay (LSCloseOverlap: a close button and the mask that blocks it while a
-        /// dialog of the bag is open), which it takes over when it shows, and its dialogs open over it; selling a lot
-        /// greys out the batches larger than the quantity held.
+        /// dialog of the bag is open), which it takes over when it shows (once: each opening is a fresh bag, not one kept
+        /// from the last), and its dialogs open over it; selling a lot greys out the batches larger than the quantity held.
         /// </summary>
         public static void Register(SceneBuilder s, GameObject holder)
         {
@@ -30,6 +30,7 @@ namespace TallaZa.Start
             var items = s.Add(bag, "LSPanelItems");
             s.Fill(items, 3);
             SceneBuilder.Set(items, "forceClose", false);
+            SceneBuilder.Set(items, "allowCaching", false);
             var overlap = s.Add(bag, "LSCloseOverlap");
             SceneBuilder.Set(overlap, "closeButton", Windows.Button(s, bag, "CloseButton_Tap"));
             SceneBuilder.Set(overlap, "buttonMask", s.Child(bag, "buttonMask"));
@@ -227,6 +228,10 @@ namespace TallaZa.Start
             var itemMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100, 100, 0)) };
             animated.GetComponent<MeshFilter>().sharedMesh = itemMesh;
             SceneBuilder.Set(animated.GetComponent("SsSprite"), "_mesh", itemMesh);
+            // The NGUI sprite's blank image keeps that size too (a widget's size is its scale).
+            var still = (Component)controller.GetType().GetField("prefabSpriteForNGUISpriteWithDefaultMotion", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+            var image = (Component)still.GetType().GetField("uiSprite", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(still);
+            image.transform.localScale = new Vector3(100, 100, 1);
 
             // A ghost's sprite, whose mesh (blank, of a tappable size) its collider takes the size of.
             var obake = Resources.Load("Prefab/Obake/Obake") as GameObject;

@@ -293,6 +293,8 @@ namespace TallaZa.Start
                 var drawn = Prefab(s, holder, parts[1], parts[1]).GetComponent(parts[1]);
                 // Its spawn tween fades it in.
                 SceneBuilder.Set(drawn, "spawnTween", s.Add(drawn.gameObject, "TweenAlpha"));
+                // An NGUI sprite's collecting tween (its own, a blank scale) plays as it is gathered.
+                if (parts[1] == "NGUISpriteCanPopItemSprite") SceneBuilder.Set(drawn, "collectingTween", s.Add(drawn.gameObject, "TweenScale"));
                 SceneBuilder.Set(canPop.GetComponent("CanPopItemController"), "prefabSpriteFor" + parts[0], drawn);
             }
             Resources.Register("Prefab/Items/CanPopItem", canPop);

@@ -14,7 +14,9 @@ namespace TallaZa.Start
         /// <summary>What the player taps: the title's start button, and the new player's opening is skipped.</summary>
         static readonly string[] Buttons = { "TitleSplash/Panel/GameStartButton", "SkipOverlap/SkipButton" };
         static readonly int[] framesButtonShown = new int[Buttons.Length];
-        static float frameStart;
+        /// <summary>The clock real-time frames keep to: the n-th starts no sooner than n frame times after the first.</summary>
+        static readonly System.Diagnostics.Stopwatch clock = new System.Diagnostics.Stopwatch();
+        static long framesOnClock;
 
         /// <summary>Frames follow the clock (FrameTime each), as on the phone; false runs them back to back.</summary>
         public static bool RealTime = true;
@@ -34,9 +36,9 @@ namespace TallaZa.Start
         {
             if (RealTime)
             {
-                float wait = frameStart + EngineLoop.FrameTime - Time.realtimeSinceStartup;
-                if (wait > 0) System.Threading.Thread.Sleep((int)(wait * 1000));
-                frameStart = Time.realtimeSinceStartup;
+                clock.Start();
+                double wait = ++framesOnClock * (double)EngineLoop.FrameTime - clock.Elapsed.TotalSeconds;
+                if (wait > 0) System.Threading.Thread.Sleep((int)Math.Ceiling(wait * 1000));
             }
             else
             {

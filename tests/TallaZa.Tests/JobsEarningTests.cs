@@ -33,13 +33,21 @@ namespace TallaZa.Tests
         {
             session.StartServer();
             Func<string, string> tap = stone => "tap " + stone + "\nwait 1\n";
+            const string herb = Town + "CanPopItem(Clone)#";
+            const string mode = "tap UI Root (2D) Icons/IconsContainer/CCIconPrefab(Clone)\nwait 1\n";
 
-            session.Play(tap(FirstStone) + tap(FirstStone) + tap(FirstStone) + tap(FirstStone)
-                + tap(FirstStone + "#2") + tap(FirstStone + "#2") + tap(FirstStone + "#3") + tap(FirstStone + "#3"));
+            var output = session.Play(tap(FirstStone) + tap(FirstStone) + tap(FirstStone) + tap(FirstStone)
+                + tap(FirstStone + "#2") + tap(FirstStone + "#2") + tap(FirstStone + "#3") + tap(FirstStone + "#3")
+                // Sold with the workshop, they buy the Forest's door and there the Continuous Collection Forest.
+                + FirstCoins() + "state\n" + Buy(0, 1) + Menu("MapMenu_Click") + "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation\nwait 5\n"
+                + tap(herb + "3") + Buy(3, 6) + mode + "drag " + herb + "5 30 0\nwait 1\nstate\n");
 
             // The big stone gives three, the small ones two each; the big stone's fourth tap finds it used up (it never
-            // comes back).
-            Assert.Equal("7", Quantity(22));
+            // comes back): seven stones, sold (70 each) with the workshop (400).
+            Assert.Contains("coins 890,", StartSession.States(output)[0]);
+            // The Forest's herbs (drawn by NGUI) are gathered, one tapped and one a finger passes over in the mode.
+            Assert.Contains("coins 290, marbles 0, hearts 0, buildings 4: Forest Door 1, Loft Door in Forest 1, Forest Workshop 1, Continuous Collection Forest 1", StartSession.States(output)[1]);
+            Assert.Equal("2", Quantity(3));
         }
 
         [Fact]
@@ -48,14 +56,24 @@ namespace TallaZa.Tests
             session.StartServer();
             const string bag = "UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/";
             var tap = "tap " + FirstStone + "\nwait 1\n";
+            const string open = "tap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/ItemMenu_Click\nwait 1\n";
+            const string ok = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click\nwait 1\n";
 
-            var output = session.Play(tap + tap + tap
-                + "tap UI Root (2D)/MainMenuController/MenuRoll_Tap\nwait 1\ntap UI Root (2D)/MainMenuController/ItemMenu_Click\nwait 1\n"
-                + "tap " + bag + "OnFavoriteButtonClicked\ntap " + bag + "OnSellButtonClick\nwait 1\n"
-                + "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click\nwait 1\nstate\n"
+            // Opened, the bag sells a stone, then those left at once, and is closed.
+            var sell = open + "tap " + bag + "OnSellButtonClick\nwait 1\n" + ok + "state\ntap " + bag + "OnSellALotButtonClick\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked\nwait 1\n" + ok + "state\ntap " + bag + "Close\nwait 1\n";
+            Func<string, string> small = stone => "tap " + FirstStone + stone + "\nwait 1\ntap " + FirstStone + stone + "\nwait 1\n";
+
+            var output = session.Play(tap + tap + tap + sell + small("#2") + sell + small("#3")
+                + open + "tap " + bag + "OnFavoriteButtonClicked\n"
                 + "tap " + bag + "OnSellALotButtonClick\nwait 1\nscreen\n");
 
             Assert.Contains("coins 70,", output);
+            // Opened a second time, it sells as the first: a stone and a batch of two (210), then a stone and a batch of one.
+            var states = StartSession.States(output);
+            Assert.Contains("coins 210,", states[1]);
+            Assert.Contains("coins 280,", states[2]);
+            Assert.Contains("coins 350,", states[3]);
             Assert.Equal("2", Quantity(22));
             Assert.Equal("1", session.Db("select is_favorite from player_items where item_id = 22"));
             // Two stones left: selling a lot offers them all, and no batch of five.
@@ -185,6 +203,14 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select status from player_item_auto_collections"));
             Assert.Equal("1", session.Db("select count(*) from player_item_auto_collection_entries where item_id = 192"));
             Assert.Contains("tap " + icons + "collecting(Clone)", output.Substring(output.LastIndexOf("> screen")));
+            // Its time up (its end moved back in the save), the next start settles it: received, it pays for the starter
+            // stone in its range (two taps left) with two stones.
+            session.Db("update player_item_auto_collections set done_datetime = done_datetime - 600");
+            session.Play("tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\ntap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n"
+                + "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\n"
+                + "tap UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 2\n"
+                + "tap " + icons + "collectionDone(Clone)\nwait 2\ntap UIRoot/Panel/Anchor/LSItemAutoCollectionResultPanel[UIWindow]/uiReceiveButton\nwait 2\n");
+            Assert.Equal("2", Quantity(22));
         }
 
         [Fact]

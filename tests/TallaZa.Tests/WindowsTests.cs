@@ -152,7 +152,8 @@ namespace TallaZa.Tests
                     catch (Exception e) { Debug.LogException(e is TargetInvocationException ? e.InnerException : e); }
                     var output = log.ToString().Substring(before);
                     var error = Errors(output).FirstOrDefault(e => e.Contains("instantiate is null") || e.Split('\n').Skip(1).Any(f => ui.Contains(Frame(f))));
-                    if (window == null) error = "not created";
+                    // Not created at all (a window not kept for reuse is gone once closed, and then equals null).
+                    if ((object)window == null) error = "not created";
                     if (error != null) failed.Add(type.Name + ": " + error);
                     SE9UIManager.DismissAllWindow(true);
                     GamePlayer.RunUntil(() => false, 5);
