@@ -213,8 +213,7 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select count(*) from player_item_auto_collection_entries where item_id = 192"));
             Assert.Contains("tap " + icons + "collecting(Clone)", output.Substring(output.LastIndexOf("> screen")));
             // The save holding the collection loads at the next start; its time up (its end moved back in the save), that start
-            // settles it: received, it pays for the starter
-            // stone in its range (two taps left) with two stones.
+            // settles it: received, it pays for the starter stone in its range (two taps left) with two stones.
             session.Db("update player_item_auto_collections set done_datetime = done_datetime - 600");
             session.Play("tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\ntap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n"
                 + "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\ntap UIRoot/Dialog/Anchor/LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\nwait 1\n"
