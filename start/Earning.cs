@@ -123,6 +123,10 @@ namespace TallaZa.Start
             // A resident's balloon (a shop's or the circus tent's), as a passer-by's.
             var resident = (GameObject)characterManager.GetType().GetField("residentPrefab").GetValue(characterManager);
             SceneBuilder.Set(resident.GetComponent("CharacterSprite"), "balloonPrefab", Balloon(s));
+            // A bus's or a taxi's passenger, whom its seats take in: the body that gets off to shop, as a passer-by's.
+            var passenger = (GameObject)characterManager.GetType().GetField("vehiclePassengerPrefab").GetValue(characterManager);
+            SceneBuilder.Set(s.Add(passenger, "CharacterSprite"), "balloonPrefab", Balloon(s));
+            foreach (var script in new[] { "SsSprite", "CharacterSprite", "VehicleVisitor", "VisitorShopper" }) s.Fill(s.Add(passenger, script), 2);
 
             var coin = (GameObject)characterManager.GetType().GetField("floatingCoinPrefab").GetValue(characterManager);
             foreach (var floating in new[] { coin, Resources.Load("Prefab/Interior/FloatingClover") as GameObject })
@@ -181,13 +185,23 @@ namespace TallaZa.Start
         /// <summary>The town's prefabs (registered by now) where the earning jobs need more of them.</summary>
         static void Town(SceneBuilder s)
         {
-            // The vehicles a bus or taxi stop calls: the vehicle's class, and its passenger generator (with no seats).
+            // The vehicles a bus or taxi stop calls: the vehicle's class, its passenger generator with its seats (the bus's
+            // three, the balance settings' number of passengers on a bus; the taxi's one), and its blank animation's
+            // events: it arrives at the stop, lets its passengers off and, once they are off, leaves.
             foreach (var vehicle in new[] { "Bus", "Taxi" })
             {
                 var prefab = Resources.Load("Prefab/Vehicle/" + vehicle) as GameObject;
                 if (prefab == null) continue;
                 s.Fill(s.Add(prefab, vehicle), 1);
-                s.Fill(s.Add(prefab, "VehiclePassengerGenerator"), 1);
+                var generator = s.Add(prefab, "VehiclePassengerGenerator");
+                s.Fill(generator, 1);
+                SceneBuilder.Set(generator, "passengerContainers", Enumerable.Range(1, vehicle == "Bus" ? 3 : 1)
+                    .Select(i => (object)s.Add(s.Child(prefab, "Seat" + i), "VehiclePassengerContainer")).ToArray());
+                var clip = new AnimationClip { name = vehicle };
+                clip.AddEvent(new AnimationEvent { functionName = "OnArrive", time = 3f });
+                clip.AddEvent(new AnimationEvent { functionName = "LetOffPassengers", time = 4f });
+                clip.AddEvent(new AnimationEvent { functionName = "OnFinish", time = 8f });
+                prefab.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { clip } };
             }
 
             // A passer-by: its vehicle and, beside it, the body that gets off to shop (its controller finds them by path).

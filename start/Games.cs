@@ -210,7 +210,8 @@ namespace TallaZa.Start
             s.Add(building, "SweetsCatchGameController");
             var sweet = s.Child(s.Assets, "Sweet", null, "MiniGame");
             s.Add(sweet, "BoxCollider");
-            s.Add(sweet, "Rigidbody");
+            // Its own script pulls it down (its gravity), not the engine's.
+            ((Rigidbody)s.Add(sweet, "Rigidbody")).useGravity = false;
             var sweetScript = s.Add(sweet, "SweetsCatchGameSweet");
             SceneBuilder.Set(sweetScript, "uiSprite", s.Add(s.Child(sweet, "Sprite"), "UISprite"));
             SceneBuilder.Set(sweetScript, "tweenOnShooted", s.Add(sweet, "TweenScale"));

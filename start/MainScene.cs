@@ -260,8 +260,13 @@ namespace TallaZa.Start
 
             var miniGame = Prefab(s, holder, "UI Root (MiniGame Field)", "UIRoot");
             Camera(s, miniGame, "Camera", null, "MiniGame");
-            // The sweets catch's field (tagged for its shooter), where the sweets fly before the mini game's camera.
-            s.Child(miniGame, "SweetsCatchField", "SweetsCatchField", "MiniGame");
+            // The sweets catch's field (tagged for its shooter), where the sweets fly before the mini game's camera, and its
+            // ground under the screen's bottom edge (720 pixels high), the trigger a sweet that falls lands on.
+            var sweetsField = s.Child(miniGame, "SweetsCatchField", "SweetsCatchField", "MiniGame");
+            var ground = (BoxCollider)s.Add(s.Child(sweetsField, "Ground", "SweetsCatchGround", "MiniGame"), "BoxCollider");
+            ground.isTrigger = true;
+            ground.center = new Vector3(0f, -860f, 0f);
+            ground.size = new Vector3(4000f, 1000f, 100f);
             SceneBuilder.Set(manager, "uiRootMiniGameFieldPrefab", miniGame);
         }
 

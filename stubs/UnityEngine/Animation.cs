@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: animation types. Nothing moves: a clip "plays" for its length in game time, and the
-// Animator keeps its parameters; AnimationCurve evaluates its keys (Hermite) as Unity does.
+// Animator keeps its parameters and, from each time it is enabled, plays its controller's first clip once, sending the
+// clip's events to its object (SendMessage with the event's floatParameter) as their times pass;
+// AnimationCurve evaluates its keys (Hermite) as Unity does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,10 +12,19 @@ namespace UnityEngine
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public float floatParameter { get; set; }
+    }
+
     public sealed class AnimationClip : Object
     {
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+        public void AddEvent(AnimationEvent evt) { events = events.Concat(new[] { evt }).OrderBy(e => e.time).ToArray(); }
     }
 
     public sealed class AnimationState
@@ -91,11 +102,29 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
     }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        internal float clipTime;   // how far its clip has played since it was last enabled
+
+        // Each frame, after the scripts' Update: the clip's events whose time has come are sent.
+        internal static void Advance()
+        {
+            foreach (Animator a in FindObjectsOfType(typeof(Animator)))
+            {
+                var clip = a.enabledCalled && a.runtimeAnimatorController != null ? a.runtimeAnimatorController.animationClips.FirstOrDefault() : null;
+                if (clip == null) continue;
+                float from = a.clipTime;
+                a.clipTime += Time.deltaTime * a.speed;
+                foreach (var e in clip.events.Where(e => e.time >= from && e.time < a.clipTime).ToArray())
+                    if (a.enabledCalled) a.gameObject.SendMessage(e.functionName, e.floatParameter);
+            }
+        }
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;

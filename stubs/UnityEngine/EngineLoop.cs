@@ -60,12 +60,14 @@ namespace UnityEngine
                 Time.inFixedStep = true;
                 try { foreach (var s in Snapshot()) if (s.enabledCalled && s.started) Lifecycle.Call(s, "FixedUpdate"); }
                 finally { Time.inFixedStep = false; }
+                Physics.Simulate(Time.fixedDeltaTime);
             }
             Physics.Triggers();
             foreach (var s in Snapshot()) if (s.enabledCalled && s.started) Lifecycle.Call(s, "Update");
 
             foreach (var c in routines.ToArray()) if (!c.finished && c.IsReady(false)) c.Advance();
             RunInvokes();
+            Animator.Advance();
 
             foreach (var s in Snapshot()) if (s.enabledCalled && s.started) Lifecycle.Call(s, "LateUpdate");
 

@@ -91,6 +91,7 @@ namespace UnityEngine
         {
             if (b == null || b.destroyed || b.enabledCalled || !b.enabled) return;
             b.enabledCalled = true;
+            if (b is Animator) ((Animator)b).clipTime = 0f;
             Call(b, "OnEnable");
         }
 

@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine: physics types. There is no simulation: colliders and bodies hold their values, and
+// Stand-in for the Unity engine: physics types. Each fixed step moves every non-kinematic Rigidbody of an active object by
+// plain Euler integration: its velocity takes the forces added since the last step (per ForceMode) and, where useGravity,
+// Physics.gravity; its position takes its velocity. Nothing collides (no contacts, no drag, no rotation), and
 // Physics.Raycast hits enabled BoxColliders/SphereColliders of active objects (world-axis boxes; rotation ignored), but for those in
 // Physics.PassedThrough.
 // Each frame, a trigger collider that comes to overlap another collider (one of the two with a rigidbody) sends both
@@ -117,8 +119,27 @@ namespace UnityEngine
         public RigidbodyInterpolation interpolation { get; set; }
         public void Sleep() { }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode) { }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
+
+        Vector3 acceleration, velocityChange;   // what the forces added since the last fixed step give
+
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (mode == ForceMode.Force) acceleration += force / mass;
+            else if (mode == ForceMode.Acceleration) acceleration += force;
+            else if (mode == ForceMode.Impulse) velocityChange += force / mass;
+            else velocityChange += force;
+        }
+
+        internal void Step(float dt)
+        {
+            if (!isKinematic)
+            {
+                velocity += (acceleration + (useGravity ? Physics.gravity : Vector3.zero)) * dt + velocityChange;
+                transform.position += velocity * dt;
+            }
+            acceleration = velocityChange = Vector3.zero;
+        }
     }
 
     public struct JointSpring { public float spring; public float damper; public float targetPosition; }
@@ -189,6 +210,16 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        static Object[] bodies;
+        static int bodiesFrame = -1;
+
+        // The bodies are looked up once a frame, for its fixed steps.
+        internal static void Simulate(float dt)
+        {
+            if (bodiesFrame != Time.frameCount) { bodies = Object.FindObjectsOfType(typeof(Rigidbody)); bodiesFrame = Time.frameCount; }
+            foreach (Rigidbody body in bodies) if (!body.destroyed && body.gameObject.activeInHierarchy) body.Step(dt);
+        }
 
         internal static void Triggers()
         {

@@ -129,15 +129,27 @@ namespace TallaZa.Tests
             session.StartServer();
             const string call = "UI Root (2D) Icons/IconsContainer/callVehicleIconPrefab(Clone)";
 
-            var output = session.Play(FirstCoins() + Buy(3, 0) + "state\nscreen\ntap " + call + "\nwait 2\nscreen\n");
+            const string visitor = "UI Root (3D)/Panel/Characters/vehiclePassengerPrefab(Clone)";
 
-            Assert.Contains("coins 110, marbles 0, hearts 0, buildings 1: Bus Stop 1", output);
+            // A shop (the Fortune Teller) for the bus's visitors, then the stop.
+            var output = session.Play(FirstCoins() + Buy(0, 4) + Buy(3, 0) + "state\nscreen\ntap " + call + "\nwait 2\nscreen\n"
+                + "wait 3\ntap " + visitor + "\nwait 60\ntap " + visitor + "\nscreen\n");
+
+            Assert.Contains("coins 10, marbles 0, hearts 0, buildings 2: Fortune Teller 1, Bus Stop 1", output);
             var screens = StartSession.Screens(output);
             Assert.Contains("tap " + call, screens[1]);
             // The bus is in the street, and the stop can't call again before it recovers (300 s).
             Assert.Contains("ForegroundCharacters/Bus", screens[2]);
             Assert.DoesNotContain("tap " + call, screens[2]);
             Assert.Equal("1", session.Db("select count(*) from player_buildings where building_id = 52 and next_recovered_time > created"));
+            // Its animation's events: it arrives, lets its visitors off into the street, and leaves; they shop and go.
+            var called = output.Substring(output.IndexOf("> tap " + call));
+            int arrived = called.IndexOf("Vehicle on arrive."), letOff = called.IndexOf("Vehicle let off passengers"), left = called.IndexOf("Vehicle on finish.");
+            Assert.True(0 <= arrived && arrived < letOff && letOff < left, called);
+            Assert.DoesNotContain("no object '" + visitor + "'", called.Substring(0, called.IndexOf("> wait 60")));
+            Assert.Contains("no object '" + visitor + "'", called.Substring(called.IndexOf("> wait 60")));
+            Assert.DoesNotContain("ForegroundCharacters/Bus", screens[3]);
+            Assert.Equal("1", session.Db("select income > 0 from player_buildings where building_id = 25"));
         }
 
         [Fact]
@@ -289,7 +301,8 @@ namespace TallaZa.Tests
                 + sell("Bellies Shop") + sell("Bellies Shop") + sell("Fortune Teller") + sell("Slot Machine") + Buy(0, 5) + "state\n"
                 + Menu("MapMenu_Click") + "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/sweetsAnimation\nwait 5\n" + Buy(0, 12)
                 + "tap " + Town + "Sugar Cannon\nwait 2\ntap " + Panels + "LSPanelSweetsCatch/uiStartGameButton\nwait 2\nscreen\n"
-                + "tap UIRoot/Overlap/Anchor/LSSweetsCatchStartDialog[UIWindow]/OnOkClick\nwait 1.5\n" + sweet + sweet + sweet + "wait 5\nstate\n");
+                + "tap UIRoot/Overlap/Anchor/LSSweetsCatchStartDialog[UIWindow]/OnOkClick\nwait 0.5\n" + sweet + "wait 5\nstate\nscreen\n"
+                + "tap UIRoot/Overlap/Anchor/LSSweetsCatchResultDialog[UIWindow]/Close\nwait 1\n" + Menu("ShopMenu_Click") + "screen\n");
             screens = StartSession.Screens(output);
             var states = StartSession.States(output);
             // 410 and the level's 300 coins, a heart more.
@@ -303,8 +316,14 @@ namespace TallaZa.Tests
             Assert.Contains("window Overlap: UIRoot/Overlap/Anchor/LSSweetsCatchStartDialog[UIWindow] (LSSweetsCatchStartDialog, Opened)", screens[2]);
             Assert.Contains("scene Sweets, level 3, coins 110,", states[3]);
             Assert.Contains("Sugar Cannon 1", states[3]);
-            // The sweets tapped once tappable are caught: hearts (one each, heart_multipler 1) or the candy (item 2101).
-            Assert.Equal("1", session.Db("select heart - 2 + (select coalesce(sum(quantity), 0) from player_items where item_id = 2101) > 0 from players"));
+            // The first sweet, shot at the start, tapped once tappable and before it lands is caught: a heart (heart_multipler 1)
+            // or the candy (item 2101). The next one lands on the field's ground, which ends the round: its result, and the
+            // menu opens again.
+            Assert.Equal("1", session.Db("select heart - 2 + (select coalesce(sum(quantity), 0) from player_items where item_id = 2101) from players"));
+            Assert.Contains("window Overlap: UIRoot/Overlap/Anchor/LSSweetsCatchResultDialog[UIWindow] (LSSweetsCatchResultDialog, Opened)", screens[3]);
+            var hearts = int.Parse(session.Db("select heart - 2 from players"));
+            Assert.Contains("label uiItemQuantity: " + (1 - hearts) + "\n  label uiHeartQuantity: " + hearts, screens[3]);
+            Assert.Contains("window Panel: UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]", screens[4]);
             Assert.Equal("1", session.Db("select next_recovered_time - created between 600 and 700 from player_buildings where building_id = 163"));
         }
 
