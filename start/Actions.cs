@@ -76,10 +76,31 @@ namespace TallaZa.Start
             List<GameObject> named;
             var go = Shown().TryGetValue(path.Substring(0, hash), out named) && n <= named.Count ? named[n - 1] : null;
             if (go == null) Console.WriteLine("start: no object '" + path + "' on the screen");
-            // A finger reaches an object only through its collider, while that is switched on.
+            // A finger reaches an object only through its collider, while that is switched on, and a window's while NGUI hears it.
             var collider = go == null ? null : go.GetComponent<Collider>();
-            if (collider != null && !collider.enabled) Console.WriteLine("start: '" + path + "' takes no taps");
-            return collider != null && !collider.enabled ? null : go;
+            bool off = go != null && (collider != null && !collider.enabled || TownCamera(go) == null && !Heard(go, Modal()));
+            if (off) Console.WriteLine("start: '" + path + "' takes no taps");
+            return off ? null : go;
+        }
+
+        /// <summary>
+        /// Whether NGUI hands a finger on the object to it: no modal loading overlay (`modal`) covers the screen, and a
+        /// window's layer camera is on and takes events on its layer (its `eventReceiverMask`, which the game empties while
+        /// it has the UI off).
+        /// </summary>
+        static bool Heard(GameObject go, LoadingAnimation modal)
+        {
+            if (modal != null && !go.transform.IsChildOf(modal.transform)) return false;
+            var layer = go.GetComponentInParent<SE9UILayer>();
+            var events = layer == null ? null : layer.uiCamera;
+            return events == null || events.enabled && events.gameObject.activeInHierarchy && (events.eventReceiverMask & (1 << layer.gameObject.layer)) != 0;
+        }
+
+        /// <summary>The loading overlay shown whose mask takes the touches (a modal one's), or null.</summary>
+        static LoadingAnimation Modal()
+        {
+            return UnityEngine.Object.FindObjectsOfType(typeof(LoadingAnimation)).Cast<LoadingAnimation>()
+                .FirstOrDefault(o => o.gameObject.activeInHierarchy && o.GetComponentsInChildren<Collider>(false).Any(c => c.enabled));
         }
 
         /// <summary>Text typed into a field: its input's text, or the label that shows it.</summary>
@@ -233,6 +254,7 @@ namespace TallaZa.Start
             var text = new StringBuilder();
             var listed = new HashSet<GameObject>();
             var paths = Shown();
+            var modal = Modal();
             var manager = SE9UIManager.Instance;
             if (manager != null && manager.Layers != null)
                 foreach (var layer in manager.Layers.Where(l => l != null))
@@ -244,7 +266,7 @@ namespace TallaZa.Start
                         text.AppendLine(")");
                         Labels(text, shown);
                         foreach (var c in shown.GetComponentsInChildren<Collider>(false))
-                            if (c.enabled && listed.Add(c.gameObject)) text.Append("  tap ").AppendLine(Tappable(c.gameObject, paths));
+                            if (c.enabled && listed.Add(c.gameObject) && Heard(c.gameObject, modal)) text.Append("  tap ").AppendLine(Tappable(c.gameObject, paths));
                     }
             // The side panel a tap on the town opens (a building's, a resident's), with its labels' texts.
             foreach (LSPanel panel in UnityEngine.Object.FindObjectsOfType(typeof(LSPanel)))
@@ -260,7 +282,7 @@ namespace TallaZa.Start
             var pointed = tutor == null ? null : typeof(Tutor).GetField("currentTarget", own).GetValue(tutor) as Transform;
             if (finger != null && finger.gameObject.activeInHierarchy && pointed != null) text.Append("tutorial finger: at ").AppendLine(Path(pointed.gameObject));
             var others = UnityEngine.Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
-                .Where(c => c.enabled && c.gameObject.activeInHierarchy && !listed.Contains(c.gameObject))
+                .Where(c => c.enabled && c.gameObject.activeInHierarchy && !listed.Contains(c.gameObject) && (TownCamera(c.gameObject) != null || Heard(c.gameObject, modal)))
                 .Select(c => Tappable(c.gameObject, paths)).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();
             if (others.Count > 0) text.AppendLine("elsewhere:");
             foreach (var path in others) text.Append("  tap ").AppendLine(path);

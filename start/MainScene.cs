@@ -276,7 +276,10 @@ namespace TallaZa.Start
             {
                 // Deep enough for its tips message's label.
                 var animation = Prefab(s, holder, loading, "UIPanel");
-                s.Fill(s.Add(animation, "LoadingAnimation"), 3);
+                var overlay = s.Add(animation, "LoadingAnimation");
+                s.Fill(overlay, 3);
+                // A modal overlay's mask covers the screen and takes the touches meant for what is under it.
+                if (loading.Contains("Modal")) s.Add(((LoadingAnimation)overlay).components.mask.gameObject, "BoxCollider");
                 Resources.Register("Prefab/LoadingAnimation/" + loading, animation);
             }
             // The confirm/error dialogs the start and the game show (window prefabs under UI/<layer>/<class>).

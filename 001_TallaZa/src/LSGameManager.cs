@@ -1193,6 +1193,10 @@ public class LSGameManager : SE9MonoBehaviour
 
 			yield return StartCoroutine(OnResumed_Sync());
 			yield return StartCoroutine(OnResumed_StartingPanel());
+
+			// A reset on the way has already dismissed the overlay with all the others.
+			if (launchAnim.State != LoadingAnimationState.Dismissed)
+				launchAnim.Dismiss();
 		}
 		finally
 		{

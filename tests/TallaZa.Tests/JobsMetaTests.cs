@@ -22,6 +22,7 @@ namespace TallaZa.Tests
         const string Settings = "UIRoot/Dialog/Anchor/LSAppSettingsDialog[UIWindow]/";
         const string Languages = "UIRoot/Overlap/Anchor/LSLanguageSettingsOverlap[UIWindow]/";
         const string ResetData = "UIRoot/Overlap/Anchor/LSResetPlayerDataOverlap[UIWindow]/";
+        const string Menu = "UI Root (2D)/MainMenuController/";
 
         /// <summary>From the start panel's opening dialogs (LINE link cancelled, the name notice) to its login bonus.</summary>
         const string ToTheBonus = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\n"
@@ -49,9 +50,10 @@ namespace TallaZa.Tests
             return end < 0 ? output.Substring(start) : output.Substring(start, end - start);
         }
 
-        // Jobs 34, 35, 38 and 41: the day's bonus is received once; the notice's page comes from the server and its
-        // incentive, once the notice is opened again from the panel, is given once however often its button is tapped,
-        // its dialog shown when the player comes back from the page the button opened; the news board opens; the save
+        // Jobs 34, 35, 38 and 41: the day's bonus is received once (while it is sent, its loading overlay has the UI off);
+        // the notice's page comes from the server and its incentive, once the notice is opened again from the panel, is
+        // given once however often its button is tapped, its dialog shown when the player comes back from the page the
+        // button opened, with the UI on again (the menu opens, a stone is gathered); the news board opens; the save
         // button saves to the server, which keeps the save, once while the panel is shown, and the game saves again every
         // 180 seconds; leaving the app schedules the next day's bonus reminders, each under its own number; the
         // cross-promotion finds no ads.
@@ -62,14 +64,21 @@ namespace TallaZa.Tests
             session.Play("");
             session.ClearCalls();
 
-            var output = session.Play(ToTheBonus + "screen\n" + TakeTheBonus + "state\nscreen\n"
+            var output = session.Play(ToTheBonus + "screen\ntap " + Bonus + "OnOKClick\nscreen\ntap " + Bonus + "OnOKClick\nwait 1\n"
+                + "tap " + Series + "OnOKClick\nwait 1\nstate\nscreen\n"
                 + "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonNotice_Tap\nwait 1\ntap " + Panel + "SaveClick\nwait 2\n"
                 + "tap " + Panel + "SaveClick\nwait 2\n"
                 + "tap " + Panel + "ShowNoticeClick\nwait 2\ntap " + Notice + "incentiveButton\nwait 1\ntap " + Notice + "incentiveButton\nwait 1\nstate\n"
-                + "away\nwait 1\nscreen\ntap " + Incentive + "Close\nwait 1\nwait 180\nquit\n");
+                + "away\nwait 1\nscreen\ntap " + Incentive + "Close\nwait 1\ntap " + Menu + "MenuRoll_Tap\nwait 1\ntap " + Menu + "ItemMenu_Click\nwait 1\n"
+                + "screen\ntap UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/Close\nwait 1\ntap UI Root (3D)/Panel/Buildings/CanPopItem(Clone)\nwait 1\nwait 180\nquit\n");
 
             var bonus = Between(output, "window Overlap: " + Bonus.TrimEnd('/'), "> ");
             Assert.Contains("label uiRewardQuantity: 200", bonus);
+            // While the bonus is sent, its loading overlay has the UI off: the dialog's button is neither offered nor taken.
+            var sending = Between(output, "> tap " + Bonus + "OnOKClick", "> wait");
+            Assert.Contains("window Overlap: " + Bonus.TrimEnd('/'), sending);
+            Assert.DoesNotContain("  tap " + Bonus, sending);
+            Assert.Contains("start: '" + Bonus + "OnOKClick' takes no taps", sending);
             Assert.Contains("state: game Playing, scene Loft, level 1, coins 200,", output);
             Assert.Contains("window Dialog: " + Notice.TrimEnd('/') + " (LSNoticeDialog, Opened)", output);
             Assert.Contains("WebView: http://127.0.0.1:", output);
@@ -80,6 +89,10 @@ namespace TallaZa.Tests
             Assert.Contains("window Overlap: " + Incentive.TrimEnd('/') + " (LSNoticeIncentiveDialog, Opened)", back);
             Assert.Equal(1, back.Split(new[] { "(LSNoticeIncentiveDialog," }, StringSplitOptions.None).Length - 1);
             Assert.DoesNotContain("(LSNoticeDialog,", back);
+            // Back in the app, the UI is on again: the menu opens its items and a stone is gathered.
+            Assert.DoesNotContain("takes no taps", back);
+            Assert.Contains("window Panel: UIRoot/Panel/Anchor/LSPanelItems[UIWindow] (LSPanelItems, Opened)", back);
+            Assert.Equal("1", session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 22"));
             Assert.Contains("LAN SDK: board notice", output);
             Assert.Equal("2", session.Db("select status from player_login_bonuses where login_bonus_id = 1"));
             Assert.Equal("1", session.Db("select received_incentive from player_notices where notice_id = 1"));
