@@ -174,8 +174,10 @@ namespace TallaZa.Start
             SceneBuilder.Set(fairy, "DESCEND_SPEED_RATE", 0.05f);
             s.Add(s.Child(flying, "SalomeManager"), "SalomeManager");
             // The message at the top that tells she is here keeps the town's gestures on: she is tapped while it shows.
+            // A banner, it stays out of the windows' stack: the window open under it stays open.
             var message = Resources.Load("UI/Overlap/LSPanelTopMessage") as GameObject;
             if (message != null) SceneBuilder.Set(message.GetComponent("LSPanelTopMessage"), "keepFingerGesturesState", true);
+            if (message != null) SceneBuilder.Set(message.GetComponent("LSPanelTopMessage"), "showInStack", false);
         }
 
         /// <summary>The town's prefabs (registered by now) where the earning jobs need more of them.</summary>

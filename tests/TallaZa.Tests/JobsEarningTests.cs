@@ -267,8 +267,9 @@ namespace TallaZa.Tests
             Assert.Contains("level 1, coins 610, marbles 0, hearts 0, buildings 0", built);
             Assert.Contains("level 1, coins 10, marbles 0, hearts 0, buildings 4: Bellies Shop 1, Bellies Shop 1, Fortune Teller 1, Slot Machine 1", built);
 
-            // 4 + 4 x 50 stars: level 2 with 4 over; the day's login bonus (200) and the level's 200 coins.
-            var output = session.Play(Opening + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\nscreen\ntap UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow]/Ok_Click\nwait 2\nscreen\n");
+            // 4 + 4 x 50 stars: level 2 with 4 over; the day's login bonus (200) and the level's 200 coins. The banners telling
+            // the first launch's buildings are built (due on the clock within this launch's first minute) leave it open.
+            var output = session.Play(Opening + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\nscreen\nwait 20\nscreen\ntap UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow]/Ok_Click\nwait 2\nscreen\n");
             Assert.Contains("state: game Playing, scene Loft, level 2, coins 410, marbles 0, hearts 1,", output);
             Assert.Equal("1", session.Db("select count(*) from player_coin_histories where tag = 'LEVEL_UP_2'"));
             var screens = StartSession.Screens(output);
@@ -276,15 +277,14 @@ namespace TallaZa.Tests
             Assert.Contains("label rewardsCoin: 200", screens[1]);
             Assert.Contains("label rewardsHeart: 1", screens[1]);
             Assert.Contains("label ContentLabel: Book Shop", screens[1]);
-            Assert.DoesNotContain("LSLvUpDialog", screens[2]);
+            Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow] (LSLvUpDialog, Opened)", screens[2]);
+            Assert.DoesNotContain("LSLvUpDialog", screens[3]);
 
             // Two more hours away: 4 + 2 x 200; at the third, level 3 with its 300 coins.
             session.Play(later + CollectTheStocksAfterAnHourAway());
             session.Play(later + CollectTheStocksAfterAnHourAway());
             Assert.Equal("404", session.Db("select experience from players"));
-            // The banners telling the first launch's buildings are built come when their time is up on the clock, within a
-            // launch's first minute of game time: they are let pass before the shop.
-            output = session.Play(later + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\nwait 30\n" + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/005/Click\nwait 1\nscreen\n"
+            output = session.Play(later + CollectTheStocksAfterAnHourAway() + "wait 5\nstate\ntap UIRoot/Dialog/Anchor/LSLvUpDialog[UIWindow]/Ok_Click\nwait 2\n" + shop + "tap UIRoot/Draggable/LSShopScrollListView/grid/005/Click\nwait 1\nscreen\n"
                 + "tap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n" + closeShop + "state\n"
                 + sell("Bellies Shop") + sell("Bellies Shop") + sell("Fortune Teller") + sell("Slot Machine") + Buy(0, 5) + "state\n"
                 + Menu("MapMenu_Click") + "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/sweetsAnimation\nwait 5\n" + Buy(0, 12)
