@@ -61,9 +61,6 @@ namespace TallaZa.Start
             SceneBuilder.Set(script, "forceClose", false);
             var items = Resources.Load("UI/Dialog/LSPremiumGachaItemListDialog") as GameObject;
             SceneBuilder.Set(items.GetComponent(SceneBuilder.FindType("LSPremiumGachaItemListDialog")), "forceClose", false);
-            // The series list's stamp card and stamp shop buttons (shown while stamps are in service) send their handlers.
-            Join(s, list, "uiStampCardButton", "OnStampCardButtonClicked");
-            Join(s, list, "uiStampShopButton", "OnStampShopButtonClicked");
             // The stamp card and the stamp shop stay open under their confirmations. The shop's list holds its series'
             // banners and its buildings, each its own item, whose navigation button (shown once the item is tapped)
             // exchanges the building.

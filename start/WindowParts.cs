@@ -91,6 +91,8 @@ namespace TallaZa.Start
             var clothes = Window(s, holder, "Panel", "LSClothChangePanel");
             SceneBuilder.Set(clothes, "forceClose", false);
             PriceComponents(s, clothes);
+            // Its random button (which the rule can't tell by name) sends its handler, and is hidden with it.
+            Windows.Button(s, clothes.gameObject, "FixRandomlyButton_Click", ((dynamic)clothes).uiRandomButton);
             // A clothes row's clothes are its item prefab's copies, each selected by a tap on it.
             var clothesRow = s.Child(holder, "LSClothChangeClothClassListViewItem");
             dynamic rowScript = s.Add(clothesRow, "LSClothChangeClothClassListViewItem");

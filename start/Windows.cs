@@ -16,7 +16,8 @@ namespace TallaZa.Start
     /// it reads by type (see Complete), blank data assets and label fonts; the shop's panel carries its tabs' definitions.
     /// Its buttons, as NGUI 2.x prefabs wire them: each handler the class writes and no code calls (a method taking
     /// nothing or the sender, that no code calls or names) is a child named after the handler, with a BoxCollider and a
-    /// UIButtonMessage sending that handler to the placeholder; a window also has its close button, `Close`.
+    /// UIButtonMessage sending that handler to the placeholder (the button the class holds, where the handler is named
+    /// after it: see Held); a window also has its close button, `Close`.
     /// </summary>
     public static class Windows
     {
@@ -73,7 +74,8 @@ namespace TallaZa.Start
             Complete(s, go);
             foreach (var tabs in go.GetComponents(SceneBuilder.FindType("LSShopMenuMainPanel")))
                 foreach (var asset in new[] { "shopMenuDefineAsset", "shopMenuDefineAssetExceptForMarble" }) ShopTabs(tabs.GetType().GetField(asset).GetValue(tabs));
-            foreach (var handler in Handlers(type)) Button(s, go, handler);
+            var screen = Is(type, "SE9UIWindow") || Is(type, "SE9UIListView") || Is(type, "SE9UIListViewItem");
+            foreach (var handler in Handlers(type)) Button(s, go, handler, screen ? Held(go, handler) : null);
             if (Is(type, "SE9UIWindow")) Button(s, go, "Close");
             return go;
         }
@@ -108,11 +110,37 @@ namespace TallaZa.Start
             return null;
         }
 
-        /// <summary>A button: a child named after the handler, whose click (a collider and a UIButtonMessage) sends it to `target`.</summary>
-        public static GameObject Button(SceneBuilder s, GameObject target, string handler)
+        /// <summary>
+        /// A window's or a list's button the class holds (a child its field or its code names, `...Button`) that a handler is
+        /// named after, where no other message is on it: `OnTapUpgradeButton`, `BuyButton_Click`, `OnOkClick` and
+        /// `ButtonVisit_Tap` belong to `UpgradeButton`, `uiBuyButton`, `okButton` and `visitButton`. Else null. Its click is
+        /// the handler's, so the game hiding or disabling it takes the tap away.
+        /// </summary>
+        static GameObject Held(GameObject go, string handler)
         {
-            var existing = target.transform.Find(handler);
+            if (go.transform.Find(handler) != null) return null;
+            return go.transform.Cast<Transform>().Where(c => c.name.IndexOf("button", StringComparison.OrdinalIgnoreCase) >= 0 && Key(c.name).Length > 0
+                && Key(c.name) == Key(handler) && c.GetComponent("UIButtonMessage") == null).Select(c => c.gameObject).FirstOrDefault();
+        }
+
+        /// <summary>What a button's or a handler's name tells of it: without `ui`, `on`, `tap`, `click`, `button` and `_`.</summary>
+        static string Key(string name)
+        {
+            var key = name.ToLowerInvariant().Replace("_", "").Replace("button", "");
+            foreach (var prefix in new[] { "ui", "on", "tap" }) if (key.StartsWith(prefix)) key = key.Substring(prefix.Length);
+            foreach (var suffix in new[] { "clicked", "click", "tap" }) if (key.EndsWith(suffix)) key = key.Substring(0, key.Length - suffix.Length);
+            return key;
+        }
+
+        /// <summary>
+        /// A button: a child named after the handler, whose click (a collider and a UIButtonMessage) sends it to `target`; or
+        /// the button the class holds (`held`), then named after the handler unless the code finds it by its name.
+        /// </summary>
+        public static GameObject Button(SceneBuilder s, GameObject target, string handler, GameObject held = null)
+        {
+            var existing = held != null ? held.transform : target.transform.Find(handler);
             if (existing != null && existing.GetComponent("UIButtonMessage") != null) return existing.gameObject;
+            if (held != null && !Uses.Named.Contains(held.name)) held.name = handler;
             var button = existing != null ? existing.gameObject : s.Child(target, handler);
             s.Add(button, "BoxCollider");
             s.Add(button, "UISprite");

@@ -216,8 +216,8 @@ namespace TallaZa.Tests
 
             var output = session.Play(open + "screen\n" + Taps(items + "uiGachaByMarbleButton", Overlap + "Ok_Click") + "screen\n"
                 + Taps(Overlap + "Cancel_Click", items + "uiGachaByTicketButton") + "screen\n"
-                + Taps(Overlap + "Ok_Click", items + "Close", "UIRoot/Draggable/LSPremiumGachaSeriesListView/uiStampCardButton") + "screen\n"
-                + Taps("UIRoot/Overlap/Anchor/LSCloseOverlap[UIWindow]/CloseButton_Tap", "UIRoot/Draggable/LSPremiumGachaSeriesListView/uiStampShopButton", stampShop + "ObjectClicked", stampShop + "navigationObj")
+                + Taps(Overlap + "Ok_Click", items + "Close", "UIRoot/Draggable/LSPremiumGachaSeriesListView/OnStampCardButtonClicked") + "screen\n"
+                + Taps("UIRoot/Overlap/Anchor/LSCloseOverlap[UIWindow]/CloseButton_Tap", "UIRoot/Draggable/LSPremiumGachaSeriesListView/OnStampShopButtonClicked", stampShop + "ObjectClicked", stampShop + "navigationObj")
                 + "screen\nstate\nquit\n");
 
             Assert.Contains("get_gacha_series", session.Calls());

@@ -294,8 +294,8 @@ namespace TallaZa.Tests
             var special = output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)).Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList();
             output = session.Play(ToTown + shop("0003") + buy(special.IndexOf("  label contentName: Mission Library"))
                 + "wait 5\ntap UI Root (3D)/Panel/Buildings/Mission Library\nwait 1\ntap " + Panels + "LSPanelMissionLibrary/OpenPanelButtonTap\nwait 2\n"
-                + "tap " + Groups + "0000001/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n"
-                + "tap " + Groups + "0000000/releaseButton/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\ntap " + Groups + "0000000/openButton/OpenMissionLibrariesTap\nwait 2\n"
+                + "tap " + Groups + "0000001/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSShortOfMaterialsDialog[UIWindow]/Close\nwait 1\n"
+                + "tap " + Groups + "0000000/ReleaseButtonTap\nwait 1\ntap " + Confirm + "Ok_Click\nwait 1\ntap " + Groups + "0000000/openButton/OpenMissionLibrariesTap\nwait 2\n"
                 + "tap " + Stories + "ShowStartMission\nwait 3\nscreen\ntap " + Replay + "OnTap\nwait 1\ntap " + Stories + "ShowClearMission\nwait 3\nscreen\nstate\nquit\n");
             var stories = StartSession.Screens(output.Substring(output.IndexOf("LSPanelMissionLibrary/OpenPanelButtonTap", StringComparison.Ordinal)));
             Assert.Contains("label uiItemName: Story Ticket", stories[1]);

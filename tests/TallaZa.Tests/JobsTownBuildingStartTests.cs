@@ -301,18 +301,20 @@ namespace TallaZa.Tests
         [Fact]
         public void AWorkshopIsUpgradedWhenItsPriceIsPaidAndNotBeforeAndThenLooksLikeALowerLevel()
         {
-            var upgrade = new[] { "wait 1", "tap " + Panels + "LSPanelWorkShop/upgradeButton", "wait 1", "screen",
-                "tap " + Dialog + "LSBuildingUpgradeDialog[UIWindow]/OnTapUpgradeButton", "wait 3", "state" };
-            var output = Play(new[] { "tap " + Town + "Loft Workshop" }.Concat(upgrade).Concat(SellWorkshop).Concat(Buy(1))
+            Func<string, string[]> upgrade = button => new[] { "wait 1", "tap " + Panels + "LSPanelWorkShop/upgradeButton", "wait 1", "screen",
+                "tap " + Dialog + "LSBuildingUpgradeDialog[UIWindow]/" + button, "wait 3", "state" };
+            var output = Play(new[] { "tap " + Town + "Loft Workshop" }.Concat(upgrade("Close")).Concat(SellWorkshop).Concat(Buy(1))
                 .Concat(new[] { "wait 65" }).Concat(Menu("MapMenu_Click"))
                 .Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "tap " + Town + "Forest Workshop" })
-                .Concat(upgrade).Concat(new[] { "wait 65", "state", "tap " + Town + "Forest Workshop", "wait 1",
+                .Concat(upgrade("UpgradeButton")).Concat(new[] { "wait 65", "state", "tap " + Town + "Forest Workshop", "wait 1",
                     "tap " + Panels + "LSPanelWorkShop/levelChangeButton", "wait 1", "screen",
                     "tap " + Dialog + "LSBuildingLevelChangeDialog[UIWindow]/OnLevel1ButtonClicked", "wait 5" }).ToArray());
 
             var screens = StartSession.Screens(output);
-            // The Loft's workshop asks 1600 coins for its second level; with none the upgrade changes nothing.
+            // The Loft's workshop asks 1600 coins for its second level; with none the upgrade is not offered and nothing changes.
             Assert.Contains("label uiRequiredQuantity: 1600", screens[1]);
+            Assert.DoesNotContain("  tap " + Dialog + "LSBuildingUpgradeDialog[UIWindow]/UpgradeButton", screens[1]);
+            Assert.Contains("  tap " + Dialog + "LSBuildingUpgradeDialog[UIWindow]/UpgradeButton", screens[2]);
             var states = StartSession.States(output);
             Assert.Contains("coins 0,", states[0]);
             Assert.Contains("Loft Workshop 1", states[0]);
