@@ -92,7 +92,7 @@ namespace TallaZa.Tests
             Assert.Contains("coins 100,", states[0]);
             Assert.Contains("coins 0,", states[1]);
             Assert.Contains("label uiName: Lewis", screens[6]);
-            Assert.DoesNotContain(Clothes + "uiRandomButton", screens[6]);
+            Assert.DoesNotContain(Clothes + "FixRandomlyButton_Click", screens[6]);
             Assert.Contains("coins 110,", states[2]);
 
             // A LINE member's phone sends Lewis's photo over LINE.
@@ -113,7 +113,7 @@ namespace TallaZa.Tests
             states = StartSession.States(output);
             Assert.Contains("coins 810,", states[0]);
             Assert.Contains("coins 10,", states[1]);
-            Assert.Contains(Clothes + "uiRandomButton", StartSession.Screens(output)[1]);
+            Assert.Contains(Clothes + "FixRandomlyButton_Click", StartSession.Screens(output)[1]);
             Assert.Equal("5", session.Db("select head_cloth_id from player_characters where name_id > 100"));
         }
     }
