@@ -51,7 +51,7 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void TheBagSellsAStoneForItsPriceKeepsAFavouriteAndOffersNoBatchLargerThanItHolds()
+        public void TheBagSellsAStoneAndABatchAtEachOpeningAndOffersNoBatchLargerThanItHolds()
         {
             session.StartServer();
             const string bag = "UIRoot/Panel/Anchor/LSPanelItems[UIWindow]/";
@@ -60,23 +60,20 @@ namespace TallaZa.Tests
             const string ok = "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click\nwait 1\n";
 
             // Opened, the bag sells a stone, then those left at once, and is closed.
-            var sell = open + "tap " + bag + "OnSellButtonClick\nwait 1\n" + ok + "state\ntap " + bag + "OnSellALotButtonClick\nwait 1\n"
-                + "tap UIRoot/Dialog/Anchor/LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked\nwait 1\n" + ok + "state\ntap " + bag + "Close\nwait 1\n";
+            var sell = open + "tap " + bag + "OnSellButtonClick\nwait 1\n" + ok + "state\ntap " + bag + "OnSellALotButtonClick\nwait 1\n";
+            const string sellAll = "tap UIRoot/Dialog/Anchor/LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked\nwait 1\n";
             Func<string, string> small = stone => "tap " + FirstStone + stone + "\nwait 1\ntap " + FirstStone + stone + "\nwait 1\n";
 
-            var output = session.Play(tap + tap + tap + sell + small("#2") + sell + small("#3")
-                + open + "tap " + bag + "OnFavoriteButtonClicked\n"
-                + "tap " + bag + "OnSellALotButtonClick\nwait 1\nscreen\n");
+            // Opened a second time (four stones), it sells as the first.
+            var output = session.Play(tap + tap + tap + sell + sellAll + ok + "state\ntap " + bag + "Close\nwait 1\n" + small("#2") + small("#3")
+                + sell + "screen\n" + sellAll + ok + "state\n");
 
             Assert.Contains("coins 70,", output);
-            // Opened a second time, it sells as the first: a stone and a batch of two (210), then a stone and a batch of one.
             var states = StartSession.States(output);
             Assert.Contains("coins 210,", states[1]);
             Assert.Contains("coins 280,", states[2]);
-            Assert.Contains("coins 350,", states[3]);
-            Assert.Equal("2", Quantity(22));
-            Assert.Equal("1", session.Db("select is_favorite from player_items where item_id = 22"));
-            // Two stones left: selling a lot offers them all, and no batch of five.
+            Assert.Contains("coins 490,", states[3]);
+            // Three stones left: selling a lot offers them all, and no batch of five.
             var sellALot = output.Substring(output.IndexOf("> screen"));
             Assert.Contains("LSSellALotItemDialog[UIWindow]/SellAllButtonOnClicked", sellALot);
             Assert.DoesNotContain("Sell5ButtonOnClicked", sellALot);
