@@ -40,8 +40,9 @@ namespace TallaZa.Start
                 foreach (var button in new[] { "uiCheckWinningTicketButton", "uiCheckWinningNumberButton" })
                     if (go.transform.Find(button) != null) s.Add(go.transform.Find(button).gameObject, "BoxCollider");
                 // The winning check's dialogs: their message keys, named as the game's lottery keys are ("Takarakuji_...").
-                foreach (var key in new[] { "WinningCheck1Title", "WinningCheck1Message", "WinningCheck2Title", "WinningCheck2Message" })
-                    if (window == "LSTakarakujiMyTicketPanel") SceneBuilder.Set(script, "messageKey" + key, "Takarakuji_" + key);
+                if (window == "LSTakarakujiMyTicketPanel")
+                    foreach (var key in new[] { "WinningCheck1Title", "WinningCheck1Message", "WinningCheck2Title", "WinningCheck2Message" })
+                        SceneBuilder.Set(script, "messageKey" + key, "Takarakuji_" + key);
                 Resources.Register("UI/Panel/" + window, go);
             }
         }

@@ -145,12 +145,9 @@ namespace TallaZa.Start
             var panel = Resources.Load("UI/Panel/LSMissionLibrariesPanel") as GameObject;
             if (panel != null) SceneBuilder.Set(panel.GetComponent("LSMissionLibrariesPanel"), "forceClose", false);
             var row = Resources.Load("UI/ListViewItem/LSMissionLibraryGroupsListViewItem") as GameObject;
-            foreach (var set in new[] { new[] { "openButton", "OpenMissionLibrariesTap" } })
-            {
-                var button = row == null ? null : row.transform.Find(set[0]);
-                var handler = row == null ? null : row.transform.Find(set[1]);
-                if (button != null && handler != null) handler.parent = button;
-            }
+            var button = row == null ? null : row.transform.Find("openButton");
+            var handler = row == null ? null : row.transform.Find("OpenMissionLibrariesTap");
+            if (button != null && handler != null) handler.parent = button;
         }
 
         /// <summary>
