@@ -247,7 +247,8 @@ namespace TallaZa.Start
 
         /// <summary>
         /// What the player sees: each window SE9UIManager shows, layer by layer from the back, with its labels' texts
-        /// and the objects in it that take a tap; the tutorial finger; then what else takes a tap (the HUD, the town).
+        /// and the objects in it that take a tap; the tutorial finger; then what else takes a tap (the HUD, the town),
+        /// each with its labels' texts.
         /// </summary>
         public static string Screen()
         {
@@ -283,9 +284,13 @@ namespace TallaZa.Start
             if (finger != null && finger.gameObject.activeInHierarchy && pointed != null) text.Append("tutorial finger: at ").AppendLine(Path(pointed.gameObject));
             var others = UnityEngine.Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
                 .Where(c => c.enabled && c.gameObject.activeInHierarchy && !listed.Contains(c.gameObject) && (TownCamera(c.gameObject) != null || Heard(c.gameObject, modal)))
-                .Select(c => Tappable(c.gameObject, paths)).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();
+                .GroupBy(c => Tappable(c.gameObject, paths)).OrderBy(g => g.Key, StringComparer.Ordinal).ToList();
             if (others.Count > 0) text.AppendLine("elsewhere:");
-            foreach (var path in others) text.Append("  tap ").AppendLine(path);
+            foreach (var other in others)
+            {
+                text.Append("  tap ").AppendLine(other.Key);
+                Labels(text, other.First());
+            }
             return text.ToString();
         }
 

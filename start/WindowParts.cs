@@ -107,7 +107,8 @@ namespace TallaZa.Start
         /// <summary>
         /// The resident's side panel (made with the others below the HUD's panel controller) holds Lewis's clock with its
         /// button, and the camera that takes the resident's photo (PolaroidCameraController reads the panel as its parent),
-        /// with its shutter button; the camera's own prefab shoots it, and its preview shows it over a solid colour.
+        /// with its shutter button; the camera's own prefab shoots it, and its preview shows it over a solid colour. The HUD
+        /// also holds the Loft's pet notice icon.
         /// </summary>
         public static void Hud(SceneBuilder s, GameObject ui2d)
         {
@@ -123,6 +124,11 @@ namespace TallaZa.Start
             Resources.Register("Prefab/PolaroidCamera", polaroid);
             // The photo's preview window is drawn over a background of a solid colour: a blank material.
             Resources.Register("Materials/SolidColor", new Material((Shader)null) { name = "SolidColor" });
+            // The Loft's pet notice icon (its icons, its badge's label and background): its collider sends its tap (OkClick).
+            var notice = s.Child(ui2d, "PetNoticeIcon");
+            foreach (var part in new[] { "BoxCollider", "UISprite", "UIButtonMessage" }) s.Add(notice, part);
+            SceneBuilder.Set(notice.GetComponent("UIButtonMessage"), "functionName", "OkClick");
+            s.Fill(s.Add(notice, "PetNoticeIcon"), 2);
         }
 
         /// <summary>A tap on a resident opens the resident's side panel (its panel event, as the resident's prefab carries it).</summary>

@@ -108,8 +108,9 @@ namespace TallaZa.Tests
             Assert.DoesNotContain("feed_other_pet", session.Calls());
 
             // Two hours away (the visit's hour over, and the hour's rest after it): the visit's times on the server stand-in
-            // and the pet's return on the phone are two hours older. The pet is home in the street, and its diary tells of the
-            // friend's care. It goes out to the friend again, and the player visits the friend (the pet there) and comes home.
+            // and the pet's return on the phone are two hours older. The pet is home in the street, the Loft's notice icon
+            // counts its unread notice (its tap opens the notices), and its diary tells of the friend's care. It goes out to
+            // the friend again, and the player visits the friend (the pet there) and comes home.
             var visits = Path.Combine(session.ServerData, "tables", "pet_visits.json");
             var rows = JsonNode.Parse(File.ReadAllText(visits)).AsArray();
             foreach (var row in rows)
@@ -118,7 +119,8 @@ namespace TallaZa.Tests
             File.WriteAllText(visits, rows.ToJsonString());
             session.Db("update players set last_pet_returned_datetime = last_pet_returned_datetime - 7200");
             session.ClearCalls();
-            output = Play("1001", "1002", "screen\ntap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\ntap " + Panels + "LSPanelPetHouse/ShowDiaryButtonOnClicked\nwait 3\nscreen\n"
+            output = Play("1001", "1002", "screen\ntap UI Root (2D)/PetNoticeIcon\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSPetNoticeDialog[UIWindow]/Close\nwait 1\n"
+                + "tap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\ntap " + Panels + "LSPanelPetHouse/ShowDiaryButtonOnClicked\nwait 3\nscreen\n"
                 + "tap UIRoot/Dialog/Anchor/LSPetDiaryDialog[UIWindow]/Close\nwait 1\ntap " + pochi + "\nwait 1\n"
                 + "tap " + Panels + "LSPanelPet/GoOutPetButtonOnClicked\nwait 3\ntap UIRoot/DialogDraggable/LSFriendListMiniListView/grid/0000000/ButtonSend_Tap\nwait 2\n"
                 + Ok + "wait 3\nscreen\n" + Ok + "tap " + Menu + "MenuRoll_Tap\nwait 2\ntap " + Menu + "FriendsMenu_Click\nwait 3\n" + Ok
@@ -126,11 +128,14 @@ namespace TallaZa.Tests
                 + "tap UI Root (2D)/LSHomePanel(Clone)/OnSkip\nwait 5\nscreen\n");
             var screens = StartSession.Screens(output);
             Assert.Contains("tap " + pochi, screens[1]);
-            Assert.Contains("label label: I visited a friend's town and was looked after.", screens[2]);
-            Assert.Contains("label 1: Pet_Odekake_Success_Message", screens[3]);
+            Assert.Contains("tap UI Root (2D)/PetNoticeIcon\n  label badgeLabel: 1\n", screens[1]);
+            Assert.Contains("(LSPetNoticeDialog, Opened)", screens[2]);
+            Assert.Contains("label messageLabel: Pet_Kaettekitayo", screens[2]);
+            Assert.Contains("label label: I visited a friend's town and was looked after.", screens[3]);
+            Assert.Contains("label 1: Pet_Odekake_Success_Message", screens[4]);
             Assert.Equal(new[] { "go_out_pet" }, session.Calls().Where(c => c == "go_out_pet"));
-            Assert.Contains("tap " + pochi, screens[4]);
-            Assert.DoesNotContain("LSHomePanel", screens[5]);
+            Assert.Contains("tap " + pochi, screens[5]);
+            Assert.DoesNotContain("LSHomePanel", screens[6]);
             Assert.DoesNotContain("Exception", output);
         }
 
