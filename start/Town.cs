@@ -97,6 +97,8 @@ namespace TallaZa.Start
             var petTapped = ((GameObject)Resources.Load("Prefab/Pet/Pet")).GetComponent("LSPanelEvent");
             SceneBuilder.Set(petTapped, "panelType", "LSPanelPet");
             SceneBuilder.Set(petTapped, "useWithinNGUI", true);
+            // Its lost icon, shown over the friend's town it is lost in, takes a tap (LostIconTap brings it home).
+            Windows.Button(s, petTapped.gameObject, "LostIconTap", ((Component)((dynamic)petTapped.GetComponent("PetIconController")).petLostIcon).gameObject);
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the game server: the calls between friends (the friend list, presents and requests, the message inbox,
 // compensation, invitations and their rewards, the ranking, asking friends to a hungry visitor and the rewards owed once it's full,
-// pets going out to friends).
+// pets going out to friends, a share of them lost on the way home).
 // A friend is another player registered here: the client names its LINE friends by their hashed mids, the number each
 // player registered with (create_player's hsp_member_no). What the calls send is kept in the data folder's tables
 // (PlayerStore.Update) and answered from there. Player id 2 is the game's own visitor town, npc_town.json beside the program.
@@ -15,6 +15,10 @@ public class Friends(PlayerStore store, MasterData master)
 
     /// <summary>How long a pet stays at a friend's town.</summary>
     static readonly TimeSpan PetVisitStay = TimeSpan.FromHours(1);
+
+    /// <summary>The share of outings the server loses (the TALLAZA_PET_LOST_SHARE setting, 0 to 1; none by default): the pet
+    /// stays lost at a friend's, as long again as its visit.</summary>
+    static readonly double PetLostShare = double.TryParse(Environment.GetEnvironmentVariable("TALLAZA_PET_LOST_SHARE"), NumberStyles.Float, CultureInfo.InvariantCulture, out var share) ? share : 0;
 
     /// <summary>How many friends a player may call to one hungry visitor.</summary>
     public const int HarapekoHelpFriends = 3;
@@ -425,7 +429,8 @@ public class Friends(PlayerStore store, MasterData master)
             {
                 ["id"] = NextId(rows), ["player_id"] = Id(me), ["player_pet_id"] = petId, ["pet_id"] = pet["pet_id"]?.DeepClone(),
                 ["pet_name"] = pet["name"]?.DeepClone(), ["visit_destination_player_id"] = destination, ["start_datetime"] = Time(now),
-                ["end_datetime"] = Time(now + PetVisitStay), ["lost_destination_player_id"] = null, ["lost_end_datetime"] = null,
+                ["end_datetime"] = Time(now + PetVisitStay), ["lost_destination_player_id"] = null,
+                ["lost_end_datetime"] = Random.Shared.NextDouble() < PetLostShare ? Time(now + PetVisitStay + PetVisitStay) : null,
                 ["status"] = 1, ["read_status"] = 0, ["created"] = Time(now), ["modified"] = Time(now),
             });
             return 0;

@@ -12,8 +12,9 @@ namespace TallaZa.Tests
     /// coins of the Loft's preset workshop, the tree's apples taken, the free egg taken from the pet house's side panel and
     /// raised in the flask (poked, fed an apple) into a larva and again into a grown pet, named (a word check_words refuses
     /// only shows the code's message), which walks the street; the hotel and the picture book show it. Then the grown pet
-    /// going out to a LINE friend who plays on the same server stand-in (two phones, one player's run after the other's), home
-    /// after its hour and out again after its rest, while its owner visits the friend.
+    /// going out to a LINE friend who plays on the same server stand-in (two phones, one player's run after the other's), lost
+    /// after its hour (the stand-in loses every outing here) and brought home by a tap on its lost icon in the friend's town,
+    /// and out again after its rest, while its owner visits the friend.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsPetsStartTests : IDisposable
@@ -79,11 +80,16 @@ namespace TallaZa.Tests
                 + "tap UIRoot/Dialog/Anchor/LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\nwait 5\n" + actions);
         }
 
+        /// <summary>From the town, a visit to the first friend of the friends menu.</summary>
+        const string Visit = "tap " + Menu + "MenuRoll_Tap\nwait 2\ntap " + Menu + "FriendsMenu_Click\nwait 3\n" + Ok
+            + "tap UIRoot/DialogDraggable/LSGoFriendAndInviteListView/grid/0000000/ButtonSend_Tap\n" + Ok + "wait 10\n";
+
         [Fact]
         public void APetOutAtAFriendsIsPlayedWithThereAndComesHomeToItsDiary()
         {
             const string pochi = "UI Root (3D)/Panel/Characters/Pochi";
             const string visitor = "UIRoot/Panel/Anchor/LSPetAsobuPanel[UIWindow]/";
+            session.Environment["TALLAZA_PET_LOST_SHARE"] = "1";
             session.StartServer();
             Play("1002", "1001", "");
             // The grown pet, from its side panel, goes out to the friend.
@@ -108,8 +114,8 @@ namespace TallaZa.Tests
             Assert.DoesNotContain("feed_other_pet", session.Calls());
 
             // Two hours away (the visit's hour over, and the hour's rest after it): the visit's times on the server stand-in
-            // and the pet's return on the phone are two hours older. The pet is home in the street, and its diary tells of the
-            // friend's care. It goes out to the friend again, and the player visits the friend (the pet there) and comes home.
+            // and the pet's return on the phone are two hours older. The pet is lost at the friend's (its only friend), where
+            // the player visits it: its lost icon's tap brings it home.
             var visits = Path.Combine(session.ServerData, "tables", "pet_visits.json");
             var rows = JsonNode.Parse(File.ReadAllText(visits)).AsArray();
             foreach (var row in rows)
@@ -118,13 +124,22 @@ namespace TallaZa.Tests
             File.WriteAllText(visits, rows.ToJsonString());
             session.Db("update players set last_pet_returned_datetime = last_pet_returned_datetime - 7200");
             session.ClearCalls();
+            output = Play("1001", "1002", Visit + "screen\ntap UI Root (2D) Icons/IconsContainer/LostIconTap\nwait 2\nscreen\n");
+            Assert.Contains("lost_pet Body: {\"lost_pet\":{\"target_player_pet_visit_id\":1,\"lost_destination_player_id\":1}}", output);
+            var screens = StartSession.Screens(output);
+            Assert.Contains("tap " + pochi, screens[1]);
+            Assert.Contains("tap UI Root (2D) Icons/IconsContainer/LostIconTap", screens[1]);
+            Assert.Contains("label 1: Pet_Icon_Tap_Message", screens[2]);
+            Assert.Equal(new[] { "lost_pet", "go_home_pet" }, session.Calls().Where(c => c.EndsWith("_pet")));
+
+            // At the next launch the pet is home in the street, and its diary tells of the friend's care. It goes out to the
+            // friend again, and the player visits the friend (the pet there) and comes home.
+            session.ClearCalls();
             output = Play("1001", "1002", "screen\ntap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\ntap " + Panels + "LSPanelPetHouse/ShowDiaryButtonOnClicked\nwait 3\nscreen\n"
                 + "tap UIRoot/Dialog/Anchor/LSPetDiaryDialog[UIWindow]/Close\nwait 1\ntap " + pochi + "\nwait 1\n"
                 + "tap " + Panels + "LSPanelPet/GoOutPetButtonOnClicked\nwait 3\ntap UIRoot/DialogDraggable/LSFriendListMiniListView/grid/0000000/ButtonSend_Tap\nwait 2\n"
-                + Ok + "wait 3\nscreen\n" + Ok + "tap " + Menu + "MenuRoll_Tap\nwait 2\ntap " + Menu + "FriendsMenu_Click\nwait 3\n" + Ok
-                + "tap UIRoot/DialogDraggable/LSGoFriendAndInviteListView/grid/0000000/ButtonSend_Tap\n" + Ok + "wait 10\nscreen\n"
-                + "tap UI Root (2D)/LSHomePanel(Clone)/OnSkip\nwait 5\nscreen\n");
-            var screens = StartSession.Screens(output);
+                + Ok + "wait 3\nscreen\n" + Ok + Visit + "screen\ntap UI Root (2D)/LSHomePanel(Clone)/OnSkip\nwait 5\nscreen\n");
+            screens = StartSession.Screens(output);
             Assert.Contains("tap " + pochi, screens[1]);
             Assert.Contains("label label: I visited a friend's town and was looked after.", screens[2]);
             Assert.Contains("label 1: Pet_Odekake_Success_Message", screens[3]);

@@ -24,7 +24,7 @@ namespace TallaZa.Tests
         /// <summary>The phone's data folder below the session's folder (another name is another phone).</summary>
         public string Phone = "phone";
 
-        /// <summary>Settings for the start beside the data folder and the server's port.</summary>
+        /// <summary>Settings for the start beside the data folder and the server's port (and for the server stand-in, those set before it starts).</summary>
         public readonly Dictionary<string, string> Environment = new Dictionary<string, string>();
 
         public void Dispose()
@@ -104,6 +104,7 @@ namespace TallaZa.Tests
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
             info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
             info.Environment["TALLAZA_SERVER_DATA"] = ServerData;
+            foreach (var setting in Environment) info.Environment[setting.Key] = setting.Value;
             server = Process.Start(info);
             server.OutputDataReceived += (s, e) =>
             {
