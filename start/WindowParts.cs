@@ -5,10 +5,11 @@ using UnityEngine;
 namespace TallaZa.Start
 {
     /// <summary>
-    /// The parts of the residents', pets' and Harapeko's windows that the placeholders' rule (Windows) can't give: the rows
-    /// a window lays its entries in (a serialized array or list, as many as its prefab holds) and the buttons that send an
-    /// argument with their message (SE9ButtonMessage: the clock's numbers, a row's plus, minus, full and exchange buttons,
-    /// whose argument is the row's number from 1). Registered before the rule, which then completes each window.
+    /// The parts of the residents', pets', Harapeko's and the login bonus series' windows that the placeholders' rule
+    /// (Windows) can't give: the rows a window lays its entries in (a serialized array or list, as many as its prefab
+    /// holds) and the buttons that send an argument with their message (SE9ButtonMessage: the clock's numbers, a row's plus,
+    /// minus, full and exchange buttons, whose argument is the row's number from 1). Registered before the rule, which then
+    /// completes each window.
     /// </summary>
     public static class WindowParts
     {
@@ -41,6 +42,8 @@ namespace TallaZa.Start
             Rows(s, confirm, "dialogItems", "HarapekoConfirmItem", 4);
             Rows(s, Window(s, holder, "Dialog", "LSHarapekoHistoryDialog"), "dialogItems", "HarapekoHistoryItem", 4);
             Rows(s, Window(s, holder, "Dialog", "LSHarapekoThanksDialog"), "thanksItems", "HarapekoThanksItem", 4);
+            // The login bonus series' dialog: a row for each day of the master data's series.
+            Rows(s, Window(s, holder, "Dialog", "LSLoginBonusSeriesDialog"), "uiDailyBonuses", "LSLoginBonusSeriesDialogDailyBonusUI", 3);
 
             // The pet's flask: a label, value and gauge for each of its four parameters, a label and icon for its three actions.
             // It stays open under its dialogs (the meal, the evolution, the parameters' rise), as the panel a visiting pet

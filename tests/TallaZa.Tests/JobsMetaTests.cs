@@ -65,7 +65,7 @@ namespace TallaZa.Tests
             session.ClearCalls();
 
             var output = session.Play(ToTheBonus + "screen\ntap " + Bonus + "OnOKClick\nscreen\ntap " + Bonus + "OnOKClick\nwait 1\n"
-                + "tap " + Series + "OnOKClick\nwait 1\nstate\nscreen\n"
+                + "screen\ntap " + Series + "OnOKClick\nwait 1\nstate\nscreen\n"
                 + "tap " + Notice + "ButtonClose_Click\nwait 1\ntap " + Panel + "ButtonNotice_Tap\nwait 1\ntap " + Panel + "SaveClick\nwait 2\n"
                 + "tap " + Panel + "SaveClick\nwait 2\n"
                 + "tap " + Panel + "ShowNoticeClick\nwait 2\ntap " + Notice + "incentiveButton\nwait 1\ntap " + Notice + "incentiveButton\nwait 1\nstate\n"
@@ -107,6 +107,14 @@ namespace TallaZa.Tests
             Assert.Contains("ELAN: notification 1 scheduled in", reminders);
             Assert.Contains("ELAN: notification 2 scheduled in", reminders);
             Assert.Contains("Unity CrossPromotion Load Failed.no ads", output);
+
+            // The series' dialog lists its days with their rewards, the first received; the next day (the day's bonus
+            // taken a day earlier) the second is received and listed with them.
+            Assert.Contains("label uiRewardQuantity: 200\n  label uiRewardQuantity: 300\n  label uiRewardQuantity: 400\n", Between(output, "window Dialog: " + Series.TrimEnd('/'), "> "));
+            session.Db("update player_login_bonuses set logged_in_datetime = logged_in_datetime - 24 * 3600 where status = 2");
+            var next = session.Play(ToTheBonus + "tap " + Bonus + "OnOKClick\nwait 1\nscreen\nquit\n");
+            Assert.Contains("label uiRewardQuantity: 200\n  label uiRewardQuantity: 300\n  label uiRewardQuantity: 400\n", Between(next, "window Dialog: " + Series.TrimEnd('/'), "> "));
+            Assert.Equal("2", session.Db("select count(*) from player_login_bonuses where status = 2"));
         }
 
         // Job 41: the review prompt waits for the tenth launch a week after the first. At the tenth launch on the same
