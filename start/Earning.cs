@@ -188,15 +188,16 @@ namespace TallaZa.Start
         /// <summary>The town's prefabs (registered by now) where the earning jobs need more of them.</summary>
         static void Town(SceneBuilder s)
         {
-            // The vehicles a bus or taxi stop calls: the vehicle's class, its passenger generator with its seats (the bus's
-            // three, the balance settings' number of passengers on a bus; the taxi's one), and its blank animation's
-            // events: it arrives at the stop, lets its passengers off and, once they are off, leaves.
+            // The vehicles a bus or taxi stop calls: the vehicle's class, its passenger generator (the taxi's dresses its
+            // passengers as the taxi's characters) with its seats (the bus's three, the balance settings' number of
+            // passengers on a bus; the taxi's one), and its blank animation's events: it arrives at the stop, lets its
+            // passengers off and, once they are off, leaves.
             foreach (var vehicle in new[] { "Bus", "Taxi" })
             {
                 var prefab = Resources.Load("Prefab/Vehicle/" + vehicle) as GameObject;
                 if (prefab == null) continue;
                 s.Fill(s.Add(prefab, vehicle), 1);
-                var generator = s.Add(prefab, "VehiclePassengerGenerator");
+                var generator = s.Add(prefab, vehicle == "Bus" ? "VehiclePassengerGenerator" : "TaxiPassengerGenerator");
                 s.Fill(generator, 1);
                 SceneBuilder.Set(generator, "passengerContainers", Enumerable.Range(1, vehicle == "Bus" ? 3 : 1)
                     .Select(i => (object)s.Add(s.Child(prefab, "Seat" + i), "VehiclePassengerContainer")).ToArray());

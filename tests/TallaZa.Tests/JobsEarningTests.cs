@@ -174,6 +174,12 @@ namespace TallaZa.Tests
             Assert.Contains("no object '" + visitor + "'", called.Substring(called.IndexOf("> wait 60")));
             Assert.DoesNotContain("ForegroundCharacters/Bus", screens[3]);
             Assert.Equal("1", session.Db("select income > 0 from player_buildings where building_id = 25"));
+
+            // The Taxi Stop (level 2, 1000 coins: set on the phone) calls the taxi, whose passenger is one of the taxi's
+            // characters (none in the master data: random parts, told in the log).
+            session.Db("update players set level = 2, experience = 200, free_coin = free_coin + 1000");
+            output = session.Play(Opening + Buy(3, 1) + "tap " + call + "\nwait 1\n");
+            Assert.Contains("character with id:TaxiPassenger", output.Substring(output.IndexOf("> tap " + call)));
         }
 
         [Fact]
