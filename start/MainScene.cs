@@ -213,8 +213,9 @@ namespace TallaZa.Start
             var icons = Prefab(s, holder, "UI Root (2D) Icons", "UIRoot");
             Orthographic(Camera(s, icons, "Camera", "2DIconCamera"));
             s.Child(icons, "IconsContainer", "IconsContainer");
-            s.Child(icons, "NotifyIconLeft", "NotifyIconLeft");
-            s.Child(icons, "NotifyIconRight", "NotifyIconRight");
+            // The mission pointers at the screen's edges: a tap scrolls the town to the off-screen target on that side.
+            foreach (var side in new[] { "Left", "Right" })
+                Windows.Button(s, s.Add(s.Child(icons, "NotifyIcon" + side, "NotifyIcon" + side), "NotifyIconController").gameObject, "On" + side + "IconClick");
             SceneBuilder.Set(manager, "uiroot2DforIconsPrefab", icons);
 
             var ui3d = Prefab(s, holder, "UI Root (3D)", "UIRoot", "LSSceneController");

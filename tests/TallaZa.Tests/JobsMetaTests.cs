@@ -274,22 +274,30 @@ namespace TallaZa.Tests
             Func<int, string> buy = index => "tap UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000") + "/Click\nwait 1\n"
                 + "tap UIRoot/Draggable/LSShopScrollListView/grid/" + index.ToString("000") + "/Navigation/navigationObj\nwait 3\n"
                 + "tap UIRoot/Panel/Anchor/LSMovingBuildingPanel[UIWindow]/OkClick\nwait 2\n";
+            // The mission pointer at an edge: the town dragged to that end, the pointer tapped (where it shows).
+            Func<string, int, string> pointer = (side, dx) => "drag UI Root (3D)/Panel/Buildings/Loft Workshop " + dx + " 0\nscreen\n"
+                + "tap UI Root (2D) Icons/NotifyIcon" + side + "/On" + side + "IconClick\nwait 1\n";
             session.StartServer();
             session.Play("");
             session.Play(ToTheBonus + TakeTheBonus + "tap " + Notice + "incentiveButton\nwait 1\n" + ToTown.Substring(ToTown.IndexOf("tap " + Notice, StringComparison.Ordinal))
                 + shop("0001") + buy(0) + "wait 130\nquit\n");
 
-            var taken = session.Play(ToTown + "screen\ntap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\ntap " + Conversation + "OnTap\nwait 1\n"
+            var taken = session.Play(ToTown + pointer("Right", 1500) + "screen\n" + pointer("Left", -3000)
+                + "screen\ntap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\ntap " + Conversation + "OnTap\nwait 1\n"
                 + "tap " + Conversation + "OnTap\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\nscreen\n"
                 + "tap UI Root (3D)/Panel/Buildings/Loft Workshop\nwait 1\ntap " + Panels + "LSPanelWorkShop/utilityButton\nwait 1\ntap " + Panels + "LSPanelBuildingUtility/trashButton\nwait 1\n"
                 + "tap UIRoot/Dialog/Anchor/LSConfirmDialog[UIWindow]/Ok_Click\nwait 1\n" + shop("0000") + "screen\nquit\n");
             var screens = StartSession.Screens(taken);
-            Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)", screens[1]);
-            Assert.Contains("tutorial finger: at UI Root (3D)/Panel/Characters/Resident", screens[1]);
-            Assert.Contains("label missionTitle: Open a shop", screens[2]);
-            Assert.Contains("label Status: 0 / 1", screens[2]);
-            Assert.Contains("  tap UI Root (2D)/LeftIconPanel/LeftIcon(Clone)", screens[3]);
-            var names = screens[4].Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList();
+            // Alice walks at random, so she is off screen at one end of the town at least: there the pointer on her side
+            // shows, and its tap scrolls the town to her (no pointer after it).
+            Func<int, string, bool> brought = (i, side) => screens[i].Contains("  tap UI Root (2D) Icons/NotifyIcon" + side) && !screens[i + 1].Contains("NotifyIcon");
+            Assert.True(brought(1, "Right") || brought(3, "Left"));
+            Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)", screens[4]);
+            Assert.Contains("tutorial finger: at UI Root (3D)/Panel/Characters/Resident", screens[4]);
+            Assert.Contains("label missionTitle: Open a shop", screens[5]);
+            Assert.Contains("label Status: 0 / 1", screens[5]);
+            Assert.Contains("  tap UI Root (2D)/LeftIconPanel/LeftIcon(Clone)", screens[6]);
+            var names = screens[7].Split('\n').Where(l => l.StartsWith("  label contentName: ")).ToList();
             int bellies = names.IndexOf("  label contentName: Bellies Shop");
 
             var output = session.Play(ToTown + shop("0000") + buy(bellies) + "wait 70\nscreen\nstate\n"
