@@ -142,8 +142,8 @@ namespace TallaZa.Start
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
             Town.Residents(s, characters.GetComponent("CharacterObjectManager"));
             WindowParts.ResidentPanelEvent(s, characters.GetComponent("CharacterObjectManager"));
-            // The NPCs the character manager copies by their names: Lewis and the helper Jheon.
-            SceneBuilder.Set(characters.GetComponent("CharacterObjectManager"), "npcPrefabs", new[] { WindowParts.Lewis(s), Earning.Jheon(s) });
+            // The NPCs the character manager copies by their names: Lewis, the helper Jheon and the Rabbit (a navigator, in the Forest).
+            SceneBuilder.Set(characters.GetComponent("CharacterObjectManager"), "npcPrefabs", new[] { WindowParts.Lewis(s), Earning.Jheon(s), WindowParts.Lewis(s, "Rabbit") });
             Earning.Characters(s, characters.GetComponent("CharacterObjectManager"));
             MetaScreens.ResidentIcon(s, characters);
             // The construction worker: a vehicle with a driver, and the worker who walks to the building.
@@ -310,6 +310,14 @@ namespace TallaZa.Start
             var leftIcon = Prefab(s, holder, "LeftIcon", "LeftIcon", "BoxCollider", "UISprite", "UIButtonMessage");
             SceneBuilder.Set(leftIcon.GetComponent("UIButtonMessage"), "functionName", "OnTap");
             Resources.Register("Prefab/LeftPanel/LeftIcon", leftIcon);
+            // A waiting mission's arrow over the door to its navigator's area: a tap on it (OnIconClicked) is the door's.
+            var gateArrow = Prefab(s, holder, "GateArrow", "UIPanel", "GateArrowController");
+            var arrow = gateArrow.transform.Find("centerArrow").gameObject;
+            foreach (var part in new[] { "BoxCollider", "UISprite" }) s.Add(arrow, part);
+            var arrowMessage = s.Add(arrow, "UIButtonMessage");
+            SceneBuilder.Set(arrowMessage, "target", gateArrow);
+            SceneBuilder.Set(arrowMessage, "functionName", "OnIconClicked");
+            Resources.Register("UI/MissionNotifyIcon/GateArrow", gateArrow);
             // Its friends' ranking list.
             Resources.Register("UI/ListView/LSRankingListView", Prefab(s, holder, "LSRankingListView", "UIPanel", "LSRankingListView"));
             Resources.Register("UI/ListViewItem/LSRankingListViewItem", RankingListViewItem(s, holder));

@@ -136,11 +136,11 @@ namespace TallaZa.Start
 
         /// <summary>
         /// Lewis, who strolls the town as its residents do and whose side panel shows his clock: the NPC prefab the character
-        /// manager copies (his move, his sprite, his icons over him, a collider to tap).
+        /// manager copies (his move, his sprite, his icons over him, a collider to tap); an animal who strolls his area is made alike.
         /// </summary>
-        public static GameObject Lewis(SceneBuilder s)
+        public static GameObject Lewis(SceneBuilder s, string name = "Lewis")
         {
-            var lewis = s.Child(s.Assets, "Lewis");
+            var lewis = s.Child(s.Assets, name);
             s.Add(lewis, "BoxCollider");
             foreach (var script in new[] { "CharacterSprite", "ResidentLikeNpcController", "ResidentIconController" }) s.Fill(s.Add(lewis, script), 2);
             return lewis;

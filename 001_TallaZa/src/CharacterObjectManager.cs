@@ -64,7 +64,9 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 
 		foreach (var pair in models.ToList()) {
 			var resident = pair.Value as PlayerCharacter;
-			if (resident != null && !residents.Contains(resident)) {
+			// An animal of the town (from Owlmina on) is only in the scene it lives in.
+			var animal = pair.Value as Character;
+			if ((resident != null && !residents.Contains(resident)) || (animal != null && animal.CharacterId >= characters_id.Owlmina && animal.LivingSceneId != scene)) {
 				Remove(pair.Key);
 				Destroy(pair.Key);
 			}
@@ -74,9 +76,13 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 			GetOrGenerate(resident);
 		}
 
-		// The NPCs who stroll the town as its residents do (their prefab's ResidentLikeNpcController) are in every scene.
+		// The NPCs who stroll the town as its residents do (their prefab's ResidentLikeNpcController) are in every scene, an animal in its own.
 		foreach (var prefab in (npcPrefabs ?? new GameObject[0]).Where(x => x != null && x.GetComponent<ResidentLikeNpcController>() != null)) {
-			GetOrGenerate((characters_id)System.Enum.Parse(typeof(characters_id), prefab.name));
+			var characterId = (characters_id)System.Enum.Parse(typeof(characters_id), prefab.name);
+			Character animal = LSGameManager.GameContext.Characters.Get(characterId);
+			if (characterId < characters_id.Owlmina || (animal != null && animal.LivingSceneId == scene)) {
+				GetOrGenerate(characterId);
+			}
 		}
 	}
 

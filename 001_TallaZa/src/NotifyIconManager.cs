@@ -63,7 +63,7 @@ public class NotifyIconManager : SE9Singleton<NotifyIconManager>
         {
             if (LSGameManager.Instance != null)
             {
-                LSGameManager.Instance.OnSceneSwitched -= this.HideArrow;
+                LSGameManager.Instance.OnSceneSwitched -= this.SetWaitingMissionObjects;
             }
             SE9Singleton<MissionPopUpManager>.Instance.OnPopUpUpdated -= this.OnPopUpUpdated;
         }
@@ -246,7 +246,8 @@ public class NotifyIconManager : SE9Singleton<NotifyIconManager>
     /// </summary>
     public void Initialize()
     {
-        LSGameManager.Instance.OnSceneSwitched += this.HideArrow;
+        // Set anew after a scene switch: the pop-ups' own update, which sets them first, would otherwise be hidden.
+        LSGameManager.Instance.OnSceneSwitched += this.SetWaitingMissionObjects;
         SE9Singleton<MissionPopUpManager>.Instance.OnPopUpUpdated += this.OnPopUpUpdated;
     }
 
