@@ -294,7 +294,7 @@ namespace TallaZa.Tests
 
             var output = session.Play(ToTown + shop("0000") + buy(bellies) + "wait 70\nscreen\nstate\n"
                 + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\nstate\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\n"
-                + shop("0003") + "screen\nquit\n");
+                + shop("0003") + "screen\ntap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite\nwait 2\n" + buy(0) + "wait 65\nquit\n");
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow] (LSDialogMissionGoal, Opened)", output);
             Assert.Contains("label coinAmount: 300", output);
             var states = StartSession.States(output);
@@ -315,9 +315,21 @@ namespace TallaZa.Tests
             Assert.Contains("label uiRequiredQuantity: 1", stories[1]);
             Assert.Contains("label msg: Let's open a shop in town.", stories[2]);
             Assert.Contains("label msg: Well done!", stories[3]);
-            Assert.Contains("coins 400,", stories[3]);
+            Assert.Contains("coins 100,", stories[3]);
             Assert.Equal("1", session.Db("select count(*) from player_mission_library_groups where mission_library_group_id = 1"));
             Assert.Equal("1", session.Db("select count(*) from player_mission_library_groups"));
+
+            // Mission Y7, released by the first, waits with the Rabbit in the Forest: its arrow over the Forest Door (bought
+            // with the first's reward) opens the door's panel, whose gate leads there; his Flower Bed placed there completes it.
+            output = session.Play(ToTown + "screen\ntap UI Root (2D) Icons/IconsContainer/GateArrow(Clone)/centerArrow\nwait 1\nscreen\n"
+                + "tap " + Panels + "LSGatePanel/funcButton\nwait 5\nstate\ntap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\n"
+                + "tap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 1\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\n"
+                + shop("0002") + buy(3) + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\nquit\n");
+            screens = StartSession.Screens(output);
+            Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/GateArrow(Clone)/centerArrow", screens[1]);
+            Assert.Contains("side panel: UI Root (2D)/LSPanelController/LSGatePanel (LSGatePanel)\n  label nameLabel: Forest Door", screens[2]);
+            Assert.Contains("scene Forest,", StartSession.States(output)[0]);
+            Assert.Equal("3", session.Db("select status from player_missions where mission_id = 7"));
         }
     }
 }
