@@ -136,7 +136,8 @@ namespace TallaZa.Start
             var buildingManager = Prefab(s, holder, "BuildingManager", "BuildingManager");
             Town.BuildingManagerPrefabs(s, buildingManager.GetComponent("BuildingManager"));
             SceneBuilder.Set(manager, "buildingManagerPrefab", buildingManager);
-            SceneBuilder.Set(manager, "sectionGeneratorPrefab", Prefab(s, holder, "SectionGenerator", "LSTileGenerator"));
+            var tiles = Prefab(s, holder, "SectionGenerator", "LSTileGenerator");
+            SceneBuilder.Set(manager, "sectionGeneratorPrefab", tiles);
             SceneBuilder.Set(manager, "sectionManagerPrefab", Prefab(s, holder, "SectionManager", "LSSectionManager"));
 
             var characters = Prefab(s, holder, "CharacterManager", "CharacterObjectManager", "PasserbyManager");
@@ -223,6 +224,7 @@ namespace TallaZa.Start
             var panel = s.Child(ui3d, "Panel", "root3dPanel");
             s.Add(panel, "UIPanel");
             foreach (var name in new[] { "Floor", "DecoFloor", "Characters", "Buildings", "FlyingObject" }) s.Child(panel, name);
+            Town.HoneyBee(s, panel, tiles.GetComponent<LSTileGenerator>());
             // The floor's masks (the sections a building may move to) are drawn by its own panel.
             s.Add(panel.transform.Find("Floor").gameObject, "UIPanel");
             foreach (var tagged in new[] { "SceneLimitLeft", "SceneLimitRight", "FireworkParent", "ObakeParent" }) s.Child(panel, tagged, tagged);

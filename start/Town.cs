@@ -93,6 +93,27 @@ namespace TallaZa.Start
             s.Add(((Component)harapeko.sprite).gameObject, "MeshFilter").GetComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100, 100, 0)) };
             foreach (var part in new[] { "LSPositionFollowerOnViewport", "BoxCollider", "UISprite" }) s.Add((GameObject)harapeko.iconPrefab, part);
 
+            // The honey the bee drops falls as a trigger (deep enough to meet the lanes and the ground), its drop shown
+            // (mitsu_sprite); on the ground it plays its landing (mitsu_ssa_off, once), whose collider a finger then taps
+            // (HoneyTapController), then its tap animation (once, below an object it shows) and the item floating up (FloatItem).
+            var honey = (GameObject)Resources.Load("Prefab/FlyingObjects/Honey");
+            var falling = honey.GetComponent<BoxCollider>();
+            falling.isTrigger = true;
+            falling.size = new Vector3(40, 40, 500);
+            s.Child(honey, "mitsu_sprite");
+            var landing = s.Child(honey, "mitsu_ssa_off");
+            ((SsSprite)s.Add(landing, "SsSprite")).PlayCount = 1;
+            var tapped = (BoxCollider)s.Add(landing, "BoxCollider");
+            tapped.enabled = false;
+            s.Add(s.Child(honey, "FloatItem"), "FloatItemMotion");
+            var dropped = s.Add(honey, "Honey");
+            SceneBuilder.Set(s.Add(landing, "HoneyTapController"), "honey", dropped);
+            SceneBuilder.Set(dropped, "honeyTapCollider", tapped);
+            var tapAnimation = (SsSprite)s.Add(s.Child(s.Child(honey, "mitsu_tap"), "mitsu_tap_ssa"), "SsSprite");
+            tapAnimation.PlayCount = 1;
+            tapAnimation.transform.parent.gameObject.SetActive(false);
+            SceneBuilder.Set(dropped, "mitsuTapAnimation", tapAnimation);
+
             // A tap on a pet opens the pet's side panel (its panel event, as the pet's prefab carries it).
             var petTapped = ((GameObject)Resources.Load("Prefab/Pet/Pet")).GetComponent("LSPanelEvent");
             SceneBuilder.Set(petTapped, "panelType", "LSPanelPet");
@@ -105,12 +126,42 @@ namespace TallaZa.Start
         /// </summary>
         public static void Residents(SceneBuilder s, Component characterManager)
         {
-            var resident = s.Child(s.Assets, "Resident");
-            s.Add(resident, "BoxCollider");
+            // Its collider, the size of its body above its feet, is the character's a falling honey meets.
+            var resident = s.Child(s.Assets, "Resident", "character");
+            var body = (BoxCollider)s.Add(resident, "BoxCollider");
+            body.center = new Vector3(0, 75, 0);
+            body.size = new Vector3(100, 150, 1);
             foreach (var script in new[] { "ResidentMove", "ResidentMoveEvent", "ResidentIconController" }) s.Add(resident, script);
             foreach (var c in resident.GetComponents<MonoBehaviour>()) s.Fill(c, 2);
             Icons(s, resident);
             SceneBuilder.Set(characterManager, "residentPrefab", resident);
+        }
+
+        /// <summary>
+        /// The honey bee among the town's flying things (it crosses the Loft and the Forest once mission Y7 is done): its
+        /// sprite, its collider a finger taps (OnClick), its animations (blank) at paths of their own and, beside it, the
+        /// item that floats up from it in the Forest. The street's ground: each floor tile (tagged Floor by its generator),
+        /// as wide as two sections with its floor below the street's line (FloorUtil's), where falling honey lands; far
+        /// below it, the stopper that switches off whatever falls past (CharacterStopper).
+        /// </summary>
+        public static void HoneyBee(SceneBuilder s, GameObject panel, LSTileGenerator tiles)
+        {
+            var flying = panel.transform.Find("FlyingObject").gameObject;
+            var bee = s.Child(flying, "HoneyBee");
+            s.Add(bee, "BoxCollider");
+            var script = s.Add(bee, "HoneyBee");
+            SceneBuilder.Set(script, "sprite", s.Add(bee, "SsSprite"));
+            SceneBuilder.Set(script, "loftBeeAnimationPath", "Animation/HoneyBee/Loft");
+            SceneBuilder.Set(script, "forestBeeAnimationPath", "Animation/HoneyBee/Forest");
+            SceneBuilder.Set(script, "floatItemMotion", s.Add(s.Child(flying, "FloatItem"), "FloatItemMotion"));
+            var ground = (BoxCollider)s.Add(tiles.tilePrefab, "BoxCollider");
+            ground.center = new Vector3(0, -90, 0);
+            ground.size = new Vector3(LSTileGenerator.TILE_WIDTH, 250, 1);
+            var stopper = (BoxCollider)s.Add(s.Child(panel, "CharacterStopper"), "BoxCollider");
+            s.Add(stopper.gameObject, "CharacterStopper");
+            stopper.isTrigger = true;
+            stopper.center = new Vector3(0, -2000, 0);
+            stopper.size = new Vector3(100000, 1000, 1000);
         }
 
         /// <summary>
