@@ -54,6 +54,26 @@ namespace TallaZa.Tests
             }).ToArray();
         }
 
+        // The honey bee, once mission Y7 is done (to follow Y7 in the Forest, in its launch): a tap on it there gives the
+        // honeybee_settings item (honey); back in the Loft it crosses again, and a tap over the land drops a honey (a second
+        // tap within a second drops none), which sticks to a shown resident's head, paying 10 coins, or lands and, tapped, gives honey.
+        static readonly string[] HoneyBee = { "screen", "tap " + Bee, "wait 4", "tap " + Town + "Loft Door in Forest", "wait 1",
+            "tap " + Panels + "LSGatePanel/funcButton", "wait 5", "screen", "state", "wait 8", "tap " + Bee, "tap " + Bee, "wait 3",
+            "tap UI Root (3D)/Panel/FlyingObject/Honey/mitsu_ssa", "wait 3", "state" };
+        const string Bee = "UI Root (3D)/Panel/FlyingObject/HoneyBee";
+
+        // What HoneyBee's actions show, the player having had `honey` (item 1) before them.
+        void HoneyBeeChecks(string output, int honey)
+        {
+            var screens = StartSession.Screens(output).Reverse().Take(2);
+            Assert.All(screens, screen => Assert.Contains("  tap " + Bee, screen));
+            var coins = StartSession.States(output).Reverse().Take(2).Select(s => int.Parse(s.Split(new[] { "coins " }, 2, StringSplitOptions.None)[1].Split(',')[0])).ToArray();
+            int heads = int.Parse(session.Db("select coalesce(sum(count), 0) from player_activity_histories where activity_id = 49"));
+            Assert.Equal("1", session.Db("select sum(count) from player_activity_histories where activity_id = 40"));
+            Assert.Equal(10 * heads, coins[0] - coins[1]);
+            Assert.Equal((honey + 2 - heads).ToString(), session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 1"));
+        }
+
         [Fact]
         public void TheStartPanelOpensFromTheMenuAndItsStartButtonClosesIt()
         {
