@@ -337,15 +337,29 @@ namespace TallaZa.Tests
 
             // Mission Y7, released by the first, waits with the Rabbit in the Forest: its arrow over the Forest Door (bought
             // with the first's reward) opens the door's panel, whose gate leads there; his Flower Bed placed there completes it.
+            // Then the honey bee comes: a tap on it in the Forest gives the honeybee_settings item (honey); back in the Loft it
+            // crosses again, and a tap over the land drops a honey (a second tap within a second drops none), which sticks to
+            // a shown resident's head, paying 10 coins, or lands and, tapped, gives honey.
+            const string Bee = "UI Root (3D)/Panel/FlyingObject/HoneyBee";
+            var honey = int.Parse(session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 1"));
             output = session.Play(ToTown + "screen\ntap UI Root (2D) Icons/IconsContainer/GateArrow(Clone)/centerArrow\nwait 1\nscreen\n"
                 + "tap " + Panels + "LSGatePanel/funcButton\nwait 5\nstate\ntap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\n"
                 + "tap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 1\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\n"
-                + shop("0002") + buy(3) + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\nquit\n");
+                + shop("0002") + buy(3) + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\n"
+                + "screen\ntap " + Bee + "\nwait 4\ntap UI Root (3D)/Panel/Buildings/Loft Door in Forest\nwait 1\ntap " + Panels + "LSGatePanel/funcButton\nwait 5\nscreen\nstate\n"
+                + "wait 8\ntap " + Bee + "\ntap " + Bee + "\nwait 3\ntap UI Root (3D)/Panel/FlyingObject/Honey/mitsu_ssa\nwait 3\nstate\nquit\n");
             screens = StartSession.Screens(output);
             Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/GateArrow(Clone)/centerArrow", screens[1]);
             Assert.Contains("side panel: UI Root (2D)/LSPanelController/LSGatePanel (LSGatePanel)\n  label nameLabel: Forest Door", screens[2]);
             Assert.Contains("scene Forest,", StartSession.States(output)[0]);
             Assert.Equal("3", session.Db("select status from player_missions where mission_id = 7"));
+            Assert.Contains("  tap " + Bee, screens[3]);
+            Assert.Contains("  tap " + Bee, screens[4]);
+            var coins = StartSession.States(output).Skip(1).Select(l => int.Parse(l.Split(new[] { "coins " }, 2, StringSplitOptions.None)[1].Split(',')[0])).ToArray();
+            int heads = int.Parse(session.Db("select coalesce(sum(count), 0) from player_activity_histories where activity_id = 49"));
+            Assert.Equal("1", session.Db("select sum(count) from player_activity_histories where activity_id = 40"));
+            Assert.Equal(10 * heads, coins[1] - coins[0]);
+            Assert.Equal((honey + 2 - heads).ToString(), session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 1"));
         }
     }
 }
