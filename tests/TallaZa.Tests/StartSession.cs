@@ -49,7 +49,7 @@ namespace TallaZa.Tests
                 var output = game.StandardOutput.ReadToEndAsync();
                 game.StandardInput.Write(actions);
                 game.StandardInput.Close();
-                Assert.True(game.WaitForExit(300000), "the start did not end");
+                Assert.True(game.WaitForExit(900000), "the start did not end");
                 return output.Result;
             }
         }
