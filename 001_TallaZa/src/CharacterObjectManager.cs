@@ -62,11 +62,12 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 			.Where(x => x.Home != null && x.Home.SceneId == scene)
 			.ToList();
 
+		// An animal of the town (from Owlmina on) is only in the scene it lives in.
+		System.Func<Character, bool> livesElsewhere = c => c.CharacterId >= characters_id.Owlmina && c.LivingSceneId != scene;
 		foreach (var pair in models.ToList()) {
 			var resident = pair.Value as PlayerCharacter;
-			// An animal of the town (from Owlmina on) is only in the scene it lives in.
 			var animal = pair.Value as Character;
-			if ((resident != null && !residents.Contains(resident)) || (animal != null && animal.CharacterId >= characters_id.Owlmina && animal.LivingSceneId != scene)) {
+			if ((resident != null && !residents.Contains(resident)) || (animal != null && livesElsewhere(animal))) {
 				Remove(pair.Key);
 				Destroy(pair.Key);
 			}
@@ -80,7 +81,7 @@ public class CharacterObjectManager : SE9Singleton<CharacterObjectManager>
 		foreach (var prefab in (npcPrefabs ?? new GameObject[0]).Where(x => x != null && x.GetComponent<ResidentLikeNpcController>() != null)) {
 			var characterId = (characters_id)System.Enum.Parse(typeof(characters_id), prefab.name);
 			Character animal = LSGameManager.GameContext.Characters.Get(characterId);
-			if (characterId < characters_id.Owlmina || (animal != null && animal.LivingSceneId == scene)) {
+			if (animal != null ? !livesElsewhere(animal) : characterId < characters_id.Owlmina) {
 				GetOrGenerate(characterId);
 			}
 		}
