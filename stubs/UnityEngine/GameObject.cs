@@ -255,11 +255,8 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(name)) return null;
             var path = name.Split('/');
             bool rooted = name.StartsWith("/");
-            foreach (var g in all.ToArray())
-            {
-                if (!g.activeInHierarchy) continue;
-                if (PathMatches(g.transformField, path, rooted)) return g;
-            }
+            foreach (var g in all)
+                if (PathMatches(g.transformField, path, rooted) && g.activeInHierarchy) return g;
             return null;
         }
 
@@ -268,10 +265,10 @@ namespace UnityEngine
             int i = path.Length - 1;
             for (; i >= 0 && path[i].Length > 0; i--)
             {
-                if (t == null || t.name != path[i]) return false;
+                if ((object)t == null || t.gameObject.name != path[i]) return false;
                 t = t.parent;
             }
-            return !rooted || t == null;
+            return !rooted || (object)t == null;
         }
 
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }

@@ -143,14 +143,24 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
+        /// <summary>The live objects of each type asked for (physics and animation ask each frame), kept while no object is
+        /// made or removed: while the last id given and the count of live objects stay the same.</summary>
+        static readonly Dictionary<Type, Object[]> ofType = new Dictionary<Type, Object[]>();
+        static long ofTypeKey = -1;
+
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
-            Object[] all;
-            lock (live) all = live.ToArray();
-            foreach (var o in all)
+            Object[] candidates;
+            lock (live)
             {
-                if (o.destroyed || !type.IsInstanceOfType(o)) continue;
+                long key = (long)nextId << 32 | (uint)live.Count;
+                if (key != ofTypeKey) { ofType.Clear(); ofTypeKey = key; }
+                if (!ofType.TryGetValue(type, out candidates)) ofType[type] = candidates = live.Where(type.IsInstanceOfType).ToArray();
+            }
+            foreach (var o in candidates)
+            {
+                if (o.destroyed) continue;
                 var go = o as GameObject ?? (o is Component ? ((Component)o).gameObject : null);
                 if (go != null && !go.activeInHierarchy) continue;
                 found.Add(o);

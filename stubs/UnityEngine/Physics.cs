@@ -224,13 +224,14 @@ namespace UnityEngine
         internal static void Triggers()
         {
             var colliders = Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).ToArray();
+            var bodied = new HashSet<Collider>(colliders.Where(c => c.attachedRigidbody != null));
             var now = new HashSet<KeyValuePair<Collider, Collider>>();
             foreach (var t in colliders.Where(c => c.isTrigger))
                 foreach (var c in colliders)
                 {
                     var pair = new KeyValuePair<Collider, Collider>(t, c);
                     if (c == t || (c.isTrigger && now.Contains(new KeyValuePair<Collider, Collider>(c, t)))) continue;
-                    if ((t.attachedRigidbody == null && c.attachedRigidbody == null) || !Overlap(t.bounds, c.bounds)) continue;
+                    if ((!bodied.Contains(t) && !bodied.Contains(c)) || !Overlap(t.bounds, c.bounds)) continue;
                     now.Add(pair);
                     if (touching.Contains(pair) || touching.Contains(new KeyValuePair<Collider, Collider>(c, t))) continue;
                     t.gameObject.SendMessage("OnTriggerEnter", c, SendMessageOptions.DontRequireReceiver);
