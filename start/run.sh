@@ -9,8 +9,10 @@ cd "$(dirname "$0")/.."
 export TALLAZA_SERVER_PORT="${TALLAZA_SERVER_PORT:-18080}"
 dotnet build stubs/GameServer/GameServer.csproj -nologo -v:q -clp:NoSummary
 dotnet build start/Start.csproj -nologo -v:q -clp:NoSummary
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll &
+log=$(mktemp)
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll > >(tee "$log") &
 server=$!
-trap 'kill $server 2>/dev/null' EXIT INT TERM
-for i in $(seq 1 100); do (exec 3<>"/dev/tcp/127.0.0.1/$TALLAZA_SERVER_PORT") 2>/dev/null && break; sleep 0.1; done
+trap 'kill $server 2>/dev/null; rm -f "$log"' EXIT INT TERM
+# The server's line says when it listens: a connection made while its listener starts would end it.
+for i in $(seq 1 100); do grep -q "listening" "$log" && break; sleep 0.1; done
 dotnet start/bin/Debug/net10.0/TallaZa.Start.dll "$@"

@@ -106,20 +106,18 @@ namespace TallaZa.Tests
             info.Environment["TALLAZA_SERVER_DATA"] = ServerData;
             foreach (var setting in Environment) info.Environment[setting.Key] = setting.Value;
             server = Process.Start(info);
+            // The server says when it listens: a connection made while its listener starts would end it (a fault of .NET's
+            // HttpListener), so none is tried before.
+            var listening = new System.Threading.ManualResetEventSlim();
             server.OutputDataReceived += (s, e) =>
             {
+                if ((e.Data ?? "").StartsWith("game server stand-in listening")) listening.Set();
                 // "HH:mm:ss <api> player=<id>"
                 var words = (e.Data ?? "").Split(' ');
                 if (words.Length == 3 && words[2].StartsWith("player=")) lock (calls) calls.Add(words[1]);
             };
             server.BeginOutputReadLine();
-            var until = DateTime.UtcNow.AddSeconds(30);
-            while (DateTime.UtcNow < until)
-            {
-                try { using (new TcpClient("127.0.0.1", port)) return; }
-                catch (SocketException) { System.Threading.Thread.Sleep(100); }
-            }
-            throw new TimeoutException("the server stand-in did not start");
+            if (!listening.Wait(30000)) throw new TimeoutException("the server stand-in did not start");
         }
 
         void StopServer()
