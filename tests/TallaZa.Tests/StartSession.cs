@@ -111,9 +111,10 @@ namespace TallaZa.Tests
             var listening = new System.Threading.ManualResetEventSlim();
             server.OutputDataReceived += (s, e) =>
             {
-                if ((e.Data ?? "").StartsWith("game server stand-in listening")) listening.Set();
+                var line = e.Data ?? "";
+                if (line.StartsWith("game server stand-in listening")) listening.Set();
                 // "HH:mm:ss <api> player=<id>"
-                var words = (e.Data ?? "").Split(' ');
+                var words = line.Split(' ');
                 if (words.Length == 3 && words[2].StartsWith("player=")) lock (calls) calls.Add(words[1]);
             };
             server.BeginOutputReadLine();
