@@ -294,10 +294,14 @@ namespace TallaZa.Start
             return text.ToString();
         }
 
+        /// <summary>The texts of its labels shown, those drawn with the system font (a player's name) among them.</summary>
         static void Labels(StringBuilder text, Component shown)
         {
-            foreach (var label in shown.GetComponentsInChildren<UILabel>(false))
-                if (label.enabled && !string.IsNullOrEmpty(label.text)) text.Append("  label ").Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
+            foreach (var label in shown.GetComponentsInChildren<UIWidget>(false))
+            {
+                var said = label is UILabel ? ((UILabel)label).text : label is UISysFontLabel ? ((UISysFontLabel)label).Text : null;
+                if (label.enabled && !string.IsNullOrEmpty(said)) text.Append("  label ").Append(label.name).Append(": ").AppendLine(said.Replace("\n", " / "));
+            }
         }
 
         /// <summary>The game state, the area, the player's level, coins, marbles and hearts, the carnival while it is open, and the buildings (name and level).</summary>

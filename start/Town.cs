@@ -200,6 +200,16 @@ namespace TallaZa.Start
                     SceneBuilder.Set(script, "pairs", pairs);
                     Windows.Complete(s, panel);
                 }
+                // The Pet House's panel tells of the pet that is out in goOutInfoObject (its name and picture): the friend's name
+                // and the return time in goOutInfoArea, or, for a lost pet, the seek button (OnPetSeekButtonOnClicked) in lostInfoArea.
+                if (type.Name == "LSPanelPetHouse")
+                {
+                    dynamic house = script;
+                    Transform info = house.goOutInfoObject.transform, area = house.goOutInfoArea.transform, lost = house.lostInfoArea.transform;
+                    foreach (Component part in new Component[] { house.goOutPetNameLabel, house.petSprite, area, lost }) part.transform.parent = info;
+                    foreach (Component part in new Component[] { house.goOutUserNameLabel, house.goOutTimeLabel }) part.transform.parent = area;
+                    panel.transform.Find("OnPetSeekButtonOnClicked").parent = lost;
+                }
                 foreach (var button in new[] { "upgradeButton:UpgradeClick", "upgradeButtonObject:UpgradeClick", "levelChangeButton:LevelChangeClick" })
                 {
                     var field = type.GetField(button.Split(':')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);

@@ -83,10 +83,14 @@ namespace TallaZa.Start
                     Windows.Button(s, ((Component)footer).gameObject, handler);
             Rows(s, Window(s, holder, "Dialog", "LSPetPictureBookDialog"), "petPicturBookElement", "LSPetPicturBookElement", 4);
             // What the pets' bundles hold (their art is missing): the personalities' atlas sheet, blank, with the icon the
-            // master data names; the pet's cries, a blank sound container.
+            // master data names, and the tribes' sheet with the pet's deformed picture and background; the pet's cries, a
+            // blank sound container.
             var personalities = s.Child(holder, "PetPersonalityAtlas");
             ((UIAtlas)s.Add(personalities, "UIAtlas")).sprites.Add(new UIAtlas.Sprite { name = "pet_personality_gentle" });
             Resources.Register("pet_personality/PetPersonalityAtlas", personalities);
+            var tribes = (UIAtlas)s.Add(s.Child(holder, "PetTribeAtlas"), "UIAtlas");
+            foreach (var sprite in new[] { "pet_fluffball_deformed", "pet_fluffball_background" }) tribes.sprites.Add(new UIAtlas.Sprite { name = sprite });
+            Resources.Register("pet_tribe/PetTribeAtlas", tribes.gameObject);
             Resources.Register("pet_fluffball_sound/MainAsset", s.Asset("LSAssetBundleSoundContainer"));
 
             // A cloth's price, in coins or marbles: one for each currency. The panel stays open under its dialogs (its

@@ -92,14 +92,19 @@ namespace TallaZa.Tests
             session.Environment["TALLAZA_PET_LOST_SHARE"] = "1";
             session.StartServer();
             Play("1002", "1001", "");
-            // The grown pet, from its side panel, goes out to the friend.
+            // The grown pet, from its side panel, goes out to the friend; the Pet House's panel tells of it.
             var output = Play("1001", "1002", GrownPet + Named("Pochi") + "tap " + Flask + "Close\nwait 5\ntap " + pochi + "\nwait 1\n"
                 + "tap " + Panels + "LSPanelPet/GoOutPetButtonOnClicked\nwait 3\ntap UIRoot/DialogDraggable/LSFriendListMiniListView/grid/0000000/ButtonSend_Tap\nwait 2\n"
-                + Ok + "wait 3\nscreen\n");
+                + Ok + "wait 3\nscreen\n" + Ok + "tap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\nscreen\n");
             Assert.Contains("LINE app-link message to u1002: LINE_GoOutPet", output);
-            var screen = output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal));
-            Assert.Contains("label 1: Pet_Odekake_Success_Message", screen);
-            Assert.DoesNotContain(pochi, screen);
+            var screens = StartSession.Screens(output);
+            Assert.Contains("label 1: Pet_Odekake_Success_Message", screens[1]);
+            Assert.DoesNotContain(pochi, screens[1]);
+            // The Pet House's panel tells where it is and when it comes home (rounded to the half hour).
+            Assert.Contains("label goOutPetNameLabel: Pochi\n  label goOutUserNameLabel: 「LINE member 1002」\n", screens[2]);
+            Assert.Matches(@"label goOutTimeLabel: \d{1,2}:[03]0\n", screens[2]);
+            Assert.DoesNotContain("lostInfoArea", screens[2]);
+            Assert.DoesNotContain("Exception", output);
 
             // In the friend's town: patted (five taps on it), then an apple the friend has not: the marbles for it are
             // wanting, and it is not fed.
@@ -115,8 +120,8 @@ namespace TallaZa.Tests
 
             // Two hours away (the visit's hour over, and the hour's rest after it): the visit's times on the server stand-in
             // and the pet's return on the phone are two hours older. The pet is lost at the friend's (its only friend): the Loft's
-            // notice icon counts its unread notice (its tap opens the notices), and the player visits the friend, where the
-            // pet's lost icon's tap brings it home.
+            // notice icon counts its unread notice (its tap opens the notices), the Pet House's panel tells it is lost, and the
+            // player visits the friend, where the pet's lost icon's tap brings it home.
             var visits = Path.Combine(session.ServerData, "tables", "pet_visits.json");
             var rows = JsonNode.Parse(File.ReadAllText(visits)).AsArray();
             foreach (var row in rows)
@@ -126,15 +131,18 @@ namespace TallaZa.Tests
             session.Db("update players set last_pet_returned_datetime = last_pet_returned_datetime - 7200");
             session.ClearCalls();
             output = Play("1001", "1002", "screen\ntap UI Root (2D)/PetNoticeIcon\nwait 1\nscreen\ntap UIRoot/Dialog/Anchor/LSPetNoticeDialog[UIWindow]/Close\nwait 1\n"
-                + Visit + "screen\ntap UI Root (2D) Icons/IconsContainer/LostIconTap\nwait 2\nscreen\n");
+                + "tap UI Root (3D)/Panel/Buildings/Pet House\nwait 1\nscreen\n" + Visit + "screen\ntap UI Root (2D) Icons/IconsContainer/LostIconTap\nwait 2\nscreen\n");
             Assert.Contains("lost_pet Body: {\"lost_pet\":{\"target_player_pet_visit_id\":1,\"lost_destination_player_id\":1}}", output);
-            var screens = StartSession.Screens(output);
+            screens = StartSession.Screens(output);
             Assert.Contains("tap UI Root (2D)/PetNoticeIcon\n  label badgeLabel: 1\n", screens[1]);
             Assert.Contains("(LSPetNoticeDialog, Opened)", screens[2]);
             Assert.Contains("label messageLabel: Pet_Maigoninattayo", screens[2]);
-            Assert.Contains("tap " + pochi, screens[3]);
-            Assert.Contains("tap UI Root (2D) Icons/IconsContainer/LostIconTap", screens[3]);
-            Assert.Contains("label 1: Pet_Icon_Tap_Message", screens[4]);
+            Assert.Contains("tap " + Panels + "LSPanelPetHouse/goOutInfoObject/lostInfoArea/OnPetSeekButtonOnClicked", screens[3]);
+            Assert.DoesNotContain("goOutTimeLabel", screens[3]);
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("tap " + pochi, screens[4]);
+            Assert.Contains("tap UI Root (2D) Icons/IconsContainer/LostIconTap", screens[4]);
+            Assert.Contains("label 1: Pet_Icon_Tap_Message", screens[5]);
             Assert.Equal(new[] { "lost_pet", "go_home_pet" }, session.Calls().Where(c => c.EndsWith("_pet")));
 
             // At the next launch the pet is home in the street, and its diary tells of the friend's care. It goes out to the
