@@ -107,10 +107,10 @@ namespace TallaZa.Tests
             Assert.Equal("10", session.Db("select melody from players"));
             Assert.Contains("tap " + button, StartSession.Screens(filled)[1]);
 
-            // The next start shows it too. The carnival lasts 40 seconds of the clock, which the frames run back to back
-            // overtake (in a launch of its own, as the taps above take most of a launch's time): its state is looked at as
-            // game time goes by.
-            var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\n" + string.Concat(Enumerable.Repeat("wait 240\nstate\n", 5)) + "screen\nquit\n");
+            // The next start shows it too. The carnival lasts 40 seconds of the clock, so this launch runs in real time (a
+            // wait lasts its seconds of the clock): its state is looked at while the carnival is open and after its time.
+            session.Fast = false;
+            var output = session.Play(ToTown + "screen\n" + Taps(button) + "state\nwait 20\nstate\nwait 25\nstate\nscreen\nquit\n");
 
             var screens = StartSession.Screens(output);
             Assert.Contains("tap " + button, screens[1]);

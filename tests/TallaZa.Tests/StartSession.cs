@@ -12,7 +12,8 @@ namespace TallaZa.Tests
     /// <summary>
     /// The start as a player plays it: the game server stand-in (a process) and, for each launch of the app, the start
     /// program (a process) on a fresh phone, its actions given on standard input and its frames run back to back
-    /// (`--fast`). Play returns what the start printed; Db reads the phone's save, Calls the server's log of calls.
+    /// (`--fast`, unless Fast is off). Play returns what the start printed; Db reads the phone's save, Calls the server's
+    /// log of calls.
     /// </summary>
     public sealed class StartSession : IDisposable
     {
@@ -27,6 +28,9 @@ namespace TallaZa.Tests
         /// <summary>Settings for the start beside the data folder and the server's port (and for the server stand-in, those set before it starts).</summary>
         public readonly Dictionary<string, string> Environment = new Dictionary<string, string>();
 
+        /// <summary>Whether a launch runs its frames back to back (`--fast`) rather than in real time, following the clock.</summary>
+        public bool Fast = true;
+
         public void Dispose()
         {
             StopServer();
@@ -38,7 +42,7 @@ namespace TallaZa.Tests
         {
             var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardInput = true, UseShellExecute = false };
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "TallaZa.Start.dll"));
-            info.ArgumentList.Add("--fast");
+            if (Fast) info.ArgumentList.Add("--fast");
             foreach (var a in args) info.ArgumentList.Add(a);
             info.Environment["TALLAZA_DATA_DIR"] = Path.Combine(root, Phone);
             info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
