@@ -346,9 +346,7 @@ namespace TallaZa.Start
             Resources.Register("Prefab/Button/DetailButton", Prefab(s, holder, "DetailButton", "BoxCollider", "UISprite"));
             // The friends' invite dialog's banners, one for each step of the invitation event its slide show shows: their
             // bundle's atlas sheet (blank), with the banner the master data names.
-            var banners = s.Child(holder, "InvitationBannerAtlas");
-            ((UIAtlas)s.Add(banners, "UIAtlas")).sprites.Add(new UIAtlas.Sprite { name = "invitation_banner_1" });
-            Resources.Register("invitation_banner/InvitationBannerAtlas", banners);
+            WindowParts.BundleAtlas(s, holder, "invitation_banner", "InvitationBannerAtlas", "invitation_banner_1");
             // The items panel: it stays open under the dialog of friends to give an item to (forceClose off), and takes over
             // the close overlay it sits in (LSCloseOverlap, on its own object here: its button mask, its close button's collider).
             var itemsPanel = (GameObject)Resources.Load("UI/Panel/LSPanelItems");

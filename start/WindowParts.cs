@@ -85,12 +85,8 @@ namespace TallaZa.Start
             // What the pets' bundles hold (their art is missing): the personalities' atlas sheet, blank, with the icon the
             // master data names, and the tribes' sheet with the pet's deformed picture and background; the pet's cries, a
             // blank sound container.
-            var personalities = s.Child(holder, "PetPersonalityAtlas");
-            ((UIAtlas)s.Add(personalities, "UIAtlas")).sprites.Add(new UIAtlas.Sprite { name = "pet_personality_gentle" });
-            Resources.Register("pet_personality/PetPersonalityAtlas", personalities);
-            var tribes = (UIAtlas)s.Add(s.Child(holder, "PetTribeAtlas"), "UIAtlas");
-            foreach (var sprite in new[] { "pet_fluffball_deformed", "pet_fluffball_background" }) tribes.sprites.Add(new UIAtlas.Sprite { name = sprite });
-            Resources.Register("pet_tribe/PetTribeAtlas", tribes.gameObject);
+            BundleAtlas(s, holder, "pet_personality", "PetPersonalityAtlas", "pet_personality_gentle");
+            BundleAtlas(s, holder, "pet_tribe", "PetTribeAtlas", "pet_fluffball_deformed", "pet_fluffball_background");
             Resources.Register("pet_fluffball_sound/MainAsset", s.Asset("LSAssetBundleSoundContainer"));
 
             // A cloth's price, in coins or marbles: one for each currency. The panel stays open under its dialogs (its
@@ -157,6 +153,14 @@ namespace TallaZa.Start
             s.Add(lewis, "BoxCollider");
             foreach (var script in new[] { "CharacterSprite", "ResidentLikeNpcController", "ResidentIconController" }) s.Fill(s.Add(lewis, script), 2);
             return lewis;
+        }
+
+        /// <summary>A bundle's atlas sheet (blank), with the sprites the master data names in it, where the bundle's loading finds it.</summary>
+        internal static void BundleAtlas(SceneBuilder s, GameObject holder, string bundle, string sheet, params string[] sprites)
+        {
+            var atlas = (UIAtlas)s.Add(s.Child(holder, sheet), "UIAtlas");
+            foreach (var sprite in sprites) atlas.sprites.Add(new UIAtlas.Sprite { name = sprite });
+            Resources.Register(bundle + "/" + sheet, atlas.gameObject);
         }
 
         static Component Window(SceneBuilder s, GameObject holder, string layer, string type)
