@@ -13,6 +13,7 @@ public abstract class UIWidget : MonoBehaviour
 	protected UIPanel mPanel;
 	protected bool mStarted = false;
 	protected bool mChanged = true;
+	bool mActiveSilently = true;
 
 	public Color color
 	{
@@ -74,14 +75,14 @@ public abstract class UIWidget : MonoBehaviour
 		}
 	}
 
-	/// 1 while the widget would be shown (enabled, active and not fully transparent), else 0.
+	/// 1 while the widget would be shown (enabled, shown, active and not fully transparent), else 0.
 	public int visibleFlag
 	{
 		get
 		{
 			float a = mColor.a;
 			if (panel != null) a *= panel.alpha;
-			return (enabled && gameObject.activeInHierarchy && a > 0.001f) ? 1 : 0;
+			return (enabled && mActiveSilently && gameObject.activeInHierarchy && a > 0.001f) ? 1 : 0;
 		}
 	}
 
@@ -98,12 +99,10 @@ public abstract class UIWidget : MonoBehaviour
 		MarkAsChanged();
 	}
 
-	/// Sets the game object active or inactive without marking the panel as changed.
+	/// Shows or hides the widget itself, without its enable or disable handling; its game object stays as its owner set it.
 	public void SetActiveSilently(bool active)
 	{
-		bool changed = mChanged;
-		gameObject.SetActive(active);
-		mChanged = changed;
+		mActiveSilently = active;
 	}
 
 	/// Rounds position and scale to whole pixels.
