@@ -36,6 +36,14 @@ namespace TallaZa.Tests
             return new[] { "tap " + Shop + "MenuRoll_Tap", "wait 1", "tap " + Shop + button, "wait 2" };
         }
 
+        // The screens a later start opens first, where they show: the notices, the day's login bonus, the start panel.
+        static readonly string[] Opening =
+        {
+            "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
+            "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick", "wait 1", "tap " + Dialog + "LSLoginBonusSeriesDialog[UIWindow]/OnOKClick", "wait 1",
+            "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2",
+        };
+
         // Selling the Loft's workshop: its side panel, the utility panel's trash and the confirm dialog's OK.
         static readonly string[] SellWorkshop =
         {
@@ -294,13 +302,40 @@ namespace TallaZa.Tests
         }
 
         [Fact]
-        public void TheWaterWheelWithoutABucketSaysSoAndTakesNothing()
+        public void TheWaterWheelFilledWithABucketFromTheForestWorkshopGivesWaterOnceAndNotUnfilled()
         {
-            var output = Play(SellWorkshop.Concat(Buy(3)).Concat(new[] { "wait 65", "tap " + Town + "Water Wheel", "wait 1",
-                "tap " + Panels + "LSPanelWaterWheel/FillBucket", "wait 2", "screen", "state" }).ToArray());
+            const string icon = "UI Root (2D) Icons/IconsContainer/waterWheelIconPrefab(Clone)";
+            var fill = new[] { "tap " + Town + "Water Wheel", "wait 1", "tap " + Panels + "LSPanelWaterWheel/FillBucket", "wait 2" };
+            var forest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5" });
+            var loft = new[] { "tap " + Town + "Loft Door in Forest", "wait 1", "tap " + Panels + "LSGatePanel/funcButton", "wait 5" };
+            var output = Play(SellWorkshop.Concat(Buy(3)).Concat(new[] { "wait 65" }).Concat(fill).Concat(new[] { "screen", "state" }).ToArray());
 
             Assert.Contains("label 1: Forest_BaketuNai", StartSession.Screens(output)[1]);
+            Assert.DoesNotContain(icon, StartSession.Screens(output)[1]);
             Assert.Contains("coins 100, marbles 0, hearts 0, buildings 1: Water Wheel 1", StartSession.States(output).Last());
+            // The Forest Workshop makes the bucket of two herbs in 60 s of the phone's clock, which --fast does not run: the
+            // phone's copy of the recipe makes it at once.
+            session.Db("update item_materials set base_required_seconds = 0 where item_id = 4");
+            // The login bonus's 200 coins buy the Forest's door; there two herbs make the bucket, which fills the wheel. The
+            // wheel's icon shows once the town is made again (its bar, which would show it, is the prefab's art).
+            output = session.Play(string.Join("\n", Opening.Concat(Buy(1)).Concat(new[] { "wait 65" }).Concat(forest).Concat(new[] {
+                "tap " + Town + "CanPopItem(Clone)#3", "wait 1", "tap " + Town + "CanPopItem(Clone)#4", "wait 1",
+                "tap " + Town + "Forest Workshop", "wait 2", "tap " + Panels + "LSPanelWorkShop/OnGenerate_Tap", "wait 2",
+                "tap UIRoot/Draggable/LSWorkShopListView/grid/0000000/GenerateItem", "wait 2",
+                "tap UI Root (2D) Icons/IconsContainer/generatedItemIconPrefab(Clone)", "wait 2" }).Concat(loft).Concat(fill)
+                .Concat(forest).Concat(loft).Concat(new[] { "screen", "tap " + icon, "wait 1", "screen" })) + "\nquit\n");
+
+            var screens = StartSession.Screens(output);
+            Assert.Contains("  tap " + icon, screens[1]);
+            Assert.DoesNotContain(icon, screens[2]);
+            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 27"));
+            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 4"));
+            // Emptied, the wheel shows no icon at the next launch, and gives no more water.
+            output = session.Play(string.Join("\n", Opening.Concat(new[] { "screen", "tap " + icon, "wait 1" })) + "\nquit\n");
+
+            Assert.DoesNotContain("  tap " + icon, StartSession.Screens(output)[1]);
+            Assert.Equal("0", session.Db("select water_wheel_fill_water from other_status"));
+            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 27"));
         }
 
         [Fact]
