@@ -168,10 +168,23 @@ namespace TallaZa.Start
             s.Add(harapekoIcon, "UIAnchor");
             s.Add(harapekoIcon, "BoxCollider");
             SceneBuilder.Set(manager, "harapekoManagerPrefab", harapekos);
+            // The night sky: the moon, whose collider (off until the night turns it on) a finger taps (its prefab's Moon_Click),
+            // its get animation (once, hidden until the tap) and the moon piece floating up (FloatItem); the stars from its star
+            // prefab, each with a star sprite and three groups of heights above the moon's.
             var celestial = Prefab(s, holder, "CelestialObject", "CelestialObjectController");
+            var sky = celestial.GetComponent<CelestialObjectController>();
             var moon = s.Child(celestial, "MoonObject");
-            s.Add(s.Child(moon, "Moon"), "UISprite");
+            var moonCircle = s.Child(moon, "Moon");
+            s.Add(moonCircle, "UISprite");
+            ((Collider)s.Add(moonCircle, "BoxCollider")).enabled = false;
+            var moonMessage = s.Add(moonCircle, "UIButtonMessage");
+            SceneBuilder.Set(moonMessage, "target", celestial);
+            SceneBuilder.Set(moonMessage, "functionName", "Moon_Click");
             s.Add(s.Child(moon, "FloatItem"), "FloatItemMotion");
+            sky.getMoonSsa.PlayCount = 1;
+            sky.getMoonSsa.gameObject.SetActive(false);
+            sky.starPrefab.starSpriteNames = new[] { "star_1", "star_2", "star_3" };
+            sky.starPrefab.yOffsetGroups = new[] { 0f, 100f, 200f }.Select(y => new CelestialStar.YOffsetGroup { offsets = new[] { y } }).ToArray();
             SceneBuilder.Set(manager, "celestialObjectPrefab", celestial);
             SceneBuilder.Set(manager, "tutorPrefab", Tutorial.Configure(s, Prefab(s, holder, "Tutor", "Tutor")));
 
