@@ -443,6 +443,7 @@ public class LSGameManager : SE9MonoBehaviour
 		MainMenu2dCamera.camera.enabled = true;
 		StaticUI2dCamera.camera.enabled = true;
 		StatusBar2dCamera.camera.enabled = true;
+		SE9Singleton<LSClock>.Instance.StartTimeZoneInvoking();
 
 		//ロフト（最初のシーン）に遷移
 		yield return SwitchScene(scenes_id.Loft, true, null, true);
