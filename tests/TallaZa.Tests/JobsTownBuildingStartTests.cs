@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
 using Xunit;
 
 namespace TallaZa.Tests
@@ -8,7 +11,7 @@ namespace TallaZa.Tests
     /// The town-building jobs as a new player plays them from the start, with taps: the start panel, selling the Loft's
     /// preset workshop (the new player's first coins) and buying a shop with them, a new resident's welcome, decorating and a combo,
     /// moving, range-selecting and inserting, storing, changing area through the map and a gate, upgrading a building and
-    /// expanding the land. Each also makes a mistake its code checks for, which changes nothing.
+    /// expanding the land, and the night's moon. Each also makes a mistake its code checks for, which changes nothing.
     /// </summary>
     [Collection("Boot")]
     public sealed class JobsTownBuildingStartTests : IDisposable
@@ -348,6 +351,33 @@ namespace TallaZa.Tests
             Assert.DoesNotContain("OnLevel2ButtonClicked", screens[3]);
             Assert.Equal("2", session.Db("select level from player_buildings where building_id = 57"));
             Assert.Equal("1", session.Db("select appearance_level from player_buildings where building_id = 57"));
+        }
+
+        // Job 42: the game's day (600 s) counts from the base time its clock saved at the first launch, 120 s before it
+        // (DAYTIME). A day and 250 s away (the base time set back), the next launch opens 370 s into day 1, at NIGHT.
+        [Fact]
+        public void TheMoonComesAtNightAndItsTapGivesOneMoonPieceAGameDay()
+        {
+            const string moon = "UI Root (3D)/Panel/CelestialObject(Clone)/MoonObject/Moon";
+            session.StartServer();
+            var day = session.Play("screen\nquit\n");
+            var file = Directory.GetFiles(session.PhoneData, "baseTime.xml", SearchOption.AllDirectories).Single();
+            var saved = XDocument.Load(file);
+            saved.Root.Value = XmlConvert.ToString(XmlConvert.ToDateTime(saved.Root.Value, XmlDateTimeSerializationMode.RoundtripKind).AddSeconds(-850),
+                XmlDateTimeSerializationMode.RoundtripKind);
+            saved.Save(file);
+
+            var night = session.Play("tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\ntap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click\n"
+                + "wait 1\ntap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\ntap " + Dialog + "LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\n"
+                + "wait 1\ntap " + Dialog + "LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\n"
+                + "wait 4\nscreen\ntap " + moon + "\nwait 2\ntap " + moon + "\nwait 1\nquit\n");
+
+            Assert.DoesNotContain(moon, StartSession.Screens(day)[1]);
+            Assert.Contains("  tap " + moon, StartSession.Screens(night)[1]);
+            // One moon piece (item 2), on game day 1; the moon is then off until the next day, and a second tap gives nothing.
+            Assert.Equal("1", session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 2"));
+            Assert.Equal("1", session.Db("select day_of_get_moonpiece from other_status"));
+            Assert.Contains("start: '" + moon + "' takes no taps", night);
         }
     }
 }

@@ -99,6 +99,9 @@ namespace TallaZa.Tests
             lock (calls) calls.Clear();
         }
 
+        /// <summary>The phone's data folder (TALLAZA_DATA_DIR).</summary>
+        public string PhoneData { get { return Path.Combine(root, Phone); } }
+
         /// <summary>The server stand-in's data folder (TALLAZA_SERVER_DATA).</summary>
         public string ServerData { get { return Path.Combine(root, "server"); } }
 
