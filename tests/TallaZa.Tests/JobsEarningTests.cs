@@ -208,7 +208,7 @@ namespace TallaZa.Tests
             var output = session.Play(FirstCoins() + Buy(3, 3) + "state\ntap " + apples + "\nwait 2\nscreen\n");
 
             Assert.Contains("coins 510, marbles 0, hearts 0, buildings 1: Apple Tree 1", output);
-            Assert.Equal("2", Quantity(1));
+            Assert.Equal("2", Quantity(181));
             // Its apples are taken: no icon until it recovers.
             Assert.DoesNotContain("tap " + apples, output.Substring(output.LastIndexOf("> screen")));
         }

@@ -189,18 +189,18 @@ namespace TallaZa.Tests
             Assert.Contains("label 1: Sorry", output);
             Assert.Contains("label 1: For the maintenance", output);
             Assert.Contains("compensation_result", session.Calls());
-            Assert.Equal("2", session.Db("select quantity from player_items where item_id = 1"));
+            Assert.Equal("2", session.Db("select quantity from player_items where item_id = 181"));
             // Received, it is no longer in the inbox.
             output = Play("1001", "1002", "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\nquit\n");
             Assert.DoesNotContain("label 1: Sorry", output);
         }
 
-        /// <summary>The operators give the player (player 1) two of item 1, received from the inbox at its next start.</summary>
+        /// <summary>The operators give the player (player 1) two of item 181 (apples), received from the inbox at its next start.</summary>
         void CompensateTwoApples()
         {
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine(session.ServerData, "tables"));
             System.IO.File.WriteAllText(System.IO.Path.Combine(session.ServerData, "tables", "compensations.json"),
-                "[{\"id\":1,\"player_id\":1,\"title\":\"Sorry\",\"content\":\"For the maintenance\",\"image_path\":\"\",\"item_id\":1,\"quantity\":2,\"receipt_page_url\":\"\"}]");
+                "[{\"id\":1,\"player_id\":1,\"title\":\"Sorry\",\"content\":\"For the maintenance\",\"image_path\":\"\",\"item_id\":181,\"quantity\":2,\"receipt_page_url\":\"\"}]");
         }
 
         [Fact]
@@ -220,7 +220,7 @@ namespace TallaZa.Tests
                 + "tap " + Overlap + "Ok_Click\nwait 3\ntap " + Overlap + "Ok_Click\ntap UIRoot/Dialog/Anchor/LSFriendListMiniDialog[UIWindow]/Close\nwait 1\n"
                 + gift + "screen\nquit\n");
             Assert.Contains("present_items_to_friends", session.Calls());
-            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 1"));
+            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 181"));
             int again = output.LastIndexOf("> screen", StringComparison.Ordinal);
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSFriendListMiniDialog", output.Substring(again));
             Assert.DoesNotContain("ExecuteButton_Tap", output.Substring(again));
@@ -229,7 +229,7 @@ namespace TallaZa.Tests
             output = Play("1002", "1001", NicknameNoticeOk + "tap " + StartingPanel + "ButtonMessage_Tap\nwait 2\nscreen\n"
                 + "tap UIRoot/DialogDraggable/LSMessageListView/grid/0000000/Button_Tap\nwait 1\ntap " + Overlap + "Ok_Click\nwait 2\nquit\n");
             Assert.Contains("label 1: Message_PresentItem", output);
-            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 1"));
+            Assert.Equal("1", session.Db("select quantity from player_items where item_id = 181"));
         }
     }
 }

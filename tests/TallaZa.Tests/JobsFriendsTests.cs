@@ -68,7 +68,7 @@ namespace TallaZa.Tests
         [Fact]
         public void AnItemAskedOfAFriendComesBackAsAPresentThatTheAskerReceivesOnce()
         {
-            const int apple = 1;
+            const int apple = 181;
             SignIn("4343", "4242");
             var game = SignIn("4242", "4343");
             var friend = Assert.Single(Friends());

@@ -86,7 +86,7 @@ namespace TallaZa.Tests
             Assert.Contains("label uiItemName: Harapeko Candy", screens[3]);
             Assert.Contains("LINE app-link message to u1002: Line_PekotaMessage", output);
             Assert.Contains("label requiredItemsCount: PekotaAppear_AtoAto", screens[4]);
-            Assert.Equal("1", Quantity(1));
+            Assert.Equal("1", Quantity(181));
 
             // The friend's inbox has the call: the friend goes to the player's town and feeds the last apple, and is thanked.
             output = Play("1002", "1001", OpeningDialogsClosed, Inbox, "UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Ok_Click", "wait 10",
@@ -96,7 +96,7 @@ namespace TallaZa.Tests
             Assert.Contains("label 1: LINE_PekotaHelpMessage", screens[1]);
             Assert.Contains("label requiredItemsCount: OK♪", screens[2]);
             Assert.Contains("(LSHarapekoThanksDialog, Opened)", screens[3]);
-            Assert.Equal("1", Quantity(1));
+            Assert.Equal("1", Quantity(181));
             Assert.Equal("1", Quantity(2060));
 
             // The player's reward waits in the inbox; its history shows both meals.

@@ -178,7 +178,7 @@ namespace TallaZa.Tests
             Assert.Equal(2, session.Calls().Count(c => c == "check_words"));
             // Grown (the third form), named and walking the street (pet_status.WalkInStreet); both apples eaten.
             Assert.Equal("1", session.Db("select count(*) from player_pets where status = 3 and pet_id = 3 and name = 'Pochi'"));
-            Assert.Equal("0", session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 1"));
+            Assert.Equal("0", session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 181"));
             Assert.Contains("label petNameLabel: Pochi", screens[2]);
             Assert.Contains("label petType: Fluffball", screens[3]);
             Assert.Contains("label petBreedingNum: 1", screens[3]);
