@@ -347,7 +347,8 @@ namespace TallaZa.Tests
                 + "tap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 1\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\n"
                 + shop("0002") + buy(3) + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\n"
                 + "screen\ntap " + Bee + "\nwait 4\ntap UI Root (3D)/Panel/Buildings/Loft Door in Forest\nwait 1\ntap " + Panels + "LSGatePanel/funcButton\nwait 5\nscreen\nstate\n"
-                + "wait 8\ntap " + Bee + "\ntap " + Bee + "\nwait 3\ntap UI Root (3D)/Panel/FlyingObject/Honey/mitsu_ssa\nwait 3\nstate\nquit\n");
+                + "wait 8\ntap " + Bee + "\ntap " + Bee + "\nwait 3\ntap UI Root (3D)/Panel/FlyingObject/Honey/mitsu_ssa\nwait 3\nstate\n"
+                + "tap " + Menu + "MenuRoll_Tap\nwait 1\ntap " + Menu + "ItemMenu_Click\nwait 2\nscreen\nquit\n");
             screens = StartSession.Screens(output);
             Assert.Contains("  tap UI Root (2D) Icons/IconsContainer/GateArrow(Clone)/centerArrow", screens[1]);
             Assert.Contains("side panel: UI Root (2D)/LSPanelController/LSGatePanel (LSGatePanel)\n  label nameLabel: Forest Door", screens[2]);
@@ -360,6 +361,8 @@ namespace TallaZa.Tests
             Assert.Equal("1", session.Db("select sum(count) from player_activity_histories where activity_id = 40"));
             Assert.Equal(10 * heads, coins[1] - coins[0]);
             Assert.Equal((honey + 2 - heads).ToString(), session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 1"));
+            // The bag shows it as honey.
+            Assert.Contains("label itemNameLabel: Honey", output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)));
         }
     }
 }
