@@ -382,6 +382,7 @@ namespace TallaZa.Start
             s.Add(go, Named("BuildingIconController", prefabType) ?? "BuildingIconController");
             foreach (var extra in Extras.Where(x => x[0] == prefabType)) s.Add(go, extra[1]);
             foreach (var c in go.GetComponents<MonoBehaviour>()) s.Fill(c, 2);
+            if (prefabType == "WaterWheel") FillBar(s, go);
             var sprite = Named("BuildingSpriteBase", prefabType);
             if (sprite != null)
             {
@@ -392,6 +393,24 @@ namespace TallaZa.Start
             }
             Icons(s, go);
             return go;
+        }
+
+        // The Water Wheel's fill bar: hidden until a bucket fills the wheel, it then fills over a second and hides, and its end
+        // message shows the wheel's water icon, through the wheel's message listener (which keeps the wheel shown).
+        static void FillBar(SceneBuilder s, GameObject wheel)
+        {
+            var bar = s.Child(wheel, "FillBar");
+            s.Add(bar, "UIPanel");
+            var gauge = (ProgressBar)s.Add(bar, "ProgressBar");
+            s.Fill(gauge, 1);
+            // Its background flashes while it fills.
+            s.Add(gauge.flashBackground.gameObject, "UISprite");
+            var receiver = (ProgressBarEventReceiver)s.Add(bar, "ProgressBarEventReceiver");
+            receiver.end = 100;
+            receiver.time = 1;
+            var listener = (ProcessMessageListener)s.Add(wheel, "ProcessMessageListener");
+            listener.startState = true;
+            receiver.endProcessMessages = new[] { new EndProcessMessage { target = listener, message = "ShowWaterWheelIcon" } };
         }
 
         // The scripts the code takes from a building object besides its controllers.
