@@ -39,12 +39,12 @@ namespace TallaZa.Tests
             return new[] { "tap " + Shop + "MenuRoll_Tap", "wait 1", "tap " + Shop + button, "wait 2" };
         }
 
-        // The screens a later start opens first, where they show: the notices, the day's login bonus, the start panel.
+        // The screens a later start opens first, where they show: the notices, the day's login bonus, the notice dialog, the start panel.
         static readonly string[] Opening =
         {
             "tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click", "wait 1", "tap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click", "wait 1",
             "tap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick", "wait 1", "tap " + Dialog + "LSLoginBonusSeriesDialog[UIWindow]/OnOKClick", "wait 1",
-            "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2",
+            "tap " + Dialog + "LSNoticeDialog[UIWindow]/ButtonClose_Click", "wait 1", "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2",
         };
 
         // Selling the Loft's workshop: its side panel, the utility panel's trash and the confirm dialog's OK.
@@ -319,14 +319,14 @@ namespace TallaZa.Tests
             // The Forest Workshop makes the bucket of two herbs in 60 s of the phone's clock, which --fast does not run: the
             // phone's copy of the recipe makes it at once.
             session.Db("update item_materials set base_required_seconds = 0 where item_id = 4");
-            // The login bonus's 200 coins buy the Forest's door; there two herbs make the bucket, which fills the wheel. The
-            // wheel's icon shows once the town is made again (its bar, which would show it, is the prefab's art).
+            // The login bonus's 200 coins buy the Forest's door; there two herbs make the bucket, which fills the wheel: its bar,
+            // filled in a second, shows the wheel's icon.
             output = session.Play(string.Join("\n", Opening.Concat(Buy(1)).Concat(new[] { "wait 65" }).Concat(forest).Concat(new[] {
                 "tap " + Town + "CanPopItem(Clone)#3", "wait 1", "tap " + Town + "CanPopItem(Clone)#4", "wait 1",
                 "tap " + Town + "Forest Workshop", "wait 2", "tap " + Panels + "LSPanelWorkShop/OnGenerate_Tap", "wait 2",
                 "tap UIRoot/Draggable/LSWorkShopListView/grid/0000000/GenerateItem", "wait 2",
                 "tap UI Root (2D) Icons/IconsContainer/generatedItemIconPrefab(Clone)", "wait 2" }).Concat(loft).Concat(fill)
-                .Concat(forest).Concat(loft).Concat(new[] { "screen", "tap " + icon, "wait 1", "screen" })) + "\nquit\n");
+                .Concat(new[] { "screen", "tap " + icon, "wait 1", "screen" })) + "\nquit\n");
 
             var screens = StartSession.Screens(output);
             Assert.Contains("  tap " + icon, screens[1]);
@@ -402,10 +402,7 @@ namespace TallaZa.Tests
                 XmlDateTimeSerializationMode.RoundtripKind);
             saved.Save(file);
 
-            var night = session.Play("tap UIRoot/Overlap/Anchor/LSConfirmDialogOverlap[UIWindow]/Cancel_Click\nwait 1\ntap " + Dialog + "LSConfirmDialog[UIWindow]/Ok_Click\n"
-                + "wait 1\ntap UIRoot/Overlap/Anchor/LSLoginBonusConfirmOverlap[UIWindow]/OnOKClick\nwait 1\ntap " + Dialog + "LSLoginBonusSeriesDialog[UIWindow]/OnOKClick\n"
-                + "wait 1\ntap " + Dialog + "LSNoticeDialog[UIWindow]/ButtonClose_Click\nwait 1\ntap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap\n"
-                + "wait 4\nscreen\ntap " + moon + "\nwait 2\ntap " + moon + "\nwait 1\nquit\n");
+            var night = session.Play(string.Join("\n", Opening.Concat(new[] { "wait 2", "screen", "tap " + moon, "wait 2", "tap " + moon, "wait 1" })) + "\nquit\n");
 
             Assert.DoesNotContain(moon, StartSession.Screens(day)[1]);
             Assert.Contains("  tap " + moon, StartSession.Screens(night)[1]);
