@@ -11,7 +11,8 @@ namespace TallaZa.Start
     /// is Playing (at most 10 minutes of game time), then takes the player's actions from standard input, one a line
     /// (see Actions), while the game runs between them; when the input ends or on `quit` the app is paused and quit, as
     /// on the phone. `--fast` runs the frames back to back instead of following the clock. The data folder is
-    /// TALLAZA_DATA_DIR, the server TALLAZA_SERVER_URL or http://127.0.0.1:TALLAZA_SERVER_PORT. The game's log goes to stdout.
+    /// TALLAZA_DATA_DIR, the server TALLAZA_SERVER_URL or http://127.0.0.1:TALLAZA_SERVER_PORT; TALLAZA_RANDOM_SEED, where set, seeds
+    /// the engine's random draws (UnityEngine.Random). The game's log goes to stdout.
     /// </summary>
     public static class Program
     {
@@ -25,6 +26,8 @@ namespace TallaZa.Start
                 if (args[i] == "--frames") frames = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
                 if (args[i] == "--seconds") frames = (int)Math.Ceiling(double.Parse(args[i + 1], CultureInfo.InvariantCulture) / EngineLoop.FrameTime);
             }
+            int seed;
+            if (int.TryParse(Environment.GetEnvironmentVariable("TALLAZA_RANDOM_SEED"), out seed)) UnityEngine.Random.seed = seed;
             Console.WriteLine("start: server " + MainScene.ServerUrl + ", data folder " + System.IO.Path.GetDirectoryName(Application.persistentDataPath));
 
             GamePlayer.Launch();

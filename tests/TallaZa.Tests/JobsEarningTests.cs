@@ -383,6 +383,8 @@ namespace TallaZa.Tests
         [Fact]
         public void APasserbyShoppingAtTheCircusTentHoldsABalloonThatPaysCoinsOnceWhenTapped()
         {
+            // The engine's chance seeded: each launch the same passers-by come, and one shops at the tent while the taps find it.
+            session.Environment["TALLAZA_RANDOM_SEED"] = "1";
             session.StartServer();
             // The circus tent (the shop list's twelfth building); then five minutes of taps on the passer-by, and on the
             // balloon in its hand while it shops (off the vehicle, among the characters).
