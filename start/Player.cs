@@ -76,7 +76,18 @@ namespace TallaZa.Start
 
         static bool Working()
         {
-            return EngineLoop.Fetching > 0 || System.Threading.ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > busyAtLaunch;
+            return EngineLoop.Fetching > 0 || System.Threading.ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > busyAtLaunch || Importing();
+        }
+
+        /// <summary>The game's asset bundle import worker (a thread of its own, not the pool's) has a job queued or at work.</summary>
+        static bool Importing()
+        {
+            var type = SceneBuilder.FindType("SE9AssetBundleImportWorker");
+            var worker = type.BaseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) as UnityEngine.Object;
+            if (worker == null) return false;
+            var thread = (System.Threading.Thread)type.GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker);
+            var queue = type.GetField("jobQueue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker);
+            return thread != null && ((int)queue.GetType().GetProperty("Count").GetValue(queue) > 0 || (thread.ThreadState & System.Threading.ThreadState.WaitSleepJoin) == 0);
         }
 
         /// <summary>Runs frames until `done` holds or `maxFrames` have run; true if it held.</summary>

@@ -14,6 +14,7 @@ namespace UniRx
         private static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
         private static Thread mainThread;
         private static MainThreadDispatcher instance;
+        private static bool hooked;
 
         /// <summary>Called on the main thread: marks it as the main thread and makes the hidden object.</summary>
         public static void Initialize()
@@ -53,16 +54,17 @@ namespace UniRx
 
         private static void Hook()
         {
-            // Unsubscribe first so that the handler is never added twice.
-            EngineLoop.BeforeFrame -= Drain;
-            EngineLoop.BeforeFrame += Drain;
+            // Added once, where it keeps its place ahead of BestHTTP's (which moves to the end at each request): what it hands
+            // on to the pool comes back for the next frame, not for this one by chance.
+            lock (queue) if (!hooked) { hooked = true; EngineLoop.BeforeFrame += Drain; }
         }
 
         private static void Drain()
         {
             mainThread = Thread.CurrentThread;
+            // Only what came before the frame (the frame loop waited for the pool): what comes meanwhile waits for the next one.
             Action action;
-            while (queue.TryDequeue(out action))
+            for (int n = queue.Count; n > 0 && queue.TryDequeue(out action); n--)
                 Run(action);
         }
 

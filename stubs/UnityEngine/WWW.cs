@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 
         readonly Task task;
+        volatile bool done;
         byte[] data;
         string errorText;
         Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -33,7 +34,8 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return task.IsCompleted; } }
+        // Done as the fetch is counted off (EngineLoop.Fetching), so that the frame after it sees it done.
+        public bool isDone { get { return done; } }
         public float progress { get { return isDone ? 1f : 0f; } }
 
         public string error { get { return isDone ? errorText : null; } }
@@ -104,6 +106,7 @@ namespace UnityEngine
             }
             finally
             {
+                done = true;
                 System.Threading.Interlocked.Decrement(ref EngineLoop.Fetching);
             }
         }
