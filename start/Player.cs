@@ -42,8 +42,9 @@ namespace TallaZa.Start
             }
             else
             {
-                // Back to back, a frame still waits for the answers on their way and the work on the thread pool, which
-                // take a phone no more than a few frames; a busy machine running them slower changes nothing.
+                // Back to back, a frame still waits for the answers on their way and the work on the thread pool (and the
+                // import worker's thread), which take a phone no more than a few frames; a busy machine running them slower
+                // changes nothing.
                 var until = DateTime.UtcNow.AddSeconds(30);
                 while (Working() && DateTime.UtcNow < until) System.Threading.Thread.Sleep(1);
             }
