@@ -42,8 +42,9 @@ namespace TallaZa.Start
             }
             else
             {
-                // Back to back, a frame still waits for the answers on their way and the work on the thread pool, which
-                // take a phone no more than a few frames; a busy machine running them slower changes nothing.
+                // Back to back, a frame still waits for the answers on their way and the work on the thread pool (and the
+                // import worker's thread), which take a phone no more than a few frames; a busy machine running them slower
+                // changes nothing.
                 var until = DateTime.UtcNow.AddSeconds(30);
                 while (Working() && DateTime.UtcNow < until) System.Threading.Thread.Sleep(1);
             }
@@ -76,7 +77,18 @@ namespace TallaZa.Start
 
         static bool Working()
         {
-            return EngineLoop.Fetching > 0 || System.Threading.ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > busyAtLaunch;
+            return EngineLoop.Fetching > 0 || System.Threading.ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > busyAtLaunch || Importing();
+        }
+
+        /// <summary>The game's asset bundle import worker (a thread of its own, not the pool's) has a job queued or at work.</summary>
+        static bool Importing()
+        {
+            var type = SceneBuilder.FindType("SE9AssetBundleImportWorker");
+            var worker = type.BaseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) as UnityEngine.Object;
+            if (worker == null) return false;
+            var thread = (System.Threading.Thread)type.GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker);
+            var queue = type.GetField("jobQueue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker);
+            return thread != null && ((int)queue.GetType().GetProperty("Count").GetValue(queue) > 0 || (thread.ThreadState & System.Threading.ThreadState.WaitSleepJoin) == 0);
         }
 
         /// <summary>Runs frames until `done` holds or `maxFrames` have run; true if it held.</summary>
