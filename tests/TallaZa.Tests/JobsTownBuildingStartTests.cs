@@ -47,6 +47,10 @@ namespace TallaZa.Tests
             "tap " + Dialog + "LSNoticeDialog[UIWindow]/ButtonClose_Click", "wait 1", "tap UIRoot/Panel/Anchor/LSStartingPanel[UIWindow]/ButtonStart_Tap", "wait 2",
         };
 
+        // To the Forest through the map, and back to the Loft through its door's gate.
+        static readonly string[] ToForest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5" }).ToArray();
+        static readonly string[] ToLoft = { "tap " + Town + "Loft Door in Forest", "wait 1", "tap " + Panels + "LSGatePanel/funcButton", "wait 5" };
+
         // Selling the Loft's workshop: its side panel, the utility panel's trash and the confirm dialog's OK.
         static readonly string[] SellWorkshop =
         {
@@ -309,8 +313,6 @@ namespace TallaZa.Tests
         {
             const string icon = "UI Root (2D) Icons/IconsContainer/waterWheelIconPrefab(Clone)";
             var fill = new[] { "tap " + Town + "Water Wheel", "wait 1", "tap " + Panels + "LSPanelWaterWheel/FillBucket", "wait 2" };
-            var forest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5" });
-            var loft = new[] { "tap " + Town + "Loft Door in Forest", "wait 1", "tap " + Panels + "LSGatePanel/funcButton", "wait 5" };
             var output = Play(SellWorkshop.Concat(Buy(3)).Concat(new[] { "wait 65" }).Concat(fill).Concat(new[] { "screen", "state" }).ToArray());
 
             Assert.Contains("label 1: Forest_BaketuNai", StartSession.Screens(output)[1]);
@@ -321,11 +323,11 @@ namespace TallaZa.Tests
             session.Db("update item_materials set base_required_seconds = 0 where item_id = 4");
             // The login bonus's 200 coins buy the Forest's door; there two herbs make the bucket, which fills the wheel: its bar,
             // filled in a second, shows the wheel's icon.
-            output = session.Play(string.Join("\n", Opening.Concat(Buy(1)).Concat(new[] { "wait 65" }).Concat(forest).Concat(new[] {
+            output = session.Play(string.Join("\n", Opening.Concat(Buy(1)).Concat(new[] { "wait 65" }).Concat(ToForest).Concat(new[] {
                 "tap " + Town + "CanPopItem(Clone)#3", "wait 1", "tap " + Town + "CanPopItem(Clone)#4", "wait 1",
                 "tap " + Town + "Forest Workshop", "wait 2", "tap " + Panels + "LSPanelWorkShop/OnGenerate_Tap", "wait 2",
                 "tap UIRoot/Draggable/LSWorkShopListView/grid/0000000/GenerateItem", "wait 2",
-                "tap UI Root (2D) Icons/IconsContainer/generatedItemIconPrefab(Clone)", "wait 2" }).Concat(loft).Concat(fill)
+                "tap UI Root (2D) Icons/IconsContainer/generatedItemIconPrefab(Clone)", "wait 2" }).Concat(ToLoft).Concat(fill)
                 .Concat(new[] { "screen", "tap " + icon, "wait 1", "screen" })) + "\nquit\n");
 
             var screens = StartSession.Screens(output);
@@ -344,10 +346,10 @@ namespace TallaZa.Tests
         [Fact]
         public void TheForestOpensOnTheMapOnceItsDoorStandsAndItsGateLeadsBack()
         {
-            var forest = Menu("MapMenu_Click").Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "state" });
+            var forest = ToForest.Concat(new[] { "state" });
             var output = Play(forest.Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/Close", "wait 1" })
                 .Concat(SellWorkshop).Concat(Buy(1)).Concat(new[] { "wait 65" }).Concat(forest)
-                .Concat(new[] { "tap " + Town + "Loft Door in Forest", "wait 1", "tap " + Panels + "LSGatePanel/funcButton", "wait 5", "state" }).ToArray());
+                .Concat(ToLoft).Concat(new[] { "state" }).ToArray());
 
             Assert.Contains("forestAnimation' takes no taps", output);
             var states = StartSession.States(output);
@@ -364,8 +366,8 @@ namespace TallaZa.Tests
             Func<string, string[]> upgrade = button => new[] { "wait 1", "tap " + Panels + "LSPanelWorkShop/upgradeButton", "wait 1", "screen",
                 "tap " + Dialog + "LSBuildingUpgradeDialog[UIWindow]/" + button, "wait 3", "state" };
             var output = Play(new[] { "tap " + Town + "Loft Workshop" }.Concat(upgrade("Close")).Concat(SellWorkshop).Concat(Buy(1))
-                .Concat(new[] { "wait 65" }).Concat(Menu("MapMenu_Click"))
-                .Concat(new[] { "tap UIRoot/Panel/Anchor/LSPanelMapContent[UIWindow]/forestAnimation", "wait 5", "tap " + Town + "Forest Workshop" })
+                .Concat(new[] { "wait 65" }).Concat(ToForest)
+                .Concat(new[] { "tap " + Town + "Forest Workshop" })
                 .Concat(upgrade("UpgradeButton")).Concat(new[] { "wait 65", "state", "tap " + Town + "Forest Workshop", "wait 1",
                     "tap " + Panels + "LSPanelWorkShop/levelChangeButton", "wait 1", "screen",
                     "tap " + Dialog + "LSBuildingLevelChangeDialog[UIWindow]/OnLevel1ButtonClicked", "wait 5" }).ToArray());

@@ -44,7 +44,7 @@ namespace TallaZa.Tests
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "TallaZa.Start.dll"));
             if (Fast) info.ArgumentList.Add("--fast");
             foreach (var a in args) info.ArgumentList.Add(a);
-            info.Environment["TALLAZA_DATA_DIR"] = Path.Combine(root, Phone);
+            info.Environment["TALLAZA_DATA_DIR"] = PhoneData;
             info.Environment["TALLAZA_SERVER_PORT"] = port.ToString();
             info.Environment.Remove("TALLAZA_SERVER_URL");
             foreach (var setting in Environment) info.Environment[setting.Key] = setting.Value;
@@ -81,7 +81,7 @@ namespace TallaZa.Tests
 
         public string Db(string query)
         {
-            var db = Directory.GetFiles(Path.Combine(root, Phone), "global.db", SearchOption.AllDirectories)
+            var db = Directory.GetFiles(PhoneData, "global.db", SearchOption.AllDirectories)
                 .Single(f => !f.Contains("StreamingAssets"));
             var connection = new SQLite4Unity3d.SQLiteConnection(db, SQLite4Unity3d.SQLiteOpenFlags.ReadWrite);
             try { return connection.ExecuteScalar<long>(query).ToString(); }
