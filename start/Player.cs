@@ -83,13 +83,18 @@ namespace TallaZa.Start
         /// <summary>The game's asset bundle import worker (a thread of its own, not the pool's) has a job queued or at work.</summary>
         static bool Importing()
         {
-            var type = SceneBuilder.FindType("SE9AssetBundleImportWorker");
-            var worker = type.BaseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) as UnityEngine.Object;
+            var worker = ImportWorker.GetValue(null) as UnityEngine.Object;
             if (worker == null) return false;
-            var thread = (System.Threading.Thread)type.GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker);
-            var queue = type.GetField("jobQueue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker);
+            var thread = (System.Threading.Thread)ImportThread.GetValue(worker);
+            var queue = ImportQueue.GetValue(worker);
             return thread != null && ((int)queue.GetType().GetProperty("Count").GetValue(queue) > 0 || (thread.ThreadState & System.Threading.ThreadState.WaitSleepJoin) == 0);
         }
+
+        // The import worker's singleton, thread and job queue, looked up once: Importing is asked again and again while a frame waits.
+        static readonly Type ImportWorkerType = SceneBuilder.FindType("SE9AssetBundleImportWorker");
+        static readonly FieldInfo ImportWorker = ImportWorkerType.BaseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly FieldInfo ImportThread = ImportWorkerType.GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo ImportQueue = ImportWorkerType.GetField("jobQueue", BindingFlags.NonPublic | BindingFlags.Instance);
 
         /// <summary>Runs frames until `done` holds or `maxFrames` have run; true if it held.</summary>
         public static bool RunUntil(Func<bool> done, int maxFrames)
