@@ -151,7 +151,7 @@ public static class APIUtil
 	/// </summary>
 	public static string FormatDateTime(DateTime dateTime)//time in a specction time zone
 	{
-		return dateTime.ToString("yyyyMMddHHmmss");
+		return dateTime.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	public static bool IsResponseCompressed(HTTPResponse response)
@@ -242,7 +242,7 @@ public static class APIUtil
 		long code;
 		if(!GetNumeric(code_raw, out code))
 		{
-			SE9Logger.LogError("invalid error code type: " + code_raw + " (" + code_raw.GetType() + ")");
+			SE9Logger.LogError("invalid error code type: " + code_raw + " (" + (code_raw == null ? "null" : code_raw.GetType().ToString()) + ")");
 			code = -1;
 		}
 		
