@@ -114,6 +114,8 @@ public class ActionToOtherPetAPI : APISingletonModel<ActionToOtherPetAPI>
             }}
         };
 
+        var sentActions = new Dictionary<int, int>(targetPlayerPetVisitIdInActionAndCount[playerPetVisitTableItem.Id]);
+
         CallByTypeAorB(API_NAME, APIUtil.SendTokenMethod.PlayerID, MiniJSON.Json.Serialize(dic), response =>
         {
             if (!response.IsSucceeded) { Debug.LogWarning("go_out_pet api failed. " + response.ApiErrorCode); }
@@ -122,13 +124,19 @@ public class ActionToOtherPetAPI : APISingletonModel<ActionToOtherPetAPI>
             callback(response.IsSucceeded);
             // A count of 1 means this reply is for the first, immediate send; the interval counts
             // are kept then, so the id stays known and later actions are batched.
-            if (targetPlayerPetVisitIdInIntervalCount[playerPetVisitTableItem.Id] != 1)
+            if (targetPlayerPetVisitIdInIntervalCount.ContainsKey(playerPetVisitTableItem.Id) && targetPlayerPetVisitIdInIntervalCount[playerPetVisitTableItem.Id] != 1)
             {
-                targetPlayerPetVisitIdInIntervalCount.Clear();
+                targetPlayerPetVisitIdInIntervalCount.Remove(playerPetVisitTableItem.Id);
             }
-            // Pending counts are cleared whether the call succeeded or failed, so actions from a
+            // The sent counts are removed whether the call succeeded or failed, so actions from a
             // failed batch are not sent again.
-            targetPlayerPetVisitIdInActionAndCount[playerPetVisitTableItem.Id].Clear();
+            var pendingActions = targetPlayerPetVisitIdInActionAndCount[playerPetVisitTableItem.Id];
+            foreach (var sent in sentActions)
+            {
+                if (!pendingActions.ContainsKey(sent.Key)) { continue; }
+                pendingActions[sent.Key] -= sent.Value;
+                if (pendingActions[sent.Key] <= 0) { pendingActions.Remove(sent.Key); }
+            }
 
         });
     }
