@@ -201,7 +201,7 @@ public class Balloon : MonoBehaviour {
 		LSFloatingCoin coinFloater = LSFloatingCoin.Instance;
 		// Destroy takes effect only at the end of the frame, so the balloon position is still
 		// readable here.
-		StartCoroutine(coinFloater.StartFloating(this.balloon.transform.position, coins.ToString()));
+		LSGameManager.Instance.StartCoroutine(coinFloater.StartFloating(this.balloon.transform.position, coins.ToString()));
 	}
 
 	/// <summary>
