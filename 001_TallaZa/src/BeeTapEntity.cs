@@ -86,7 +86,7 @@ public class BeeTapEntity : LSTapEntity {
 			// A sine wave on y gives the bobbing flight, and normalizing keeps the speed set by
 			// moveSpeed.
 			moveDirection.y = Mathf.Sin(Time.time * frequency) * amplitude;
-			rigidbody.velocity = moveDirection.normalized * moveSpeed * Time.deltaTime;
+			rigidbody.velocity = moveDirection.normalized * moveSpeed;
 		}
 	}
 	
