@@ -119,6 +119,7 @@ public class Bird : MonoBehaviour
             rigidbody.velocity = Vector3.zero;
             transform.localPosition = offScreenPosition;
 
+            CancelInvoke("MoveBird");
             Invoke("MoveBird", showTimeInterval);
         }
     }
