@@ -158,7 +158,7 @@ public abstract class Body : IEntity, IIdAssignableEntity, IHasContext<GameConte
 		if (Object.ReferenceEquals(this, obj))
 			return true;
 		// The check compares the exact runtime type, not whether obj derives from Body.
-		if (obj.GetType () != typeof(Body))
+		if (obj.GetType () != GetType ())
 			return false;
 		Body other = (Body)obj;
 		// Every mapped field takes part, Id, Status, Deleted and the dates included. Two loads of

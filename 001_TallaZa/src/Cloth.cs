@@ -465,10 +465,8 @@ public abstract class Cloth : IClothChangeUnit, IEntity, IIdAssignableEntity, IH
 		if (ReferenceEquals(this, obj)) {
 			return true;
 		}
-		// Equals matches only when the runtime type is exactly Cloth, but Cloth is abstract, so
-		// any two distinct instances compare unequal here; equality in practice reduces to
-		// reference identity.
-		if (obj.GetType() != typeof(Cloth)) {
+		// Equals matches only when both instances have the same runtime type.
+		if (obj.GetType() != GetType()) {
 			return false;
 		}
 

@@ -892,10 +892,8 @@ public abstract class PlayerCharacter : INotifyPropertyChanged, IClothChangeTarg
         {
             return true;
         }
-        // Only an exact PlayerCharacter type can match, but the class is abstract. That means a
-        // different instance never compares equal here, and equality falls back to reference
-        // identity.
-        if (obj.GetType() != typeof(PlayerCharacter))
+        // Only an instance of the same runtime type can match.
+        if (obj.GetType() != GetType())
         {
             return false;
         }

@@ -68,9 +68,8 @@ public abstract class RetriableRequestAction : INotifyPropertyChanged, IEntity, 
 			return false;
 		if (object.ReferenceEquals(this, obj))
 			return true;
-		// Subclass instances never match this exact type, so only reference equality returns true
-		// for them.
-		if (obj.GetType () != typeof(RetriableRequestAction))
+		// Only an instance of the same runtime type can match.
+		if (obj.GetType () != GetType ())
 			return false;
 		RetriableRequestAction casted = (RetriableRequestAction)obj;
 		return _id == casted._id && _type == casted._type && _extraData == casted._extraData;
