@@ -1716,7 +1716,12 @@ public class BuildingManager : MonoBehaviour
 
         // Only one deploying building is taken per call, FIFO. The rest wait until no mode is
         // active, because StartMoveMode returns null while another mode runs. In that case the
-        // removed building gets no move mode.
+        // building stays in the queue.
+        if (CurrentMode != null)
+        {
+            return;
+        }
+
         BuildingController bc = deploymentBuildings [0];
         deploymentBuildings.RemoveAt(0);
 
