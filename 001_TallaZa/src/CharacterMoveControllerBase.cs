@@ -149,6 +149,13 @@ public abstract class CharacterMoveControllerBase : MonoBehaviour
 		// A null aim still yields one frame, so Start's loop cannot spin forever within one frame.
 		if (aim == null) {
 			yield return null;
+			if (interruptionRequested) {
+				interruptionRequestReceived = true;
+				while (interruptionRequested) {
+					yield return null;
+				}
+				interruptionRequestReceived = false;
+			}
 			yield break;
 		}
 		speedType = GetSpeedType ();
