@@ -80,9 +80,12 @@ public static class CharacterPartsChanger {
 		string partName = CharacterPartHelper.GetPartName(type);
 		var coreModel = characterSprite.GetParts();
 
-		// Unlike TakeOffCharacterPart there is no null check here, so a layer missing from the
-		// model fails on the ForceHidden calls below.
+		// As in TakeOffCharacterPart, a layer missing from the model is only logged.
 		SsPart part = SE9SpriteStudioUtils.FindPart(coreModel, partName);
+		if (part == null) {
+			SE9Logger.LogWarning("specified part not found: " + type);
+			return;
+		}
 
 		if (sprite == null) {
 			part.ForceHidden(true);
