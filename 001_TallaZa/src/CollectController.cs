@@ -92,10 +92,11 @@ public class CollectController : BuildingController {
 		if (withAnimation) {
 			// Hiding the icon waits until the pop animation ends.
 			itemIconController.PlayPopAnimation(OnBecomeUncollectable);
+			Invoke("SetTimerAndUpdateCondition", (float)(NextCanCollectTime - LSDateTime.JapanNow).TotalSeconds);
 		} else {
 			OnBecomeUncollectable();
+			SetTimerAndUpdateCondition();
 		}
-		SetTimerAndUpdateCondition();
 	}
 
 	public void OnBecomeCollectable() {
