@@ -221,8 +221,8 @@ public class ConcatenatedTileSprite : MonoBehaviour {
 				new Vector4(pixelRect.width, pixelRect.height, pixelRect.width, pixelRect.height)
 			);
 
-			// Width is in atlas pixels times pixel size, the step used when repeating the pattern.
-			this.spriteTotalWidth += (pixelRect.width * atlas.pixelSize);
+			// Width is in atlas pixels including horizontal padding, the step used when repeating the pattern.
+			this.spriteTotalWidth += (this.paddings[i].x + pixelRect.width + this.paddings[i].z);
 		}
 
 		this.onceCalculated = true;
@@ -369,8 +369,8 @@ public class ConcatenatedTileSprite : MonoBehaviour {
 				}
 			}
 
-			// Padding on both sides counts toward the next sprite's position, while the tiling
-			// step spriteTotalWidth counts only pixel widths.
+			// Padding on both sides counts toward the next sprite's position, as it does in the
+			// tiling step spriteTotalWidth.
 			currentLeft += padding.x + width + padding.z;
 		}
 
