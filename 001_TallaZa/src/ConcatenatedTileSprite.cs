@@ -331,15 +331,15 @@ public class ConcatenatedTileSprite : MonoBehaviour {
 
 					// サイズを超えないように座標を調整する
 					// スプライト一個を生成した結果が一つ手前だった場合(次スプライトがsizeを超えてしまう場合)は調整してスプライト生成
-					if(dir > 0f && endXAdjusted > targetX) {
-						endXAdjusted = targetX;
+					if(endXAdjusted > endX) {
+						endXAdjusted = endX;
 						var ratioX = (endXAdjusted - x) / width;
 						uvRect2.xMax = uvRect2.xMin + uvRect2.width * ratioX;
 					}
 					// A tile crossing the left edge is cut from its left, keeping the right part
 					// of its UV.
-					if(dir < 0f && x < targetX) {
-						startXAdjusted = targetX;
+					if(x < startX) {
+						startXAdjusted = startX;
 						var ratioX2 = (endXAdjusted - startXAdjusted) / width;
 						uvRect2.xMin = uvRect2.xMax - uvRect2.width * ratioX2;
 					}

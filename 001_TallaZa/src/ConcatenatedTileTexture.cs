@@ -63,6 +63,7 @@ public class ConcatenatedTileTexture : MonoBehaviour {
 			if( value == this.shader ) { return; }
 
 			this.shader = value;
+			this.requiresUpdateMaterial = true;
 			this.requiresUpdateRendering = true;
 		}
 	}
@@ -136,6 +137,9 @@ public class ConcatenatedTileTexture : MonoBehaviour {
 
 		if(this.texEntries == null || index >= this.texEntries.Length) {
 			Array.Resize(ref this.texEntries, index + 1);
+			for(var i = 0; i < index; i++) {
+				if(this.texEntries[i] == null) { this.texEntries[i] = new TextureEntry(); }
+			}
 		}
 
 		this.texEntries[index] = new TextureEntry {
@@ -160,8 +164,8 @@ public class ConcatenatedTileTexture : MonoBehaviour {
 			this.texEntries = new TextureEntry[0];
 		}
 
-		// Old materials are destroyed only when the count changes; otherwise the array slots are
-		// overwritten with new materials.
+		// Old materials are destroyed when the count changes; otherwise each slot's material is
+		// destroyed before being replaced with a new one.
 		if(this.dynamicMaterials == null || this.dynamicMaterials.Length != this.texEntries.Length) {
 			if(this.dynamicMaterials != null) {
 				for(var i = 0; i < this.dynamicMaterials.Length; i++) {
@@ -175,6 +179,7 @@ public class ConcatenatedTileTexture : MonoBehaviour {
 			// A new material per entry on every call, using the current shader.
 			var material = new Material(this.shader);
 			var texEntry = this.texEntries[i];
+			if(this.dynamicMaterials[i] != null) { NGUITools.Destroy(this.dynamicMaterials[i]); }
 
 			material.mainTexture = texEntry.texture;
 			if(texEntry.maskTexture != null) {
@@ -271,17 +276,17 @@ public class ConcatenatedTileTexture : MonoBehaviour {
 					// Each part uses its full texture, 0 to 1, trimmed below when clipped.
 					var uv_rect = new Rect(0f, 0f, 1f, 1f);
 					// サイズを超えないように座標を調整する
-					if(dir > 0f && endXAdjusted > targetX) {
-						endXAdjusted = targetX;
+					if(endXAdjusted > endX) {
+						endXAdjusted = endX;
 						var ratioX = (endXAdjusted - x) / width;
 						uv_rect.xMax = ratioX;
 					}
-					// Clipping at the left edge keeps the right share, so xMin is 1 minus the
+					// Clipping at the left edge keeps the right share, so xMin is xMax minus the
 					// visible ratio.
-					if(dir < 0f && x < targetX) {
-						startXAdjusted = targetX;
+					if(x < startX) {
+						startXAdjusted = startX;
 						var ratioX2 = (endXAdjusted - startXAdjusted) / width;
-						uv_rect.xMin = 1f - ratioX2;
+						uv_rect.xMin = uv_rect.xMax - ratioX2;
 					}
 
 					this.vertices.Add(new Vector3(endXAdjusted, y, 0));
