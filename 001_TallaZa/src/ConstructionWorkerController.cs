@@ -77,7 +77,7 @@ public class ConstructionWorkerController : MonoBehaviour
         {
             this.EndWork();
         }
-        else if (this.state != ConstructionWorkerController.WorkerState.DecreaseAnimationEnd)
+        else if (this.state == ConstructionWorkerController.WorkerState.Pause)
         {
             this.DecreaseConstructionTime(true);
         }
@@ -170,7 +170,7 @@ public class ConstructionWorkerController : MonoBehaviour
         this.decreaseConstructionTimeEffectAnimation.AnimationFinished = delegate (SsSprite sprite)
         {
             // On resume the time was already granted when paused, so it is not granted twice.
-            if (!resumeDummyAction)
+            if (!resumeDummyAction && this.state == ConstructionWorkerController.WorkerState.Tapped)
             {
                 this.buildingController.ShortenConstrustWaitTime(3600);
             }
