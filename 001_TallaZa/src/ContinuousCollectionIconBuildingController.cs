@@ -64,7 +64,10 @@ public class ContinuousCollectionIconBuildingController : BuildingController
     void Initialize()
     {
         // Every scene switch turns the mode off, whatever it was before.
-        LSPopItemCollectionPanel.Instance.IsPopItemGetMode = false;
+        if (LSPopItemCollectionPanel.Instance != null)
+        {
+            LSPopItemCollectionPanel.Instance.IsPopItemGetMode = false;
+        }
         UpdateSpriteParameters();
         if (Sprite != null)
         {
