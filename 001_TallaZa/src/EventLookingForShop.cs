@@ -17,6 +17,8 @@ public class EventLookingForShop : IResidentEvent
 
 	private LayerMask origMaskOfUICamera;
 
+	private bool origMaskSaved;
+
 	public PlayerCharacter Searcher { get; private set; }
 
 	public Building TargetShop { get; private set; }
@@ -82,6 +84,7 @@ public class EventLookingForShop : IResidentEvent
 		instance.CanReceiveGesture = (Func<TapGesture, bool>)Delegate.Combine(instance.CanReceiveGesture, new Func<TapGesture, bool>(DenyAllTapGestureAndCheckTarget));
 		UICamera component2 = LSGameManager.Instance.main3dCamera.GetComponent<UICamera>();
 		origMaskOfUICamera = component2.eventReceiverMask;
+		origMaskSaved = true;
 		// A zero mask stops the 3D UI camera sending events during the search; Finish restores the
 		// saved mask.
 		component2.eventReceiverMask = 0;
@@ -134,9 +137,13 @@ public class EventLookingForShop : IResidentEvent
 		TapManager instance = TapManager.Instance;
 		// Removes the tap filter added in ShowLookingMessage.
 		instance.CanReceiveGesture = (Func<TapGesture, bool>)Delegate.Remove(instance.CanReceiveGesture, new Func<TapGesture, bool>(DenyAllTapGestureAndCheckTarget));
-		UICamera component = LSGameManager.Instance.main3dCamera.GetComponent<UICamera>();
-		// Restores the mask saved in ShowLookingMessage.
-		component.eventReceiverMask = origMaskOfUICamera;
+		if (origMaskSaved)
+		{
+			UICamera component = LSGameManager.Instance.main3dCamera.GetComponent<UICamera>();
+			// Restores the mask saved in ShowLookingMessage.
+			component.eventReceiverMask = origMaskOfUICamera;
+			origMaskSaved = false;
+		}
 		if (panel != null && panel.Shown)
 		{
 			panel.Close();
