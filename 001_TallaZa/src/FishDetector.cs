@@ -34,6 +34,7 @@ public class FishDetector : MonoBehaviour {
   public void Initialize() {
     canTake = false;
     didGetFish = false;
+    currentDetected = null;
     // Each Initialize subscribes again. Reset must run in between, or the handler fires twice.
     FingerGestures.OnGestureEvent += OnSwipeEvent;
   }
