@@ -277,6 +277,7 @@ public class BuildingManager : MonoBehaviour
     /// <param name="obj"></param>
     public void SavePoolObject(ObjectPoolType type, GameObject obj)
     {
+        if (obj == null) return;
         obj.SetActive(false);
         // Reparented under the manager so pooled objects survive the destruction of their former
         // parent. The pool's own SaveLogic, if any, runs after this and may reparent again.

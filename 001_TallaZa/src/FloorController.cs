@@ -121,8 +121,8 @@ public class FloorController : MonoBehaviour,
         
         // show valid section background and arrow
         int validSectionBackgroundState = (mode.CanCommit() ? (int)ValidSectionBackgroundState.ValidSection : (int)ValidSectionBackgroundState.InvalidSection);
-        // The background is only created when the data is valid; when it is not,
-        // ChangeBuildingBackgroundColor later reads a background this call never set.
+        // The background is only created when the data is valid; when it is not, there is none
+        // to recolor or return to the pool.
         this.ShowValidSectionBackgroundAndArrow( (ValidSectionBackgroundState)validSectionBackgroundState );
 
         // scroll
@@ -442,7 +442,7 @@ public class FloorController : MonoBehaviour,
         this.tag = BuildingManager.Instance.GetBuildingTag(this.DecoBuildingData);
 
         // close insert panel.
-        SE9UIManager.CloseWindow<LSInsertBuildingPanel>();
+        SE9UIManager.CloseWindow<LSInsertDecoPanel>();
     }
 
     PlayerBuilding[] IBuildingInsertModeTarget.GetPlayerBuildings()
@@ -607,6 +607,10 @@ public class FloorController : MonoBehaviour,
     private void ChangeBuildingBackgroundColor(ValidSectionBackgroundState isValid)
     {
         // for case of color change to shader rendering, SColor#tint changes the value of UISprite
+        if (this.validSectionBackground == null)
+        {
+            return;
+        }
         UISprite backgroundSprite = this.validSectionBackground.transform.Find(VALID_SECTION_BACKGROUND_NAME).GetComponent<UISprite>();
         switch (isValid)
         {
@@ -648,10 +652,10 @@ public class FloorController : MonoBehaviour,
     /// </summary>
     private void ShowValidSectionBackgroundAndArrow(ValidSectionBackgroundState isValid)
     {
-        // With invalid data no background is taken from the pool, yet callers still return
-        // validSectionBackground to the pool afterwards.
+        // With invalid data no background is taken from the pool, and none is returned to it.
         if (!this.isValid)
         {
+            this.validSectionBackground = null;
             return;
         }
 
