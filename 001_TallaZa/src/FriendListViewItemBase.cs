@@ -169,12 +169,12 @@ public class FriendListViewItemBase : SE9UIListViewItem {
         
         // Rows that were already in view reload the image at once, since OnItemCameIntoView will
         // not fire for them again.
+        // The spinner is turned on before the load call, and only while no image is set, so a
+        // default image assigned synchronously there can turn it off again.
+        loadingAnimation.SetActive(userImageTexture == null || userImageTexture.mainTexture == null);
         if (onceCameIntoView) {
             LoadProfileImage();
         }
-        // The spinner is turned on after the load call; a default image assigned synchronously
-        // there is followed by this line.
-        loadingAnimation.SetActive(true);
     }
     
     /// <summary>
