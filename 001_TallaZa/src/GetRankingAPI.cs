@@ -108,9 +108,12 @@ public class GetRankingAPI : APISingletonModel<GetRankingAPI>
 			}
         }
 
-        OnFinished = onFinished;
         string data = GetStringForData(API_NAME, hsp_member_nos);
-        CallByTypeAorB(API_NAME, TOKEN_METHOD, data, GetRankingCallback);
+        CallByTypeAorB(API_NAME, TOKEN_METHOD, data, response =>
+        {
+            OnFinished = onFinished;
+            GetRankingCallback(response);
+        });
     }
 
     public void GetRanking(List<LSFriendProfile> lineFriends, bool includeMe = true,Action<LSAPIResponse, List<GetRankingContainer>> onFinished = null)
