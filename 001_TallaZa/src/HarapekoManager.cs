@@ -195,7 +195,7 @@ public class HarapekoManager : MonoBehaviour
         downloader.Download(harapekoData.AssetBundleData, (succeeded, exp) => {
             loadingAssetBundle = false;
 
-            if (LSGameManager.CurrentScene != scenes_id.Loft) {
+            if (!LSGameManager.IsPlayerScene || LSGameManager.CurrentScene != scenes_id.Loft) {
                 return;
             }
 
