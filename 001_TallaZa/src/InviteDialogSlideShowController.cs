@@ -87,7 +87,7 @@ public class InviteDialogSlideShowController : MonoBehaviour
 	public void StartSlideShow()
 	{
 		ResetSlideShow();
-		StartCoroutine(SlideSprite());
+		StartCoroutine("SlideSprite");
 		isPlaying = true;
 	}
 
@@ -126,8 +126,7 @@ public class InviteDialogSlideShowController : MonoBehaviour
 		if (isPlaying)
 		{
 			// The next pass is started by its name so that StopCoroutine("SlideSprite") can stop
-			// it. The first pass is started from the iterator, so a name-based stop does not reach
-			// it.
+			// it. The first pass is started by its name as well.
 			StartCoroutine("SlideSprite");
 		}
 		yield return null;
