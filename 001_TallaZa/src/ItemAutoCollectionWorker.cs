@@ -79,12 +79,12 @@ public class ItemAutoCollectionWorker : MonoBehaviour
 
         var currentSection = LSMoveObjectUtil.CalcSectionNumberOf(cachedTrans);
         // The section relative to the collector's centre. For example, at section 12 with
-        // LeftSection 10 and Width 4, the value is 12 - 10 + 2 = 4.
+        // LeftSection 10 and Width 4, the value is 12 - 10 - 2 = 0.
         var currentRelativeSection = testMode
             ? currentSection
             : currentSection
               - playerItemAutoCollector.LeftSection
-              + playerItemAutoCollector.Width / 2f;
+              - playerItemAutoCollector.Width / 2f;
         animator.SetFloat(ANIMATION_PARAM_CURRENT_RELATIVE_SECTION, currentRelativeSection);
         var currentLane = (int)LSMoveObjectUtil.CalcLaneOf(cachedTrans);
         animator.SetInteger(ANIMATION_PARAM_CURRENT_LANE, currentLane);
