@@ -14,9 +14,9 @@ public class LSBonusPanel : LSRightPanelBase
   private UISprite arrowSprite;  //矢印オブジェクト
 
   //日本語[ボーナスバーの色（有効）]、英語[Bonus Bar Color(Valid)]
-  public Color barOnColor = new Color(247.0f, 173.0f, 171.0f, 255.0f);
+  public Color barOnColor = new Color(247.0f / 255.0f, 173.0f / 255.0f, 171.0f / 255.0f, 1.0f);
   //日本語[ボーナスバーの色（無効）]、英語[Bonus Bar Color(Invalid)]
-  public Color barOffColor = new Color(186.0f, 186.0f, 186.0f, 255.0f);
+  public Color barOffColor = new Color(186.0f / 255.0f, 186.0f / 255.0f, 186.0f / 255.0f, 1.0f);
 
   private Dictionary<int, UISprite[]> bonusBarTable;  //ボーナスバーのテーブル（左右）
 
