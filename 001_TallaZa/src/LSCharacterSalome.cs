@@ -147,7 +147,7 @@ public class LSCharacterSalome : MonoBehaviour
         PlayerBuilding[] buildings = context.PlayerBuildings.GetAllInScene(currentScene, BuildingLaneType.Building).Where(x => { return x.IsGeneratingItem() && x.BuildingObject != null; }).ToArray();
 
         // Picks the target building only among producing buildings with a scene object; with none,
-        // targetObject keeps its previous value.
+        // targetObject is cleared.
         if (buildings != null && buildings.Length == 1)
         {
             this.targetObject = buildings[0].BuildingObject;
@@ -157,6 +157,10 @@ public class LSCharacterSalome : MonoBehaviour
             //どれかランダムで降りる
             int toFloor = UnityEngine.Random.Range(0, buildings.Length);
             this.targetObject = buildings[toFloor].BuildingObject;
+        }
+        else
+        {
+            this.targetObject = null;
         }
 
 
@@ -254,6 +258,7 @@ public class LSCharacterSalome : MonoBehaviour
     private void OnDescentTweenFinished(Vector3 target, bool resumeDummyAction = false)
     {
         SoundManager.Instance.PlaySe(SoundManager.SeType.se19);
+        this.status = SalomeStatus.PlayAfterPause;
         if (!resumeDummyAction)
         {
             DecreaseProductionTime();
