@@ -193,6 +193,10 @@ public class LSClothChangeClothClassListViewItem : SE9UIListViewItem {
     private void ResetClothItems() {
         if (uiClothItems != null) {
             var prefabObjectPool = SE9PrefabObjectPool.GetPool (uiClothItemPrefab);
+            if (SelectedClothItem != null) {
+                SelectedClothItem.OnSelectedChange(false);
+                SelectedClothItem = null;
+            }
             foreach (var clothItem in uiClothItems) {
                 prefabObjectPool.Save(clothItem, true);
             }
