@@ -59,11 +59,15 @@ public class LSFriendInviteListViewItem : FriendListViewItemBase
             gameContext.RetriableRequestActions.Add(item);
             item.Execute().Then(delegate (LSCompleteSaveInvitationMessageAction.Result result) {
                 loadingAnim.Dismiss();
-                // Codes 238 and 235 still refresh the list and open the result dialog, which shows
-                // their own messages; any other failure only dismisses the loading animation.
+                // Codes 238 and 235 still open the result dialog, which shows their own messages;
+                // 235 reverted the sent count, so only success and 238 refresh the list. Any other
+                // failure only dismisses the loading animation.
                 if (result.APIResponse.IsSucceeded || (result.APIResponse.ApiErrorCode == 238L) || (result.APIResponse.ApiErrorCode == 235L))
                 {
-                    this.UpdateUI();
+                    if (result.APIResponse.ApiErrorCode != 235L)
+                    {
+                        this.UpdateUI();
+                    }
                     this.ShowInviteFinishDialog(result.APIResponse);
                 }
             });
