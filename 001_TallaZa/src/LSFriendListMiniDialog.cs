@@ -166,6 +166,11 @@ public class LSFriendListMiniDialog : SE9UIDialog
                 }
             }
 
+            if (listView.Items.Any())
+            {
+                messageLabel.gameObject.SetActive(false);
+            }
+
             listView.TopLeft = topLeft;
             listView.BottomRight = bottomRight;
             listView.ParentWindow = this;
