@@ -1148,12 +1148,13 @@ public class LSGameManager : SE9MonoBehaviour
 			yield break;
 
 		this.resumingOnPlaying = true;
+		LoadingAnimationMetaData launchAnim = null;
 
 		try
 		{
 			HSPCore core = HSPCore.GetInstance();
 			LoadingAnimationManager loadingMngr = LoadingAnimationManager.Instance; 
-			LoadingAnimationMetaData launchAnim = loadingMngr.ShowLoadingAnimation(LoadingAnimationType.ModalFirstStart);
+			launchAnim = loadingMngr.ShowLoadingAnimation(LoadingAnimationType.ModalFirstStart);
 
 			bool loginViaHSP = (core.hspLoginStatus == HSPProperties.HSPLoginStatus.LoginViaHSP);
 			bool hspLoginSucceded = (core.hspLoginResult == HSPProperties.HSPLoginResult.LoginSucceeded);
@@ -1202,6 +1203,9 @@ public class LSGameManager : SE9MonoBehaviour
 		finally
 		{
 			this.resumingOnPlaying = false;
+
+			if (launchAnim != null && launchAnim.State != LoadingAnimationState.Dismissed)
+				launchAnim.Dismiss();
 		}
 	}
 
