@@ -94,6 +94,13 @@ public class LSInitialResourceDownloader
 					{
 						yield return null;
 					}
+					if (import.State == PromiseState.Rejected)
+					{
+						string importErrorMsg = "Failed to import asset bundle: " + entry.FileName;
+						Debug.LogWarning(importErrorMsg);
+						callback(new LSInitialResourceDownloadError(importErrorMsg, null));
+						yield break;
+					}
 					// Import progress fills the remaining 0.25 of the span, e.g. entry 2 of 4
 					// reports 0.8.
 					onProgress((0.75f + 0.25f * (float)i / (float)entries.Length) * 0.9f + 0.05f);
