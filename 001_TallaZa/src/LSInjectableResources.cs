@@ -37,9 +37,11 @@ public static class LSInjectableResources {
     /// <param name="assetBundleData">注入するAssetBundle。</param>
     public static IEnumerable<Entry> Inject( IEnumerable<AssetBundleData> assetBundleData )
     {
+        var entries = new List<Entry>();
         foreach( var data in assetBundleData ) {
-            yield return LSInjectableResources.Inject( data );
+            entries.Add( LSInjectableResources.Inject( data ) );
         }
+        return entries;
     }
 
     /// <summary>
