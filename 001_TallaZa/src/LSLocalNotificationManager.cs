@@ -208,6 +208,8 @@ public class LSLocalNotificationManager : SE9Singleton<LSLocalNotificationManage
 		if (this.notificationDataTable != null && this.notificationDataTable.ContainsKey(notifyKey))
 		{
 			this.notificationDataTable.Remove(notifyKey);
+			this.ClearLocalNotificationOnApplicationPlaying();
+			this.ResistLocalNotificationOnApplicationPlaying();
 		}
 	}
 
