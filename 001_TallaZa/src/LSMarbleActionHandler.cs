@@ -90,9 +90,11 @@ public class LSMarbleActionHandler : SE9Singleton<LSMarbleActionHandler> {
             // Offers clearing the stuck transactions once plain retries have failed repeatedly;
             // the flag below stops the error dialog's OK from also retrying while the confirmation
             // is open.
+            var deleteUsed = false;
             if (retryCount >= 2) {
                 this.buttonIfCannotLaunch = SE9UIManager.CreateWindow<LSButtonIfCannotLaunchByMarbleErrorOverlap>(string.Empty, true);
                 this.buttonIfCannotLaunch.OnClick += (_) => {
+                    deleteUsed = true;
                     this.deletingRetries = true;
                     this.ConfirmDeleteRetries(() => {
                         this.deletingRetries = false;
@@ -124,9 +126,9 @@ public class LSMarbleActionHandler : SE9Singleton<LSMarbleActionHandler> {
                 // When the delete button is still up it is closed here and OK proceeds; if the
                 // button was already used, OK does nothing, because the deletion flow runs its own
                 // retry.
-                if (this.buttonIfCannotLaunch != null && this.buttonIfCannotLaunch.Shown) {
+                if (!deleteUsed && this.buttonIfCannotLaunch != null && this.buttonIfCannotLaunch.Shown) {
                     this.buttonIfCannotLaunch.Close();
-                } else if (this.deletingRetries) {
+                } else if (this.deletingRetries || deleteUsed) {
                     return;
                 }
 
