@@ -51,9 +51,13 @@ public class LSMarbleMissionExpendMissionTimeAction : LSMarbleRemoveAction
 
 	protected override void ExecuteAction()
 	{
-		// Reads through the global game context rather than Context, and the lookup result is used
-		// without a null check.
+		// Reads through the global game context rather than Context, and a missing mission is
+		// skipped.
 		var playerMissionTableItem = LSGameManager.GameContext.Street.PlayerMissions.Get(this.playerMissionId);
+		if (playerMissionTableItem == null)
+		{
+			return;
+		}
 		// The mission is continued before logging, so a logging failure cannot undo the extension.
 		playerMissionTableItem.ContinueMission();
 		try
