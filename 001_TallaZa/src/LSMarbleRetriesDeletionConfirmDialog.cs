@@ -32,12 +32,12 @@ public class LSMarbleRetriesDeletionConfirmDialog : SE9UIDialog
 	}
 
 	/// <summary>
-	/// Reset clears OnOk and the OK flag so a reused instance does not fire old handlers; OnCancel
-	/// is kept.
+	/// Reset clears OnOk, OnCancel and the OK flag so a reused instance does not fire old handlers.
 	/// </summary>
 	public override void Reset ()
 	{
 		OnOk = null;
+		OnCancel = null;
 		okClicked = false;
 		base.Reset ();
 	}
