@@ -140,8 +140,8 @@ public class LSMessageController : SE9Singleton<LSMessageController>
             {
                 Messages = messageList;
             }
-            // The callback receives the full, unsorted and uncapped list, not the capped Messages.
-            result = new LoadingResult(true, messages);
+            // The callback receives the sorted and capped Messages.
+            result = new LoadingResult(true, Messages);
         }
         else
         {
@@ -257,9 +257,8 @@ public class LSMessageController : SE9Singleton<LSMessageController>
                         var streetContext = context.Street;
                         foreach (PlayerItemRequest item in requests)
                         {
-                            // Each request takes away exactly one of its item, whatever its
-                            // Quantity is.
-                            streetContext.PlayerItems.DecrementItem(item.ItemId, 1);
+                            // Each request takes away its requested Quantity of its item.
+                            streetContext.PlayerItems.DecrementItem(item.ItemId, item.Quantity);
                         }
                         LSGameManager.GameContext.SaveChanges(true);
                     }
