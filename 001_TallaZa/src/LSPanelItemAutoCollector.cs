@@ -342,7 +342,16 @@ public class LSPanelItemAutoCollector : LSRightPanelBase
 
             var targetableSections = itemAutoCollector.GetCurrentTargetableSections();
             this.uiMessage_AllCollectable.text = string.Format(localization.Get(LOCALIZATION_KEY_MESSAGE_ALL_COLLECTABLE), oneSideMaxCount * 2);
-            this.uiMessage_AllCollectable.enabled = true;
+            bool allCollectable = true;
+            for (int s = itemAutoCollector.LeftSection - oneSideMaxCount; s < itemAutoCollector.LeftSection; s++)
+            {
+                if (!targetableSections.Contains(s)) allCollectable = false;
+            }
+            for (int s = itemAutoCollector.RightSection; s < itemAutoCollector.RightSection + oneSideMaxCount; s++)
+            {
+                if (!targetableSections.Contains(s)) allCollectable = false;
+            }
+            this.uiMessage_AllCollectable.enabled = allCollectable;
             // The left side covers the oneSideMaxCount sections below LeftSection, the right side
             // those from RightSection upward. The section bounds and targetable set are passed but
             // unused by UpdateStatusObjects.
