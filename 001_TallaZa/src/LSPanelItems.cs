@@ -152,12 +152,12 @@ public class LSPanelItems : LSBasePanel
 		lsCloseOverlap = GetComponentInParent<LSCloseOverlap>();
 		// 子GameObjectからLSCloseOverlapを削除して
 		// LSPanelItemsコンポーネントを継承するGameObjectにアタッチし直す
-		if (lsCloseOverlap)
+		if (lsCloseOverlap && lsCloseOverlap.gameObject != gameObject)
 		{
 			Destroy(lsCloseOverlap);
 		}
-		// The destroyed component is removed at end of frame, so AddMissingComponent still sees it
-		// and may return it.
+		// A component already on this object is kept, because a destroyed one is removed only at
+		// end of frame and AddMissingComponent would still return it.
 		lsCloseOverlap = NGUITools.AddMissingComponent<LSCloseOverlap>(gameObject);
 
 		// LSHSPCanvasManagerコンポーネントを特定
@@ -169,7 +169,10 @@ public class LSPanelItems : LSBasePanel
 			// The window-close coroutine runs on the old manager before it is destroyed, so its
 			// open state is unwound first.
 			hspCanvasManager.StartCoroutine(hspCanvasManager.OnWindowClose());
-			Destroy(hspCanvasManager);
+			if (hspCanvasManager.gameObject != gameObject)
+			{
+				Destroy(hspCanvasManager);
+			}
 		}
 		hspCanvasManager = NGUITools.AddMissingComponent<LSHSPCanvasManager>(gameObject);
 
@@ -422,7 +425,9 @@ public class LSPanelItems : LSBasePanel
 		}
 		var dialog = SE9UIManager.CreateWindow<LSConfirmDialogOverlap>(string.Empty);
 		dialog.SetTitle(Localization.instance.Get("Items_ItemUru"));
-		dialog.SetMessage(message, masterItem.Sprite.Atlas, masterItem.Sprite.Name);
+		dialog.SetMessage(message,
+			masterItem.Sprite != null ? masterItem.Sprite.Atlas : null,
+			masterItem.Sprite != null ? masterItem.Sprite.Name : null);
 		dialog.OnOkClick = delegate (GameObject sender)
 			{
 				var context = LSGameManager.GameContext;
