@@ -31,6 +31,7 @@ public class LSPetDiaryDialog : SE9UIDialog
 		// Newest first by Id; PlayerPetDiaries must be set before showing or this throws.
 		this.PlayerPetDiaries = PlayerPetDiaries.OrderByDescending (x => x.Id).ToList ();
 		diarieyCount = this.PlayerPetDiaries.Count;
+		nowCount = 0;
  
 		StartCoroutine (Setting ());
 		yield return StartCoroutine (base.OnShow ());
@@ -52,12 +53,21 @@ public class LSPetDiaryDialog : SE9UIDialog
 
 	private IEnumerator NextButton_Tap ()
 	{
+		// An entry already loaded is shown without asking the server.
+		if (nowCount + 1 < diarieyCount)
+		{
+			nowCount++;
+			SetDiary ();
+			SetButton ();
+			yield break;
+		}
+
 		// ローディング出す
 		var metaData = LoadingAnimationManager.Instance.CreateLoadingAnimation (LoadingAnimationType.Wait);
 		LoadingAnimationManager.Instance.ShowLoadingAnimation (metaData);
 		bool isCallbackEnd = false;
-		// Asks the server for the page after PageCount, but PageCount itself is never advanced
-		// here.
+		// Asks the server for the page after PageCount; PageCount is advanced once that page
+		// arrives.
 		int page = PageCount + 1;
 		try
 		{
@@ -70,6 +80,10 @@ public class LSPetDiaryDialog : SE9UIDialog
 					this.HasNext = hasNext;
 					this.PlayerPetDiaries = this.PlayerPetDiaries.OrderByDescending (diary => diary.Id).ToList ();
 					diarieyCount = PlayerPetDiaries.Count;
+					PageCount = page;
+					nowCount++;
+					SetDiary ();
+					SetButton ();
 				}
 				else
 				{
@@ -97,6 +111,9 @@ public class LSPetDiaryDialog : SE9UIDialog
 		try
 		{
 			yield return null;
+			nowCount--;
+			SetDiary ();
+			SetButton ();
 		}
 		finally
 		{
