@@ -126,13 +126,12 @@ public class LSPetHotelPanel : SE9UIPanel
     /// </summary>
     public void RefreshMainList()
     {
-        // The loop also stops at the list count, so with fewer pets than a page some rooms are
-        // never updated and keep earlier content.
-        for(int index = 0; index < PAGE_ELEMENT_COUNT && index < this.hotelPetList.Count; index++)
+        // The loop covers every room on the page, so rooms without a pet are set empty.
+        for(int index = 0; index < PAGE_ELEMENT_COUNT && index < this.petHotelRooms.Count; index++)
         {
             // Index into the whole list: page 2, slot 1 → 2 * 6 + 1 = 13.
             int petCount = this.pageNum * PAGE_ELEMENT_COUNT + index;
-            if(petCount < this.hotelPetList.Count)
+            if(petCount >= 0 && petCount < this.hotelPetList.Count)
             {
                 this.petHotelRooms[index].PutPetInDrawer(this.hotelPetList[petCount], this);
             }
