@@ -245,7 +245,7 @@ public class LSPetNameInputDialog : SE9UIDialog
 				// CheckWordsAPI解析
 				string errorWord = resp.ErrorWords;
 				// 新しい通信結果から拾ってきた不正文字列が入っていたらアラート
-				if (errorWord != null || errorWord == string.Empty)
+				if (!string.IsNullOrEmpty(errorWord))
 				{
 					dialog.SetTitle(loc.Get("Pet_Name_Error_Title"));
 					dialog.SetMessage(string.Format(loc.Get("Pet_Name_NGWord_Error"), errorWord));
