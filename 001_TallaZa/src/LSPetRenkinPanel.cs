@@ -675,6 +675,9 @@ public class LSPetRenkinPanel : SE9UIPanel
         ResetTouchMode();
 
         PlayerPet playerPet = petManager.PlayerEggOrLarva;
+        if (playerPet == null) {
+            return;
+        }
         PetData petData = playerPet.CurrentFormMasterData;
         Localization loc = Localization.instance;
 
