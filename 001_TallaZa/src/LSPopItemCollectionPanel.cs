@@ -64,7 +64,11 @@ public class LSPopItemCollectionPanel : MonoBehaviour
         }
 
         // 操作モード時、他パネルが開いている場合はポップアイテムモードタイトルを表示を行わない
-        if (LSPanelController.Instance.CurrentInUse != null) return;
+        if (LSPanelController.Instance.CurrentInUse != null)
+        {
+            if ( OnPopItemGetModeSwitched != null ) { OnPopItemGetModeSwitched(); }
+            return;
+        }
 
         // モードの切り替わりを検知して、タイトルの表示中を切り替え
         if ( IsPopItemGetMode )
