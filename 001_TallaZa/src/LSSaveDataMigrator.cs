@@ -1624,7 +1624,7 @@ INSERT INTO player_total_sent_invitations
         // At UTC+9 the offset is 0 and the stored times are left unchanged.
         if(offsetSeconds != 0) {
             // Each entry is a table/column pair whose stored integer time gets shifted by
-            // offsetSeconds. A pair listed more than once is shifted once per listing.
+            // offsetSeconds. A pair listed more than once is shifted only once.
             var ignoreCorrectFields = new string[,] {
                 {"asset_bundles", "created"},
                 {"asset_bundles", "modified"},
@@ -1834,7 +1834,11 @@ INSERT INTO player_total_sent_invitations
             
             // Length counts every cell of the two-column array, so Length / 2 is the number of
             // pairs.
+            var correctedFields = new HashSet<string>();
             for(int i = 0; i < ignoreCorrectFields.Length / 2; ++i) {
+                if(!correctedFields.Add(ignoreCorrectFields[i, 0] + "." + ignoreCorrectFields[i, 1])) {
+                    continue;
+                }
                 // Each pair becomes one UPDATE over the whole column. The table and column must
                 // already exist at schema 11, or Execute throws and the whole migration rolls
                 // back.
