@@ -297,7 +297,7 @@ public class LSScrollManager : SE9Singleton<LSScrollManager>
 			if(!IsFingerAtPanelArea(gesture))
 			{
 				var delta = gesture.DeltaMove;
-				if(delta.x > panelDissmissNum || gesture.DeltaMove.y > panelDissmissNum)
+				if(Mathf.Abs(delta.x) > panelDissmissNum || Mathf.Abs(delta.y) > panelDissmissNum)
 				{
 					LSPanelController.Instance.DismissCurrent();
 				}
