@@ -124,14 +124,12 @@ public class LSShopMenuMainPanel : LSBasePanel
 
         StreetContext street = LSGameManager.GameContext.Street;
 
-        // The gacha class entries are skipped, and only ShopListBuildingDescription elements are
-        // kept by OfType. The table holds Building values, so this filter yields only whatever
-        // Building instances are also of that type.
+        // The gacha class entries are skipped, and the Building values of every other class are
+        // collected for download.
         var menuBuildings = mScrollContentsTable
             .Where(x => x.Key != buildings_building_class.gacha) // ガチャ用の仮データは無視
-            .SelectMany(x => x.Value)
-            .OfType<ShopListBuildingDescription>();
-        var assetBundlesToDownload = menuBuildings.SelectMany(b => b.Building.GetRequiredAssetBundlesForShopMenu());
+            .SelectMany(x => x.Value);
+        var assetBundlesToDownload = menuBuildings.SelectMany(b => b.GetRequiredAssetBundlesForShopMenu());
 
         var assetBundleDownloader = new LSAssetBundleDownloader();
         bool done = false;
@@ -177,7 +175,7 @@ public class LSShopMenuMainPanel : LSBasePanel
         }
         if (initialTabIdx < 0)
         {
-            initialTabIdx = lastTabIndex;
+            initialTabIdx = (tabDefineList.Count <= lastTabIndex) ? 0 : lastTabIndex;
         }
         // initialize is true so the content is shown even when the index equals lastTabIndex, as
         // it does on every reopen.
