@@ -58,9 +58,8 @@ public class LSGachaStampShopListView : SE9UIDialogListView
         foreach (var item in Items) {
             var building = item.GetComponent<LSGachaStampShopListViewBuildingItem>();
             if (building != null) {
-                // The check uses the item's active state rather than NavigationActive, so only
-                // items whose active state differs from pActive are changed.
-                if (building.gameObject.activeSelf != pActive) {
+                // Navigation is changed only on items whose navigation state differs from pActive.
+                if (building.NavigationActive != pActive) {
                     building.NavigationActive = pActive;   
                 }
             }

@@ -37,8 +37,8 @@ public class LSShopScrollListView : SE9UIListView
         foreach (var listview in Items)
         {
             var shopListView = (LSShopScrollListViewItem)listview;
-            // Navigation is changed only on items whose active state differs from pActive.
-            if (shopListView.gameObject.activeSelf != pActive)
+            // Navigation is changed only on items whose navigation state differs from pActive.
+            if (shopListView.NavigationActive != pActive)
             {
                 shopListView.NavigationActive = pActive;
             }
