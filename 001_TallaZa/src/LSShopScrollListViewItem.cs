@@ -224,7 +224,7 @@ public class LSShopScrollListViewItem : SE9UIListViewItem
 				cloverGrid.Reposition ();
 			} else {
 				bonusInfo.gameObject.SetActive (true);
-				bonusLabel.text = string.Format ("+{0}%", item.ShoppingExperience);
+				bonusLabel.text = string.Format ("+{0}%", item.ShoppingBonus);
 			}
 			break;
 		}
