@@ -87,6 +87,7 @@ public class LSStartingPanel : LSBasePanel
     public IPromise Prepare(bool showNotices)
     {
         List<IPromise> promises;
+        this.errorWhileLoading = null;
         promises = new List<IPromise>()
         {
             this.LoadRanking(true),
@@ -458,9 +459,9 @@ public class LSStartingPanel : LSBasePanel
 	{
 
 		// Scales the 1136×640 background to the screen height. With a 1080-pixel-high screen the
-		// ratio is 640/1080 ≈ 0.593, so the width is about 673; if that fits within Screen.width,
+		// ratio is 1080/640 ≈ 1.69, so the width is about 1917; if that fits within Screen.width,
 		// the wide texture is used.
-		float ratio = (float)LARGER_BACKGROUND_HEIGHT / (float)Screen.height;
+		float ratio = (float)Screen.height / (float)LARGER_BACKGROUND_HEIGHT;
 		float width = LARGER_BACKGROUND_WIDTH * ratio;
 
 		string backgroundPath;
