@@ -8,7 +8,7 @@ public class LSTapEntity : MonoBehaviour
 {
 	/// <summary>
 	/// The icons are shared by all entities. The first Start fills them, and any entity's OnDestroy
-	/// clears them, so the next Start rebuilds the list.
+	/// clears them, so the next Start or icon request rebuilds the list.
 	/// </summary>
 	protected static LSIcon[] icons;
 	public int tapCounterLimit = 1;
@@ -58,6 +58,10 @@ public class LSTapEntity : MonoBehaviour
 	
 	protected void ShowIcon()
 	{
+		if (icons == null)
+		{
+			icons = GetIconsInScene();
+		}
 		foreach (LSIcon icon in icons)
 		{
 			// Only the first free icon of the matching type is used, and it is marked busy. If
@@ -74,6 +78,10 @@ public class LSTapEntity : MonoBehaviour
 	
 	protected void ShowIconAtPosition(Vector3 position)
 	{
+		if (icons == null)
+		{
+			icons = GetIconsInScene();
+		}
 		foreach (LSIcon icon in icons)
 		{
 			if (icon.IsAvailable && icon.CompareIcon(targetIcon))
