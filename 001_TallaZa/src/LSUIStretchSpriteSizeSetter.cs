@@ -21,8 +21,8 @@ public class LSUIStretchSpriteSizeSetter : MonoBehaviour
 
     public void ReSize(bool force = false)
     {
-        stretch = stretch ?? this.GetComponent<UIStretch>();
-        sprite = sprite ?? this.GetComponent<UISprite>();
+        if (stretch == null) { stretch = this.GetComponent<UIStretch>(); }
+        if (sprite == null) { sprite = this.GetComponent<UISprite>(); }
 
         var atlasSprite = sprite.GetAtlasSprite();
 

@@ -60,7 +60,7 @@ public class UISpriteFit : MonoBehaviour
 	void ReFit()
 	{
 		// Falls back to a UISprite on this object; with none, nothing happens.
-		sprite = sprite ?? GetComponent<UISprite>();
+		if (sprite == null) { sprite = GetComponent<UISprite>(); }
 		if (sprite == null) return;
 
 		var sa = sprite.GetAtlasSprite();
