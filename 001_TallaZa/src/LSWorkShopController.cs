@@ -166,7 +166,7 @@ public class LSWorkShopController : MonoBehaviour
         {
             // sender is null when this is called directly from StartItemGenerateTimer; that path
             // reaches here only if a bar object is still held.
-            sender.OnProgressEnd -= CompleteItem;
+            progressBarObject.GetComponent<ProgressBar>().OnProgressEnd -= CompleteItem;
             BuildingManager.Instance.SavePoolObject(ObjectPoolType.progressBar, progressBarObject);
             progressBarObject = null;
         }
