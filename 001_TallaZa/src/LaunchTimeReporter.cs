@@ -396,6 +396,10 @@ public class LaunchTimeReporter : SE9Singleton<LaunchTimeReporter>
 		// cannot be known yet.
 		if (gameStartingSequence == null)
 		{
+			if (context == null)
+			{
+				return SequenceType.Unknown;
+			}
 			if (context.Player == null)
 			{
 				return SequenceType.UndecidableNewOrTransferringPlayer;
