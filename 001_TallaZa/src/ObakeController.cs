@@ -141,11 +141,11 @@ public class ObakeController : PasserbyMoverBase
 		var bounds = meshFilter.sharedMesh.bounds;
 		var size = bounds.size;
 		obakeWidthSize = size.x;
-		// While the view is scrolling, a moving ghost that reaches either screen edge is wrapped
-		// to the other side instead of leaving.
+		// While the view is scrolling, a moving ghost that falls behind the trailing screen edge is
+		// wrapped to the other side instead of leaving.
 		if (scrollState != SCROLL_STATE.none && obakeState == OBAKE_STATE.move)
 		{
-			if (transform.localPosition.x >= scrollManager.RightLocalBoundX || transform.localPosition.x <= scrollManager.LeftLocalBoundX)
+			if ((scrollState == SCROLL_STATE.left && transform.localPosition.x >= scrollManager.RightLocalBoundX) || (scrollState == SCROLL_STATE.right && transform.localPosition.x <= scrollManager.LeftLocalBoundX))
 			{
 				RelocationObake();
 			}
@@ -236,10 +236,14 @@ public class ObakeController : PasserbyMoverBase
 		sprite.PlayCount = 1;
 		// Obakeを保存する
 		// Save Obake
-		sprite.AnimationFinished += (SsSprite _) => {
-			SaveObake();
-		};
+		sprite.AnimationFinished -= OnTapAnimationFinished;
+		sprite.AnimationFinished += OnTapAnimationFinished;
 
+	}
+
+	private void OnTapAnimationFinished(SsSprite _)
+	{
+		SaveObake();
 	}
 	/// <summary>
 	/// Wraps a ghost to the opposite edge by the distance it had passed beyond the old edge, and
