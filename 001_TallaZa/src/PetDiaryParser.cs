@@ -115,11 +115,12 @@ public static class PetDiaryParser
 				var matches = tag.Matches(parseMessage);
 				foreach (var match in matches)
 				{
-					// Trimming the brackets gives the number; empty brackets "[]" make int.Parse
-					// throw.
-					var variableNo = int.Parse(match.ToString().Trim(new char[] { '[', ']' }));
+					// Trimming the brackets gives the number; empty brackets "[]" give no number
+					// and are treated as undefined.
+					int variableNo;
+					var hasNumber = int.TryParse(match.ToString().Trim(new char[] { '[', ']' }), out variableNo);
 					var petPersonalityWords = LSGameManager.GameContext.PetPersonalityWords;
-					var petPersonalityWord = petPersonalityWords.Where(x => x.PetPersonalityId == item.PlayerPet.PetPersonalityId && x.VariableNo == variableNo).FirstOrDefault();
+					var petPersonalityWord = hasNumber ? petPersonalityWords.Where(x => x.PetPersonalityId == item.PlayerPet.PetPersonalityId && x.VariableNo == variableNo).FirstOrDefault() : null;
 
 					string replaceString;
 					// HOTFIX: replaceString should not be null
