@@ -124,6 +124,11 @@ public class PetGoingOutRequestHelper
 								// ・通信エラーの場合
 								// 新しいエラー：　PetGoingOutError.IsVisitStateUnknown：true、PetGoingOutError.ResponseError：APIレスポンス
 								callback.OnFailure(new PetGoingOutError(true, errorFetchLatestPetVisits));
+							})
+							.Catch((HSPResult errorFetchLatestPetVisitsHsp) =>
+							{
+								// ・通信エラーの場合（HSPResult）
+								callback.OnFailure(new PetGoingOutError(true, errorFetchLatestPetVisitsHsp.ToString()));
 							});
 
 					}))
@@ -230,11 +235,12 @@ public class PetGoingOutError : Exception
 	}
 
 	/// <summary>
-	/// This overload does not store isVisitStateUnknown, so IsVisitStateUnknown stays false.
+	/// This overload stores isVisitStateUnknown without a response.
 	/// </summary>
 	public PetGoingOutError(bool isVisitStateUnknown, string message)
 		: base(message)
 	{
+		IsVisitStateUnknown = isVisitStateUnknown;
 	}
 
 	/// <summary>
