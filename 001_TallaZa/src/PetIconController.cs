@@ -30,9 +30,9 @@ public class PetIconController : MonoBehaviour {
 	void Update()
 	{
 		if (showLostIcon) {
-			// The anchor's world position is treated as a local point and transformed again by
-			// this object.
-			Vector3 localPos = iconPosition.position;
+			// The anchor's world position is expressed in this object's local space and then
+			// transformed back to world space by this object.
+			Vector3 localPos = this.transform.InverseTransformPoint (iconPosition.position);
 			Vector3 worldPos = this.transform.TransformPoint (localPos);
 			Vector3 screenPos = main3DCamera.WorldToScreenPoint (worldPos);
 			// Projects the 3D anchor through screen space into the 2D icon camera, keeping the
