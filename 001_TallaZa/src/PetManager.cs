@@ -248,7 +248,10 @@ public class PetManager : SE9Singleton<PetManager>
             this.PlayerEggOrLarva.Status = pet_status.EvolveForPet;
             this.PlayerEggOrLarva.Modified = LSDateTime.JapanNow;
         }
-        APISingletonModel<LogActionAPI>.Instance.LogPetEvolution(this.PlayerEggOrLarva.Id, evolution_item.Id);
+        if (evolution_item != null)
+        {
+            APISingletonModel<LogActionAPI>.Instance.LogPetEvolution(this.PlayerEggOrLarva.Id, evolution_item.Id);
+        }
 		
 		// 進化先ペットのアセットバンドルをダウンロード
         if (evolution_item != null)
