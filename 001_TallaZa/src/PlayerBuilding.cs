@@ -858,6 +858,8 @@ public class PlayerBuilding : INotifyPropertyChanged, IEntity, IIdAssignableEnti
 		case player_buildings_status.ConstructCompleted:
 		case player_buildings_status.GeneratingItem:
 		case player_buildings_status.GeneratingItemCompleted:
+		case player_buildings_status.ReservationGeneratingItem:
+		case player_buildings_status.ReservationGeneratingItemCompleted:
 		case player_buildings_status.UnderLoading:
 		case player_buildings_status.Deploying:
 			return this.ConstructionCompletedAt <= time;
