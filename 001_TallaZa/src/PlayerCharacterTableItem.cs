@@ -469,13 +469,13 @@ public class PlayerThemeCharacterTableItem : PlayerRandomCharacterTableItem
     {
         var availableBodyClothPairs = Home.GetAvailableThemeBodyClothSetData(global::Cloth.SelectionSituation.CharacterCreation).ToList();
 
-        if (!ChooseClothAndBodyPair(availableBodyClothPairs, false))
+        if (!ChooseClothAndBodyPair(availableBodyClothPairs.ToList(), false))
             ChooseClothAndBodyPair(availableBodyClothPairs, true);
     }
 
     /// <summary>
     /// Returns false only when no pair is left; the list passed in is trimmed in place, so the
-    /// second pass gets the full list again only because the trimming is skipped there.
+    /// first pass is given a copy and the second pass gets the full list.
     /// </summary>
     private bool ChooseClothAndBodyPair(List<BuildingBodyClothSetData> availableBodyClothPairs, bool allowDuplication)
     {
