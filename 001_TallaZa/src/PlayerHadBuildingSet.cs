@@ -78,7 +78,7 @@ public class PlayerHadBuildingSet : ChangeableEntitySetBase<StreetContext, Playe
         	Id = GetNextId(),
         	BuildingId = buildingId,
 			NumberOfFirstPossession = numberOfFirstPossession,
-			NumberOfConstructionBuilding = 0,
+			NumberOfConstructionBuilding = NumberOfConstructionBuilding,
 			NumberOfSales = 0,
 			Modified = now,
 			Created = now,
