@@ -500,6 +500,7 @@ public class PlayerHarapekoModelData : IAssetBundleRequirer
                     Debug.LogWarning("receive harapeko rewards refused by logical error");
                     LocalData.RecordAsRecivingActionRefused();
                     LocalData.Context.GameContext.SaveChanges();
+                    callback(false);
                     return;
                 }
 
