@@ -381,7 +381,7 @@ public class Player : INotifyPropertyChanged, IEntity, IIdAssignableEntity, IHas
 	/// <summary>
 	/// 用意されたマーブル付与アクションを送る。
 	/// </summary>
-	public void AddMarble(LSMarbleAction executor, PaymentPlaceCode paymentPlaceCode, int? targetId)
+	public void AddMarble(LSMarbleAction executor, PaymentPlaceCode paymentPlaceCode, int? targetId, Action<LSMarbleActionResult> callback = null)
 	{
 		if (executor == null)
 			throw new ArgumentNullException("executor");
@@ -389,6 +389,8 @@ public class Player : INotifyPropertyChanged, IEntity, IIdAssignableEntity, IHas
 		executor.Request(result => {
 			if (result == null || !result.IsSucceeded)
 				UnityEngine.Debug.LogWarning("adding marble failed: " + paymentPlaceCode + " " + targetId);
+			if (callback != null)
+				callback(result);
 		});
 	}
 

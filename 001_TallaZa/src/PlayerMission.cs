@@ -379,7 +379,7 @@ public class PlayerMission
 	{
 		var executor = new LSMissionGoalAction(this.Context.GameContext, this);
 		var player = this.Context.Player;
-		player.AddMarble(executor, PaymentPlaceCode.MISSION, this.MissionId);
+		player.AddMarble(executor, PaymentPlaceCode.MISSION, this.MissionId, callback);
 	}
 
 	public void MarkAsCompleted()
