@@ -172,8 +172,11 @@ public class PlayerPet : IAssetBundleRequirer, INotifyPropertyChanged, IEntity, 
 			case PetForm.Adult:
 				return this.AdultMasterData;
 
-			// This switch returns null for Undecidable, while CurrentForm returns None for the
-			// None status, and None has no case here, so it reaches the default branch and throws.
+			// This switch returns null for Undecidable, and also for None, which CurrentForm
+			// returns for the None status.
+			case PetForm.None:
+				return null;
+
 			case PetForm.Undecidable:
 				Debug.Log("Current form is undecidable.");
 				return null;
