@@ -33,6 +33,7 @@ public class PresentBoxController : MonoBehaviour {
 
     private BoxCollider parentCollider;
     private Vector3 bkColliderSize = Vector3.zero;
+    private Vector3 bkColliderCenter = Vector3.zero;
 
     private float animationHeight = -1;
     
@@ -83,6 +84,7 @@ public class PresentBoxController : MonoBehaviour {
             // The parent collider's size is saved so HidePresentBox can restore it, and
             // Vector3.zero means nothing is saved.
             bkColliderSize = parentCollider.size;
+            bkColliderCenter = parentCollider.center;
             var thisCollider = this.gameObject.GetOrAddComponent<BoxCollider>();
             // The parent collider is resized to the box's auto-sized collider times its scale,
             // with its bottom edge at the origin.
@@ -109,6 +111,7 @@ public class PresentBoxController : MonoBehaviour {
         // the parent collider untouched.
         if ( bkColliderSize != Vector3.zero ) {
             parentCollider.size = bkColliderSize;
+            parentCollider.center = bkColliderCenter;
             bkColliderSize = Vector3.zero;
         }
         VisibleBuilding(true);
