@@ -22,6 +22,7 @@ public class ProgressBarEventReceiver : MonoBehaviour
 
     ProgressBar pBar;
     UIPanel panel;
+    bool filling = false;
 
     void Start()
     {
@@ -97,10 +98,16 @@ public class ProgressBarEventReceiver : MonoBehaviour
         UnregisterEvent();
     }
 
+    void OnDisable()
+    {
+        filling = false;
+    }
+
     //************************ event reception code ******************************
     IEnumerator FullIncrease()
     {
         
+        filling = true;
         pBar.progressPercentage = start ;
         while( pBar.progressPercentage < end )
         {
@@ -109,6 +116,7 @@ public class ProgressBarEventReceiver : MonoBehaviour
             yield return null;
         }
 
+        filling = false;
         if( hideOnProgressEnd )
         {
             this.gameObject.SetActive( false );
@@ -135,7 +143,10 @@ public class ProgressBarEventReceiver : MonoBehaviour
         this.gameObject.SetActive( true );
 
         //launch the coroutine !!!
-        StartCoroutine("FullIncrease");
+        if( !filling )
+        {
+            StartCoroutine("FullIncrease");
+        }
        
         if( panel != null)
         {
