@@ -205,9 +205,9 @@ public class ResidentMove : CharacterMoveControllerBase
     {
         var speed = this.speedType;
 
-        // Dash only when the aim asks for it and the current speed is not already Dash; otherwise
+        // Dash whenever the aim asks for it; otherwise
         // Normal.
-        if (aim.RequiresDash && speed != CharacterMoveControllerBase.SpeedType.Dash) {
+        if (aim.RequiresDash) {
             return CharacterMoveControllerBase.SpeedType.Dash;
         }
 
