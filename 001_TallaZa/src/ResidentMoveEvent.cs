@@ -134,6 +134,9 @@ public class ResidentMoveEvent : MonoBehaviour
     IEnumerator InvokeLoveloveEvent(GameObject faceToFaceCharacter)
     {
         var faceToFaceResident = faceToFaceCharacter.GetComponent<ResidentMove>();
+        var faceToFaceEvent = faceToFaceCharacter.GetComponent<ResidentMoveEvent>();
+        EventProgressState = EventState.progressing;
+        faceToFaceEvent.EventProgressState = EventState.progressing;
 
         // Both residents are locked so neither moves away during the event; the finally block
         // releases the locks even if the coroutine is stopped.
@@ -183,6 +186,8 @@ public class ResidentMoveEvent : MonoBehaviour
         {
             lock01.Release();
             lock02.Release();
+            EventProgressState = EventState.none;
+            faceToFaceEvent.EventProgressState = EventState.none;
         }
     }
 
