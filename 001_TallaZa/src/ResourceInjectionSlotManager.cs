@@ -64,7 +64,10 @@ public class ResourceInjectionSlotManager : SE9Singleton<ResourceInjectionSlotMa
 	public void Remove(int slot) {
 		AssetBundleData discardData;
 		injectedResourceData.OnRemove(slot, out discardData);
-		ForceUpdateResources();
+		// Outside the player scene, only the slot data is updated.
+		if(appliedEntries != null) {
+			ForceUpdateResources();
+		}
 	}
 
 	/// <summary>
