@@ -201,6 +201,11 @@ public class SE9AssetBundleDownloadWorker : SE9Singleton<SE9AssetBundleDownloadW
                 });
         }
 
+        public void Cancel()
+        {
+            deferred.Reject(new SE9AssetBundleError(SE9AssetBundleErrorCode.DownloadCancelled));
+        }
+
         private static IEnumerator WrapWWW(WWW www)
         {
             yield return www;
@@ -335,9 +340,9 @@ public class SE9AssetBundleDownloadWorker : SE9Singleton<SE9AssetBundleDownloadW
 
     private IEnumerator _RequestStop(bool clearQueue = true)
     {
-        // When clearQueue is false, shouldStop stays false, so the loops keep running and the wait
-        // below does not end them.
-        shouldStop = clearQueue;
+        // Every loop exits after its current job. clearQueue only decides whether waiting jobs
+        // are cancelled.
+        shouldStop = true;
         try
         {
             foreach (var coroutine in coroutines)
@@ -352,6 +357,14 @@ public class SE9AssetBundleDownloadWorker : SE9Singleton<SE9AssetBundleDownloadW
             if (shouldStop)
             {
                 coroutines.Clear();
+            }
+            if (clearQueue)
+            {
+                while (jobQueue.Count > 0)
+                {
+                    jobQueue.Dequeue().Cancel();
+                }
+                jobMap.Clear();
             }
             // Always resets, so the worker accepts jobs again once the stop completes.
             shouldStop = false;
