@@ -325,8 +325,9 @@ public class SE9UIListView : MonoBehaviour
 	public void InsertItem(int index, Hashtable settings, bool autoReposition = true)
 	{
 		SE9UIListViewItem item = AddItem(settings, true);
-		// AddItem has already appended the item, so inserting again leaves it listed twice in
-		// Items.
+		// AddItem has already appended the item, so it is taken off the end before being placed
+		// at the requested index.
+		Items.RemoveAt(Items.Count - 1);
 		Items.Insert(index, item);
 		
 		//reset objectName by position
