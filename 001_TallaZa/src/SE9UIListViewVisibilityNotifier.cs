@@ -47,14 +47,21 @@ public class SE9UIListViewVisibilityNotifier : MonoBehaviour
 		float gridPosBase;
 		if(grid.arrangement == UIGrid.Arrangement.Horizontal)
 		{
-			gridPosBase = transform.localPosition.y + grid.offsetY;
+			gridPosBase = transform.localPosition.x + grid.offsetX;
 		}
 		else
 		{
-			gridPosBase = transform.localPosition.y + grid.offsetX;
+			gridPosBase = transform.localPosition.y + grid.offsetY;
 		}
 		// Position in World Space
-		viewBeginPos = gridPosBase * transform.lossyScale.y + transform.position.y;
+		if(grid.arrangement == UIGrid.Arrangement.Horizontal)
+		{
+			viewBeginPos = gridPosBase * transform.lossyScale.x + transform.position.x;
+		}
+		else
+		{
+			viewBeginPos = gridPosBase * transform.lossyScale.y + transform.position.y;
+		}
 		
 		if(grid.arrangement == UIGrid.Arrangement.Horizontal)
 		{
