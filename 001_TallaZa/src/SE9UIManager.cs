@@ -144,11 +144,9 @@ public class SE9UIManager : MonoBehaviour {
 				}
 			}
 
-			// Reads index 0 each time because DismissListview removes the entry; if index 0 is not
-			// closed on pause, it is checked again on every pass.
-			for(int i = 0, size = listviewList.Count; i < size; i++)
+			// Walks a copy because DismissListview removes the entry from listviewList.
+			foreach(var listview in listviewList.ToArray())
 			{
-				var listview = listviewList[0];
 				if(listview.closesListViewOnPaused)
 				{
 					DismissListview(listview);
@@ -260,7 +258,7 @@ public class SE9UIManager : MonoBehaviour {
 			// after the pop.
 			ShowStockWindow();
 		}
-		else if(WindowIsShown(window) && withTopperWindow != false)
+		else if(windowsStack.Contains(window) && withTopperWindow != false)
 		{
 			windowsStack.Peek().Close();
 			CloseWindow(window, withTopperWindow, false);
@@ -336,7 +334,9 @@ public class SE9UIManager : MonoBehaviour {
 					continue;
 				}
 			}
-			ShowWindow(window, false, true);
+			if(! ShowWindow(window, false, false)) {
+				interuptedStockWindows.Enqueue(window);
+			}
 		}
 		stockWindows = interuptedStockWindows;
 	}
@@ -757,7 +757,7 @@ public class SE9UIManager : MonoBehaviour {
 		obj.SetActive(false);
 		
 		component = obj.GetComponent(typeof(T)) as T;
-		if(component.allowCaching) {
+		if(component != null && component.allowCaching) {
 			AddCachedObject (component);
 		}
 
