@@ -181,7 +181,7 @@ public class SE9UITable : MonoBehaviour
             else
             {
                 pos.y = actualY + b.extents.y - b.center.y;
-                pos.y += ((b.max.y - b.min.y) - (bRow.max.y - bRow.min.y)) * 0.5f - this.padding.y;
+                pos.y -= ((b.max.y - b.min.y) - (bRow.max.y - bRow.min.y)) * 0.5f - this.padding.y;
                 switch (this.verticalPivot)
                 {
                     case VerticalPivot.Top:
