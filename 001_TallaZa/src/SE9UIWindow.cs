@@ -171,12 +171,17 @@ public class SE9UIWindow : MonoBehaviour
 
         this.CloseRelational();
         // With an animation, the real close happens after the reverse animation, and that
-        // coroutine starts only while the object is active in the hierarchy.
+        // coroutine starts only while the object is active in the hierarchy; otherwise the
+        // window closes at once.
         if (this.animationType != SE9AnimationManager.AnimationType.None)
         {
             if (this.gameObject.activeInHierarchy)
             {
                 StartCoroutine(FinishAnimation());
+            }
+            else
+            {
+                this.Close(false);
             }
         }
         else
@@ -299,7 +304,7 @@ public class SE9UIWindow : MonoBehaviour
             {
                 guiHeight = root.activeHeight;
             }
-            float aspect = Screen.width / Screen.height;
+            float aspect = (float)Screen.width / Screen.height;
             this.background.transform.localScale = new Vector3(guiHeight * aspect * 2, (float)guiHeight * 5, 1);
 
             if (this.isBackgroundClickable)
