@@ -19,8 +19,9 @@ public class SE9UpdateManager : SE9Singleton<SE9UpdateManager> {
 
     private void Update() {
         if (oneTimeUpdateActions != null) {
-            oneTimeUpdateActions();
+            var actions = oneTimeUpdateActions;
             oneTimeUpdateActions = null;
+            actions();
         }
 
         lastUpdateFrame = Time.frameCount;
