@@ -53,9 +53,10 @@ public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IX
 
 		// Moves past the wrapper element's start tag. A self-closing wrapper means an empty
 		// dictionary.
+		var wasEmpty = reader.IsEmptyElement;
 		reader.Read();
 
-		if (reader.IsEmptyElement)
+		if (wasEmpty)
 			return;
 
 		try
