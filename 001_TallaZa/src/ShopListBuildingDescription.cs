@@ -341,9 +341,9 @@ public class ShopListBuildingDescription : IShopListItemDescription
             return false;
         }
 
-        // The flag passed here is true when no release mission is set, which is the reverse of the
-        // ReleaseMissionId.HasValue flag used in WarningText and ShouldBeShaded.
-        if (!Building.IsDisplay(0 >= missionId))
+        // The flag passed here is the same ReleaseMissionId.HasValue flag used in WarningText and
+        // ShouldBeShaded.
+        if (!Building.IsDisplay(Building.ReleaseMissionId.HasValue))
         {
             rejectionCause = new ShopBuyRejectionCauses.DisplayConditionNotSatisfied();
             return false;
