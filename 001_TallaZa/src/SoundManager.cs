@@ -49,6 +49,10 @@ public class SoundManager : MonoBehaviour
     /// One AudioSource per SeType. Stopping an SE stops only that type's source, not other SEs.
     /// </summary>
     private Dictionary<SeType, AudioSource> seAudioSourceDictionary;
+    /// <summary>
+    /// Shared source for SEs played from an AudioClip argument, created on first use and reused.
+    /// </summary>
+    private AudioSource clipSeAudioSource;
 
     //ランダムセリフSE
     private List<SoundManager.SeType> randomVoiceSeList = new List<SoundManager.SeType>{
@@ -303,6 +307,9 @@ public class SoundManager : MonoBehaviour
         var shouldMute = !settings.SoundBGM || bgmEntries.Count <= 0;
 
         if (shouldMute) {
+            StopCoroutine("ChangeBGM");
+            StopCoroutine("FadeinBGM");
+            StopCoroutine("FadeoutBGM");
             currentBGMEntry = null;
             bgmAudioSource.Stop();
             bgmAudioSource.clip = null;
@@ -337,16 +344,18 @@ public class SoundManager : MonoBehaviour
             UpdateBGM();
             return;
         }
-        // Two entries may share one clip. Switching between them must not restart the music.
-        if (bgmAudioSource.clip == clip) {
-            return;
-        }
-        
         // Earlier fades are stopped by name first, so two coroutines never set the volume at the
         // same time. The string form is needed for StopCoroutine(string) to match.
         StopCoroutine("ChangeBGM");
         StopCoroutine("FadeinBGM");
         StopCoroutine("FadeoutBGM");
+
+        // Two entries may share one clip. Switching between them must not restart the music.
+        if (bgmAudioSource.clip == clip) {
+            bgmAudioSource.volume = 1;
+            return;
+        }
+        
         StartCoroutine("ChangeBGM", clip);
     }
 
@@ -533,8 +542,11 @@ public class SoundManager : MonoBehaviour
             return;
         }
 
-        // Adds a new AudioSource on every call, and none of them are removed or reused.
-        var audioSource = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
+        // One AudioSource is added on first use and reused by every later call.
+        if (clipSeAudioSource == null) {
+            clipSeAudioSource = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
+        }
+        var audioSource = clipSeAudioSource;
         audioSource.clip = audioClip;
 
         if (audioSource != null) {
