@@ -75,7 +75,7 @@ public class SweetsCatchGameSweet : MonoBehaviour
 		// The collider stays off for secondsNotTappableOnShooted after a shot, so a sweet cannot
 		// be tapped the moment it appears.
 		var thisIsTappable = Time.time - shootedAt > secondsNotTappableOnShooted;
-		cachedCollider.enabled = thisIsTappable;
+		cachedCollider.enabled = thisIsTappable && !cachedRigidbody.isKinematic;
 	}
 
 	void FixedUpdate ()
