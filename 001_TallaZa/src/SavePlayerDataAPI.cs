@@ -248,7 +248,7 @@ public class SavePlayerDataAPI : APISingletonModel<SavePlayerDataAPI>
         writer.WritePropertyName("loggingDatetime");
         // Timestamp is sent as text with a 24-hour clock and no zone, e.g. 2 PM becomes
         // "14:00:00".
-        writer.Write(entity.LoggingDatetime.ToString("yyyy-MM-dd HH:mm:ss"));
+        writer.Write(entity.LoggingDatetime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
         writer.WriteObjectEnd();
     }
 

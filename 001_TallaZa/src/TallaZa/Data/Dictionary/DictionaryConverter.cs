@@ -110,7 +110,7 @@ namespace TallaZa.Data.Dictionary
 				{
 					var datetime = ((DateTime)val);
 					// Gives a sortable 24-hour form with no zone, e.g. "2000-01-31 13:05:00".
-					val = datetime.ToString("yyyy-MM-dd HH:mm:ss");
+					val = datetime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 				}
 				else if(val != null && val.GetType().IsEnum)
 				{

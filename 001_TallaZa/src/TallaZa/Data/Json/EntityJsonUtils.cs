@@ -85,7 +85,7 @@ namespace TallaZa.Data.Json
 					var dateTime = (DateTime)value;
 					// Written without a zone suffix, so readers must already know which zone the
 					// value was stored in.
-					writer.Write( dateTime.ToString("yyyy-MM-dd HH:mm:ss") );
+					writer.Write( dateTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) );
 				}else if( value.GetType().IsEnum )
 				{
 					writer.Write( Convert.ToInt32(value) );
