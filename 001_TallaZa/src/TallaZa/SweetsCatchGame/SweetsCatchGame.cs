@@ -77,6 +77,8 @@ namespace TallaZa.SweetsCatchGame
 			
 			// Waits for the camera move to finish before locking scroll and subscribing to taps.
 			yield return scrollManager.MoveCameraInFrontOf(Shooter.transform, false);
+			if (IsFinished)
+				yield break;
 			scrollManager.Zoom(float.NegativeInfinity);
 			
 			TapManager tapManager = TapManager.Instance;
