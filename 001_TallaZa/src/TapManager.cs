@@ -166,6 +166,7 @@ public class TapManager : MonoBehaviour
         RaycastHit hit = new RaycastHit();
         foreach(var camera in tapReceiverCameras)
         {
+            if(camera == null) continue;
             Ray ray = camera.ScreenPointToRay(gesture.Position);
 
             var mask = 0;
