@@ -26,6 +26,7 @@ public class UITweenEvent : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
+		if(tweener != null){ return; }
 		tweener = GetComponent<UITweener>();
 		sprite = GetComponent<UISprite>();
 		
@@ -66,6 +67,7 @@ public class UITweenEvent : MonoBehaviour {
 	private void ProcessFromPosition(Vector3 startPosition)
 	{
 		SE9Logger.LogDebug("Launch tween anim at position + " + startPosition);
+		if(tweener == null){ Start(); }
 		if(tweener.enabled){ return; }
 		//local positionを修正
 		transform.localPosition = startPosition;
