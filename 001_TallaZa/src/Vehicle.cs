@@ -32,6 +32,13 @@ public class Vehicle : MonoBehaviour
         LSGameManager.Instance.OnSceneSwitched += OnFinish;
     }
 
+    void OnDestroy()
+    {
+        var gameManager = LSGameManager.Instance;
+        if (gameManager != null)
+            gameManager.OnSceneSwitched -= OnFinish;
+    }
+
     /// <summary>
     /// Pool reuse resets scale, rotation, the once-only redirect flag and the animator triggers. A
     /// stale melody trigger must not replay on a fresh vehicle.
@@ -105,6 +112,7 @@ public class Vehicle : MonoBehaviour
             }
 
             downloadedBGMPlayer.audioDataID = VehicleData.BGMAudioClipId.Value;
+            downloadedBGMPlayer.enabled = true;
         }
         else
         {
