@@ -132,6 +132,11 @@ public class VehicleVisitor : VisitorMoveControllerBase
 	/// Returns this instance to the pool when the scene is switched.
 	/// </summary>
 	private void SceneSwitched() {
+		// A visitor destroyed along with the pool object only removes its handler.
+		if (this == null) {
+			LSGameManager.Instance.OnSceneSwitched -= SceneSwitched;
+			return;
+		}
 		// Only active visitors are saved, so one already in the pool is not saved twice.
 		if (this.gameObject != null && this.gameObject.activeSelf) {
 			Save(this);
