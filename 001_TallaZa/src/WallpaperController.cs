@@ -196,9 +196,8 @@ public class WallpaperController : MonoBehaviour, IBuildingController, IBuilding
 			
 			PlayerBuildingData.BuildingObject = gameObject;
 			
-			// The background goes back to the pool before the tag is cleared and the data saved.
+			// The background goes back to the pool before the data is saved.
 			BuildingManager.Instance.SavePoolObject (ObjectPoolType.validSectionBackground, validSectionBackground);
-			tag = "Untagged";
 			SoundManager.Instance.PlaySe (SoundManager.SeType.se27);
 			gameManager.SavePlayerData();
 			sectionManager.ClearSectionMasks (LSSectionManager.MaskType.MoveTarget);
