@@ -231,6 +231,7 @@ public class HoneyBee : PasserbyMoverBase {
     }
 
     void OnClickInForest(){
+        collider.enabled = false;
         floatItemMotion.Text = "1";
         int itemId = LSGameManager.GameContext.HoneybeeSettings.ItemId;
         floatItemMotion.SetItemImage((items_id)itemId);
