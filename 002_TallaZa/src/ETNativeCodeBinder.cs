@@ -9,10 +9,10 @@ public class ETNativeCodeBinder : MonoBehaviour {
 	private static extern void _ConnectToAppStore( string contentID );
 
 	/// <summary>
-	/// Does nothing in the macOS editor; every other platform calls the native binding.
+	/// Calls the native binding only on the iOS player; does nothing on other platforms.
 	/// </summary>
 	public static void ConnectToAppStore(string contentID) {
-		if (Application.platform != RuntimePlatform.OSXEditor) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			_ConnectToAppStore(contentID);
 		}
 	}
