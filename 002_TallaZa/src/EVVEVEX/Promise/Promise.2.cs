@@ -457,6 +457,14 @@ namespace EVVEVEX.Promise
 
 		public void ExecuteOnResolvedWithResult(Action<TResult> nextAction)
 		{
+			lock(resolveLock)
+			{
+				if(State == PromiseState.Pending)
+				{
+					this.actionsOnResolved.Add(nextAction);
+					return;
+				}
+			}
 			switch(State)
 			{
 				// Pending listeners are queued and run once in registration order on resolution;
@@ -476,20 +484,24 @@ namespace EVVEVEX.Promise
 		{
 			// A promise settles only once; later resolve calls are ignored so listeners never run
 			// twice.
-			if(State != PromiseState.Pending)
+			List<Action<TResult>> actions;
+			lock(resolveLock)
 			{
-				Debug.Log("cannot resolve because state is invalid: " + State);
-				return;
+				if(State != PromiseState.Pending)
+				{
+					Debug.Log("cannot resolve because state is invalid: " + State);
+					return;
+				}
+
+				// Result is written before State, so a listener that sees the Resolved state
+				// also sees the stored value.
+				this.Result = result;
+				this.State = PromiseState.Resolved;
+				actions = new List<Action<TResult>>(actionsOnResolved);
 			}
 
-			this.State = PromiseState.Resolved;
-			// Result is written before the listeners run, so a listener registered during
-			// iteration sees the Resolved state and the stored value.
-			this.Result = result;
-
-			// Adding to actionsOnResolved while iterating would throw, but after State is Resolved
-			// new listeners run directly instead of being added.
-			foreach(var action in actionsOnResolved)
+			// After State is Resolved new listeners run directly instead of being added.
+			foreach(var action in actions)
 			{
 				action(this.Result);
 			}

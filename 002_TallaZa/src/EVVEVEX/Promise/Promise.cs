@@ -18,6 +18,7 @@ namespace EVVEVEX.Promise{
 
 		private List<Action> actionsOnResolved = new List<Action>();
 		private List<Action<object>> actionsOnRejected = new List<Action<object>>();
+		protected readonly object resolveLock = new object();
 		protected bool errorHandled = false;
 
 		protected Promise()
@@ -758,6 +759,14 @@ namespace EVVEVEX.Promise{
 		/// </summary>
 		public virtual void ExecuteOnResolved(Action nextAction)
 		{
+			lock (resolveLock)
+			{
+				if (State == PromiseState.Pending)
+				{
+					actionsOnResolved.Add(nextAction);
+					return;
+				}
+			}
 			switch (State)
 			{
 			case PromiseState.Pending:
@@ -772,6 +781,15 @@ namespace EVVEVEX.Promise{
 
 		public void ExecuteOnRejected(Action<object> nextAction)
 		{
+			lock (resolveLock)
+			{
+				if (State == PromiseState.Pending)
+				{
+					actionsOnRejected.Add(nextAction);
+					errorHandled = true;
+					return;
+				}
+			}
 			switch (State)
 			{
 			case PromiseState.Pending:
@@ -797,13 +815,16 @@ namespace EVVEVEX.Promise{
 		{
 			// A second resolve or reject is ignored, which is what keeps each promise settled at
 			// most once.
-			if (State != PromiseState.Pending)
+			lock (resolveLock)
 			{
-				Debug.Log("cannot resolve because state is invalid: " + State);
-				return;
-			}
+				if (State != PromiseState.Pending)
+				{
+					Debug.Log("cannot resolve because state is invalid: " + State);
+					return;
+				}
 
-			State = PromiseState.Resolved;
+				State = PromiseState.Resolved;
+			}
 
 			// Reading Count on every pass means handlers added during this loop also run. The
 			// queued lists are never cleared, so they keep their delegates alive.
@@ -815,22 +836,25 @@ namespace EVVEVEX.Promise{
 
 		protected void OnRejected(object error)
 		{
-			if (State != PromiseState.Pending)
+			lock (resolveLock)
 			{
-				Debug.Log("cannot reject because state is invalid: " + State);
-                // A late rejection is otherwise lost, so an exception error is logged here rather
-                // than dropped without a trace.
-                if (error is System.Exception)
-                {
-                    Debug.LogException((System.Exception)error);
-                }
-				return;
-			}
+				if (State != PromiseState.Pending)
+				{
+					Debug.Log("cannot reject because state is invalid: " + State);
+                    // A late rejection is otherwise lost, so an exception error is logged here rather
+                    // than dropped without a trace.
+                    if (error is System.Exception)
+                    {
+                        Debug.LogException((System.Exception)error);
+                    }
+					return;
+				}
 
-			// State is set before the handlers run, so a handler that attaches more handlers gets
-			// them run at once instead of queued.
-			State = PromiseState.Rejected;
-			Error = error;
+				// State is set before the handlers run, so a handler that attaches more handlers gets
+				// them run at once instead of queued.
+				State = PromiseState.Rejected;
+				Error = error;
+			}
 
 			for (var i = 0; i < actionsOnRejected.Count; i++)
 			{
