@@ -95,9 +95,8 @@ namespace EVVEVEX.Promise{
 		}
 
 		/// <summary>
-		/// A throw from the condition reports the error but does not stop the loop. The condition
-		/// is polled again on the next frame, and every later throw calls onException again.
-		/// Because the promise is already rejected by then, the extra calls only log.
+		/// A throw from the condition reports the error once and stops the loop, so the condition
+		/// is not polled again.
 		/// </summary>
 		private static IEnumerator WaitUntilCoroutine(Func<bool> condition, Action callback, Action<System.Exception> onException)
 		{
@@ -111,13 +110,13 @@ namespace EVVEVEX.Promise{
 				catch (System.Exception ex)
 				{
 					onException(ex);
+					yield break;
 				}
 
 				yield return null;
 			}
 
-			// Only reached after the condition returned true. It resolves the promise unless an
-			// earlier exception has already rejected it.
+			// Only reached after the condition returned true. It resolves the promise.
 			callback();
 		}
 
