@@ -128,7 +128,7 @@ public class HSPGameMail
 	
 	/// <summary>
 	/// baseDate is sent in the same yyyyMMddHHmmss format the getters parse, e.g. 2024-01-31
-	/// 08:05:00 -&gt; "20240131080500", using the current culture's calendar. updateReadTime is
+	/// 08:05:00 -&gt; "20240131080500", using the Gregorian calendar. updateReadTime is
 	/// passed through to the native side.
 	/// </summary>
 	public static void LoadGameMails (int contentType, HSPGameMailBoxType targetMailBox, DateTime baseDate, int pageNo, int pageSize, bool updateReadTime, HSPLoadGameMailsForPageCB callback) 
@@ -139,7 +139,7 @@ public class HSPGameMail
 		{
 			HSPUnityPluginController.sHandlerMap.Add(handlerNum, callback);
 		}
-		HSPUnityPluginController.hsp_gameMail_loadGameMails(contentType, (int)targetMailBox, baseDate.ToString("yyyyMMddHHmmss"), pageNo, pageSize, updateReadTime, handlerNum);
+		HSPUnityPluginController.hsp_gameMail_loadGameMails(contentType, (int)targetMailBox, baseDate.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture), pageNo, pageSize, updateReadTime, handlerNum);
 	}
 	
 	public interface HSPQueryNewGameMailCountCB {
