@@ -140,7 +140,7 @@ public class HSPDetailedProfile
 		string endDateValue = HSPUnityPluginController.hsp_detailedProfile_getPunishmentEndDate (mDetailedProfileNum, (int)type);
 		// This value is overwritten on the next line.
 		System.DateTime endDate = new System.DateTime();
-		endDate = System.DateTime.ParseExact(endDateValue, "yyyyMMddHHmmss", null);
+		endDate = System.DateTime.ParseExact(endDateValue, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 		return endDate;
 	}
 	

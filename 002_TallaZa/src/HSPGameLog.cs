@@ -55,7 +55,7 @@ public class HSPGameLog
 		HSPUnityPlugin.Log("[HSPGameLog] GetFirstPlayedDate");
 		string dateString = HSPUnityPluginController.hsp_gameLog_getFirstPlayedDate(mGameLogNum);
 		DateTime ret = default(DateTime);
-		ret = DateTime.ParseExact(dateString, "yyyyMMddHHmmss", null);
+		ret = DateTime.ParseExact(dateString, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 		return ret;
 	}
 	
@@ -64,7 +64,7 @@ public class HSPGameLog
 		HSPUnityPlugin.Log("[HSPGameLog] GetLastPlayedDate");
 		string dateString = HSPUnityPluginController.hsp_gameLog_getLastPlayedDate(mGameLogNum);
 		DateTime ret = default(DateTime);
-		ret = DateTime.ParseExact(dateString, "yyyyMMddHHmmss", null);
+		ret = DateTime.ParseExact(dateString, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 		return ret;
 	}
 	

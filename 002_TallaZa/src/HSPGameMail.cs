@@ -103,7 +103,7 @@ public class HSPGameMail
 		HSPUnityPlugin.Log("[HSPGameMail] GetSentDate");
 		string dateString = HSPUnityPluginController.hsp_gameMail_getSentDate(mGameMailNum);
 		DateTime ret = default(DateTime);
-		ret = DateTime.ParseExact(dateString, "yyyyMMddHHmmss", null);
+		ret = DateTime.ParseExact(dateString, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 		return ret;
 	}
 	
@@ -112,7 +112,7 @@ public class HSPGameMail
 		HSPUnityPlugin.Log("[HSPGameMail] GetReceivedDate");
 		string dateString = HSPUnityPluginController.hsp_gameMail_getReceivedDate(mGameMailNum);
 		DateTime ret = default(DateTime);
-		ret = DateTime.ParseExact(dateString, "yyyyMMddHHmmss", null);
+		ret = DateTime.ParseExact(dateString, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 		return ret;
 	}
 	

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// A managed handle to a native message object, identified only by mMessageNum. Every getter calls
@@ -137,12 +138,12 @@ public class HSPMessage
     {
         HSPUnityPlugin.Log("[HSPMessage] GetSendedDate");
         // The native side must return exactly 14 digits, from year down to second. Any other text
-        // makes ParseExact throw FormatException. A null provider means the current culture is
-        // used.
+        // makes ParseExact throw FormatException. The invariant culture keeps the Gregorian
+        // calendar.
         string strDate = HSPUnityPluginController.hsp_message_getSendedDate(mMessageNum);
         // This default value is always overwritten by the ParseExact result on the next line.
         DateTime date = new DateTime();
-        date = DateTime.ParseExact(strDate, "yyyyMMddHHmmss", null);
+        date = DateTime.ParseExact(strDate, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
         return date;
     }
 

@@ -58,8 +58,8 @@ public class HSPProfile {
 		string lastLoginDateString = HSPUnityPluginController.hsp_profile_getLastLoginDate(mProfileNum);
 		// This value is overwritten by the parse on the next line before it is used.
 		DateTime lastLoginDate = new DateTime();
-		// A null provider means the current culture is used, and the result's Kind is Unspecified.
-		lastLoginDate = DateTime.ParseExact(lastLoginDateString, "yyyyMMddHHmmss", null);
+		// The invariant culture keeps the Gregorian calendar, and the result's Kind is Unspecified.
+		lastLoginDate = DateTime.ParseExact(lastLoginDateString, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 		return lastLoginDate;
 	}
 

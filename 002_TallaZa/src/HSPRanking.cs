@@ -205,7 +205,7 @@ public class HSPRanking {
         }
         // The string must be exactly 14 digits in year, month, day, hour, minute, second order, or
         // ParseExact throws a FormatException.
-        resetDate = DateTime.ParseExact(resetDateStr, "yyyyMMddHHmmss", null);
+        resetDate = DateTime.ParseExact(resetDateStr, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
         return resetDate;
     }
 
