@@ -407,10 +407,10 @@ public partial class HSPUnityPluginController : MonoBehaviour {
             // taken first or every later field would be misread.
             HSPUnityPlugin.GetStringValue( ref res, ref serverUTC);
             DateTime serverUTCTime = new DateTime();
-            // ParseExact needs exactly 14 digits laid out as four-digit year, month, day, hour,
-            // minute, second. Any other text throws FormatException, and then neither the result
-            // code is read nor the handler called.
-            serverUTCTime = DateTime.ParseExact( serverUTC, "yyyyMMddHHmmss", null ); 
+            // TryParseExact needs exactly 14 digits laid out as four-digit year, month, day, hour,
+            // minute, second. Any other text leaves the default DateTime, and the result code is
+            // still read and the handler called.
+            DateTime.TryParseExact( serverUTC, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out serverUTCTime ); 
 
 
             int resultType = 0;
