@@ -18,7 +18,7 @@ public class HSPAchievement
 	~HSPAchievement()
 	{
 		HSPUnityPlugin.Log(string.Concat("[HSPAchievement] ~HSPAchievement : ", this.mAchievementNum));
-		HSPUnityPluginController.sReleaseObjectList.Add(this.mAchievementNum);
+		lock (HSPUnityPluginController.sReleaseObjectList) HSPUnityPluginController.sReleaseObjectList.Add(this.mAchievementNum);
 	}
 
 	// HSPLoadAchievementsCB

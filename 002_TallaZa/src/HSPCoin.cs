@@ -89,7 +89,7 @@ public class HSPCoin
   ~HSPCoin()
   {
     HSPUnityPlugin.Log("[HSPCoin] ~HSPCoin : " + mCoinNum);
-    HSPUnityPluginController.sReleaseObjectList.Add(mCoinNum);
+    lock (HSPUnityPluginController.sReleaseObjectList) HSPUnityPluginController.sReleaseObjectList.Add(mCoinNum);
   }
 
   /// <summary>

@@ -28,7 +28,7 @@ public class HSPGame
 	~HSPGame()
 	{
 		HSPUnityPlugin.Log("[HSPGame] ~HSPGame : " + mGameNum);
-		HSPUnityPluginController.sReleaseObjectList.Add(mGameNum);
+		lock (HSPUnityPluginController.sReleaseObjectList) HSPUnityPluginController.sReleaseObjectList.Add(mGameNum);
 	}
 	
 	#endregion

@@ -95,7 +95,7 @@ public class HSPMessage
     ~HSPMessage()
     {
         HSPUnityPlugin.Log("[HSPMessage] ~HSPMessage : " + mMessageNum);
-        HSPUnityPluginController.sReleaseObjectList.Add(mMessageNum);
+        lock (HSPUnityPluginController.sReleaseObjectList) HSPUnityPluginController.sReleaseObjectList.Add(mMessageNum);
     }
 
     public override string ToString()

@@ -108,6 +108,7 @@ public partial class HSPUnityPluginController : MonoBehaviour {
     void Update() {
         // Releases run in list order, one static Java call per number. A duplicate number in the
         // list produces a second release call for the same object.
+        lock (sReleaseObjectList) {
         for(int i=0; i < sReleaseObjectList.Count; i++) {
             int objectNum = sReleaseObjectList[i];
             hsp_global_releaseObject(objectNum);
@@ -115,6 +116,7 @@ public partial class HSPUnityPluginController : MonoBehaviour {
         // The list is cleared only after every release call has returned. If a call throws, Clear
         // is skipped and the same numbers are released again on the next frame.
         sReleaseObjectList.Clear();
+        }
     }
 
     /// <summary>
@@ -273,11 +275,11 @@ public partial class HSPUnityPluginController : MonoBehaviour {
     }
 
     public static Int64 hsp_configuration_getHeartBeatTimeInterval(){
-        return _activityClass.CallStatic<Int64>("hsp_configuration_getLaunchingZone");
+        return _activityClass.CallStatic<Int64>("hsp_configuration_getHeartBeatTimeInterval");
     }
 
     public static String hsp_configuration_getConfigurationItem(string key){
-        return _activityClass.CallStatic<String>("hsp_configuration_getLaunchingZone",key);
+        return _activityClass.CallStatic<String>("hsp_configuration_getConfigurationItem",key);
     }
 
     public static String hsp_configuration_getLaunchingZone(){
