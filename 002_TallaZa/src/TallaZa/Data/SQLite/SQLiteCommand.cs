@@ -165,7 +165,7 @@ namespace TallaZa.Data.SQLite
 					b.Index = nextIdx++;
 				}
 				
-				BindParameter (stmt, b.Index, b.Value, _conn.StoreDateTimeAsTicks);
+				BindParameter (stmt, b.Index, b.Value, ((SQLiteConnection)_conn).DateTimeStoreMode);
 			}
 		}
 
