@@ -337,16 +337,17 @@ namespace TallaZa.Tests
 
             // Mission Y7, released by the first, waits with the Rabbit in the Forest: its arrow over the Forest Door (bought
             // with the first's reward) opens the door's panel, whose gate leads there; his Flower Bed placed there completes it.
-            // Then the honey bee comes: a tap on it in the Forest gives the honeybee_settings item (honey); back in the Loft it
-            // crosses again, and a tap over the land drops a honey (a second tap within a second drops none), which sticks to
-            // a shown resident's head, paying 10 coins, or lands and, tapped, gives honey.
+            // Then the honey bee comes: a tap on it in the Forest gives the honeybee_settings item (honey), once (a second tap
+            // as it flies off gives none); back in the Loft it crosses again, and a tap over the land drops a honey (a second
+            // tap within a second drops none), which sticks to a shown resident's head, paying 10 coins, or lands and, tapped,
+            // gives honey.
             const string Bee = "UI Root (3D)/Panel/FlyingObject/HoneyBee";
             var honey = int.Parse(session.Db("select coalesce(sum(quantity), 0) from player_items where item_id = 1"));
             output = session.Play(ToTown + "screen\ntap UI Root (2D) Icons/IconsContainer/GateArrow(Clone)/centerArrow\nwait 1\nscreen\n"
                 + "tap " + Panels + "LSGatePanel/funcButton\nwait 5\nstate\ntap UI Root (2D) Icons/IconsContainer/ResidentIcon(Clone)\nwait 2\n"
                 + "tap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 1\ntap UIRoot/Dialog/Anchor/LSDialogMissionInfo[UIWindow]/okButtons/OnOKButtonClick\nwait 2\n"
                 + shop("0002") + buy(3) + "tap UIRoot/Dialog/Anchor/LSDialogMissionGoal[UIWindow]/OnButtonClick\nwait 3\ntap " + Conversation + "OnTap\nwait 1\ntap " + Conversation + "OnTap\nwait 2\n"
-                + "screen\ntap " + Bee + "\nwait 4\ntap UI Root (3D)/Panel/Buildings/Loft Door in Forest\nwait 1\ntap " + Panels + "LSGatePanel/funcButton\nwait 5\nscreen\nstate\n"
+                + "screen\ntap " + Bee + "\ntap " + Bee + "\nwait 4\ntap UI Root (3D)/Panel/Buildings/Loft Door in Forest\nwait 1\ntap " + Panels + "LSGatePanel/funcButton\nwait 5\nscreen\nstate\n"
                 + "wait 8\ntap " + Bee + "\ntap " + Bee + "\nwait 3\ntap UI Root (3D)/Panel/FlyingObject/Honey/mitsu_ssa\nwait 3\nstate\n"
                 + "tap " + Menu + "MenuRoll_Tap\nwait 1\ntap " + Menu + "ItemMenu_Click\nwait 2\nscreen\nquit\n");
             screens = StartSession.Screens(output);
