@@ -88,7 +88,11 @@ namespace TallaZa.Tests
             // Each catch's dialog, once its OK is tapped, lets the next fish come up: the round's three are caught.
             const string cast = "tap " + river + "Fish\nwait 0.2\ndrag " + river + "Fish 0 100\nwait 4\n";
             const string next = "tap UIRoot/Dialog/Anchor/LSFishDialog[UIWindow]/Ok_Click\nwait 3\n" + cast;
-            var output = session.Play(forest + cast + "screen\n" + next + next + "state\nquit\n");
+            // The second is hooked by a rod cast on the water before it comes up (the tap scares no fish): it comes up
+            // on the hook 1 to 2 seconds after the OK and is held there a second, so one of the two swipes catches it.
+            const string early = "tap UIRoot/Dialog/Anchor/LSFishDialog[UIWindow]/Ok_Click\ntap " + river + "Water\nwait 1.5\ndrag " + river
+                + "Fish 0 100\nwait 0.5\ndrag " + river + "Fish 0 100\nwait 4\n";
+            var output = session.Play(forest + cast + "screen\n" + early + next + "state\nquit\n");
 
             Assert.Contains("scene Forest, level 1, coins 0, marbles 0, hearts 0, buildings 4: Forest Door 1, Loft Door in Forest 1, Forest Workshop 1, Fishing House 1", output);
             Assert.Contains("window Dialog: UIRoot/Dialog/Anchor/LSFishDialog[UIWindow] (LSFishDialog, Opened)", output);
