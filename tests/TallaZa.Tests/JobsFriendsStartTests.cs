@@ -129,7 +129,7 @@ namespace TallaZa.Tests
         public void AFriendsShopIsHelpedThreeTimesAndTheNextVisitBringsTheLuckyFriendsReward()
         {
             session.StartServer();
-            // The friend sells the Loft's workshop and buys a shop with the coins (as issue 18's test does); its next start saves that.
+            // The friend sells the Loft's workshop and buys a shop with the coins; its next start saves that.
             const string menu = "UI Root (2D)/MainMenuController/", item = "UIRoot/Draggable/LSShopScrollListView/grid/000";
             Play("1002", "1001", SellWorkshop + "tap " + menu + "MenuRoll_Tap\nwait 1\ntap " + menu + "ShopMenu_Click\nwait 2\n"
                 + "tap UIRoot/Panel/Anchor/LSShopMenuMainPanel[UIWindow]/tabMenuArea/0000/tabSprite\nwait 2\ntap " + item + "/Click\nwait 1\n"

@@ -6,7 +6,7 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// The meta jobs played from the start (jobs.md §3.G): a returning player's start panel with the day's login bonus
+    /// The meta jobs played from the start: a returning player's start panel with the day's login bonus
     /// and the notices, the settings with a language change, the reset from the title and the save taken over at the
     /// next start, the marble shop. A new player sees no start panel, so those jobs start at the second launch: the panel
     /// first asks the guest to link LINE (cancelled) and tells how the name is shown, then runs its chain.
