@@ -230,34 +230,34 @@ public class LSFriendProfile
         if (this.profile != null)
         {
             string photoUrl = this.profile.GetPhotoUrl(thumbnail);
-            string[] array = photoUrl.Split(new char[]
+            string[] urlParts = photoUrl.Split(new char[]
             {
                 '?'
             });
-            if (array.Length == 2)
+            if (urlParts.Length == 2)
             {
-                string[] array2 = array[1].Split(new char[]
+                string[] queryParams = urlParts[1].Split(new char[]
                 {
                     '&'
                 });
-                foreach (string text in array2)
+                foreach (string queryParam in queryParams)
                 {
-                    string[] array4 = text.Split(new char[]
+                    string[] keyAndValue = queryParam.Split(new char[]
                     {
                         '='
                     });
-                    if (array4[0] == "r")
+                    if (keyAndValue[0] == "r")
                     {
-                        string text2 = array4[1];
+                        string version = keyAndValue[1];
                         if (thumbnail)
                         {
-                            this.remoteThumbnailVersion = text2;
+                            this.remoteThumbnailVersion = version;
                         }
                         else
                         {
-                            this.remoteVersion = text2;
+                            this.remoteVersion = version;
                         }
-                        return text2;
+                        return version;
                     }
                 }
             }
@@ -287,20 +287,20 @@ public class LSFriendProfile
         if (0 < files.Length)
         {
             string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(files[0]);
-            string[] array = fileNameWithoutExtension.Split(new char[]
+            string[] nameParts = fileNameWithoutExtension.Split(new char[]
             {
                 '_'
             });
-            string text = array[1];
+            string version = nameParts[1];
             if (useThumbnail)
             {
-                this.localThumbnailVersion = text;
+                this.localThumbnailVersion = version;
             }
             else
             {
-                this.localVersion = text;
+                this.localVersion = version;
             }
-            return text;
+            return version;
         }
         return string.Empty;
     }

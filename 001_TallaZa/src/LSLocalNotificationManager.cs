@@ -67,37 +67,37 @@ public class LSLocalNotificationManager : SE9Singleton<LSLocalNotificationManage
 			string eveningNoticeMessage = LSGameManager.GameContext.BalanceSettings.EveningNoticeMessage;
 			TimeSpan? eveningNoticeTime = LSGameManager.GameContext.BalanceSettings.EveningNoticeTime;
 			DateTime borderDateTime = playerLoginBonuses.GetBorderDateTime();
-			bool flag = playerLoginBonuses.IsReceivedLoginBonus();
-			bool flag2 = playerLoginBonuses.CanReceiveNextLoginBonus();
+			bool bonusReceived = playerLoginBonuses.IsReceivedLoginBonus();
+			bool canReceiveNext = playerLoginBonuses.CanReceiveNextLoginBonus();
 			if (morningNoticeMessage != null && morningNoticeTime.HasValue)
 			{
 				// Notice time is applied to the date of the bonus border, e.g. border day plus
 				// 08:00.
-				DateTime d = (borderDateTime.Date + morningNoticeTime).Value;
-				if (!flag && d > LSDateTime.LocalNow)
+				DateTime morningTime = (borderDateTime.Date + morningNoticeTime).Value;
+				if (!bonusReceived && morningTime > LSDateTime.LocalNow)
 				{
-					int afterSeconds = (int)(d - LSDateTime.LocalNow).TotalSeconds;
+					int afterSeconds = (int)(morningTime - LSDateTime.LocalNow).TotalSeconds;
 					this.RegisterNotificationAndUpdateNotificationOnPlaying(NotifyType.LoginBonus, 1, morningNoticeMessage, afterSeconds, false);
 				}
 				// A next-day reminder is set only when another bonus can follow, one day after
 				// today's time.
-				if (flag2 && d.AddDays(1.0) > LSDateTime.LocalNow)
+				if (canReceiveNext && morningTime.AddDays(1.0) > LSDateTime.LocalNow)
 				{
-					int afterSeconds2 = (int)(d.AddDays(1.0) - LSDateTime.LocalNow).TotalSeconds;
+					int afterSeconds2 = (int)(morningTime.AddDays(1.0) - LSDateTime.LocalNow).TotalSeconds;
 					this.RegisterNotificationAndUpdateNotificationOnPlaying(NotifyType.LoginBonus, 3, morningNoticeMessage, afterSeconds2, false);
 				}
 			}
 			if (eveningNoticeMessage != null && eveningNoticeTime.HasValue)
 			{
-				DateTime d2 = (borderDateTime.Date + eveningNoticeTime).Value;
-				if (!flag && d2 > LSDateTime.LocalNow)
+				DateTime eveningTime = (borderDateTime.Date + eveningNoticeTime).Value;
+				if (!bonusReceived && eveningTime > LSDateTime.LocalNow)
 				{
-					int afterSeconds3 = (int)(d2 - LSDateTime.LocalNow).TotalSeconds;
+					int afterSeconds3 = (int)(eveningTime - LSDateTime.LocalNow).TotalSeconds;
 					this.RegisterNotificationAndUpdateNotificationOnPlaying(NotifyType.LoginBonus, 2, eveningNoticeMessage, afterSeconds3, false);
 				}
-				if (flag2 && d2.AddDays(1.0) > LSDateTime.LocalNow)
+				if (canReceiveNext && eveningTime.AddDays(1.0) > LSDateTime.LocalNow)
 				{
-					int afterSeconds4 = (int)(d2.AddDays(1.0) - LSDateTime.LocalNow).TotalSeconds;
+					int afterSeconds4 = (int)(eveningTime.AddDays(1.0) - LSDateTime.LocalNow).TotalSeconds;
 					this.RegisterNotificationAndUpdateNotificationOnPlaying(NotifyType.LoginBonus, 4, eveningNoticeMessage, afterSeconds4, false);
 				}
 			}

@@ -677,8 +677,8 @@ public class LogActionAPI : APISingletonModel<LogActionAPI> {
 
 	//AsstesAnalysis コイン数
 	public void LogDailyNumberOfCoins() {
-		int num1 = this.GetPlayer().Coin;
-		this.EnqueueLog(LogKind.AssetsAnalysis, (int)LogAssetsAnalysisCode.NumberOfCoins, null, num1);
+		int coins = this.GetPlayer().Coin;
+		this.EnqueueLog(LogKind.AssetsAnalysis, (int)LogAssetsAnalysisCode.NumberOfCoins, null, coins);
 	}
 
 	//AsstesAnalysis アイテム数
@@ -686,9 +686,9 @@ public class LogActionAPI : APISingletonModel<LogActionAPI> {
 		PlayerItemSet playerItems = LSGameManager.GameContext.Street.PlayerItems;
 
 		// ストーリとかを除いたアイテムの数をカウント
-		int num1 = playerItems.CountAllItems(false, false);
+		int numItems = playerItems.CountAllItems(false, false);
 
-		this.EnqueueLog(LogKind.AssetsAnalysis, (int)LogAssetsAnalysisCode.NumberOfItems, null, num1);
+		this.EnqueueLog(LogKind.AssetsAnalysis, (int)LogAssetsAnalysisCode.NumberOfItems, null, numItems);
 	}
 
 	//AsstesAnalysis Gachaticket 個数
@@ -702,9 +702,9 @@ public class LogActionAPI : APISingletonModel<LogActionAPI> {
 		foreach (GachaTicket ticket in sets) {
 			if (ticket.Item == null) continue;
 
-			int num = playerItems.GetQuantityOf(ticket.Item);
+			int quantity = playerItems.GetQuantityOf(ticket.Item);
 
-			this.EnqueueLog(LogKind.AssetsAnalysis, (int)LogAssetsAnalysisCode.NumberOfGachaTickets, null, ticket.Id, num, null);
+			this.EnqueueLog(LogKind.AssetsAnalysis, (int)LogAssetsAnalysisCode.NumberOfGachaTickets, null, ticket.Id, quantity, null);
 		}
 	}
 

@@ -198,21 +198,21 @@ public class PlayerMission
 			var dead = this.Mission.DeadlineHour == null ? (DateTime?)null : start.AddHours(this.Mission.DeadlineHour.Value);
 			// EndDatetime is held in local time and is converted so it can be compared with the
 			// Japan-time values used elsewhere.
-			var hoge = this.Mission.EndDatetime == null ? (DateTime?)null : LSDateTime.ConvertFromLocalToJapan(this.Mission.EndDatetime.Value);
+			var end = this.Mission.EndDatetime == null ? (DateTime?)null : LSDateTime.ConvertFromLocalToJapan(this.Mission.EndDatetime.Value);
 
 			// When both limits exist, the later one wins. A deadline of 10:00 the next day against
 			// an end of 18:00 today gives 10:00 the next day.
-			if (dead.HasValue && hoge.HasValue)
+			if (dead.HasValue && end.HasValue)
 			{
-				return dead.Value > hoge.Value ? dead.Value : hoge.Value;
+				return dead.Value > end.Value ? dead.Value : end.Value;
 			}
 			else if (dead.HasValue)
 			{
 				return dead.Value;
 			}
-			else if (hoge.HasValue)
+			else if (end.HasValue)
 			{
-				return hoge.Value;
+				return end.Value;
 			}
 
 			return DateTime.MaxValue;

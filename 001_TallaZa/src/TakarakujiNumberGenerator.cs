@@ -107,9 +107,9 @@ public static class TakarakujiNumberGenerator {
 	/// </summary>
 	private static int UniqueRand(int seed, int index, int max)
 	{
-		int[] array1 = Enumerable.Range(0, max).ToArray();
-		ShuffleRandom(seed, array1);
-		return array1[index];
+		int[] numbers = Enumerable.Range(0, max).ToArray();
+		ShuffleRandom(seed, numbers);
+		return numbers[index];
 	}
 	
 	private static void ShuffleRandom(int seed, int[] array) 

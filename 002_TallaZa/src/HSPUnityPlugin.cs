@@ -131,16 +131,16 @@ public class HSPUnityPlugin
 	/// </summary>
 	public static bool GetStringValue(ref string source, ref string resString)
 	{
-		int num = source.IndexOf("$");
-		if (num == -1)
+		int separatorIndex = source.IndexOf("$");
+		if (separatorIndex == -1)
 		{
 			return false;
 		}
-		string s = source.Substring(0, num);
-		int num2 = int.Parse(s);
-		source = source.Remove(0, num + 1);
-		resString = source.Substring(0, num2);
-		source = source.Remove(0, num2 + 1);
+		string lengthText = source.Substring(0, separatorIndex);
+		int length = int.Parse(lengthText);
+		source = source.Remove(0, separatorIndex + 1);
+		resString = source.Substring(0, length);
+		source = source.Remove(0, length + 1);
 		return true;
 	}
 }
