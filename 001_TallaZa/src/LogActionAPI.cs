@@ -659,10 +659,10 @@ public class LogActionAPI : APISingletonModel<LogActionAPI> {
 	// AsstesAnalysis 建物の数
 	public void LogDailyNumberOfBuildings() {
 		StreetContext street = LSGameManager.GameContext.Street;
-		int num = street.PlayerBuildings.CountAll(true, true, true, null);
+		int numBuildings = street.PlayerBuildings.CountAll(true, true, true, null);
 		// Building counts are sent under ActivityAnalysis with code NumberOfBuildings, not under
 		// AssetsAnalysis.
-		this.EnqueueLog(LogKind.ActivityAnalysis, (int)LogActivityAnalysisCode.NumberOfBuildings, null, num);
+		this.EnqueueLog(LogKind.ActivityAnalysis, (int)LogActivityAnalysisCode.NumberOfBuildings, null, numBuildings);
 	}
 
 	//AsstesAnalysis マーブル数
@@ -804,9 +804,9 @@ public class LogActionAPI : APISingletonModel<LogActionAPI> {
 
 	//AsstesAnalysis ガチャスタンプ数
 	public void LogDailyNumberOfGachaStamps() {
-		int num = LSGameManager.GameContext.Street.PlayerStampCount.StampCounts;
+		int numStamps = LSGameManager.GameContext.Street.PlayerStampCount.StampCounts;
 
-		this.EnqueueLog(LogKind.AssetsAnalysis, (int)LogAssetsAnalysisCode.NumberOfGachaStamp, null, num);
+		this.EnqueueLog(LogKind.AssetsAnalysis, (int)LogAssetsAnalysisCode.NumberOfGachaStamp, null, numStamps);
 	}
 
 	//AsstesAnalysis SPガチャスタンプ数
@@ -820,15 +820,15 @@ public class LogActionAPI : APISingletonModel<LogActionAPI> {
 		// Several shops can share a required item, so ids are collected without duplicates; for
 		// example shops needing items 5, 5 and 7 give two logs.
 		foreach (GachaSeriesShop shop in context.GachaSeriesShops) {
-			bool flag = false;
+			bool alreadyListed = false;
 			foreach (int id in itemIds) {
 				if (shop.RequiredItemId == id) {
-					flag = true;
+					alreadyListed = true;
 					break;
 				}
 			}
 
-			if (!flag) {
+			if (!alreadyListed) {
 				itemIds.Add(shop.RequiredItemId);
 			}
 		}

@@ -27,7 +27,7 @@ public class HSPSocial
 		// The list is copied into an array because the native call takes a plain array; an empty
 		// list sends a zero-length array.
 		nums = new long[memberNos.Count];
-		int num = 0;
+		int index = 0;
 		// The explicit enumerator with Dispose in finally is what a foreach over a List expands
 		// to.
 		List<long>.Enumerator enumerator = memberNos.GetEnumerator();
@@ -36,8 +36,8 @@ public class HSPSocial
 			while (enumerator.MoveNext())
 			{
 				long current = enumerator.Current;
-				nums[num] = current;
-				num++;
+				nums[index] = current;
+				index++;
 			}
 		}
 		finally
@@ -60,15 +60,15 @@ public class HSPSocial
 			HSPUnityPluginController.sHandlerMap.Add(handlerNum, callback);
 		}
 		nums = new long[memberNos.Count];
-		int num = 0;
+		int index = 0;
 		List<long>.Enumerator enumerator = memberNos.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				long current = enumerator.Current;
-				nums[num] = current;
-				num++;
+				nums[index] = current;
+				index++;
 			}
 		}
 		finally
@@ -175,15 +175,15 @@ public class HSPSocial
 			HSPUnityPluginController.sHandlerMap.Add(handlerNum, callback);
 		}
 		strArrays = new string[idpIds.Count];
-		int num = 0;
+		int index = 0;
 		List<string>.Enumerator enumerator = idpIds.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				string current = enumerator.Current;
-				strArrays[num] = current;
-				num++;
+				strArrays[index] = current;
+				index++;
 			}
 		}
 		finally
@@ -206,15 +206,15 @@ public class HSPSocial
 			HSPUnityPluginController.sHandlerMap.Add(handlerNum, callback);
 		}
 		nums = new long[memberNos.Count];
-		int num = 0;
+		int index = 0;
 		List<long>.Enumerator enumerator = memberNos.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				long current = enumerator.Current;
-				nums[num] = current;
-				num++;
+				nums[index] = current;
+				index++;
 			}
 		}
 		finally
@@ -293,15 +293,15 @@ public class HSPSocial
 			HSPUnityPluginController.sHandlerMap.Add(handlerNum, callback);
 		}
 		nums = new long[memberNos.Count];
-		int num = 0;
+		int index = 0;
 		List<long>.Enumerator enumerator = memberNos.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				long current = enumerator.Current;
-				nums[num] = current;
-				num++;
+				nums[index] = current;
+				index++;
 			}
 		}
 		finally
@@ -324,15 +324,15 @@ public class HSPSocial
 			HSPUnityPluginController.sHandlerMap.Add(handlerNum, callback);
 		}
 		nums = new long[memberNos.Count];
-		int num = 0;
+		int index = 0;
 		List<long>.Enumerator enumerator = memberNos.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				long current = enumerator.Current;
-				nums[num] = current;
-				num++;
+				nums[index] = current;
+				index++;
 			}
 		}
 		finally

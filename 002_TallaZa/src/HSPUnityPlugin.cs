@@ -74,53 +74,53 @@ public class HSPUnityPlugin
 	/// </summary>
 	public static bool GetIntValue(ref string source, ref int resInt)
 	{
-		int num = source.IndexOf("$");
-		if (num == -1)
+		int separatorIndex = source.IndexOf("$");
+		if (separatorIndex == -1)
 		{
 			return false;
 		}
-		string s = source.Substring(0, num);
-		resInt = int.Parse(s);
-		source = source.Remove(0, num + 1);
+		string field = source.Substring(0, separatorIndex);
+		resInt = int.Parse(field);
+		source = source.Remove(0, separatorIndex + 1);
 		return true;
 	}
 
 	public static bool GetLongValue(ref string source, ref long resLong)
 	{
-		int num = source.IndexOf("$");
-		if (num == -1)
+		int separatorIndex = source.IndexOf("$");
+		if (separatorIndex == -1)
 		{
 			return false;
 		}
-		string s = source.Substring(0, num);
-		resLong = long.Parse(s);
-		source = source.Remove(0, num + 1);
+		string field = source.Substring(0, separatorIndex);
+		resLong = long.Parse(field);
+		source = source.Remove(0, separatorIndex + 1);
 		return true;
 	}
 
 	public static bool GetDoubleValue(ref string source, ref double resDouble)
 	{
-		int num = source.IndexOf("$");
-		if (num == -1)
+		int separatorIndex = source.IndexOf("$");
+		if (separatorIndex == -1)
 		{
 			return false;
 		}
-		string s = source.Substring(0, num);
-		resDouble = double.Parse(s);
-		source = source.Remove(0, num + 1);
+		string field = source.Substring(0, separatorIndex);
+		resDouble = double.Parse(field);
+		source = source.Remove(0, separatorIndex + 1);
 		return true;
 	}
 
 	public static bool GetBoolValue(ref string source, ref bool resBool)
 	{
-		int num = source.IndexOf("$");
-		if (num == -1)
+		int separatorIndex = source.IndexOf("$");
+		if (separatorIndex == -1)
 		{
 			return false;
 		}
 		// Only the exact text "true" yields true; any other field yields false.
-		resBool = (source.Substring(0, num) == "true");
-		source = source.Remove(0, num + 1);
+		resBool = (source.Substring(0, separatorIndex) == "true");
+		source = source.Remove(0, separatorIndex + 1);
 		return true;
 	}
 
