@@ -68,11 +68,11 @@ public class InvitationEventSet : DbEntitySet<GameContext, InvitationEvent> {
 		// there are no valid rows.
 		InvitationEvent retInvitationEvent = sortetList.LastOrDefault();
 		
-		int num = Context.Street.PlayerTotalSentInvitations.GetSeriesSentTotalCount();
+		int sentCount = Context.Street.PlayerTotalSentInvitations.GetSeriesSentTotalCount();
 		
 		foreach (InvitationEvent inviteData in sortetList) {
 			// Strict less-than: with 3 sent and targets 3 and 5, the result is the 5 step.
-			if (num < inviteData.TargetNumberOfInvited) {
+			if (sentCount < inviteData.TargetNumberOfInvited) {
 				retInvitationEvent = inviteData;
 				break;
 			}
@@ -99,10 +99,10 @@ public class InvitationEventSet : DbEntitySet<GameContext, InvitationEvent> {
 	}
 
 	public InvitationEvent GetCurrentInvitationEventsData(LSUserLanguage lang) {
-		int num = Context.Street.PlayerTotalSentInvitations.GetSeriesSentTotalCount();
+		int sentCount = Context.Street.PlayerTotalSentInvitations.GetSeriesSentTotalCount();
 		// Only an exact match counts: with 4 sent and targets 3 and 5, nothing is returned.
 		foreach (InvitationEvent inviteData in this.GetInvitationEventsDataList(lang)) {
-			if (num == inviteData.TargetNumberOfInvited) {
+			if (sentCount == inviteData.TargetNumberOfInvited) {
 				return inviteData;
 			}
 		}

@@ -557,11 +557,11 @@ public class LSGameManager : SE9MonoBehaviour
 			string rateNowTitle = Localization.instance.Get("AppRating_Btn_OK");
 
 			DateTime addedDate = GameContext.Player.InitialLaunchDatetime.AddDays(7);
-			int num = 10;
+			int minLaunches = 10;
 			
-			// The prompt needs at least 7 days since the first launch and at least num launches,
+			// The prompt needs at least 7 days since the first launch and at least minLaunches launches,
 			// counted by StartGameNumber.
-			if(addedDate <= LSDateTime.JapanNow && num <= GameContext.Street.OtherStatus.StartGameNumber)
+			if(addedDate <= LSDateTime.JapanNow && minLaunches <= GameContext.Street.OtherStatus.StartGameNumber)
 				AppRating.Setup (appName, message, rateLaterTitle, rateNowTitle, "YOUR_APP_ID", 0, 0, false);
 		}
 	}

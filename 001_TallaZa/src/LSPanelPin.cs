@@ -53,7 +53,7 @@ public class LSPanelPin : LSPanel
 	public override void Show(GameObject go = null)
 	{
 		// The utility button appears only in the player's own scene.
-		bool flag = LSGameManager.IsPlayerScene;
+		bool isPlayerScene = LSGameManager.IsPlayerScene;
 		// If go is null, the previous controller is reused.
 		if (go != null)
 		{
@@ -75,8 +75,8 @@ public class LSPanelPin : LSPanel
 			base.Show(null);
 			if (this.utilityButton != null)
 			{
-				this.utilityButton.SetActive(flag);
-				if (flag)
+				this.utilityButton.SetActive(isPlayerScene);
+				if (isPlayerScene)
 				{
 					// Hide removes this handler again, which keeps repeated Show calls from
 					// stacking it.

@@ -666,16 +666,16 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 	{
 		// The handler gets true only when this call killed a spawned item; it fires even when
 		// nothing changed.
-		bool flag = false;
+		bool killed = false;
 		if (this.Status == player_can_pop_item_status.Spawn)
 		{
 			this.Status = player_can_pop_item_status.Dead;
 			this.GatherTime = new DateTime?(LSDateTime.JapanNow);
-			flag = true;
+			killed = true;
 		}
 		if (this.autoCollectionRangeEntered != null)
 		{
-			this.autoCollectionRangeEntered(flag);
+			this.autoCollectionRangeEntered(killed);
 		}
 	}
 
