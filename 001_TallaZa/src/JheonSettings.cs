@@ -49,13 +49,13 @@ public class JheonSettings : IEntity, IIdAssignableEntity, IHasContext<GameConte
 		get {
 			// Stored as a percentage (0 to 100) but exposed as a fraction (0 to 1); a stored 35
 			// reads as 0.35, and a stored 150 reads as 1.
-			return Mathf.Clamp01(_appearanceProbability / (float)100);
+			return Mathf.Clamp01(_appearanceProbability / 100f);
 		}
 		set
 		{
 			// Values outside 0 to 1 are clamped before scaling, so setting 1.2 stores 100 and
 			// setting -0.5 stores 0.
-			_appearanceProbability = Mathf.Clamp01(value) * (float)100;
+			_appearanceProbability = Mathf.Clamp01(value) * 100f;
 		}
 	}
 	
@@ -64,10 +64,10 @@ public class JheonSettings : IEntity, IIdAssignableEntity, IHasContext<GameConte
 		get {
 			// Same percent-to-fraction scaling as AppearanceProbability; anything written straight
 			// to the field bypasses the clamp until read back here.
-			return Mathf.Clamp01(_winItemsProbability / (float)100);
+			return Mathf.Clamp01(_winItemsProbability / 100f);
 		}
 		set {
-			_winItemsProbability = Mathf.Clamp01(value) * (float)100;
+			_winItemsProbability = Mathf.Clamp01(value) * 100f;
 		}
 	}
 

@@ -94,7 +94,7 @@ public class LSFriendListMiniListViewItem : FriendListViewItemBase
         {
             PlayerItemPresent present = new PlayerItemPresent {
                 TargetPlayerId = FriendPlayerData.playerId,
-                ItemId = new int?(targetItemData.Id),
+                ItemId = targetItemData.Id,
                 Quantity = 1,
                 ActionType = player_item_presents_action_type.Item
             };

@@ -119,7 +119,7 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 							// loaded the Id is always assigned.
 							return delegate (object obj, object val)
 							{
-								((PlayerCanPopItem)obj)._id = new int?((int)val);
+								((PlayerCanPopItem)obj)._id = (int)val;
 							};
 						case 1:
 							return delegate (object obj, object val)
@@ -231,7 +231,7 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 		}
 		set
 		{
-			this._id = new int?(value);
+			this._id = value;
 		}
 	}
 
@@ -472,7 +472,7 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 		this.SectionNum = sectionNum;
 		this.SceneId = sceneId;
 		this.Status = player_can_pop_item_status.Spawn;
-		this.Created = new DateTime?(LSDateTime.JapanNow);
+		this.Created = LSDateTime.JapanNow;
 	}
 
 	/// <summary>
@@ -648,7 +648,7 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 		}
 		if (this.CanTapNum <= 0)
 		{
-			this.GatherTime = new DateTime?(LSDateTime.JapanNow);
+			this.GatherTime = LSDateTime.JapanNow;
 			this.Status = player_can_pop_item_status.Dead;
 			// A reusable item picks its next kind right away but stays Dead until UpdateStatus
 			// sees the wait has passed.
@@ -670,7 +670,7 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 		if (this.Status == player_can_pop_item_status.Spawn)
 		{
 			this.Status = player_can_pop_item_status.Dead;
-			this.GatherTime = new DateTime?(LSDateTime.JapanNow);
+			this.GatherTime = LSDateTime.JapanNow;
 			killed = true;
 		}
 		if (this.autoCollectionRangeEntered != null)
@@ -696,7 +696,7 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 		if (!this.IsOneTimeItem)
 		{
 			this.Status = player_can_pop_item_status.Dead;
-			this.GatherTime = new DateTime?(exitTime);
+			this.GatherTime = exitTime;
 			this.RebornAsNewItem();
 		}
 	}

@@ -45,7 +45,7 @@ public class PlayerGiftBuildingForFriend : INotifyPropertyChanged, IIdAssignable
                     // has its Id assigned.
                     return delegate (object obj, object val)
                     {
-                        ((PlayerGiftBuildingForFriend)obj)._id = new int?((int)val);
+                        ((PlayerGiftBuildingForFriend)obj)._id = (int)val;
                     };
                 case "_playerId":
                     return delegate (object obj, object val) 
@@ -103,7 +103,7 @@ public class PlayerGiftBuildingForFriend : INotifyPropertyChanged, IIdAssignable
         }
         set
         {
-            this._id = new int?(value);
+            this._id = value;
         }
     }
 

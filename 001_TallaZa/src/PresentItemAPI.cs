@@ -98,7 +98,7 @@ public class PresentItemAPI : APISingletonModel<PresentItemAPI>
     JsonWriter jw = new JsonWriter (builder);
     jw.WriteObjectStart ();
     jw.WritePropertyName (API_NAME_CHECK_PRESENTED_ITEMS_FROM_FRIENDS);
-    jw.Write ((string)"null");
+    jw.Write ("null");
 
     jw.WriteObjectEnd ();
 
