@@ -66,15 +66,14 @@ public class LSConfigSwitcher : SE9Singleton<LSConfigSwitcher>
 		// Button size scales with the screen: on a 1000x2000 screen each button is 130x100.
 		int buttonWidth = (int)((float)width * 0.13f);
 		int buttonHeight = (int)((float)height * 0.05f);
-		int width2 = Screen.width;
 		LSConfiguration config = this.configs[this.guiSelectedIdx];
-		if (GUI.Button(new Rect((float)(width2 - 400), 0f, (float)buttonWidth, (float)buttonHeight), config.name))
+		if (GUI.Button(new Rect((float)(width - 400), 0f, (float)buttonWidth, (float)buttonHeight), config.name))
 		{
 			// Cycles through configs and wraps back to 0 after the last one.
 			this.guiSelectedIdx = (int)Mathf.Repeat((float)(this.guiSelectedIdx + 1), (float)this.configs.Length);
 		}
 		// The Switch button shows only when the pick differs from the stored index.
-		if (this.guiSelectedIdx != this.CurrentConfigIndex && GUI.Button(new Rect((float)(width2 - 400 + buttonWidth), 0f, (float)buttonWidth, (float)buttonHeight), "Switch!"))
+		if (this.guiSelectedIdx != this.CurrentConfigIndex && GUI.Button(new Rect((float)(width - 400 + buttonWidth), 0f, (float)buttonWidth, (float)buttonHeight), "Switch!"))
 		{
 			this.CurrentConfigIndex = this.guiSelectedIdx;
 			LSGameManager instance = LSGameManager.Instance;

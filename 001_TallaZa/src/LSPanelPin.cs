@@ -90,7 +90,6 @@ public class LSPanelPin : LSPanel
 
 	public override void Hide()
 	{
-		bool flag = LSGameManager.IsPlayerScene;
 		if (this.utilityButton != null)
 		{
 			UIEventListener.Get(this.utilityButton).onClick -= OnUtilityClick;
