@@ -64,16 +64,16 @@ public class LSConfigSwitcher : SE9Singleton<LSConfigSwitcher>
 		int width = Screen.width;
 		int height = Screen.height;
 		// Button size scales with the screen: on a 1000x2000 screen each button is 130x100.
-		int buttonWidth = (int)((float)width * 0.13f);
-		int buttonHeight = (int)((float)height * 0.05f);
+		int buttonWidth = (int)(width * 0.13f);
+		int buttonHeight = (int)(height * 0.05f);
 		LSConfiguration config = this.configs[this.guiSelectedIdx];
-		if (GUI.Button(new Rect((float)(width - 400), 0f, (float)buttonWidth, (float)buttonHeight), config.name))
+		if (GUI.Button(new Rect(width - 400, 0f, buttonWidth, buttonHeight), config.name))
 		{
 			// Cycles through configs and wraps back to 0 after the last one.
-			this.guiSelectedIdx = (int)Mathf.Repeat((float)(this.guiSelectedIdx + 1), (float)this.configs.Length);
+			this.guiSelectedIdx = (int)Mathf.Repeat(this.guiSelectedIdx + 1, this.configs.Length);
 		}
 		// The Switch button shows only when the pick differs from the stored index.
-		if (this.guiSelectedIdx != this.CurrentConfigIndex && GUI.Button(new Rect((float)(width - 400 + buttonWidth), 0f, (float)buttonWidth, (float)buttonHeight), "Switch!"))
+		if (this.guiSelectedIdx != this.CurrentConfigIndex && GUI.Button(new Rect(width - 400 + buttonWidth, 0f, buttonWidth, buttonHeight), "Switch!"))
 		{
 			this.CurrentConfigIndex = this.guiSelectedIdx;
 			LSGameManager instance = LSGameManager.Instance;
