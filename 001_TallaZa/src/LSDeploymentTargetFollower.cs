@@ -104,7 +104,7 @@ public class LSDeploymentTargetFollower : MonoBehaviour
 		case BuildingLaneType.Building:
 			if (targetPresentBoxController != null)
 			{
-				return GetPresentBoxHeight(targetPresentBoxController, 500f);
+				return GetPresentBoxHeight(targetPresentBoxController, INVISIBLE_BUILDING_HEIGHT);
 			}
 			if (Target is BuildingController)
 			{
@@ -116,20 +116,20 @@ public class LSDeploymentTargetFollower : MonoBehaviour
 			}
 			break;
 		case BuildingLaneType.Road:
-			return 0f;
+			return FLOOR_HEIGHT;
 		case BuildingLaneType.Wallpaper:
-			return 1565f;
+			return WALLPAPER_HEIGHT;
 		case BuildingLaneType.Pin:
 			if (targetPresentBoxController != null && targetPresentBoxController.isActiveAndEnabled)
 			{
 				float y;
 				// The animation height is scaled by the box's scaleAdjust. If there is no height,
 				// the fixed pin height is used.
-				return targetPresentBoxController.TryGetAnimationHeight(out y) ? (y * targetPresentBoxController.scaleAdjust.y) : 200f;
+				return targetPresentBoxController.TryGetAnimationHeight(out y) ? (y * targetPresentBoxController.scaleAdjust.y) : INVISIBLE_PIN_HEIGHT;
 			}
 			float y2;
 			// This cast throws if a pin-lane target is not a PinController.
-			return ((PinController)Target).TryGetAnimationHeight(out y2) ? y2 : 200f;
+			return ((PinController)Target).TryGetAnimationHeight(out y2) ? y2 : INVISIBLE_PIN_HEIGHT;
 		}
 		// This is also reached for a building-lane target that is none of the three types checked
 		// above.
@@ -141,10 +141,10 @@ public class LSDeploymentTargetFollower : MonoBehaviour
 		BuildingSpriteBase sprite = target.Sprite;
 		if (sprite == null)
 		{
-			return 500f;
+			return INVISIBLE_BUILDING_HEIGHT;
 		}
 		Mesh spriteMesh = sprite.GetSpriteMesh();
-		return (!(spriteMesh == null)) ? spriteMesh.bounds.size.y : 500f;
+		return (!(spriteMesh == null)) ? spriteMesh.bounds.size.y : INVISIBLE_BUILDING_HEIGHT;
 	}
 
 	private float GetBuildingRangeSelectionHeight(BuildingRangeSelectionController target)

@@ -103,7 +103,7 @@ public class LSFriendProfile
             byte[] profileImageBytes = SE9IOHelper.LoadFileToBytes(filePath);
             // The 70x70 size is only a start value. LoadImage resizes the texture to the decoded
             // PNG.
-            Texture2D tex = new Texture2D(70, 70, TextureFormat.ARGB32, false);
+            Texture2D tex = new Texture2D(PROFILE_TEXTURE_WIDTH, PROFILE_TEXTURE_HEIGHT, TextureFormat.ARGB32, false);
             tex.LoadImage(profileImageBytes);
             if (useThumbnail)
             {

@@ -26,7 +26,7 @@ public class LSFriendProfileLoader
         }
         return LSHSPUtil.EnsureLoggedInToHSP(true).Then(delegate (EVVEVEX.Promise.IDeferred<IEnumerable<HSPLine.HSPLineProfile>> callback)
         {
-            HSPLine.QueryLineFriends(offset, 200, new HSPQueryLineFriendsCallback(delegate (List<HSPLine.HSPLineProfile> friends, int totalLineFriendCount, HSPResult result)
+            HSPLine.QueryLineFriends(offset, FRIENDS_PER_REQUEST, new HSPQueryLineFriendsCallback(delegate (List<HSPLine.HSPLineProfile> friends, int totalLineFriendCount, HSPResult result)
             {
                 if (!result.IsSuccess())
                 {
@@ -40,7 +40,7 @@ public class LSFriendProfileLoader
                 {
                     // Each further page is a recursive call. A failure on any page fails the whole
                     // load and discards the pages already fetched.
-                    this.Load(offset + 200).Then(delegate (IEnumerable<HSPLine.HSPLineProfile> tailFriends)
+                    this.Load(offset + FRIENDS_PER_REQUEST).Then(delegate (IEnumerable<HSPLine.HSPLineProfile> tailFriends)
                     {
                         friends.AddRange(tailFriends);
                         callback.OnSuccess(friends);
