@@ -1308,7 +1308,7 @@ public class BuildingController : MonoBehaviour, IBuildingController, IBuildingI
 		Vector3 size = this.spriteBounds.Value.size;
 		// Each lot is 190 units wide, the same value GetWidth uses. The collider spans all the
 		// building's lots, while its height follows the sprite mesh.
-		float width = this.BuildingData.Width * 190f;
+		float width = this.BuildingData.Width * LSSectionManager.SECTION_WIDTH;
 		collide.size = new Vector3(width, size.y, 1);
 		// A z of -1 puts the collider in front of the sprite so taps hit the building.
 		collide.center = new Vector3(0, this.spriteBounds.Value.center.y, -1);

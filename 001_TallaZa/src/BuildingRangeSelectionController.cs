@@ -41,8 +41,8 @@ public class BuildingRangeSelectionController : BuildingRangeSelectionController
 		} else {
 			// Sections are 190 units wide, so sections 2 to 5 give 950 - 380 = 570 units before
 			// the extra width is added.
-			left = LeftEdgeSection * 190f;
-			right = RightEdgeSection * 190f;
+			left = LeftEdgeSection * LSSectionManager.SECTION_WIDTH;
+			right = RightEdgeSection * LSSectionManager.SECTION_WIDTH;
 			newWidth = right - left + backgroundExtraWidth;
 		}
 

@@ -265,8 +265,8 @@ public abstract class BuildingRangeSelectionControllerBase
 
 		// Half of width × 190 gives the offset from the object's centre to its edge; for a width
 		// of 2 that is 190.
-		float left = LeftEdgeObject.transform.localPosition.x - leftBuilding.Width * 190f * 0.5f;
-		float right = RightEdgeObject.transform.localPosition.x + rightBuilding.Width * 190f * 0.5f;
+		float left = LeftEdgeObject.transform.localPosition.x - leftBuilding.Width * LSSectionManager.SECTION_WIDTH * 0.5f;
+		float right = RightEdgeObject.transform.localPosition.x + rightBuilding.Width * LSSectionManager.SECTION_WIDTH * 0.5f;
 
 		Vector3 localPosition = cachedTrans.localPosition;
 		localPosition.x = (left + right) / 2f;
@@ -284,8 +284,8 @@ public abstract class BuildingRangeSelectionControllerBase
 			// A size ZERO of sprite is inhibited.
 			newWidth = 1e-05f;
 		} else {
-			float left = LeftEdgeSection * 190f;
-			float right = RightEdgeSection * 190f;
+			float left = LeftEdgeSection * LSSectionManager.SECTION_WIDTH;
+			float right = RightEdgeSection * LSSectionManager.SECTION_WIDTH;
 			newWidth = right - left + backgroundExtraWidth;
 		}
 

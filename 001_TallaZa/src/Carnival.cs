@@ -265,7 +265,7 @@ public class Carnival : MonoBehaviour {
 		float rightScreenX = scrollManager.RightLocalBoundX;
 		// Example: the default 3 per section puts a note every 190 / 3 ≈ 63.3 units from the left
 		// bound to the right bound.
-		float melodyInterval = 190f / backgroundMelodyCountPerSection;
+		float melodyInterval = LSSectionManager.SECTION_WIDTH / backgroundMelodyCountPerSection;
 		for(float i = scrollManager.LeftLocalBoundX; i <= rightScreenX; i += melodyInterval) {
 			GameObject melody = ObjectPool [ObjectPoolType.melody].Get(false);
 			melody.SetActive(true);

@@ -68,7 +68,7 @@ public class LSDecoControllButton : MonoBehaviour
 		}
 		Transform transform = Target.transform;
 		// The visibility margin is half the target's width, taking 190 units per section.
-		if (scrollManager.IsVisibleOnMainCamera(transform, Target.SectionWidth * 190f / 2f, true))
+		if (scrollManager.IsVisibleOnMainCamera(transform, Target.SectionWidth * LSSectionManager.SECTION_WIDTH / 2f, true))
 		{
 			sprite.enabled = true;
 		}

@@ -71,11 +71,11 @@ public class LSDeploymentTargetFollower : MonoBehaviour
 		if (anchor == Anchor.Left)
 		{
 			// Half the target's width, taking 190 units per section. Two sections give 190 units.
-			vector += Vector3.left * (float)Target.SectionWidth * 190f / 2f;
+			vector += Vector3.left * (float)Target.SectionWidth * LSSectionManager.SECTION_WIDTH / 2f;
 		}
 		else if (anchor == Anchor.Right)
 		{
-			vector += Vector3.right * (float)Target.SectionWidth * 190f / 2f;
+			vector += Vector3.right * (float)Target.SectionWidth * LSSectionManager.SECTION_WIDTH / 2f;
 		}
 		else if (anchor == Anchor.Top)
 		{

@@ -742,7 +742,7 @@ public class PinController : MonoBehaviour, IBuildingController, IBuildingInsert
         if (boxCollider != null && ssSpriteCollider != null) {
             // The width comes from the section count times 190, the same unit as GetWidth, and is
             // centred on x = 0.
-            float width = this.BuildingData.Width * 190f;
+            float width = this.BuildingData.Width * LSSectionManager.SECTION_WIDTH;
 
             boxCollider.size = new Vector3(width, ssSpriteCollider.size.y, 1.0f);
 
@@ -800,7 +800,7 @@ public class PinController : MonoBehaviour, IBuildingController, IBuildingInsert
             Debug.LogWarning("no player building data");
             return 0;
         }
-        return pb.Width * 190f;
+        return pb.Width * LSSectionManager.SECTION_WIDTH;
     }
 
     protected virtual void OnPositionChangeProcessStarted()
