@@ -54,9 +54,9 @@ public class InviteDialogSlideShowController : MonoBehaviour
 				component = gameObject.AddComponent<InvitationBonus>();
 			}
 			component.invitationEventsData = invitationEventsData;
-			var lSSpriteEntry = LSGameManager.GameContext.Sprites.Get(invitationEventsData.ScrollSpriteId);
-			component.spriteImage.atlas = lSSpriteEntry.Atlas;
-			component.spriteImage.spriteName = lSSpriteEntry.SpriteEntry.name;
+			var scrollSprite = LSGameManager.GameContext.Sprites.Get(invitationEventsData.ScrollSpriteId);
+			component.spriteImage.atlas = scrollSprite.Atlas;
+			component.spriteImage.spriteName = scrollSprite.SpriteEntry.name;
 			invitationBonusesList.Add(component);
 		}
 	}

@@ -66,19 +66,19 @@ public class LSFontManager : SE9MonoBehaviour
 			return;
 		}
 		Dictionary<LSFontType, Font> dictionary = new Dictionary<LSFontType, Font>();
-		foreach (LSFontAssetBundleData lSFontAssetBundleData in fontAssetBundleDataFor)
+		foreach (LSFontAssetBundleData fontData in fontAssetBundleDataFor)
 		{
 			// A font bundled in Resources comes first. The asset bundle is used only when that
 			// font is missing.
-			Font font = Resources.Load<Font>("RawFont/" + lSFontAssetBundleData.name);
+			Font font = Resources.Load<Font>("RawFont/" + fontData.name);
 			if (font == null)
 			{
-				SE9AssetBundleManager.AssetBundleRef assetBundleRef = SE9AssetBundleManager.Load(lSFontAssetBundleData.name);
+				SE9AssetBundleManager.AssetBundleRef assetBundleRef = SE9AssetBundleManager.Load(fontData.name);
 				font = ((assetBundleRef == null) ? null : assetBundleRef.GetObject<Font>("font"));
 			}
 			// A font that fails to load is stored as null. GetFont then falls back, and
 			// HasLoadedFonts reports false.
-			dictionary[lSFontAssetBundleData.type] = font;
+			dictionary[fontData.type] = font;
 		}
 		// The map is replaced only after every entry has been tried. Until then it is left empty
 		// by the Clear above.

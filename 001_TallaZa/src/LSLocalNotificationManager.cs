@@ -403,11 +403,11 @@ public class LSLocalNotificationManager : SE9Singleton<LSLocalNotificationManage
 
 	private List<NotificationData> LoadNotificationData()
 	{
-		SE9SaveManager sE9SaveManager = new SE9SaveManager();
+		SE9SaveManager saveManager = new SE9SaveManager();
 		List<NotificationData> result;
 		try
 		{
-			List<NotificationData> list = sE9SaveManager.Load<List<NotificationData>>(LSLocalNotificationManager.SAVE_FILE_NAME, false);
+			List<NotificationData> list = saveManager.Load<List<NotificationData>>(LSLocalNotificationManager.SAVE_FILE_NAME, false);
 			if (list != null)
 			{
 				foreach (NotificationData current in list)
@@ -432,8 +432,8 @@ public class LSLocalNotificationManager : SE9Singleton<LSLocalNotificationManage
 	{
 		try
 		{
-			SE9SaveManager sE9SaveManager = new SE9SaveManager();
-			sE9SaveManager.Save<List<NotificationData>>(notifyDataList, LSLocalNotificationManager.SAVE_FILE_NAME);
+			SE9SaveManager saveManager = new SE9SaveManager();
+			saveManager.Save<List<NotificationData>>(notifyDataList, LSLocalNotificationManager.SAVE_FILE_NAME);
 		}
 		catch (Exception exception)
 		{
