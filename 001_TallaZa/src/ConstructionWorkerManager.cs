@@ -43,10 +43,10 @@ public class ConstructionWorkerManager : MonoBehaviour
         {
             return;
         }
-        // Range(0, 100) gives 0 to 99 and passes when num <= percentage, so 30 wins 31 of 100
+        // Range(0, 100) gives 0 to 99 and passes when percent <= percentage, so 30 wins 31 of 100
         // rolls and 0 still wins 1 in 100.
-        int num = UnityEngine.Random.Range(0, 100);
-        if (num > this.constructionWorkerProbabilityPercentage)
+        int percent = UnityEngine.Random.Range(0, 100);
+        if (percent > this.constructionWorkerProbabilityPercentage)
         {
             return;
         }

@@ -82,12 +82,12 @@ public class EventLookingForShop : IResidentEvent
 		}
 		TapManager instance = TapManager.Instance;
 		instance.CanReceiveGesture = (Func<TapGesture, bool>)Delegate.Combine(instance.CanReceiveGesture, new Func<TapGesture, bool>(DenyAllTapGestureAndCheckTarget));
-		UICamera component2 = LSGameManager.Instance.main3dCamera.GetComponent<UICamera>();
-		origMaskOfUICamera = component2.eventReceiverMask;
+		UICamera uiCamera = LSGameManager.Instance.main3dCamera.GetComponent<UICamera>();
+		origMaskOfUICamera = uiCamera.eventReceiverMask;
 		origMaskSaved = true;
 		// A zero mask stops the 3D UI camera sending events during the search; Finish restores the
 		// saved mask.
-		component2.eventReceiverMask = 0;
+		uiCamera.eventReceiverMask = 0;
 	}
 
 	public bool CanStart()

@@ -68,9 +68,9 @@ public class GetPetDiariesAPI : APISingletonModel<GetPetDiariesAPI>
                 var conv = new DictionaryConverter();
                 // A missing key or an element that is not a dictionary throws; the error is logged
                 // and whatever was parsed up to that point is returned.
-                var array = (IList)jsonDic[RESPONSE_DATA_KEY_DIARIES];
+                var diaryEntries = (IList)jsonDic[RESPONSE_DATA_KEY_DIARIES];
 
-                foreach (IDictionary<string, object> elem in array)
+                foreach (IDictionary<string, object> elem in diaryEntries)
                 {
                     var diary = conv.CreateEntityFromDictionary<PlayerPetDiary>(elem);
                     list.Add(diary);
@@ -94,9 +94,9 @@ public class GetPetDiariesAPI : APISingletonModel<GetPetDiariesAPI>
             if (jsonDic != null)
             {
                 var conv = new DictionaryConverter();
-                var array = (IList)jsonDic[RESPONSE_DATA_KEY_BROUGHT];
+                var broughtEntries = (IList)jsonDic[RESPONSE_DATA_KEY_BROUGHT];
 
-                foreach (IDictionary<string, object> elem in array)
+                foreach (IDictionary<string, object> elem in broughtEntries)
                 {
                     var brought = conv.CreateEntityFromDictionary<PlayerPetBroughtStatus>(elem);
                     var game = LSGameManager.GameContext;

@@ -147,9 +147,9 @@ public class InviteDialogSlideShowController : MonoBehaviour
 
 	private int GetNextIndex()
 	{
-		int num = CurrentIndex + 1;
+		int nextIndex = CurrentIndex + 1;
 		// The index wraps back to 0 after the last banner. A targetCount of zero makes this throw
 		// a DivideByZeroException.
-		return num % targetCount;
+		return nextIndex % targetCount;
 	}
 }

@@ -141,9 +141,9 @@ public class LSFriendInviteListViewItem : FriendListViewItemBase
                 break;
             }
         }
-        bool flag = SE9UIManager.WindowIsShown<LSFriendInviteDialog>(false);
+        bool inviteDialogShown = SE9UIManager.WindowIsShown<LSFriendInviteDialog>(false);
         LSFriendInviteDialog dialog = FindObjectOfType(typeof(LSFriendInviteDialog)) as LSFriendInviteDialog;
-        if (flag && (dialog != null))
+        if (inviteDialogShown && (dialog != null))
         {
             dialog.SendMessage("ShowProgress");
         }
@@ -156,7 +156,7 @@ public class LSFriendInviteListViewItem : FriendListViewItemBase
             this.listView.RepositionCameraIfNeed(this);
             this.listView.DeleteItem(this, true);
         }
-        if (flag && (dialog != null))
+        if (inviteDialogShown && (dialog != null))
         {
             dialog.SendMessage("SetFriendLabel");
         }

@@ -94,15 +94,15 @@ public class PlayerTakarakujiTicketSet : ChangeableEntitySetBase<StreetContext, 
 			.OrderByDescending(x => x.IsActive(lang))
 			.ThenByDescending(x => x.Id)
 		) {
-			var num = playerItems.GetQuantityOfPlayerItems(@event.TicketItemId);
+			var ticketItemCount = playerItems.GetQuantityOfPlayerItems(@event.TicketItemId);
 			// Zero stock means nothing to convert and the item is left as is.
-			if (num == 0) continue;
+			if (ticketItemCount == 0) continue;
 			
 			var playerTakarakujiEvent = Context.PlayerTakarakujiEvents.Get(@event, createIfNotExists: false);
 			// A number is drawn right away only when the player already has an entry for the
 			// event; otherwise the ticket stays without one.
 			var shouldGenerateNumber = playerTakarakujiEvent.HasEntry;
-			for (var i = 0; i < num; ++ i) {
+			for (var i = 0; i < ticketItemCount; ++ i) {
 				var ticket = Create(@event, isPurchased: false);
 				if (shouldGenerateNumber) ticket.GenerateNumber();
 			}
