@@ -64,15 +64,15 @@ public class JheonStrollingAim : CharacterMovingAim
 			currentHorizontalDirection = NextHorizontalDirection;
 			// Steps one whole section ahead; e.g. at 3.4 walking right the target is 4, walking
 			// left it is 3.
-			int num = ((!(currentHorizontalDirection.x > 0f)) ? Mathf.CeilToInt(CurrentSection - 1f) : Mathf.FloorToInt(CurrentSection + 1f));
+			int targetSection = ((!(currentHorizontalDirection.x > 0f)) ? Mathf.CeilToInt(CurrentSection - 1f) : Mathf.FloorToInt(CurrentSection + 1f));
 			// A new lane is chosen only when the target section changes, so he does not switch
 			// lanes within one step.
-			if (num != prevTargetSection)
+			if (targetSection != prevTargetSection)
 			{
 				targetLane = ResidentMoveUtil.ChooseLaneAvoidingJam(CurrentSection, CurrentLane);
 			}
-			prevTargetSection = num;
-			return LSMoveObjectUtil.CalcSectionLanePosition(num, targetLane);
+			prevTargetSection = targetSection;
+			return LSMoveObjectUtil.CalcSectionLanePosition(targetSection, targetLane);
 		}
 	}
 

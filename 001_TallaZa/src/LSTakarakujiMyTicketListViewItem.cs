@@ -51,9 +51,9 @@ public class LSTakarakujiMyTicketListViewItem : SE9UIListViewItem
         var ticket = Ticket;
         for (var i = 0; i < 6; i++)
         {
-            var num = ticket.Number / digit % 10;
+            var digitValue = ticket.Number / digit % 10;
             // numberIcons must hold ten entries, indexed by digit 0 to 9.
-            var icon = numberIcons[num];
+            var icon = numberIcons[digitValue];
 
             uiNumberSprites[i].SetSpriteImage(icon);
 

@@ -37,19 +37,19 @@ public class LSUIShortOfMaterials : MonoBehaviour
     {
         get
         {
-            var num = RequiredItems.Count;
+            var count = RequiredItems.Count;
 
             if (RequiredCoin > 0)
             {
-                ++num;
+                ++count;
             }
 
             if (ShowMarbleMaterials && RequiredMarble > 0)
             {
-                ++num;
+                ++count;
             }
 
-            return num;
+            return count;
         }
     }
     

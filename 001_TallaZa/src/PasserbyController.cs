@@ -174,10 +174,10 @@ public class PasserbyController : MonoBehaviour
         {
             return;
         }
-        float num = LSMoveObjectUtil.ConvertXPositionToSectionNumber(base.gameObject.transform.localPosition.x);
+        float section = LSMoveObjectUtil.ConvertXPositionToSectionNumber(base.gameObject.transform.localPosition.x);
         // Tap counts only while driving in and within the built sections, so one object counts
         // once.
-        if (this.state == PasserbyController.State.ComingIntoScene && num >= (float)LSGameManager.sectionManager.MinimumSectionNumber && num <= (float)LSGameManager.sectionManager.MaxSectionNumber)
+        if (this.state == PasserbyController.State.ComingIntoScene && section >= (float)LSGameManager.sectionManager.MinimumSectionNumber && section <= (float)LSGameManager.sectionManager.MaxSectionNumber)
         {
             LSGameManager.GameContext.Street.PlayerActivities.TapPedestrian(1);
             APISingletonModel<LogActionAPI>.Instance.IncrementCountOfPasserbyTapped();

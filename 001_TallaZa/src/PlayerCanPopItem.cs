@@ -31,7 +31,7 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 			string name = propOrFieldInfo.Name;
 			if (name != null)
 			{
-				int num;
+				int index;
 				// The name table is built lazily on first use; if two threads race, each builds an
 				// identical table and the last write wins, so the lookup result is the same either
 				// way.
@@ -56,9 +56,9 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 					}
 				}
 
-				if (PlayerCanPopItem.MappedFieldAccessorProvider.getFuncFieldIndexes.TryGetValue(name, out num))
+				if (PlayerCanPopItem.MappedFieldAccessorProvider.getFuncFieldIndexes.TryGetValue(name, out index))
 				{
-					switch (num)
+					switch (index)
 					{
 						case 0:
 							return (object obj) => ((PlayerCanPopItem)obj)._id;
@@ -90,7 +90,7 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 			string name = propOrFieldInfo.Name;
 			if (name != null)
 			{
-				int num;
+				int index;
 				if (PlayerCanPopItem.MappedFieldAccessorProvider.setFuncFieldIndexes == null)
 				{
 					Dictionary<string, int> dictionary;
@@ -110,9 +110,9 @@ public class PlayerCanPopItem : INotifyPropertyChanged, IIdAssignableEntity, IHa
 					}
 				}
 
-				if (PlayerCanPopItem.MappedFieldAccessorProvider.setFuncFieldIndexes.TryGetValue(name, out num))
+				if (PlayerCanPopItem.MappedFieldAccessorProvider.setFuncFieldIndexes.TryGetValue(name, out index))
 				{
-					switch (num)
+					switch (index)
 					{
 						case 0:
 							// The stored value arrives boxed as int and is wrapped here, so once

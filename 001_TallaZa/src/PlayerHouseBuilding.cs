@@ -168,16 +168,16 @@ public class PlayerHouseBuilding : PlayerBuilding, IUpgradable
 			return -1;
 		}
 
-		var num = 0;
+		var clearedCount = 0;
 		var requiredResidentLevel = level.RequiredResidentLevel;
 
 		for (int i = 0; i < residents.Count; i++) {
 			PlayerCharacter resident = residents[i];
 			if (resident.Level >= requiredResidentLevel) {
-				num++;
+				clearedCount++;
 			}
 		}
-		return num;
+		return clearedCount;
 	}
 
 	public EntityLookupResult<PlayerCharacter> GetResidents()

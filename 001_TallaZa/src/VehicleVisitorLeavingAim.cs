@@ -15,8 +15,8 @@ public class VehicleVisitorLeavingAim : CharacterMovingAim
 		LSSectionManager instance = SE9Singleton<LSSectionManager>.Instance;
 		// Positive sections exit right, zero or negative exit left; the 10-section overshoot puts
 		// the goal past the street edge so the vehicle leaves the screen.
-		int num = ((!(CurrentSection > 0f)) ? (instance.MinimumSectionNumber - 10) : (instance.MaxSectionNumber + 10));
-		targetPoint = new Vector3(LSMoveObjectUtil.ConvertSectionNumberToXPosition(num), base.transform.localPosition.y, base.transform.localPosition.z);
+		int exitSection = ((!(CurrentSection > 0f)) ? (instance.MinimumSectionNumber - 10) : (instance.MaxSectionNumber + 10));
+		targetPoint = new Vector3(LSMoveObjectUtil.ConvertSectionNumberToXPosition(exitSection), base.transform.localPosition.y, base.transform.localPosition.z);
 	}
 
 	public override Vector3 NextTargetPoint

@@ -131,15 +131,15 @@ public class HSPTwitter
 			HSPUnityPluginController.sHandlerMap.Add(handlerNum, callback);
 		}
 		nums = new long[idCodes.Count];
-		int num = 0;
+		int index = 0;
 		List<long>.Enumerator enumerator = idCodes.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
 			{
 				long current = enumerator.Current;
-				nums[num] = current;
-				num++;
+				nums[index] = current;
+				index++;
 			}
 		}
 		finally

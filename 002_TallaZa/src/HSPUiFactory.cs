@@ -11,12 +11,12 @@ public class HSPUiFactory
 	public static HSPUiUri GetUiUri(string action)
 	{
 		HSPUnityPlugin.Log(string.Concat("[HSPUiFactory] GetUiUri : ", action));
-		int num = HSPUnityPluginController.hsp_uiFactory_getUiUri(action);
-		if (num == -1)
+		int uiUriHandle = HSPUnityPluginController.hsp_uiFactory_getUiUri(action);
+		if (uiUriHandle == -1)
 		{
 			return null;
 		}
-		HSPUiUri pUiUri = new HSPUiUri(num);
+		HSPUiUri pUiUri = new HSPUiUri(uiUriHandle);
 		return pUiUri;
 	}
 }
