@@ -131,8 +131,8 @@ public class InviteSuccessRewardMessageContainer : ILSMessage
             case InviteRewardType.Normal:
                 {
                     // 友達紹介
-                    var num = LSGameManager.GameContext.BalanceSettings.MarbleOfInvited;
-                    message.AppendFormat( Localization.instance.Get( "FriendInvitation_MarbleUketoru" ), num );
+                    var marbleCount = LSGameManager.GameContext.BalanceSettings.MarbleOfInvited;
+                    message.AppendFormat( Localization.instance.Get( "FriendInvitation_MarbleUketoru" ), marbleCount );
                     break;
                 }
             case InviteRewardType.Campaign:

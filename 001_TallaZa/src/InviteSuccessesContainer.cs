@@ -66,8 +66,8 @@ public class InviteSuccessesContainer : ILSMessage
 
     public string GetConfirmMessage( LSFriendProfile lineFriendContainer )
     {
-        var num = LSGameManager.GameContext.BalanceSettings.MarbleOfInvited;
-        return string.Format( Localization.instance.Get( "FriendInvitation_MarbleUketoru" ), num );
+        var marbleCount = LSGameManager.GameContext.BalanceSettings.MarbleOfInvited;
+        return string.Format( Localization.instance.Get( "FriendInvitation_MarbleUketoru" ), marbleCount );
     }
 
     public void SetMessageImage( UISprite uiSprite )
