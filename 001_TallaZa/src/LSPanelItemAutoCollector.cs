@@ -340,18 +340,10 @@ public class LSPanelItemAutoCollector : LSRightPanelBase
             // The displayed range counts both sides, so 3 sections per side shows as 6.
             uiTargetRange.text = string.Format(localization.Get(LOCALIZATION_KEY_TARGET_RANGE), oneSideMaxCount * 2);
 
-            var targetableSections = itemAutoCollector.GetCurrentTargetableSections();
+            bool nonCollectableSectionExists;
+            var targetableSections = itemAutoCollector.GetCurrentTargetableSections(out nonCollectableSectionExists);
             this.uiMessage_AllCollectable.text = string.Format(localization.Get(LOCALIZATION_KEY_MESSAGE_ALL_COLLECTABLE), oneSideMaxCount * 2);
-            bool allCollectable = true;
-            for (int s = itemAutoCollector.LeftSection - oneSideMaxCount; s < itemAutoCollector.LeftSection; s++)
-            {
-                if (!targetableSections.Contains(s)) allCollectable = false;
-            }
-            for (int s = itemAutoCollector.RightSection; s < itemAutoCollector.RightSection + oneSideMaxCount; s++)
-            {
-                if (!targetableSections.Contains(s)) allCollectable = false;
-            }
-            this.uiMessage_AllCollectable.enabled = allCollectable;
+            this.uiMessage_AllCollectable.enabled = !nonCollectableSectionExists;
             // The left side covers the oneSideMaxCount sections below LeftSection, the right side
             // those from RightSection upward. The section bounds and targetable set are passed but
             // unused by UpdateStatusObjects.
