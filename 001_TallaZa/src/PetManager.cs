@@ -248,14 +248,12 @@ public class PetManager : SE9Singleton<PetManager>
             this.PlayerEggOrLarva.Status = pet_status.EvolveForPet;
             this.PlayerEggOrLarva.Modified = LSDateTime.JapanNow;
         }
+		
         if (evolution_item != null)
         {
             APISingletonModel<LogActionAPI>.Instance.LogPetEvolution(this.PlayerEggOrLarva.Id, evolution_item.Id);
-        }
-		
-		// 進化先ペットのアセットバンドルをダウンロード
-        if (evolution_item != null)
-        {
+
+			// 進化先ペットのアセットバンドルをダウンロード
 	        var downloader = new LSPetAssetBundleDownloader();
 			downloader.Download(evolution_item);
         }
