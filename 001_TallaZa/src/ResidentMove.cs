@@ -203,10 +203,7 @@ public class ResidentMove : CharacterMoveControllerBase
     /// <returns></returns>
     protected override CharacterMoveControllerBase.SpeedType GetSpeedType()
     {
-        var speed = this.speedType;
-
-        // Dash whenever the aim asks for it; otherwise
-        // Normal.
+        // Dash whenever the aim asks for it; otherwise Normal.
         if (aim.RequiresDash) {
             return CharacterMoveControllerBase.SpeedType.Dash;
         }
