@@ -152,8 +152,8 @@ public class FireworkController : MonoBehaviour{
             
 			newX = fireworkManager.LeftPositionX + positionError;
             
-            // This clamp compares the position with a section count.
-            int sectionX = LSSectionManager.Instance.LeftSectionCount;
+            float sectionX = LSSectionManager.Instance.LeftSectionLocalPositonX;
+            // Never placed beyond the leftmost section.
             if (sectionX > newX)
             {
                 newX = sectionX;
