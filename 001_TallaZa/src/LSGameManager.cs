@@ -51,7 +51,9 @@ public class LSGameManager : SE9MonoBehaviour
 	static LSGameManager()
 	{
 		// ApplicationNetworkLaunching前にIconなどの非同期処理がロックされないよう上限を上げておく
-		System.Threading.ThreadPool.SetMaxThreads(2, 1000);
+		int workerThreads, completionPortThreads;
+		System.Threading.ThreadPool.GetMaxThreads(out workerThreads, out completionPortThreads);
+		System.Threading.ThreadPool.SetMaxThreads(Math.Max(workerThreads, 2), Math.Max(completionPortThreads, 1000));
 	}
 
 	#endregion
