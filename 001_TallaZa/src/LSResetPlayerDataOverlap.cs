@@ -111,8 +111,9 @@ public class LSResetPlayerDataOverlap : SE9UIOverlap {
 
 	public override void Reset()
 	{
-		// OnCancel is not cleared here, so its subscribers carry over when this window is reused.
+		// Both events are cleared, so a reused window does not raise the handlers of its earlier uses.
 		this.OnOk = null;
+		this.OnCancel = null;
 		this.okButtonClicked = false;
 
 		base.Reset();
