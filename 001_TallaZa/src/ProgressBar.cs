@@ -117,6 +117,13 @@ public class ProgressBar : MonoBehaviour
 
         this.initialized = true;
 
+        //ゲージの端の最初の位置を保存する
+        // Saved before the size setter below re-applies the percentage, which moves the arrow.
+        if (this.valueArrow != null)
+        {
+            firstValueArrowPosition = valueArrow.localPosition;
+        }
+
         // This shouldn't be happening, but just to be on the safe side
         if (this.foreground != null)
         {
@@ -138,12 +145,6 @@ public class ProgressBar : MonoBehaviour
                 // back to.
                 this.flashBackgroundDefaultColor = this.flashBackgroundWidget.color;
             }
-        }
-
-        //ゲージの端の最初の位置を保存する
-        if (this.valueArrow != null)
-        {
-            firstValueArrowPosition = valueArrow.localPosition;
         }
 
 

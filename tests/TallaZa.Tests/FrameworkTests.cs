@@ -3,7 +3,7 @@ using Xunit;
 
 namespace TallaZa.Tests
 {
-    /// <summary>The studio framework the windows stand on: a dialog of the game shown and closed through SE9UIManager.</summary>
+    /// <summary>The studio framework the windows stand on: a dialog of the game shown and closed through SE9UIManager; a progress bar.</summary>
     [Collection("Engine")]
     public class FrameworkTests
     {
@@ -33,6 +33,26 @@ namespace TallaZa.Tests
             Assert.Equal(SE9UIWindowState.Ready, dialog.State);
             Assert.False(dialog.Shown);
             Assert.Null(SE9UIManager.GetShownWindow<LSConfirmDialog>());
+        }
+
+        [Fact]
+        public void AProgressBarsArrowMovesFromWhereItFirstStoodByTheFilledWidth()
+        {
+            EngineLoop.Reset();
+            // A bar 200 wide whose arrow stands at x -50, set up while inactive as a prefab's fields are.
+            var holder = new GameObject("ProgressBar");
+            holder.SetActive(false);
+            var bar = holder.AddComponent<ProgressBar>();
+            bar.foreground = new GameObject("Foreground").transform;
+            bar.foreground.gameObject.AddComponent<UISprite>();
+            bar.foreground.localScale = new Vector3(200f, 10f, 1f);
+            bar.valueArrow = new GameObject("Arrow").transform;
+            bar.valueArrow.localPosition = new Vector3(-50f, 3f, 0f);
+            holder.SetActive(true);
+
+            bar.progressPercentage = 50f;
+            Assert.Equal(100f, bar.foreground.localScale.x);
+            Assert.Equal(new Vector3(50f, 3f, 0f), bar.valueArrow.localPosition);
         }
     }
 }
