@@ -181,6 +181,7 @@ public abstract class RetriableRequestAction : INotifyPropertyChanged, IEntity, 
 				Context.SaveChanges ();
 		}
 
+		bool retried = false;
 		return SendRequest ()
 				.ThenPromiseVoid (() => {
 					// Once the context is inactive the promise never settles, so no handler runs
@@ -206,6 +207,7 @@ public abstract class RetriableRequestAction : INotifyPropertyChanged, IEntity, 
 					
 					BeforeRetry ();
 					retryCount++;
+					retried = true;
 					
 					// リトライ間隔を調整 一旦0.1fに設定
 					float retryWaitAmount = 0.1f * UnityEngine.Mathf.Pow(2, retryCount-1) * (UnityEngine.Random.value + 0.5f);
@@ -217,6 +219,10 @@ public abstract class RetriableRequestAction : INotifyPropertyChanged, IEntity, 
 				.CatchToPromise<RetriableRequestCancelledError> (_ => {
 					if (!Context.IsActive)
 						return Promise.NeverEnd;
+					// After a retry the cancel comes from the retried Execute, which has raised these
+					// already, so it is only passed on.
+					if (retried)
+						return Promise.Reject (_);
 
 					OnCancelled ();
 					if (Cancelled != null)

@@ -3,7 +3,8 @@ using Xunit;
 
 namespace TallaZa.Tests
 {
-    /// <summary>The studio framework the windows stand on: a dialog of the game shown and closed through SE9UIManager; a progress bar.</summary>
+    /// <summary>The studio framework the windows stand on: a dialog of the game shown and closed through SE9UIManager; a progress bar;
+    /// a request retried until it succeeds or is cancelled.</summary>
     [Collection("Engine")]
     public class FrameworkTests
     {
@@ -53,6 +54,43 @@ namespace TallaZa.Tests
             bar.progressPercentage = 50f;
             Assert.Equal(100f, bar.foreground.localScale.x);
             Assert.Equal(new Vector3(50f, 3f, 0f), bar.valueArrow.localPosition);
+        }
+
+        /// <summary>A request the server first answers with an error to retry, then with one that cancels it.</summary>
+        sealed class CancelledOnItsRetry : RetriableRequestAction
+        {
+            int sent;
+            public int CancelledCount;
+
+            public CancelledOnItsRetry() : base(retriable_request_actions_type.ReceivePresent) { }
+
+            protected override EVVEVEX.Promise.IPromise SendRequest()
+            {
+                return EVVEVEX.Promise.Promise.Reject(sent++ == 0 ? (object)new RetriableRequestErrorToRetry() : new RetriableRequestCancelledError());
+            }
+
+            protected override void OnCancelled() { CancelledCount++; }
+        }
+
+        [Fact]
+        public void ARequestCancelledOnItsRetryIsCancelledOnce()
+        {
+            EngineLoop.Reset();
+            var game = new TallaZa.Data.GameContext();
+            game.RetriableRequestActions = new RetriableRequestActionSet(game);
+            var request = new CancelledOnItsRetry();
+            game.RetriableRequestActions.Add(request);
+            int cancelledEvents = 0;
+            request.Cancelled += _ => cancelledEvents++;
+            object error = null;
+
+            request.Execute(false).Catch(e => error = e);
+            EngineLoop.RunUntil(() => error != null, 300);
+
+            Assert.IsType<RetriableRequestCancelledError>(error);
+            Assert.Equal(1, request.CancelledCount);
+            Assert.Equal(1, cancelledEvents);
+            Assert.False(game.RetriableRequestActions.Contains(request));
         }
     }
 }
