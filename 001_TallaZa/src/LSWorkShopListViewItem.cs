@@ -159,7 +159,7 @@ public class LSWorkShopListViewItem : SE9UIListViewItem
 					
 					// Count
 					itemCountLabelList [index].text = String.Format ("{0}/{1}", materialStatus.CurrentQuantity, materialStatus.RequiredQuantity);
-					if (materialStatus.HasEnoughQuantity) {
+					if (!materialStatus.HasEnoughQuantity) {
 						this.itemCountLabelList [index].color = this.invalidTextColor;
 						this.imageBackgroundList [index].spriteName = INVALID_BACKGROUND_SPRITE_NAME;
 						this.requestButtonList [index].gameObject.SetActive (true);

@@ -436,8 +436,6 @@ public partial class PlayerItemSet : ChangeableEntitySetBase<StreetContext, Play
 
             bool isEnough;
             
-            // HasEnoughQuantity is set true when the player is short and false when there is
-            // enough.
             if (playerItemNum < materialItemNum)
             {
                 if (materialItem.CanExchangeWithMarble)
@@ -450,11 +448,11 @@ public partial class PlayerItemSet : ChangeableEntitySetBase<StreetContext, Play
                 }
 
                 resultHasEnough = false;
-                isEnough = true;
+                isEnough = false;
             }
             else
             {
-                isEnough = false;
+                isEnough = true;
             }
 
             eachMaterialStatus[mi] = new ItemMaterialStatus()

@@ -628,10 +628,19 @@ namespace TallaZa.Tests
             PlayerBuilding workshop = null;
             street.PlayerBuildings.BuyBuilding(scenes_id.Loft, game.Buildings.Get(workshopId), (e, pb) => workshop = pb);
             workshop.Status = player_buildings_status.ConstructCompleted;
+            // Three planks are enough for the chair's two, and the plank's status (LSWorkShopListViewItem's slot) says so.
+            bool byMarble;
+            int marbles;
+            PlayerItemSet.ItemMaterialStatus[] statuses;
+            Assert.True(street.PlayerItems.CanGenerateItem(chair, out byMarble, out marbles, out statuses));
+            Assert.True(statuses[0].HasEnoughQuantity);
 
             workshop.StartGeneratingItem(chair);
 
             Assert.Equal(1, street.PlayerItems.GetQuantityOfPlayerItems(game.Items.Get(2)));
+            // One plank left is short.
+            Assert.False(street.PlayerItems.CanGenerateItem(chair, out byMarble, out marbles, out statuses));
+            Assert.False(statuses[0].HasEnoughQuantity);
             Assert.Equal(player_buildings_status.GeneratingItem, workshop.Status);
             Assert.InRange(workshop.GeneratingPlayerItem.GetRemainingTimeForGenerating(workshop.Level), 119, 120);
             Assert.False(workshop.HasGenerationCompletedItem());
