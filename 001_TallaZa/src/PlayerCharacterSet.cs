@@ -222,11 +222,10 @@ public class PlayerCharacterSet
 				float ratio = augends[i] / sumAugends;
 				var restSaleTime = shop.EndTimeOfSelling - completedTime;
 				// 持ち時間の限界で売れる回数は上限がある
-				int sales = Mathf.RoundToInt(Mathf.Min(sellableTimes * ratio, (float)restSaleTime.TotalSeconds / timePerShopSelling));
+				int sales = Mathf.Max(0, Mathf.RoundToInt(Mathf.Min(sellableTimes * ratio, (float)restSaleTime.TotalSeconds / timePerShopSelling)));
 
 				acquiredExperience += sales * shop.ResidentShoppingExperience * coefficient;
-				// A negative visit count or amount gives zero payment rather than taking coins
-				// back.
+				// A negative amount gives zero payment rather than taking coins back.
 				int payment = Mathf.Max(0, sales * character.GetPaidAmount());
 				int currentPayment;
 				// A missing key leaves currentPayment at 0, so totals build up across residents.

@@ -95,6 +95,33 @@ namespace TallaZa.Tests
         }
 
         [Fact]
+        public void AShopWhoseStockWasFullBeforeTheAbsenceTakesNoExperienceEarnedAtAnother()
+        {
+            var game = NewGame(1000);
+            BuyErrorInformation error;
+            var full = (PlayerShopBuilding)Buy(game, out error);
+            var open = (PlayerShopBuilding)Buy(game, out error);
+            full.Status = open.Status = player_buildings_status.ConstructCompleted;
+            // Full an hour ago; the other has its whole stock and income still to sell.
+            full.StockCollectionCount = 5;
+            full.CurrentStockTime = LSDateTime.JapanNow.AddHours(-1);
+            game.BalanceSettingsSet = new BalanceSettingsSet(game, new[] { new BalanceSettings { Id = 1, BackgroundSalesCoefficientResidentOneTripTime = 60, BackgroundSalesCoefficientResidentExperience = 1 } });
+            game.LevelCharacters = new LevelCharacterSet(game, new[] { new LevelCharacter { Id = 1, Level = 1, Budget = 10 } });
+            var resident = new PlayerNonThemeCharacterTableItem { Id = 1, PlayerId = 1, Level = 1 };
+            game.Street.PlayerCharacters = new PlayerCharacterSet(game.Street, new PlayerCharacter[] { resident });
+            resident.Budget = 10;
+
+            Dictionary<PlayerShopBuilding, int> payments;
+            // 600 s away at 60 s a trip: ten trips, all to the open shop, one experience each.
+            int experience = game.Street.PlayerCharacters.AcquireBackgroundExperience(LSDateTime.JapanNow, 600f, out payments);
+
+            Assert.Equal(10, experience);
+            Assert.Equal(10, resident.Experience);
+            Assert.Equal(0, payments[full]);
+            Assert.Equal(20, payments[open]);
+        }
+
+        [Fact]
         public void ExperiencePastTheThresholdRaisesTheLevel()
         {
             var game = NewGame(0);
