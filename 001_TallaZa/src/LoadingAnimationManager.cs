@@ -107,7 +107,9 @@ public class LoadingAnimationManager : MonoBehaviour
 
     public void ForceDismissAll()
     {
-        if (this.currentAnimation != null)
+        // Dismissing the current overlay promotes the next queued one to current, so this repeats
+        // until the queue is empty.
+        while (this.currentAnimation != null)
         {
             this.currentAnimation.Dismiss();
         }

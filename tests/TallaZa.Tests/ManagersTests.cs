@@ -82,5 +82,34 @@ namespace TallaZa.Tests
             Assert.Equal(player_buildings_status.ConstructCompleted, shop.Status);
             Assert.Empty(street.PlayerBuildings.GetAllInScene(scenes_id.Warehouse, false, true, false));
         }
+
+        /// <summary>
+        /// A game reset while one loading overlay shows and another waits in the queue dismisses both: none stays
+        /// showing to keep the UI off.
+        /// </summary>
+        [Fact]
+        public void ForceDismissAllDismissesTheShownOverlayAndTheQueuedOne()
+        {
+            NewGame();
+            var s = new TallaZa.Start.SceneBuilder();
+            // The UI and the gestures the overlays switch off while they show (no UI layers here), and the fonts their labels ask for.
+            var ui = s.Root("SE9UIManager");
+            s.Add(ui, "SE9UIManager");
+            s.Fill(s.Add(ui, "FingerGesturesActivator"), 2);
+            s.Add(ui, "LSFontManager");
+            ui.SetActive(true);
+            var prefab = s.Child(s.Assets, "LoadingAnimationModalWait");
+            s.Fill(s.Add(prefab, "LoadingAnimation"), 3);
+            Resources.Register("Prefab/LoadingAnimation/LoadingAnimationModalWait", prefab);
+            var manager = new GameObject("LoadingAnimationManager").AddComponent<LoadingAnimationManager>();
+            var shown = manager.ShowWaitingAnimation();
+            var queued = manager.ShowWaitingAnimation();
+            Assert.Equal(LoadingAnimationState.Showing, shown.State);
+            Assert.Equal(LoadingAnimationState.Ready, queued.State);
+
+            manager.ForceDismissAll();
+            Assert.Equal(LoadingAnimationState.Dismissed, shown.State);
+            Assert.Equal(LoadingAnimationState.Dismissed, queued.State);
+        }
     }
 }
