@@ -233,10 +233,9 @@ public class ShopListResProductDescription : IShopListItemDescription
         var loading = LoadingAnimationManager.Instance.ShowWaitingAnimation();
         // The current scene is reloaded so the changed slot takes effect; the done dialog appears
         // only after the reload.
-        p.ThenCoroutine(() =>
+        p.Finally(() => loading.Dismiss())
+         .ThenCoroutine(() =>
          {
-             loading.Dismiss();
-
              return LSGameManager.Instance.SwitchScene(LSGameManager.CurrentScene, true, null, false, null);
          })
          .Then(() =>

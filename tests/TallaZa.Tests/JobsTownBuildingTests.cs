@@ -267,5 +267,40 @@ namespace TallaZa.Tests
             street.PlayerLoginBonuses.MakeEntryLoginBonus();
             Assert.Equal(2, street.PlayerLoginBonuses.GetReceivableBonuses().Single().Day);
         }
+
+        /// <summary>The bundle server unreached: each download fails with a network error, as the downloader reports it.</summary>
+        sealed class UnreachedBundleServer : LSAssetBundleDownloader
+        {
+            public override EVVEVEX.Promise.IPromise Download(AssetBundleData assetBundleData)
+            {
+                return EVVEVEX.Promise.Promise.Reject(new SE9AssetBundleError(SE9AssetBundleErrorCode.NetworkError, "network error", assetBundleData.Path));
+            }
+        }
+
+        // Job 2: a resource pack bought from the shop whose bundle fails to download takes its wait overlay away again,
+        // so the UI is not left off.
+        [Fact]
+        public void AResourcePackWhoseBundleFailsToDownloadTakesItsWaitOverlayAway()
+        {
+            var game = NewTown(1000);
+            var street = game.Street;
+            street.Load<PlayerResourceInjectionSlot>();
+            game.EnvironmentSettingsSet = new EnvironmentSettingsSet(game, new[] { new EnvironmentSettings { Id = 1, AssetBundleServerUrl = "http://127.0.0.1:9/" } });
+            game.AssetBundleData = new AssetBundleDataSet(game, new[] { new AssetBundleData { Id = 1, Name = "resource_pack", Path = "resource_pack", Version = 1 } });
+            var product = new ResourceProduct { Id = 1, Name = "pack", Slot = 1, AssetBundleId = 1, Price = 300, SceneId = scenes_id.Loft };
+            game.ResourceProducts = new ResourceProductSet(game, new[] { product });
+            ManagersTests.LoadingOverlays();
+            var slots = SE9Singleton<ResourceInjectionSlotManager>.Instance;
+            slots.Initialize(street);
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ResourceInjectionSlotManager).GetField("assetBundleDownloader", flags).SetValue(slots, new UnreachedBundleServer());
+            // The player's town is entered: the slots' resources are applied, and a new one is downloaded.
+            typeof(ResourceInjectionSlotManager).GetMethod("GameManager_OnBeforeSceneSwitched", flags).Invoke(slots, null);
+
+            new ShopListResProductDescription(product, street).OnNavigationAreaClick(null);
+            EngineLoop.RunUntil(() => false, 5);
+
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType(typeof(LoadingAnimation)).Cast<LoadingAnimation>(), o => o.gameObject.activeInHierarchy);
+        }
     }
 }

@@ -8,7 +8,7 @@ using Xunit;
 namespace TallaZa.Tests
 {
     /// <summary>
-    /// Jobs that run through the game's managers: storing buildings in the warehouse. The game context
+    /// Jobs that run through the game's managers: storing buildings in the warehouse, the loading overlays. The game context
     /// is built from entity lists and handed to LSGameManager, whose component is added to an inactive
     /// object so that it does not start the whole game.
     /// </summary>
@@ -84,6 +84,28 @@ namespace TallaZa.Tests
         }
 
         /// <summary>
+        /// The loading overlays' manager and the wait overlay's prefab, with the UI and the gestures the overlays switch
+        /// off while they show (no UI layers here) and the fonts their labels ask for.
+        /// </summary>
+        internal static LoadingAnimationManager LoadingOverlays()
+        {
+            // The game is launching here, as in a process of its own (a boot before may have left it Playing): the
+            // gestures switched back on don't set up the town's scrolling, which has no camera here.
+            typeof(LSGameManager).GetField("gameState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, LSGameState.Launching);
+            var s = new TallaZa.Start.SceneBuilder();
+            var ui = s.Root("SE9UIManager");
+            s.Add(ui, "SE9UIManager");
+            s.Fill(s.Add(ui, "FingerGesturesActivator"), 2);
+            ui.GetComponentInChildren<TapManager>(true).gameObject.AddComponent<TapRecognizer>();
+            s.Add(ui, "LSFontManager");
+            ui.SetActive(true);
+            var prefab = s.Child(s.Assets, "LoadingAnimationModalWait");
+            s.Fill(s.Add(prefab, "LoadingAnimation"), 3);
+            Resources.Register("Prefab/LoadingAnimation/LoadingAnimationModalWait", prefab);
+            return new GameObject("LoadingAnimationManager").AddComponent<LoadingAnimationManager>();
+        }
+
+        /// <summary>
         /// A game reset while one loading overlay shows and another waits in the queue dismisses both: none stays
         /// showing to keep the UI off.
         /// </summary>
@@ -91,17 +113,7 @@ namespace TallaZa.Tests
         public void ForceDismissAllDismissesTheShownOverlayAndTheQueuedOne()
         {
             NewGame();
-            var s = new TallaZa.Start.SceneBuilder();
-            // The UI and the gestures the overlays switch off while they show (no UI layers here), and the fonts their labels ask for.
-            var ui = s.Root("SE9UIManager");
-            s.Add(ui, "SE9UIManager");
-            s.Fill(s.Add(ui, "FingerGesturesActivator"), 2);
-            s.Add(ui, "LSFontManager");
-            ui.SetActive(true);
-            var prefab = s.Child(s.Assets, "LoadingAnimationModalWait");
-            s.Fill(s.Add(prefab, "LoadingAnimation"), 3);
-            Resources.Register("Prefab/LoadingAnimation/LoadingAnimationModalWait", prefab);
-            var manager = new GameObject("LoadingAnimationManager").AddComponent<LoadingAnimationManager>();
+            var manager = LoadingOverlays();
             var shown = manager.ShowWaitingAnimation();
             var queued = manager.ShowWaitingAnimation();
             Assert.Equal(LoadingAnimationState.Showing, shown.State);
